@@ -1,0 +1,586 @@
+using System;
+using System.Collections.Generic;
+using ChaosLogic.Util;
+using DRapGarvoVo.Repositories;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using Promises;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Globalization;
+
+public class PlayerInfo : MonoBehaviour
+{
+  [SerializeField]
+  Text CoinText;
+
+  [SerializeField]
+  Text CoinIncomeText;
+
+  [SerializeField]
+  Text WorkerText;
+
+  [SerializeField]
+  Text WorkerIncomeText;
+
+  [SerializeField]
+  Text PriesterText;
+
+  [SerializeField]
+  Text PriestIncomeText;
+
+  [SerializeField]
+  Text PriestRemaining;
+
+  [SerializeField]
+  Text ManaText1;
+
+  [SerializeField]
+  Text ManaText2;
+
+  [SerializeField]
+  Text ManaText3;
+
+  [SerializeField]
+  Text ManaIncomeText3;
+
+  [SerializeField]
+  Text ShipsStatText;
+
+  [SerializeField]
+  Text ScoreText;
+
+  [SerializeField]
+  Text FireText;
+
+  [SerializeField]
+  Text WaterText;
+
+  [SerializeField]
+  Text EarthText;
+
+  [SerializeField]
+  Text AirText;
+
+  [SerializeField]
+  GameObject ActivePlayer;
+
+  [SerializeField]
+  Image FactionImage;
+
+  [SerializeField]
+  Image[] Bridges;
+
+  [SerializeField]
+  Image[] Terraform;
+
+  [SerializeField]
+  Image Terraform_Priest;
+
+  [SerializeField]
+  Color[] FactionColor;
+
+  [SerializeField]
+  GameObject Passed;
+
+  [SerializeField]
+  GameObject AI_thinkging;
+
+  [SerializeField]
+  Text Passed_Text;
+
+  [SerializeField]
+  Image Background;
+
+  public garvoVo.Logic.TXM.Model.Player player;
+
+  public zfUGUITweener Source;
+
+  public garvoVo.Logic.TXM.Model.Actions.IncomeSource CurrentSource;
+
+  public RawImage ProfileImage;
+
+  public GameObject AIPlayer;
+  public GameObject LocalPlayer;
+  public GameObject RemotePlayer;
+
+  FactionType currentFactionType = FactionType.__NONE;
+
+  public void SetData(garvoVo.Logic.TXM.Model.Player player, bool current, bool skipscore)
+  {
+    CoinText.text = player.Ressources[RessourceType.RESSOURCE_COIN].ToString();
+    WorkerText.text = player.Ressources[RessourceType.RESSOURCE_WORKER].ToString();
+    PriesterText.text = player.Ressources[RessourceType.RESSOURCE_PRIEST_AVAILABLE].ToString();
+    PriestRemaining.text = player.Ressources[RessourceType.RESSOURCE_PRIEST_REMAINING].ToString();
+    ManaText3.text = player.Ressources[RessourceType.RESSOURCE_MANABLACK].ToString();
+    ManaText2.text = player.Ressources[RessourceType.RESSOURCE_MANAWHITE].ToString();
+    ManaText1.text = player.Ressources[RessourceType.RESSOURCE_MANARED].ToString();
+
+    Game game = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.TXM.Model.Player, Statistics>>._.GetCurrentGameData().Data;
+    List<EarnRessourceAction> incomeActions = new List<EarnRessourceAction>();
+    // Each income table is indexed by the player's upgrade level for that building, so every level
+    // the player can reach needs an entry in its table.
+    incomeActions.Add(player.HouseIncomeActions[player.Ressources[RessourceType.RESSOURCE_HOUSE_UPGRADE_LEVEL]]);
+    incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[RessourceType.RESSOURCE_TRADEHOUSE_UPGRADE_LEVEL]]);
+    incomeActions.Add(player.TempleIncomeActions[player.Ressources[RessourceType.RESSOURCE_TEMPLE_UPGRADE_LEVEL]]);
+    incomeActions.Add(player.CastleIncomeActions[player.Ressources[RessourceType.RESSOURCE_CASTLE_UPGRADE_LEVEL]]);
+    incomeActions.Add(player.SanctuaryIncomeActions[player.Ressources[RessourceType.RESSOURCE_SANCTUARY_UPGRADE_LEVEL]]);
+    incomeActions.AddRange(player.AdditionalIncomeActions);
+    // Round scroll income counts only once a scroll is held. It is added only after the player has
+    // passed or while RoundIndex is -1, so an active player's preview leaves it out.
+    if (player.CurrentRoundScrollIndex > -1)
+    {
+      if (player.HasPassed || game.RoundIndex == -1)
+      {
+        incomeActions.AddRange(game.RoundScrolls[player.CurrentRoundScrollIndex].IncomeActions);
+      }
+    }
+    EarnRessourceAction income = garvoVo.Logic.TXM.Controller.ActionController.MergeIncomeActions(game, player, incomeActions, IncomeSource.INCOME);
+    // Round income is merged in only for round indexes 0 to 4.
+    if (game.RoundIndex >= 0 && game.RoundIndex < 5)
+      garvoVo.Logic.TXM.Controller.ActionController.AddRoundIncomeToIncome(game, player, income);
+
+    // A resource missing from the merged income shows as "0".
+    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_MANARED))
+      ManaIncomeText3.text = income.RessourceDict[RessourceType.RESSOURCE_MANARED].ToString();
+    else
+      ManaIncomeText3.text = "0";
+
+    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_PRIEST_AVAILABLE))
+      PriestIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_PRIEST_AVAILABLE].ToString();
+    else
+      PriestIncomeText.text = "0";
+
+    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_WORKER))
+      WorkerIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_WORKER].ToString();
+    else
+      WorkerIncomeText.text = "0";
+
+    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_COIN))
+      CoinIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_COIN].ToString();
+    else
+      CoinIncomeText.text = "0";
+
+    string boatbonus = player.CurrentBoat.ToString();
+    // The boat bonus is shown as text after the current boat value. For example, boat 2 with a
+    // bonus scroll reads "2+1".
+    if (player.CurrentRoundScrollIndex != -1)
+    {
+      if (game.RoundScrolls[player.CurrentRoundScrollIndex].BoatBonus > 0)
+      {
+        boatbonus += "+1";
+      }
+    }
+    ShipsStatText.text = boatbonus;
+    FireText.text = player.Ressources[RessourceType.RESSOURCE_FIRE].ToString();
+    EarthText.text = player.Ressources[RessourceType.RESSOURCE_EARTH].ToString();
+    WaterText.text = player.Ressources[RessourceType.RESSOURCE_WATER].ToString();
+    AirText.text = player.Ressources[RessourceType.RESSOURCE_AIR].ToString();
+
+    // There are always three bridge slots. With 2 bridges, slots 0 and 1 turn green and slot 2
+    // turns gray.
+    for (int i = 0; i < 3; i++)
+    {
+      if (player.Ressources[RessourceType.RESSOURCE_BRIDGE] > i)
+        Bridges[i].color = new Color(43/255f, 216/255f, 36/255f);
+      else
+        Bridges[i].color = Color.gray;
+    }
+
+    // ENGINEER shows only the priest terraform icon. BUILDER, ARCHITECT and EXPLORER show no
+    // terraform icons. Every other faction shows one icon per worker of shovel cost, so a cost of
+    // 2 shows the first two icons.
+    if (player.Faction == FactionType.ENGINEER)
+    {
+      for (int i = 0; i < 3; i++)
+      {
+        Terraform[i].gameObject.SetActive(false);
+      }
+      Terraform_Priest.gameObject.SetActive(true);
+    }
+    else if (player.Faction == FactionType.BUILDER || player.Faction == FactionType.ARCHITECT || player.Faction == FactionType.EXPLORER)
+    {
+      for (int i = 0; i < 3; i++)
+      {
+        Terraform[i].gameObject.SetActive(false);
+      }
+      Terraform_Priest.gameObject.SetActive(false);
+    }
+    else
+    {
+      Terraform_Priest.gameObject.SetActive(false);
+      for (int i = 0; i < 3; i++)
+      {
+        Terraform[i].gameObject.SetActive(player.ShovelWorkerCost > i);
+      }
+    }
+    // With skipscore the old score text stays, so AddScore can animate from it. The invariant
+    // culture keeps the text parseable by Convert.ToInt32 later.
+    if (!skipscore)
+      ScoreText.text = player.Score.ToString(CultureInfo.InvariantCulture);
+
+    ActivePlayer.SetActive(current);
+
+    // The faction animation is rebuilt only when the faction changes. Old children go back to the
+    // TrashMan pool first, so animations don't stack under FactionImage.
+    if (player.Faction != currentFactionType)
+    {
+      currentFactionType = player.Faction;
+      foreach (Transform t in FactionImage.transform)
+      {
+        TrashMan.despawn(t.gameObject);
+      }
+      GameObject animation = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetFactionAnimationPrefab(player.Faction));
+      // The animator runs only when the quality setting allows it. Otherwise the prefab stays on
+      // its first frame.
+      animation.GetComponent<Animator>().enabled = zfMonoBehaviourSingleton<QualityManager>.Instance.QualitySetting;
+      animation.transform.SetParent(FactionImage.transform);
+      animation.transform.localPosition = new Vector3();
+      animation.transform.localScale = Vector3.one;
+      // Zero anchored position and size delta make the pooled prefab fill the FactionImage rect,
+      // whatever state it was in before.
+      animation.GetComponent<RectTransform>().anchoredPosition = new Vector2();
+      animation.GetComponent<RectTransform>().sizeDelta = new Vector2();
+    }
+
+    // This stored player is what Clicked and the mana refresh in AddData read later.
+    this.player = player;
+
+    // The pass badge shows the 1-based pass position. The second player to pass shows "2".
+    if (game.PassOrder.Contains(player.Id))
+    {
+      Passed.SetActive(true);
+      Passed_Text.text = (game.PassOrder.IndexOf(player.Id) + 1).ToString();
+    }
+    else
+    {
+      Passed.SetActive(false);
+    }
+
+    // The profile picture loads asynchronously. The texture is set whenever the promise completes,
+    // possibly after later SetData calls.
+    zfMonoBehaviourSingleton<ProfilePicsRepo>._.GetProfilePic(player.ImageUrl).Done(tuple => ProfileImage.texture = tuple.Item2);
+
+    var gameData = zfMonoBehaviourSingleton<GameHolderBase<garvoVo.Logic.TXM.Model.Game, garvoVo.Logic.TXM.Model.Player, garvoVo.Logic.TXM.Model.Statistics>>._.GetCurrentGameData();
+    // The thinking marker is cleared on every call and shown again only for an AI player who is
+    // the current player.
+    AI_thinkging.SetActive(false);
+    if(gameData.AiPlayers.Contains(player.Id))
+    {
+      AIPlayer.SetActive(true);
+      LocalPlayer.SetActive(false);
+      RemotePlayer.SetActive(false);
+      if (gameData.Data.CurrentPlayer == player.Id)
+      {
+        AI_thinkging.SetActive(true);
+      }
+      Background.sprite = zfMonoBehaviourSingleton<PrefabHolder>._.Background_Remote;
+    }
+    else if (gameData.LocalPlayers.Contains(player.Id))
+    {
+      AIPlayer.SetActive(false);
+      LocalPlayer.SetActive(true);
+      RemotePlayer.SetActive(false);
+      Background.sprite = zfMonoBehaviourSingleton<PrefabHolder>._.Background_Local;
+    }
+    else
+    {
+      AIPlayer.SetActive(false);
+      LocalPlayer.SetActive(false);
+      RemotePlayer.SetActive(true);
+      Background.sprite = zfMonoBehaviourSingleton<PrefabHolder>._.Background_Remote;
+    }
+  }
+
+  public void Clicked()
+  {
+    // Clicks are ignored while any message queue still has entries.
+    if (!zfMonoBehaviourSingleton<MessageManager>._.AreQueuesEmpty()) return;
+
+    GameData<Game, garvoVo.Logic.TXM.Model.Player, Statistics> gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.TXM.Model.Player, Statistics>>._.GetCurrentGameData();
+    // The action view opens only for a local player whose turn it is. The end turn button must not
+    // be interactable and no action may be pending. Every other click opens the faction view
+    // instead.
+    if (gameData.Data.CurrentPlayer == player.Id && gameData.LocalPlayers.Contains(player.Id) && !zfMonoBehaviourSingleton<LeftSideConsoleManager>._.EndTurnButton.interactable && gameData.Data.RoundDescription.ActionToComplete == null)
+    {
+      // In the tutorial only steps 133, 203, 221, 303 and 316 let this click through. Any other
+      // step swallows it.
+      if (zfMonoBehaviourSingleton<MainGameScreenManager>._.InTutorial && zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 133 &&
+          zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 203 && zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 221 &&
+          zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 303 && zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 316)
+      {
+        return;
+      }
+      else if (zfMonoBehaviourSingleton<MainGameScreenManager>._.InTutorial)
+      {
+        zfMonoBehaviourSingleton<TutorialScreenManager>._.Hide();
+        // Only steps 133 and 316 advance the tutorial here. The other allowed steps start their
+        // hint animation and keep the step.
+        if (zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep == 133 || zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep == 316)
+          zfMonoBehaviourSingleton<MainGameScreenManager>._.AdvanceTutorial();
+        if (zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep == 203)
+          zfMonoBehaviourSingleton<TutorialScreenManager>._.StartUpgradeBoatActionAnimation();
+        if (zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep == 221)
+          zfMonoBehaviourSingleton<TutorialScreenManager>._.StartEndTurnActionAnimation();
+        if (zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep == 303)
+          zfMonoBehaviourSingleton<TutorialScreenManager>._.StartPlacePriestAnimation();
+      }
+      zfMonoBehaviourSingleton<ActionViewManager>._.Init(player);
+      zfMonoBehaviourSingleton<zfTransitionQueueManager>._.Play("EnterPlayerScreenAction");
+    }
+    else
+    {
+      // In the tutorial the faction view opens only at step 127, and that click advances the
+      // tutorial.
+      if (zfMonoBehaviourSingleton<MainGameScreenManager>._.InTutorial && zfMonoBehaviourSingleton<MainGameScreenManager>._.TutorialStep != 127)
+      {
+        return;
+      }
+      else if (zfMonoBehaviourSingleton<MainGameScreenManager>._.InTutorial)
+      {
+        zfMonoBehaviourSingleton<MainGameScreenManager>._.AdvanceTutorial();
+      }
+      zfMonoBehaviourSingleton<RaceViewManager>._.Init(player, false, true);
+      zfMonoBehaviourSingleton<zfTransitionQueueManager>._.Play("EnterPlayerScreenRaceView1");
+    }
+  }
+
+  /// <summary>
+  /// Returns the transform a resource animation flies to. Types without their own text fall back to
+  /// the faction image.
+  /// </summary>
+  public Transform GetRessourceTransform(RessourceType ressourceKey)
+  {
+    switch (ressourceKey)
+    {
+      case RessourceType.RESSOURCE_COIN:
+        return CoinText.transform;
+      case RessourceType.RESSOURCE_WORKER:
+        return WorkerText.transform;
+      case RessourceType.RESSOURCE_PRIEST_AVAILABLE:
+        return PriesterText.transform;
+      case RessourceType.RESSOURCE_MANARED:
+        return ManaText1.transform;
+      case RessourceType.RESSOURCE_MANAWHITE:
+        return ManaText2.transform;
+      case RessourceType.RESSOURCE_MANABLACK:
+        return ManaText3.transform;
+      default:
+        return FactionImage.transform;
+    }
+  }
+
+  public Transform GetScroreTransform()
+  {
+    return ScoreText.transform;
+  }
+
+  /// <summary>
+  /// Animates each earned resource by scaling its text up and back down. The number is changed at
+  /// the peak of the scale. Inverted negates each amount, so the same amounts can be taken away.
+  /// </summary>
+  public Promise AddData(Dictionary<RessourceType, int> earnedRessources, bool inverted)
+  {
+    Deferred def = new Deferred();
+    foreach (var kvp in earnedRessources)
+    {
+      int val = kvp.Value;
+      // val is a per-iteration copy, so each tween callback keeps its own amount.
+      if (inverted)
+        val *= -1;
+      switch (kvp.Key)
+      {
+        case RessourceType.RESSOURCE_COIN:
+          Go.to(CoinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f,1.5f,1.5f)).onComplete(tween =>
+            {
+              // The new value is computed from the text on screen. The text must therefore hold a
+              // plain integer, and overlapping tweens add onto each other's results.
+              CoinText.text = (Convert.ToInt32(CoinText.text) + val).ToString();
+              Go.to(CoinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
+            }));
+          break;
+        case RessourceType.RESSOURCE_WORKER:
+          Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+            {
+              WorkerText.text = (Convert.ToInt32(WorkerText.text) + val).ToString();
+              Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
+            }));
+          break;
+        case RessourceType.RESSOURCE_PRIEST_AVAILABLE:
+          Go.to(PriesterText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+            {
+              PriesterText.text = (Convert.ToInt32(PriesterText.text) + val).ToString();
+              Go.to(PriesterText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
+            }));
+          break;
+        // Any mana key refreshes all three mana texts from the player's current state instead of
+        // adding the delta. Several mana keys in one dictionary only repeat the same refresh.
+        case RessourceType.RESSOURCE_MANARED:
+        case RessourceType.RESSOURCE_MANAWHITE:
+        case RessourceType.RESSOURCE_MANABLACK:
+          Go.to(ManaText1.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+            {
+              ManaText1.text = player.Ressources[RessourceType.RESSOURCE_MANARED].ToString();
+              Go.to(ManaText1.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
+            }));
+          Go.to(ManaText2.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+            {
+              ManaText2.text = player.Ressources[RessourceType.RESSOURCE_MANAWHITE].ToString();
+              Go.to(ManaText2.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
+            }));
+          Go.to(ManaText3.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+            {
+              ManaText3.text = player.Ressources[RessourceType.RESSOURCE_MANABLACK].ToString();
+              Go.to(ManaText3.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
+            }));
+          break;
+      }
+    }
+    // Resolves after two tween lengths (duration / 6 up plus duration / 6 down), whatever the
+    // dictionary holds. An empty dictionary still resolves after that delay.
+    Run.After(zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 3f, () => def.Resolve());
+    return def.Promise();
+  }
+
+  /// <summary>
+  /// Unlike AddData, this promise resolves only when the shrink tween finishes.
+  /// </summary>
+  public Promise AddScore(int amount, bool inverted)
+  {
+    var def = new Deferred();
+    if (inverted)
+      amount *= -1;
+    Go.to(ScoreText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
+      {
+        // Reads the displayed score back, so the text must still be a plain integer, which SetData
+        // with skipscore keeps.
+        ScoreText.text = (Convert.ToInt32(ScoreText.text) + amount).ToString();
+        Go.to(ScoreText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one).onComplete(tween2=> def.Resolve()));
+      }));
+    return def.Promise();
+  }
+
+  /// <summary>
+  /// Shows the prefab for where income came from. Nothing happens when the source is unchanged.
+  /// Otherwise the old prefab leaves with the Exit transition and the new one is swapped in.
+  /// </summary>
+  public void ShowSource(garvoVo.Logic.TXM.Model.Actions.IncomeSource source, Guid playerid)
+  {
+    if (CurrentSource != source)
+    {
+      CurrentSource = source;
+      Source.StartTransition("Exit", () =>
+        {
+          // Only the first child is despawned, so the holder is expected to carry at most one
+          // source prefab.
+          if (Source.transform.childCount > 0)
+            TrashMan.despawn(Source.transform.GetChild(0).gameObject);
+          GameObject sourceprefab = null;
+          var game = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.TXM.Model.Player, Statistics>>._.GetCurrentGameData().Data;
+          // The player is looked up again by id when the transition ends. The data is current at
+          // that moment rather than at call time.
+          var player = game.Players[playerid];
+          switch (source)
+          {
+            case IncomeSource.COLLECT_ROUNDTILE:
+              // The player's current round scroll is shown at a fixed 82 by 240 size with its coin
+              // image hidden.
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetRoundScroll(game.RoundScrolls[player.CurrentRoundScrollIndex].Type));
+              var rect = sourceprefab.GetComponent<RectTransform>();
+              rect.sizeDelta = new Vector2(82, 240);
+              sourceprefab.GetComponent<RoundScrollGO>().CoinImage.gameObject.SetActive(false);
+              break;
+            case IncomeSource.GET_RESSOURCE_REGULAR_EXCHANGE:
+            case IncomeSource.GET_RESSOURCE_LOWCOST_EXCHANGE:
+            case IncomeSource.GET_RESSOURCE_TWO_LOWCOST_EXCHANGES:
+            case IncomeSource.GET_RESSOURCE_REGULAR_AND_LOWCOST_EXCHANGES:
+            case IncomeSource.GET_RESSOURCE_FOUR_EXCHANGES:
+            case IncomeSource.GET_RESSOURCE_THREE_EXCHANGES:
+            case IncomeSource.GET_RESSOURCE_FOUR_AT_ONCE_EXCHANGES:
+            case IncomeSource.GET_RESSOURCE_THROW_AWAY_ONE_AND_GET_TWO:
+              // The exchange prefab index is the offset from GET_RESSOURCE_REGULAR_EXCHANGE, so
+              // these enum values must stay contiguous and in prefab order.
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetExchange(((int)source) - (int)IncomeSource.GET_RESSOURCE_REGULAR_EXCHANGE));
+              break;
+            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE:
+            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_TWO_IN_ONE_AREA:
+            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_THREE_IN_ONE_AREA:
+            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_ANY_ONE:
+            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_TWO_IN_ONE_AREA:
+            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_THREE_IN_ONE_AREA:
+            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_ANY_ONE:
+            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_TWO_IN_ONE_AREA:
+            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_THREE_IN_ONE_AREA:
+              // The miracle prefab index is the offset from the first architect castle value,
+              // which relies on the same contiguous order.
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(((int)source) - (int)IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE));
+              break;
+            case IncomeSource.SPECIAL_ACTION_TERRAFORM:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TerraformAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_HOUSE:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.HouseAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_TRADEHOUSE:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TradehouseAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_CASTLE:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.CastleAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_TEMPLE:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TempleAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_SANCTUARY:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.SanctuaryAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_SHOVEL:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.UpgradeShovelAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_BOAT:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.UpgradeShipAction);
+              break;
+            case IncomeSource.SPECIAL_ACTION_PLACE_PRIEST:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.PlacePriest);
+              break;
+            case IncomeSource.SPECIAL_ACTION_PREY_FIRE:
+            case IncomeSource.SPECIAL_ACTION_PREY_WATER:
+            case IncomeSource.SPECIAL_ACTION_PREY_EARTH:
+            case IncomeSource.SPECIAL_ACTION_PREY_AIR:
+              // Power action index is the offset from PREY_FIRE: fire 0, water 1, earth 2, air 3.
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.SPECIAL_ACTION_PREY_FIRE));
+              break;
+            case IncomeSource.FEAT:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetFeatPrefab(player.Faction));
+              break;
+            case IncomeSource.SPECIAL_ACTION_PASS:
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.PassAction);
+              break;
+            // NONE spawns nothing, so Enter is never played and the holder stays exited.
+            case IncomeSource.NONE:
+              _GarvoVoLibs.Db.LogWarning("Received Incomesource None", null);
+              break;
+            default:
+              // Other sources are placed by their offset. Offsets 0 to 11 from the first miracle
+              // value map to a miracle prefab. Values strictly between PREY_FIRE and FEAT map to a
+              // power action. Anything else shows nothing.
+              int miracleIndex = source - IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE;
+              if (miracleIndex >= 0 && miracleIndex < 12)
+                sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(miracleIndex));
+              else if (source > IncomeSource.SPECIAL_ACTION_PREY_FIRE && source < IncomeSource.FEAT)
+                sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.SPECIAL_ACTION_PREY_FIRE));
+              break;
+          }
+          // Enter plays only when a prefab was spawned. A pooled prefab gets its parent, position
+          // and scale reset every time.
+          if (sourceprefab != null)
+          {
+            sourceprefab.transform.SetParent(Source.transform);
+            sourceprefab.transform.localPosition = new Vector3();
+            sourceprefab.transform.localScale = Vector3.one;
+            Source.StartTransition("Enter");
+          }
+        });
+    }
+  }
+
+}
