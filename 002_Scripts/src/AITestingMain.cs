@@ -65,6 +65,9 @@ public class AITestingMain : MonoBehaviour
                 = new TXMUctAI(i % 3 == 1, zfMonoBehaviourSingleton<DataHolder>.Instance.Game, 1000, false, 0);
             zfMonoBehaviourSingleton<DataHolder>.Instance.PlayerAIs[zfMonoBehaviourSingleton<DataHolder>.Instance.Game.PlayerGuidsSorted[2]]
                 = new TXMUctAI(i % 3 == 2, zfMonoBehaviourSingleton<DataHolder>.Instance.Game, 1000, false, 0);
+            // Every seat is played by its AI, so the logic ends each AI action by itself.
+            foreach (var playerId in zfMonoBehaviourSingleton<DataHolder>.Instance.PlayerAIs.Keys)
+                zfMonoBehaviourSingleton<DataHolder>.Instance.Game.Players[playerId].IsAI = true;
             zfMonoBehaviourSingleton<DataHolder>.Instance.MessageManager.ToggleVerboseMode(true);
 
             controller.StartGame(zfMonoBehaviourSingleton<DataHolder>.Instance.Game, zfMonoBehaviourSingleton<DataHolder>.Instance.MessageManager);

@@ -5,6 +5,7 @@ using UnityEngine;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
 using garvoVo.Logic.TXM.Controller;
+using Map = garvoVo.Logic.TXM.Model.Map;
 
 /// <summary>
 /// Receives game events and player requests and turns them into console output. It queues each
@@ -458,7 +459,7 @@ public class ConsoleMessageManager : MonoBehaviour, ITXMMessageManager, garvoVo.
         var player = zfMonoBehaviourSingleton<DataHolder>.Instance.Game.Players[playerid];
         // The cult labels follow the fixed mapping written here: Cult3 is Fire, Cult5 is Earth,
         // Cult6 is Air and Cult4 is Water. ScoreDetail.CultScores must contain all four keys.
-        Console.WriteLine(player.Name + " " + player.Faction + " - Points: " + player.Score + ", AreaScore: " + player.ScoreDetail.AreaScore + ", RessourceScore: " + player.ScoreDetail.RessourceScore + ", CultFire: " + player.ScoreDetail.CultScores[RessourceType.Cult3] + ", CultEarth: " + player.ScoreDetail.CultScores[RessourceType.Cult5] + ", CultAir: " + player.ScoreDetail.CultScores[RessourceType.Cult6] + ", CultWater: " + player.ScoreDetail.CultScores[RessourceType.Cult4]);
+        Console.WriteLine(player.Name + " " + player.Faction + " - Points: " + player.Score + ", AreaScore: " + player.ScoreDetail.AreaScore + ", RessourceScore: " + player.ScoreDetail.RessourceScore + ", CultFire: " + player.ScoreDetail.CultScores[RessourceType.CultFire] + ", CultEarth: " + player.ScoreDetail.CultScores[RessourceType.CultEarth] + ", CultAir: " + player.ScoreDetail.CultScores[RessourceType.CultAir] + ", CultWater: " + player.ScoreDetail.CultScores[RessourceType.CultWater]);
         Debug.Log("     Total Score: " + player.ScoreDetail.TotalScore);
     }
 

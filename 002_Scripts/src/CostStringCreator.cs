@@ -37,36 +37,36 @@ public class CostStringCreator
 	public string CreateCostString(Dictionary<RessourceType, int> cost)
 	{
 		string text = string.Empty;
-		// Entries follow dictionary enumeration order; {WOOD:5, GOLD:2} gives "5[w] 2[g] ".
+		// Entries follow dictionary enumeration order; {Worker:5, Coin:2} gives "5[w] 2[g] ".
 		foreach (KeyValuePair<RessourceType, int> keyValuePair in cost)
 		{
 			RessourceType key = keyValuePair.Key;
 			switch (key)
 			{
-			case RessourceType.WOOD:
+			case RessourceType.Worker:
 				text = text + keyValuePair.Value + "[w] ";
 				break;
-			case RessourceType.CLAY:
+			case RessourceType.Priest:
 				text = text + keyValuePair.Value + "[p] ";
 				break;
-			case RessourceType.GOLD:
+			case RessourceType.Coin:
 				text = text + keyValuePair.Value + "[g] ";
 				break;
 			default:
 				switch (key)
 				{
-				case RessourceType.CUBICMETER:
+				case RessourceType.ManaPool3:
 					text = text + keyValuePair.Value + "[m3] ";
 					break;
-				case RessourceType.SQUAREMETER:
+				case RessourceType.ManaPool2:
 					text = text + keyValuePair.Value + "[m2] ";
 					break;
 				// These kinds add no text, so a cost made only of them yields an empty string.
-				case RessourceType.POWER:
-				case RessourceType.EXPERIENCE:
-				case RessourceType.HAPPINESS:
+				case RessourceType.Houses:
+				case RessourceType.Tradehouses:
+				case RessourceType.Temples:
 					break;
-				case RessourceType.BUILDINGBOOSTS:
+				case RessourceType.Bridge:
 					text = text + keyValuePair.Value + "[b]";
 					break;
 				default:

@@ -66,16 +66,16 @@ public class CultDataHolder : MonoBehaviour
             List<PriestSlot> slts = null;
             switch (CultType)
             {
-                case RessourceType.FIRECULT:
+                case RessourceType.CultFire:
                     slts = game.FirePriestSlots;
                     break;
-                case RessourceType.WATERCULT:
+                case RessourceType.CultWater:
                     slts = game.WaterPriestSlots;
                     break;
-                case RessourceType.EARTHCULT:
+                case RessourceType.CultEarth:
                     slts = game.EarthPriestSlots;
                     break;
-                case RessourceType.AIRCULT:
+                case RessourceType.CultAir:
                     slts = game.AirPriestSlots;
                     break;
                 default:
@@ -131,7 +131,7 @@ public class CultDataHolder : MonoBehaviour
     public Promise EarnRessource(Guid playerId, int earnedRessourcesValue)
     {
         var promise = new Deferred();
-        var data = MyGameManager._.GetCurrentGameData().Data;
+        var data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data;
 
         Player player = data.Players[playerId];
 

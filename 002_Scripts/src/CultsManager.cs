@@ -1,5 +1,6 @@
 using UnityEngine;
 using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
 using UnityEngine.UI;
 using System;
 using Promises;
@@ -92,7 +93,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         moving = true;
         shown = true;
 
-        GameData<Game, Player, Statistics> game = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> game = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
         foreach (CultDataHolder cult in cultDataHolders)
         {
             cult.Init(game.Data, onclickAction, Guid.Empty, minamount);
@@ -105,7 +106,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         });
 
         // WORKER matches no track, so this clears every track highlight.
-        EnableAnimation(RessourceType.WORKER);
+        EnableAnimation(RessourceType.Worker);
 
         scrollRect.verticalNormalizedPosition = 0;
 
@@ -138,14 +139,14 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
     public void UpdateValues()
     {
-        Game model = MyGameManager._.GetCurrentGameData().Data;
+        Game model = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data;
         Player player = model.Players[model.CurrentPlayer];
 
-        ValueFire.text = player.Ressources[(int)RessourceType.FIRECULT].ToString();
-        ValueWater.text = player.Ressources[(int)RessourceType.WATERCULT].ToString();
-        ValueEarth.text = player.Ressources[(int)RessourceType.EARTHCULT].ToString();
-        ValueAir.text = player.Ressources[(int)RessourceType.AIRCULT].ToString();
-        ValueKeys.text = player.Ressources[(int)RessourceType.FALSEGOD].ToString();
+        ValueFire.text = player.Ressources[(int)RessourceType.CultFire].ToString();
+        ValueWater.text = player.Ressources[(int)RessourceType.CultWater].ToString();
+        ValueEarth.text = player.Ressources[(int)RessourceType.CultEarth].ToString();
+        ValueAir.text = player.Ressources[(int)RessourceType.CultAir].ToString();
+        ValueKeys.text = player.Ressources[(int)RessourceType.Key].ToString();
     }
 
     public void CultsManagerClicked()
@@ -168,18 +169,18 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
         if (!shown)
         {
-            GameData<Game, Player, Statistics> game = MyGameManager._.GetCurrentGameData();
+            GameData<Game, Player, Statistics> game = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
             // A pending earn-cult action for a local player, with end turn locked, opens the panel
             // in choose mode. A local player with nothing pending and gold above 0 opens it in
             // priest mode. Anyone else opens a view-only panel.
             if (!LeftSideConsoleManager._.EndTurnButton.interactable && game.Data.RoundDescription.ActionToComplete != null &&
-                (game.Data.RoundDescription.ActionToComplete.Type == ActionType.INTERACTION_EARNPRIESTANDCULT ||
-                game.Data.RoundDescription.ActionToComplete.Type == ActionType.INTERACTION_EARTN10OFCHOSENCULT) && game.LocalPlayers.Contains(game.Data.CurrentPlayer))
+                (game.Data.RoundDescription.ActionToComplete.Type == ActionType.PlacePriestForCult ||
+                game.Data.RoundDescription.ActionToComplete.Type == ActionType.EarnChosenCult) && game.LocalPlayers.Contains(game.Data.CurrentPlayer))
             {
                 InitWithAction();
             }
             else if (game.LocalPlayers.Contains(game.Data.CurrentPlayer) && game.Data.RoundDescription.ActionToComplete == null &&
-                game.Data.Players[game.Data.CurrentPlayer].Ressources[(int)RessourceType.GOLD] > 0)
+                game.Data.Players[game.Data.CurrentPlayer].Ressources[(int)RessourceType.Priest] > 0)
             {
                 Action<RessourceType> onclickaction = (culttype) =>
                 {
@@ -188,16 +189,16 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
                     switch (culttype)
                     {
-                        case RessourceType.FIRECULT:
+                        case RessourceType.CultFire:
                             slts = game.Data.FirePriestSlots;
                             break;
-                        case RessourceType.WATERCULT:
+                        case RessourceType.CultWater:
                             slts = game.Data.WaterPriestSlots;
                             break;
-                        case RessourceType.EARTHCULT:
+                        case RessourceType.CultEarth:
                             slts = game.Data.EarthPriestSlots;
                             break;
-                        case RessourceType.AIRCULT:
+                        case RessourceType.CultAir:
                             slts = game.Data.AirPriestSlots;
                             break;
                         default:
@@ -267,7 +268,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
             Action confimEvent = () =>
             {
                 CultsManager._.Hide();
-                MessageManager._.RequestCompleteChooseRessource(culttype, MyGameManager._.GetCurrentGameData().Data.CurrentPlayer);
+                MessageManager._.RequestCompleteChooseRessource(culttype, GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data.CurrentPlayer);
             };
 
             EnableAction(confimEvent);
@@ -287,14 +288,14 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
             return;
         }
 
-        GameData<Game, Player, Statistics> data = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
 
         // Closing without confirming while an earn-cult action is still pending for a local player
         // starts the cult tab hint.
         if (!hideanim && data.Data.RoundDescription.ActionToComplete != null)
         {
-            if ((data.Data.RoundDescription.ActionToComplete.Type == ActionType.INTERACTION_EARNPRIESTANDCULT ||
-                    data.Data.RoundDescription.ActionToComplete.Type == ActionType.INTERACTION_EARTN10OFCHOSENCULT) && data.LocalPlayers.Contains(data.Data.CurrentPlayer))
+            if ((data.Data.RoundDescription.ActionToComplete.Type == ActionType.PlacePriestForCult ||
+                    data.Data.RoundDescription.ActionToComplete.Type == ActionType.EarnChosenCult) && data.LocalPlayers.Contains(data.Data.CurrentPlayer))
             {
                 TutorialScreenManager._.StartCultTabAnimation(false);
             }
@@ -341,13 +342,13 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         // throws.
         switch (earnedRessources.Key)
         {
-            case RessourceType.FIRECULT:
+            case RessourceType.CultFire:
                 return cultDataHolders[0].EarnRessource(playerId, earnedRessources.Value);
-            case RessourceType.WATERCULT:
+            case RessourceType.CultWater:
                 return cultDataHolders[1].EarnRessource(playerId, earnedRessources.Value);
-            case RessourceType.EARTHCULT:
+            case RessourceType.CultEarth:
                 return cultDataHolders[2].EarnRessource(playerId, earnedRessources.Value);
-            case RessourceType.AIRCULT:
+            case RessourceType.CultAir:
                 return cultDataHolders[3].EarnRessource(playerId, earnedRessources.Value);
             default:
                 throw new Exception("Don't know how to handle: " + earnedRessources.Key);
@@ -359,19 +360,19 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
     /// </summary>
     public void UpdateCult(RessourceType cult, Guid ignorePlayer)
     {
-        Game game = MyGameManager._.GetCurrentGameData().Data;
+        Game game = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData().Data;
         switch (cult)
         {
-            case RessourceType.FIRECULT:
+            case RessourceType.CultFire:
                 cultDataHolders[0].Init(game, null, ignorePlayer, 0);
                 break;
-            case RessourceType.WATERCULT:
+            case RessourceType.CultWater:
                 cultDataHolders[1].Init(game, null, ignorePlayer, 0);
                 break;
-            case RessourceType.EARTHCULT:
+            case RessourceType.CultEarth:
                 cultDataHolders[2].Init(game, null, ignorePlayer, 0);
                 break;
-            case RessourceType.AIRCULT:
+            case RessourceType.CultAir:
                 cultDataHolders[3].Init(game, null, ignorePlayer, 0);
                 break;
             default:
@@ -390,16 +391,16 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
         switch (cult)
         {
-            case RessourceType.FIRECULT:
+            case RessourceType.CultFire:
                 cultDataHolders[0].GetComponent<Animator>().SetBool("Animating", true);
                 break;
-            case RessourceType.WATERCULT:
+            case RessourceType.CultWater:
                 cultDataHolders[1].GetComponent<Animator>().SetBool("Animating", true);
                 break;
-            case RessourceType.EARTHCULT:
+            case RessourceType.CultEarth:
                 cultDataHolders[2].GetComponent<Animator>().SetBool("Animating", true);
                 break;
-            case RessourceType.AIRCULT:
+            case RessourceType.CultAir:
                 cultDataHolders[3].GetComponent<Animator>().SetBool("Animating", true);
                 break;
             default:
@@ -415,7 +416,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
     /// </summary>
     public void ToggleAirClicked(bool value)
     {
-        GameData<Game, Player, Statistics> data = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
         if (!data.LocalPlayers.Contains(data.Data.CurrentPlayer))
         {
             return;
@@ -427,7 +428,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
     public void ToggleEarthClicked(bool value)
     {
-        GameData<Game, Player, Statistics> data = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
         if (!data.LocalPlayers.Contains(data.Data.CurrentPlayer))
         {
             return;
@@ -439,7 +440,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
     public void ToggleFireClicked(bool value)
     {
-        GameData<Game, Player, Statistics> data = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
         if (!data.LocalPlayers.Contains(data.Data.CurrentPlayer))
         {
             return;
@@ -451,7 +452,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
     public void ToggleWaterClicked(bool value)
     {
-        GameData<Game, Player, Statistics> data = MyGameManager._.GetCurrentGameData();
+        GameData<Game, Player, Statistics> data = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
         if (!data.LocalPlayers.Contains(data.Data.CurrentPlayer))
         {
             return;

@@ -49,12 +49,12 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
         zfMonoBehaviourSingleton<PowerActionsManager>._.Hide();
         Camera.main.GetComponent<MobileTouchCamera>().enabled = false;
 
-        mana1Text.text = currentPlayer.Ressources[(int)RessourceType.Mana1].ToString();
-        mana2Text.text = currentPlayer.Ressources[(int)RessourceType.Mana2].ToString();
-        mana3Text.text = currentPlayer.Ressources[(int)RessourceType.Mana3].ToString();
+        mana1Text.text = currentPlayer.Ressources[(int)RessourceType.ManaPool1].ToString();
+        mana2Text.text = currentPlayer.Ressources[(int)RessourceType.ManaPool2].ToString();
+        mana3Text.text = currentPlayer.Ressources[(int)RessourceType.ManaPool3].ToString();
         priestText.text = currentPlayer.Ressources[(int)RessourceType.Priest].ToString();
         workerText.text = currentPlayer.Ressources[(int)RessourceType.Worker].ToString();
-        coinText.text = currentPlayer.Ressources[(int)RessourceType.Money].ToString();
+        coinText.text = currentPlayer.Ressources[(int)RessourceType.Coin].ToString();
 
         moving = true;
         shown = true;
@@ -86,7 +86,7 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
             // entries as exchangeActionDatas whenever the player is DD.
             if (i < 6) {
                 exchangeActionDatas[i].Init(game.ExchangeActions[i], currentPlayer, ClickAction, i, selectedaction == i);
-            } else if (currentPlayer.Faction == FactionType.DD) {
+            } else if (currentPlayer.Faction == FactionType.Alchemists) {
                 exchangeActionDatas[i].gameObject.SetActive(true);
                 exchangeActionDatas[i].Init(game.ExchangeActions[i], currentPlayer, ClickAction, i, selectedaction == i);
             } else {
@@ -209,17 +209,17 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
     /// </summary>
     public Transform GetRessourceTransform(RessourceType ressourceKey) {
         switch (ressourceKey) {
-            case RessourceType.Money:
+            case RessourceType.Coin:
                 return coinText.transform;
             case RessourceType.Worker:
                 return workerText.transform;
             case RessourceType.Priest:
                 return priestText.transform;
-            case RessourceType.Mana1:
+            case RessourceType.ManaPool1:
                 return mana1Text.transform;
-            case RessourceType.Mana2:
+            case RessourceType.ManaPool2:
                 return mana2Text.transform;
-            case RessourceType.Mana3:
+            case RessourceType.ManaPool3:
                 return mana3Text.transform;
             default:
                 return coinText.transform;
@@ -239,9 +239,9 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
         Player player = game.Players[game.CurrentPlayer];
         foreach (KeyValuePair<RessourceType, int> kvp in earnedRessources) {
             switch (kvp.Key) {
-                case RessourceType.Money:
+                case RessourceType.Coin:
                     Go.to(coinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f), false).onComplete((tween) => {
-                        coinText.text = player.Ressources[(int)RessourceType.Money].ToString();
+                        coinText.text = player.Ressources[(int)RessourceType.Coin].ToString();
                         Go.to(coinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(Vector3.one, false));
                     }));
                     break;
@@ -257,21 +257,21 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
                         Go.to(priestText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(Vector3.one, false));
                     }));
                     break;
-                case RessourceType.Mana1:
+                case RessourceType.ManaPool1:
                     Go.to(mana1Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f), false).onComplete((tween) => {
-                        mana1Text.text = player.Ressources[(int)RessourceType.Mana1].ToString();
+                        mana1Text.text = player.Ressources[(int)RessourceType.ManaPool1].ToString();
                         Go.to(mana1Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(Vector3.one, false));
                     }));
                     break;
-                case RessourceType.Mana2:
+                case RessourceType.ManaPool2:
                     Go.to(mana2Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f), false).onComplete((tween) => {
-                        mana2Text.text = player.Ressources[(int)RessourceType.Mana2].ToString();
+                        mana2Text.text = player.Ressources[(int)RessourceType.ManaPool2].ToString();
                         Go.to(mana2Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(Vector3.one, false));
                     }));
                     break;
-                case RessourceType.Mana3:
+                case RessourceType.ManaPool3:
                     Go.to(mana3Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f), false).onComplete((tween) => {
-                        mana3Text.text = player.Ressources[(int)RessourceType.Mana3].ToString();
+                        mana3Text.text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
                         Go.to(mana3Text.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6, new GoTweenConfig().scale(Vector3.one, false));
                     }));
                     break;

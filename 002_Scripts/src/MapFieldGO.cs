@@ -57,13 +57,13 @@ public class MapFieldGO : MonoBehaviour, IPointerClickHandler
 
         switch (buildingType)
         {
-            case BuildingType.Dwelling:
+            case BuildingType.House:
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("UpgradeDwelling");
                 break;
-            case BuildingType.TradingPost:
+            case BuildingType.Tradehouse:
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("UpgradeTradingPost");
                 break;
-            case BuildingType.Fortress:
+            case BuildingType.Castle:
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("UpgradeFortress");
                 break;
             case BuildingType.Temple:

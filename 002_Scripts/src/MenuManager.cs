@@ -56,7 +56,7 @@ public class MenuManager : MenuScreenManagerBase<Game, Player,Statistics >
     {
         var t = new TXMAdditionalGameData();
         t.FireAndIceExpansion = false;
-        t.SelectionMode = FactionSelectionMode.SeeResults;
+        t.SelectionMode = FactionSelectionMode.Linear;
         if (!stripped)
         {
             // Loads the map named by the saved "Map" preference, defaulting to "Map1", from the

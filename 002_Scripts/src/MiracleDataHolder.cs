@@ -69,7 +69,7 @@ public class MiracleDataHolder : MonoBehaviour
                 {
                     for (int j = 0; j < currentGame.Players[owners[i]].AdditionalActions.Count; j++)
                     {
-                        if (currentGame.Players[owners[i]].AdditionalActions[j].Marker == garvoVo.Logic.TXM.Model.Actions.MarkerType.GiveAChanceOfBlueprint)
+                        if (currentGame.Players[owners[i]].AdditionalActions[j].Marker == garvoVo.Logic.TXM.Model.Actions.MarkerType.MiracleAction)
                         {
                             // If a player has several matching markers, the last one decides
                             // whether the slot is blocked.
@@ -80,7 +80,7 @@ public class MiracleDataHolder : MonoBehaviour
             }
             else
             {
-                OwnerImages[i].sprite = PrefabHolder._.GetFactionImage(garvoVo.Logic.TXM.Model.FactionType.FactionUndefined);
+                OwnerImages[i].sprite = PrefabHolder._.GetFactionImage(garvoVo.Logic.TXM.Model.FactionType.None);
             }
         }
 

@@ -105,7 +105,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
             // The choice interaction opens only when the end-turn button is disabled, the pending
             // action is the miracle choice, and the current player is local. In every other case
             // the panel only shows information.
-            bool isaction = !LeftSideConsoleManager._.EndTurnButton.interactable && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.DoRiderSpecialPowerOrSkipInteraction && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer);
+            bool isaction = !LeftSideConsoleManager._.EndTurnButton.interactable && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.ChoseMiracle && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer);
             if (isaction)
             {
                 this.InitWithAction();
@@ -129,7 +129,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
         var currentGame = GameHolder._.GetCurrentGameData();
         // If the choice is still pending and was not confirmed, closing the panel plays the tab
         // hint animation. In the tutorial, the panel stays open instead.
-        if (!dontshotanim && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.DoRiderSpecialPowerOrSkipInteraction && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer))
+        if (!dontshotanim && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.ChoseMiracle && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer))
         {
             if (MainGameScreenManager._.InTutorial)
             {

@@ -104,27 +104,27 @@ public class PlayerInfo : MonoBehaviour
   public GameObject LocalPlayer;
   public GameObject RemotePlayer;
 
-  FactionType currentFactionType = FactionType.__NONE;
+  FactionType currentFactionType = FactionType.None;
 
   public void SetData(garvoVo.Logic.TXM.Model.Player player, bool current, bool skipscore)
   {
-    CoinText.text = player.Ressources[RessourceType.RESSOURCE_COIN].ToString();
-    WorkerText.text = player.Ressources[RessourceType.RESSOURCE_WORKER].ToString();
-    PriesterText.text = player.Ressources[RessourceType.RESSOURCE_PRIEST_AVAILABLE].ToString();
-    PriestRemaining.text = player.Ressources[RessourceType.RESSOURCE_PRIEST_REMAINING].ToString();
-    ManaText3.text = player.Ressources[RessourceType.RESSOURCE_MANABLACK].ToString();
-    ManaText2.text = player.Ressources[RessourceType.RESSOURCE_MANAWHITE].ToString();
-    ManaText1.text = player.Ressources[RessourceType.RESSOURCE_MANARED].ToString();
+    CoinText.text = player.Ressources[(int)RessourceType.Coin].ToString();
+    WorkerText.text = player.Ressources[(int)RessourceType.Worker].ToString();
+    PriesterText.text = player.Ressources[(int)RessourceType.Priest].ToString();
+    PriestRemaining.text = player.Ressources[(int)RessourceType.PriestsLeft].ToString();
+    ManaText3.text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
+    ManaText2.text = player.Ressources[(int)RessourceType.ManaPool2].ToString();
+    ManaText1.text = player.Ressources[(int)RessourceType.ManaPool1].ToString();
 
     Game game = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.TXM.Model.Player, Statistics>>._.GetCurrentGameData().Data;
     List<EarnRessourceAction> incomeActions = new List<EarnRessourceAction>();
     // Each income table is indexed by the player's upgrade level for that building, so every level
     // the player can reach needs an entry in its table.
-    incomeActions.Add(player.HouseIncomeActions[player.Ressources[RessourceType.RESSOURCE_HOUSE_UPGRADE_LEVEL]]);
-    incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[RessourceType.RESSOURCE_TRADEHOUSE_UPGRADE_LEVEL]]);
-    incomeActions.Add(player.TempleIncomeActions[player.Ressources[RessourceType.RESSOURCE_TEMPLE_UPGRADE_LEVEL]]);
-    incomeActions.Add(player.CastleIncomeActions[player.Ressources[RessourceType.RESSOURCE_CASTLE_UPGRADE_LEVEL]]);
-    incomeActions.Add(player.SanctuaryIncomeActions[player.Ressources[RessourceType.RESSOURCE_SANCTUARY_UPGRADE_LEVEL]]);
+    incomeActions.Add(player.HouseIncomeActions[player.Ressources[(int)RessourceType.Houses]]);
+    incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[(int)RessourceType.Tradehouses]]);
+    incomeActions.Add(player.TempleIncomeActions[player.Ressources[(int)RessourceType.Temples]]);
+    incomeActions.Add(player.CastleIncomeActions[player.Ressources[(int)RessourceType.Castles]]);
+    incomeActions.Add(player.SanctuaryIncomeActions[player.Ressources[(int)RessourceType.Sanctuaries]]);
     incomeActions.AddRange(player.AdditionalIncomeActions);
     // Round scroll income counts only once a scroll is held. It is added only after the player has
     // passed or while RoundIndex is -1, so an active player's preview leaves it out.
@@ -135,29 +135,29 @@ public class PlayerInfo : MonoBehaviour
         incomeActions.AddRange(game.RoundScrolls[player.CurrentRoundScrollIndex].IncomeActions);
       }
     }
-    EarnRessourceAction income = garvoVo.Logic.TXM.Controller.ActionController.MergeIncomeActions(game, player, incomeActions, IncomeSource.INCOME);
+    EarnRessourceAction income = garvoVo.Logic.TXM.Controller.ActionController.MergeIncomeActions(game, player, incomeActions, IncomeSource.GeneralIncome);
     // Round income is merged in only for round indexes 0 to 4.
     if (game.RoundIndex >= 0 && game.RoundIndex < 5)
       garvoVo.Logic.TXM.Controller.ActionController.AddRoundIncomeToIncome(game, player, income);
 
     // A resource missing from the merged income shows as "0".
-    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_MANARED))
-      ManaIncomeText3.text = income.RessourceDict[RessourceType.RESSOURCE_MANARED].ToString();
+    if (income.RessourceDict.ContainsKey(RessourceType.ManaPool1))
+      ManaIncomeText3.text = income.RessourceDict[RessourceType.ManaPool1].ToString();
     else
       ManaIncomeText3.text = "0";
 
-    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_PRIEST_AVAILABLE))
-      PriestIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_PRIEST_AVAILABLE].ToString();
+    if (income.RessourceDict.ContainsKey(RessourceType.Priest))
+      PriestIncomeText.text = income.RessourceDict[RessourceType.Priest].ToString();
     else
       PriestIncomeText.text = "0";
 
-    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_WORKER))
-      WorkerIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_WORKER].ToString();
+    if (income.RessourceDict.ContainsKey(RessourceType.Worker))
+      WorkerIncomeText.text = income.RessourceDict[RessourceType.Worker].ToString();
     else
       WorkerIncomeText.text = "0";
 
-    if (income.RessourceDict.ContainsKey(RessourceType.RESSOURCE_COIN))
-      CoinIncomeText.text = income.RessourceDict[RessourceType.RESSOURCE_COIN].ToString();
+    if (income.RessourceDict.ContainsKey(RessourceType.Coin))
+      CoinIncomeText.text = income.RessourceDict[RessourceType.Coin].ToString();
     else
       CoinIncomeText.text = "0";
 
@@ -172,25 +172,25 @@ public class PlayerInfo : MonoBehaviour
       }
     }
     ShipsStatText.text = boatbonus;
-    FireText.text = player.Ressources[RessourceType.RESSOURCE_FIRE].ToString();
-    EarthText.text = player.Ressources[RessourceType.RESSOURCE_EARTH].ToString();
-    WaterText.text = player.Ressources[RessourceType.RESSOURCE_WATER].ToString();
-    AirText.text = player.Ressources[RessourceType.RESSOURCE_AIR].ToString();
+    FireText.text = player.Ressources[(int)RessourceType.CultFire].ToString();
+    EarthText.text = player.Ressources[(int)RessourceType.CultEarth].ToString();
+    WaterText.text = player.Ressources[(int)RessourceType.CultWater].ToString();
+    AirText.text = player.Ressources[(int)RessourceType.CultAir].ToString();
 
     // There are always three bridge slots. With 2 bridges, slots 0 and 1 turn green and slot 2
     // turns gray.
     for (int i = 0; i < 3; i++)
     {
-      if (player.Ressources[RessourceType.RESSOURCE_BRIDGE] > i)
+      if (player.Ressources[(int)RessourceType.Bridge] > i)
         Bridges[i].color = new Color(43/255f, 216/255f, 36/255f);
       else
         Bridges[i].color = Color.gray;
     }
 
-    // ENGINEER shows only the priest terraform icon. BUILDER, ARCHITECT and EXPLORER show no
+    // Darklings show only the priest terraform icon. Dragonlords, Acolytes and Riverwalkers show no
     // terraform icons. Every other faction shows one icon per worker of shovel cost, so a cost of
     // 2 shows the first two icons.
-    if (player.Faction == FactionType.ENGINEER)
+    if (player.Faction == FactionType.Darklings)
     {
       for (int i = 0; i < 3; i++)
       {
@@ -198,7 +198,7 @@ public class PlayerInfo : MonoBehaviour
       }
       Terraform_Priest.gameObject.SetActive(true);
     }
-    else if (player.Faction == FactionType.BUILDER || player.Faction == FactionType.ARCHITECT || player.Faction == FactionType.EXPLORER)
+    else if (player.Faction == FactionType.Dragonlords || player.Faction == FactionType.Acolytes || player.Faction == FactionType.Riverwalkers)
     {
       for (int i = 0; i < 3; i++)
       {
@@ -353,17 +353,17 @@ public class PlayerInfo : MonoBehaviour
   {
     switch (ressourceKey)
     {
-      case RessourceType.RESSOURCE_COIN:
+      case RessourceType.Coin:
         return CoinText.transform;
-      case RessourceType.RESSOURCE_WORKER:
+      case RessourceType.Worker:
         return WorkerText.transform;
-      case RessourceType.RESSOURCE_PRIEST_AVAILABLE:
+      case RessourceType.Priest:
         return PriesterText.transform;
-      case RessourceType.RESSOURCE_MANARED:
+      case RessourceType.ManaPool1:
         return ManaText1.transform;
-      case RessourceType.RESSOURCE_MANAWHITE:
+      case RessourceType.ManaPool2:
         return ManaText2.transform;
-      case RessourceType.RESSOURCE_MANABLACK:
+      case RessourceType.ManaPool3:
         return ManaText3.transform;
       default:
         return FactionImage.transform;
@@ -390,7 +390,7 @@ public class PlayerInfo : MonoBehaviour
         val *= -1;
       switch (kvp.Key)
       {
-        case RessourceType.RESSOURCE_COIN:
+        case RessourceType.Coin:
           Go.to(CoinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f,1.5f,1.5f)).onComplete(tween =>
             {
               // The new value is computed from the text on screen. The text must therefore hold a
@@ -399,14 +399,14 @@ public class PlayerInfo : MonoBehaviour
               Go.to(CoinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
             }));
           break;
-        case RessourceType.RESSOURCE_WORKER:
+        case RessourceType.Worker:
           Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
               WorkerText.text = (Convert.ToInt32(WorkerText.text) + val).ToString();
               Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
             }));
           break;
-        case RessourceType.RESSOURCE_PRIEST_AVAILABLE:
+        case RessourceType.Priest:
           Go.to(PriesterText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
               PriesterText.text = (Convert.ToInt32(PriesterText.text) + val).ToString();
@@ -415,22 +415,22 @@ public class PlayerInfo : MonoBehaviour
           break;
         // Any mana key refreshes all three mana texts from the player's current state instead of
         // adding the delta. Several mana keys in one dictionary only repeat the same refresh.
-        case RessourceType.RESSOURCE_MANARED:
-        case RessourceType.RESSOURCE_MANAWHITE:
-        case RessourceType.RESSOURCE_MANABLACK:
+        case RessourceType.ManaPool1:
+        case RessourceType.ManaPool2:
+        case RessourceType.ManaPool3:
           Go.to(ManaText1.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
-              ManaText1.text = player.Ressources[RessourceType.RESSOURCE_MANARED].ToString();
+              ManaText1.text = player.Ressources[(int)RessourceType.ManaPool1].ToString();
               Go.to(ManaText1.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
             }));
           Go.to(ManaText2.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
-              ManaText2.text = player.Ressources[RessourceType.RESSOURCE_MANAWHITE].ToString();
+              ManaText2.text = player.Ressources[(int)RessourceType.ManaPool2].ToString();
               Go.to(ManaText2.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
             }));
           Go.to(ManaText3.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
-              ManaText3.text = player.Ressources[RessourceType.RESSOURCE_MANABLACK].ToString();
+              ManaText3.text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
               Go.to(ManaText3.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1f,1f,1f)));
             }));
           break;
@@ -482,7 +482,7 @@ public class PlayerInfo : MonoBehaviour
           var player = game.Players[playerid];
           switch (source)
           {
-            case IncomeSource.COLLECT_ROUNDTILE:
+            case IncomeSource.Scroll:
               // The player's current round scroll is shown at a fixed 82 by 240 size with its coin
               // image hidden.
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetRoundScroll(game.RoundScrolls[player.CurrentRoundScrollIndex].Type));
@@ -490,84 +490,84 @@ public class PlayerInfo : MonoBehaviour
               rect.sizeDelta = new Vector2(82, 240);
               sourceprefab.GetComponent<RoundScrollGO>().CoinImage.gameObject.SetActive(false);
               break;
-            case IncomeSource.GET_RESSOURCE_REGULAR_EXCHANGE:
-            case IncomeSource.GET_RESSOURCE_LOWCOST_EXCHANGE:
-            case IncomeSource.GET_RESSOURCE_TWO_LOWCOST_EXCHANGES:
-            case IncomeSource.GET_RESSOURCE_REGULAR_AND_LOWCOST_EXCHANGES:
-            case IncomeSource.GET_RESSOURCE_FOUR_EXCHANGES:
-            case IncomeSource.GET_RESSOURCE_THREE_EXCHANGES:
-            case IncomeSource.GET_RESSOURCE_FOUR_AT_ONCE_EXCHANGES:
-            case IncomeSource.GET_RESSOURCE_THROW_AWAY_ONE_AND_GET_TWO:
+            case IncomeSource.Exchange0:
+            case IncomeSource.Exchange1:
+            case IncomeSource.Exchange2:
+            case IncomeSource.Exchange3:
+            case IncomeSource.Exchange4:
+            case IncomeSource.Exchange5:
+            case IncomeSource.Exchange6:
+            case IncomeSource.Exchange7:
               // The exchange prefab index is the offset from GET_RESSOURCE_REGULAR_EXCHANGE, so
               // these enum values must stay contiguous and in prefab order.
-              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetExchange(((int)source) - (int)IncomeSource.GET_RESSOURCE_REGULAR_EXCHANGE));
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetExchange(((int)source) - (int)IncomeSource.Exchange0));
               break;
-            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE:
-            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_TWO_IN_ONE_AREA:
-            case IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_THREE_IN_ONE_AREA:
-            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_ANY_ONE:
-            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_TWO_IN_ONE_AREA:
-            case IncomeSource.ARCHITECT_CASTLE_BUILDER_SHOVEL_BROWN_TILE_THREE_IN_ONE_AREA:
-            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_ANY_ONE:
-            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_TWO_IN_ONE_AREA:
-            case IncomeSource.EXPLORER_CASTLE_SHOVEL_TILE_THREE_IN_ONE_AREA:
+            case IncomeSource.Miracle0:
+            case IncomeSource.Miracle1:
+            case IncomeSource.Miracle2:
+            case IncomeSource.Miracle3:
+            case IncomeSource.Miracle4:
+            case IncomeSource.Miracle5:
+            case IncomeSource.Miracle6:
+            case IncomeSource.Miracle7:
+            case IncomeSource.Miracle8:
               // The miracle prefab index is the offset from the first architect castle value,
               // which relies on the same contiguous order.
-              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(((int)source) - (int)IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE));
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(((int)source) - (int)IncomeSource.Miracle0));
               break;
-            case IncomeSource.SPECIAL_ACTION_TERRAFORM:
+            case IncomeSource.TerraformAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TerraformAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_HOUSE:
+            case IncomeSource.HouseAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.HouseAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_TRADEHOUSE:
+            case IncomeSource.TradehouseAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TradehouseAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_CASTLE:
+            case IncomeSource.CastleAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.CastleAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_TEMPLE:
+            case IncomeSource.TempleAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.TempleAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_SANCTUARY:
+            case IncomeSource.SanctuaryAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.SanctuaryAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_SHOVEL:
+            case IncomeSource.UpgradeShovelAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.UpgradeShovelAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_BOAT:
+            case IncomeSource.UpgradeShipAction:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.UpgradeShipAction);
               break;
-            case IncomeSource.SPECIAL_ACTION_PLACE_PRIEST:
+            case IncomeSource.PlacePriest:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.PlacePriest);
               break;
-            case IncomeSource.SPECIAL_ACTION_PREY_FIRE:
-            case IncomeSource.SPECIAL_ACTION_PREY_WATER:
-            case IncomeSource.SPECIAL_ACTION_PREY_EARTH:
-            case IncomeSource.SPECIAL_ACTION_PREY_AIR:
+            case IncomeSource.PowerAction0:
+            case IncomeSource.PowerAction1:
+            case IncomeSource.PowerAction2:
+            case IncomeSource.PowerAction3:
               // Power action index is the offset from PREY_FIRE: fire 0, water 1, earth 2, air 3.
-              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.SPECIAL_ACTION_PREY_FIRE));
+              sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.PowerAction0));
               break;
-            case IncomeSource.FEAT:
+            case IncomeSource.FactionFeat:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetFeatPrefab(player.Faction));
               break;
-            case IncomeSource.SPECIAL_ACTION_PASS:
+            case IncomeSource.Pass:
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.PassAction);
               break;
             // NONE spawns nothing, so Enter is never played and the holder stays exited.
-            case IncomeSource.NONE:
+            case IncomeSource.None:
               _GarvoVoLibs.Db.LogWarning("Received Incomesource None", null);
               break;
             default:
               // Other sources are placed by their offset. Offsets 0 to 11 from the first miracle
               // value map to a miracle prefab. Values strictly between PREY_FIRE and FEAT map to a
               // power action. Anything else shows nothing.
-              int miracleIndex = source - IncomeSource.ARCHITECT_CASTLE_ENGINEER_SHOVEL_ORANGE_TILE_ANY_ONE;
+              int miracleIndex = source - IncomeSource.Miracle0;
               if (miracleIndex >= 0 && miracleIndex < 12)
                 sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(miracleIndex));
-              else if (source > IncomeSource.SPECIAL_ACTION_PREY_FIRE && source < IncomeSource.FEAT)
-                sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.SPECIAL_ACTION_PREY_FIRE));
+              else if (source > IncomeSource.PowerAction0 && source < IncomeSource.FactionFeat)
+                sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.PowerAction0));
               break;
           }
           // Enter plays only when a prefab was spawned. A pooled prefab gets its parent, position

@@ -18,13 +18,13 @@ public class PlayerInfosManager : zfMonoBehaviourSingleton<PlayerInfosManager> {
 		// Panels beyond the player count, or whose player has FactionsSIZE as faction, are hidden
 		// rather than filled.
 		for (int i = 0; i < playerInfos.Length; i++) {
-			if (i < data.Players.Count && data.Players[data.PlayerOrder[i]].Faction != FactionType.FactionsSIZE) {
+			if (i < data.Players.Count && data.Players[data.PlayerOrder[i]].Faction != FactionType.None) {
 				playerInfos[i].gameObject.SetActive(true);
 				playerInfos[i].SetData (data.Players[data.PlayerOrder[i]], data.CurrentPlayer == data.PlayerOrder[i], skipscore);
 				// Resets the income source display so no gain from an earlier update stays
 				// visible.
 				playerInfos[i].Source.StartTransition("Exit");
-				playerInfos[i].CurrentSource = garvoVo.Logic.TXM.Model.Actions.IncomeSource.Empty;
+				playerInfos[i].CurrentSource = garvoVo.Logic.TXM.Model.Actions.IncomeSource.None;
 			}
 			else {
 				playerInfos[i].gameObject.SetActive(false);

@@ -76,7 +76,7 @@ public class PlayerScoreData : MonoBehaviour
         }
 
         // An undefined faction leaves the slot empty.
-        if (player.Faction != FactionType.FactionUndefined)
+        if (player.Faction != FactionType.None)
         {
             var spawned = TrashMan.spawn(PrefabHolder._.GetFactionAnimationPrefab(player.Faction), Vector3.zero, Quaternion.identity);
             spawned.GetComponent<Animator>().enabled = QualityManager._.QualitySetting;
@@ -90,10 +90,10 @@ public class PlayerScoreData : MonoBehaviour
         // Invariant culture keeps the number format the same on every device locale.
         this.ScoreText.text = player.Score.ToString(System.Globalization.CultureInfo.InvariantCulture);
         // Each of the four cult types has to be a key in CultScores, or the lookup throws.
-        this.AirText.text = player.ScoreDetail.CultScores[RessourceType.Air].ToString();
-        this.EarthText.text = player.ScoreDetail.CultScores[RessourceType.Earth].ToString();
-        this.FireText.text = player.ScoreDetail.CultScores[RessourceType.Fire].ToString();
-        this.WaterText.text = player.ScoreDetail.CultScores[RessourceType.Water].ToString();
+        this.AirText.text = player.ScoreDetail.CultScores[RessourceType.CultAir].ToString();
+        this.EarthText.text = player.ScoreDetail.CultScores[RessourceType.CultEarth].ToString();
+        this.FireText.text = player.ScoreDetail.CultScores[RessourceType.CultFire].ToString();
+        this.WaterText.text = player.ScoreDetail.CultScores[RessourceType.CultWater].ToString();
         this.AdditionalText.text = player.ScoreDetail.AreaScore.ToString();
         this.TotalText.text = player.ScoreDetail.TotalScore.ToString();
 
@@ -114,10 +114,10 @@ public class PlayerScoreData : MonoBehaviour
         this.FactionImage.gameObject.SetActive(false);
 
         this.ScoreText.text = player.Score.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        this.AirText.text = player.ScoreDetail.CultScores[RessourceType.Air].ToString();
-        this.EarthText.text = player.ScoreDetail.CultScores[RessourceType.Earth].ToString();
-        this.FireText.text = player.ScoreDetail.CultScores[RessourceType.Fire].ToString();
-        this.WaterText.text = player.ScoreDetail.CultScores[RessourceType.Water].ToString();
+        this.AirText.text = player.ScoreDetail.CultScores[RessourceType.CultAir].ToString();
+        this.EarthText.text = player.ScoreDetail.CultScores[RessourceType.CultEarth].ToString();
+        this.FireText.text = player.ScoreDetail.CultScores[RessourceType.CultFire].ToString();
+        this.WaterText.text = player.ScoreDetail.CultScores[RessourceType.CultWater].ToString();
         this.AdditionalText.text = player.ScoreDetail.AreaScore.ToString();
         this.TotalText.text = player.ScoreDetail.TotalScore.ToString();
         if (player.DroppedOut)

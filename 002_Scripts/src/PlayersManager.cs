@@ -75,45 +75,45 @@ public class PlayersManager : zfMonoBehaviourSingleton<PlayersManager> {
         {
           case FactionType.Giants:
           case FactionType.ChaosMagicians:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Red));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Wasteland));
             break;
           case FactionType.Auren:
           case FactionType.Witches:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Blue));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Forest));
             break;
           case FactionType.Nomads:
           case FactionType.Fakirs:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.White));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Desert));
             break;
           case FactionType.Halflings:
           case FactionType.Cultists:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Green));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Fields));
             break;
           case FactionType.Swarmlings:
           case FactionType.Mermaids:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Gray));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Lake));
             break;
           case FactionType.Dragonlords:
           case FactionType.Acolytes:
             // The three extra colours only exist with FireAndIce; without it these factions stay
             // hidden whatever is reserved.
-            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Black) : false);
+            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Volcano) : false);
             break;
           case FactionType.Riverwalkers:
           case FactionType.Shapeshifters:
-            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Blue2) : false);
+            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Colorless) : false);
             break;
           case FactionType.IceMaidens:
           case FactionType.Yetis:
-            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Gray2) : false);
+            item.Value.SetActive(game.FireAndIce ? !game.ReservedColors.Contains(FieldColor.Ice) : false);
             break;
           case FactionType.Alchemists:
           case FactionType.Darklings:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Yellow));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Swamp));
             break;
           case FactionType.Engineers:
           case FactionType.Dwarves:
-            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Brown));
+            item.Value.SetActive(!game.ReservedColors.Contains(FieldColor.Mountain));
             break;
           // A faction not listed here keeps whatever active state its button already had.
           default:

@@ -27,7 +27,7 @@ public class PowerActionData : MonoBehaviour {
     // Works on a copy so the coin discount below never changes the shared game action.
     var actionCopy = TXMActionBase.CopyAction(action);
     if (currentPlayer != null &&
-        currentPlayer.SpecialAbilities.Contains(SpecialAbility.WaterwalkingCoins)) {
+        currentPlayer.SpecialAbilities.Contains(SpecialAbility.DiscountedSpecialActions)) {
       actionCopy.PaymentDict[RessourceType.Coin]--;
       var newPrecondition = new MinRessourcesPrecondition {
         MinRessources = new Dictionary<RessourceType, int>()
@@ -42,18 +42,18 @@ public class PowerActionData : MonoBehaviour {
       }
       actionCopy.Preconditions[0] = newPrecondition;
     }
-    if (game.GamePhase == GamePhases.InRound &&
+    if (game.GamePhase == GamePhases.Action &&
       onClickAction != null &&
       currentPlayer != null &&
       PreconditionController.CheckAllPreconditions(actionCopy, zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.GetCurrentGameData().Data, currentPlayer) &&
-      (!actionCopy.Exhausted || currentPlayer.SpecialAbilities.Contains(SpecialAbility.NoExhaustPowerAction))) {
+      (!actionCopy.Exhausted || currentPlayer.SpecialAbilities.Contains(SpecialAbility.UseTakenSpecialActions))) {
       this.onClickAction = onClickAction;
     } else {
       this.onClickAction = infoAction;
     }
     // The cover ignores exhaustion; it only marks missing preconditions, no player, or being
     // outside a round.
-    cover.SetActive(currentPlayer == null || !PreconditionController.CheckAllPreconditions(actionCopy, zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.GetCurrentGameData().Data, currentPlayer) || game.GamePhase != GamePhases.InRound);
+    cover.SetActive(currentPlayer == null || !PreconditionController.CheckAllPreconditions(actionCopy, zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.GetCurrentGameData().Data, currentPlayer) || game.GamePhase != GamePhases.Action);
 
     // Uses the original action, since the copy's exhaustion is only read for selection.
     owner.gameObject.SetActive(action.Exhausted);

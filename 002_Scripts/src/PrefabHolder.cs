@@ -1014,12 +1014,12 @@ public class PrefabHolder : zfMonoBehaviourSingleton<PrefabHolder> {
                 return RessourceVignette_Worker;
             case RessourceType.Priest:
                 return RessourceVignette_Priest;
-            // Killing and Mood both show the mana vignette, so the two cannot be told apart by
+            // ManaPool1 and ManaPool2 both show the mana vignette, so the two cannot be told apart by
             // their icon.
-            case RessourceType.Killing:
-            case RessourceType.Mood:
+            case RessourceType.ManaPool1:
+            case RessourceType.ManaPool2:
                 return RessourceVignette_Mana;
-            case RessourceType.ManaBurn:
+            case RessourceType.ManaPool3:
                 return RessourceVignette_ManaBurn;
 
             case RessourceType.CultAir:

@@ -148,7 +148,7 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
             incomeActions.AddRange(game.RoundScrolls[player.CurrentRoundScrollIndex].IncomeActions);
         }
 
-        EarnRessourceAction incomeAction = ActionController.MergeIncomeActions(game, player, incomeActions, IncomeSource.Map);
+        EarnRessourceAction incomeAction = ActionController.MergeIncomeActions(game, player, incomeActions, IncomeSource.GeneralIncome);
         // Round income is added only for round indexes 0 through 4.
         if(game.RoundIndex >= 0 && game.RoundIndex < 5) {
             ActionController.AddRoundIncomeToIncome(game, player, incomeAction);
@@ -156,13 +156,13 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
 
         // Resource types missing from the merged income show as "0" rather than throwing on
         // lookup.
-        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Magic))
-            this.magicIncomeValue[0].text = incomeAction.RessourceDict[RessourceType.Magic].ToString();
+        if(incomeAction.RessourceDict.ContainsKey(RessourceType.ManaPool1))
+            this.magicIncomeValue[0].text = incomeAction.RessourceDict[RessourceType.ManaPool1].ToString();
         else
             this.magicIncomeValue[0].text = "0";
 
-        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Magic))
-            this.magicIncomeValue[1].text = incomeAction.RessourceDict[RessourceType.Magic].ToString();
+        if(incomeAction.RessourceDict.ContainsKey(RessourceType.ManaPool1))
+            this.magicIncomeValue[1].text = incomeAction.RessourceDict[RessourceType.ManaPool1].ToString();
         else
             this.magicIncomeValue[1].text = "0";
 
@@ -186,13 +186,13 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
         else
             this.workerIncomeValue[1].text = "0";
 
-        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Gold))
-            this.goldIncomeValue[0].text = incomeAction.RessourceDict[RessourceType.Gold].ToString();
+        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Coin))
+            this.goldIncomeValue[0].text = incomeAction.RessourceDict[RessourceType.Coin].ToString();
         else
             this.goldIncomeValue[0].text = "0";
 
-        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Gold))
-            this.goldIncomeValue[1].text = incomeAction.RessourceDict[RessourceType.Gold].ToString();
+        if(incomeAction.RessourceDict.ContainsKey(RessourceType.Coin))
+            this.goldIncomeValue[1].text = incomeAction.RessourceDict[RessourceType.Coin].ToString();
         else
             this.goldIncomeValue[1].text = "0";
 
@@ -265,7 +265,7 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
         // only the first one found counts, and without one it stays unblocked.
         bool ai = false;
         foreach(TXMActionBase action in player.AdditionalActions) {
-            if(action.Marker == MarkerType.Ai) {
+            if(action.Marker == MarkerType.FactionAction) {
                 ai = action.Exhausted;
                 break;
             }

@@ -28,7 +28,7 @@ public class RoundScrollGO : MonoBehaviour, IPointerClickHandler {
 			TrashMan.despawn(AnimationTransform.GetChild (0).gameObject);
 		}
 		// FactionsSIZE stands for no owner, so no animation is spawned.
-		if (faction != FactionType.FactionsSIZE) {
+		if (faction != FactionType.None) {
 			var instance = TrashMan.spawn(PrefabHolder.Instance.GetFactionAnimationPrefab (faction));
 			instance.GetComponent<Animator>().enabled = QualityManager.Instance.QualitySetting;
 			instance.transform.SetParent(AnimationTransform);
@@ -38,7 +38,7 @@ public class RoundScrollGO : MonoBehaviour, IPointerClickHandler {
 
 		// Owned scrolls, or tiles given no pick action, only show info; only free scrolls forward
 		// the pick action.
-		if (faction != FactionType.FactionsSIZE || onclickAction == null) {
+		if (faction != FactionType.None || onclickAction == null) {
 			this.onclickAction = infoClickAction;
 		}
 		else {

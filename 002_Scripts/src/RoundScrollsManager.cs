@@ -56,7 +56,7 @@ public class RoundScrollsManager : zfMonoBehaviourSingleton<RoundScrollsManager>
         
         foreach (var scroll in game.RoundScrolls) {
 						var instance = TrashMan.spawn (PrefabHolder.Instance.GetRoundScroll (scroll.Type));
-						FactionType ownerFaction = FactionType.FactionsSIZE;
+						FactionType ownerFaction = FactionType.None;
 						if (scroll.CurrentOwner != Guid.Empty)
 							ownerFaction = game.Players [scroll.CurrentOwner].Faction;
 						var scrollgo = instance.GetComponent<RoundScrollGO> ();
@@ -156,10 +156,10 @@ public class RoundScrollsManager : zfMonoBehaviourSingleton<RoundScrollsManager>
 	public Promises.Promise HighlightCoins(List<int> scrollIndexes) {
 		var game = GameHolder.Instance.GetCurrentGameData ().Data;
 		for (var i = 1; i < scrollIndexes.Count; i++) {
-			scrollDict [scrollIndexes [i]].Init (FactionType.FactionsSIZE, game.RoundScrolls [scrollIndexes [i]].BonusCoins, null, null, scrollIndexes [i], false, false);
+			scrollDict [scrollIndexes [i]].Init (FactionType.None, game.RoundScrolls [scrollIndexes [i]].BonusCoins, null, null, scrollIndexes [i], false, false);
 			scrollDict [scrollIndexes [i]].HighlightCoin ();
 		}
-		scrollDict [scrollIndexes [0]].Init (FactionType.FactionsSIZE, game.RoundScrolls [scrollIndexes [0]].BonusCoins, null, null, scrollIndexes [0], false, false);
+		scrollDict [scrollIndexes [0]].Init (FactionType.None, game.RoundScrolls [scrollIndexes [0]].BonusCoins, null, null, scrollIndexes [0], false, false);
 		return scrollDict [scrollIndexes [0]].HighlightCoin ();
 	}
 }

@@ -36,7 +36,7 @@ public class TXMRoundOverlayManager : zfMonoBehaviourSingleton<TXMRoundOverlayMa
             TrashMan.despawn(RoundScrollHolder.GetChild(0).gameObject);
         }
 
-        GameObject spawned = TrashMan.spawn(PrefabHolder.Instance.GetRoundBonus(game.Rounds[game.RoundIndex].Type));
+        GameObject spawned = TrashMan.spawn(PrefabHolder.Instance.GetRoundBonus((int)game.Rounds[game.RoundIndex].Type));
         spawned.transform.SetParent(RoundScrollHolder);
         spawned.transform.localPosition = Vector3.zero;
         spawned.transform.localScale = Vector3.one;

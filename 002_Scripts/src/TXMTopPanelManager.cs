@@ -136,10 +136,10 @@ public class TXMTopPanelManager : TopPanelManager
             return;
         }
         // The player overview is not opened while first dwellings are being placed.
-        if (GameHolderSingleton.Instance.GetCurrentGameData().Data.GamePhase == GamePhases.PlacingFirstPassDwelling)
+        if (GameHolderSingleton.Instance.GetCurrentGameData().Data.GamePhase == GamePhases.FirstBuildingPlacement)
         {
             return;
         }
-        PlayersManager.Instance.Init(false);
+        PlayersManager.Instance.Init(false, Guid.Empty);
     }
 }

@@ -137,3 +137,19 @@ namespace garvoVo.BaseLogic.Tools
 		}
 	}
 }
+
+namespace garvoVo.BaseLogic.BaseModel
+{
+	/// <summary>The match counters that every product's profile statistics share.</summary>
+	[Serializable]
+	public class StatisticsBase
+	{
+		public int PlayedMatches { get; set; }
+		public int WonMatches { get; set; }
+		public int LostMatches { get; set; }
+		public int PlayedFriendlyMatches { get; set; }
+		public int WonFriendlyMatches { get; set; }
+		public int LostFriendlyMatches { get; set; }
+		public int CurrentELOScore { get; set; }
+	}
+}

@@ -4762,9 +4762,9 @@ namespace garvoVo.Logic.TXM.AI
                 //adding a round scroll value if available
                 if (!pk.HasPassed)
                 {
-                    foreach (EarnScorePerRessourceAction item in gameCopy.RoundScrolls[pk.CurrentRoundScrollIndex].PassActions)
+                    foreach (EarnScorePerRessourceAction passAction in gameCopy.RoundScrolls[pk.CurrentRoundScrollIndex].PassActions)
                     {
-                        temp += item.Amount * pk.Ressources[(int)item.RessourceType];
+                        temp += passAction.Amount * pk.Ressources[(int)passAction.RessourceType];
                     }
                 }
 

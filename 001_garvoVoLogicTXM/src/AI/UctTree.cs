@@ -1,6 +1,7 @@
 using garvoVo.Logic.TXM;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
 using System;
 using System.Collections.Generic;
 using System.Linq;

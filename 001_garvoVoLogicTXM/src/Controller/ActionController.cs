@@ -93,10 +93,10 @@ namespace garvoVo.Logic.TXM.Controller
                 }
             }
             // FollowUpTriggerType lets an action fire the triggers of another type. For example, a
-            // teleporting terraform fires Teleport triggers. _None means the action's own type is
+            // teleporting terraform fires Teleport triggers. None means the action's own type is
             // used.
             ActionType followUpType = action.FollowUpTriggerType;
-            if (followUpType == ActionType._None)
+            if (followUpType == ActionType.None)
             {
                 followUpType = action.Type;
             }
@@ -365,7 +365,7 @@ namespace garvoVo.Logic.TXM.Controller
         private static void ExecutePlayerTurnAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
             PlayerTurnAction playerTurnAction = (PlayerTurnAction)action;
-            messageManager.InteractionPlayerTurn(playerTurnAction.Id);
+            messageManager.InteractionPlayerTurn(playerTurnAction.Id, false, false);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace garvoVo.Logic.TXM.Controller
         {
             // Collects what was actually paid, so that one message can report it at the end.
             Dictionary<RessourceType, int> ressourcesSpent = new Dictionary<RessourceType, int>();
-            if (!PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, costdir))
+            if (!PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, costdir, true))
             {
                 throw new Exception("Cant afford this action, even with power");
             }
@@ -474,12 +474,12 @@ namespace garvoVo.Logic.TXM.Controller
                 }
                 else
                 {
-                    // Spent priests return to the cult supply (_PriestsInCult). This is capped at
+                    // Spent priests return to the cult supply (PriestsLeft). This is capped at
                     // the priests owned, so the supply never grows by more than what was actually
                     // paid.
                     if (kv.Key == RessourceType.Priest)
                     {
-                        activeplayer.Ressources[(int)RessourceType._PriestsInCult] += Math.Min(kv.Value, activeplayer.Ressources[(int)RessourceType.Priest]);
+                        activeplayer.Ressources[(int)RessourceType.PriestsLeft] += Math.Min(kv.Value, activeplayer.Ressources[(int)RessourceType.Priest]);
                     }
                     // The cost is clamped to the balance, so the check below can only fail if the
                     // balance was already negative.
@@ -1005,11 +1005,11 @@ namespace garvoVo.Logic.TXM.Controller
                 }
                 else if (kv.Key == RessourceType.Priest)
                 {
-                    // Priests are capped by the supply left in _PriestsInCult. This also lowers
+                    // Priests are capped by the supply left in PriestsLeft. This also lowers
                     // artsgained for the resource types that come after this one, and for the
                     // message.
-                    artsgained = Math.Min(artsgained, activeplayer.Ressources[(int)RessourceType._PriestsInCult]);
-                    activeplayer.Ressources[(int)RessourceType._PriestsInCult] -= artsgained;
+                    artsgained = Math.Min(artsgained, activeplayer.Ressources[(int)RessourceType.PriestsLeft]);
+                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] -= artsgained;
                     activeplayer.Ressources[(int)RessourceType.Priest] += artsgained * kv.Value;
                 }
                 else
@@ -1104,7 +1104,7 @@ namespace garvoVo.Logic.TXM.Controller
             // The city check comes before the house count is raised.
             Model.Controllers.MapController.CheckForCity(game.Map, game, activeplayer, field.Id, false);
             activeplayer.Ressources[(int)RessourceType.Houses]++;
-            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id);
+            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id, false);
             // Neighbours are offered power in turn order from game.PlayerOrder, not in map order.
             neighbors = neighbors.OrderBy(guid => game.PlayerOrder.IndexOf(guid)).ToList();
             // For each neighbour: switch the active player, then offer the power.
@@ -1260,7 +1260,7 @@ namespace garvoVo.Logic.TXM.Controller
             game.RoundDescription.ActionToComplete = action;
             // The slot is reserved on prompt by taking it from the supply before the player
             // chooses the track.
-            activeplayer.Ressources[(int)RessourceType._PriestsInCult]--;
+            activeplayer.Ressources[(int)RessourceType.PriestsLeft]--;
             messageManager.InteractionPlacePriestForCult(activeplayer.Id);
         }
 
@@ -1288,7 +1288,7 @@ namespace garvoVo.Logic.TXM.Controller
         private static void ExecuteEarnNeighboringManaAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
             EarnNeighboringManaAction earnNeighborAction = (EarnNeighboringManaAction)action;
-            int gainedmana = Model.Controllers.MapController.GetGetManaGain(game.Map, earnNeighborAction.TargetField, activeplayer);
+            int gainedmana = Model.Controllers.MapController.GetGetManaGain(game.Map, earnNeighborAction.TargetField, activeplayer, false);
             // A zero gain, for example when the bowls are full, skips everything.
             if (gainedmana == 0)
             {
@@ -1489,9 +1489,9 @@ namespace garvoVo.Logic.TXM.Controller
             Dictionary<RessourceType, int> earnedressources = new Dictionary<RessourceType, int>(earnRessourcesAction.RessourceDict);
             if (earnedressources.ContainsKey(RessourceType.Priest))
             {
-                if (earnedressources[RessourceType.Priest] > activeplayer.Ressources[(int)RessourceType._PriestsInCult])
+                if (earnedressources[RessourceType.Priest] > activeplayer.Ressources[(int)RessourceType.PriestsLeft])
                 {
-                    earnedressources[RessourceType.Priest] = activeplayer.Ressources[(int)RessourceType._PriestsInCult];
+                    earnedressources[RessourceType.Priest] = activeplayer.Ressources[(int)RessourceType.PriestsLeft];
                 }
                 // Each priest gained by Riverwalkers queues an optional offer to spend it on a new
                 // colour they may build on.
@@ -1654,7 +1654,7 @@ namespace garvoVo.Logic.TXM.Controller
                 else if (kv.Key == RessourceType.Priest)
                 {
                     // Priests are taken from the supply; the gain was already capped to it above.
-                    activeplayer.Ressources[(int)RessourceType._PriestsInCult] -= kv.Value;
+                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] -= kv.Value;
                     activeplayer.Ressources[(int)RessourceType.Priest] += kv.Value;
                 }
                 else
@@ -1868,7 +1868,7 @@ namespace garvoVo.Logic.TXM.Controller
             ExecutePayment(activeplayer.BuildHouseAction.PaymentDict, game, activeplayer, messageManager);
             Model.Controllers.MapController.CheckForCity(game.Map, game, activeplayer, field.Id, false);
             activeplayer.Ressources[(int)RessourceType.Houses]++;
-            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id);
+            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id, false);
             foreach (Guid neighborid in neighbors)
             {
                 game.RoundDescription.EnqueuedActions.Add(new ChangeActivePlayerAction()
@@ -2165,7 +2165,7 @@ namespace garvoVo.Logic.TXM.Controller
                 teleportCosts[RessourceType.Priest] -= activeplayer.Ressources[(int)RessourceType.Priest];
                 activeplayer.Ressources[(int)RessourceType.Priest] = 0;
                 // Priests given up return to the supply.
-                activeplayer.Ressources[(int)RessourceType._PriestsInCult] += workersused;
+                activeplayer.Ressources[(int)RessourceType.PriestsLeft] += workersused;
                 int manaToPay = teleportCosts[RessourceType.Priest] * 5;
                 if (activeplayer.Ressources[(int)RessourceType.ManaPool3] + (activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2) >= manaToPay)
                 {
@@ -2201,7 +2201,7 @@ namespace garvoVo.Logic.TXM.Controller
             else if (teleportCosts.ContainsKey(RessourceType.Priest))
             {
                 activeplayer.Ressources[(int)RessourceType.Priest] -= teleportCosts[RessourceType.Priest];
-                activeplayer.Ressources[(int)RessourceType._PriestsInCult] += teleportCosts[RessourceType.Priest];
+                activeplayer.Ressources[(int)RessourceType.PriestsLeft] += teleportCosts[RessourceType.Priest];
                 payedDict[RessourceType.Priest] = teleportCosts[RessourceType.Priest];
             }
             messageManager.DisplayPayedRessources(activeplayer.Id, payedDict);
@@ -2491,7 +2491,7 @@ namespace garvoVo.Logic.TXM.Controller
             // A house is offered only outside end-of-round play, when affordable and with fewer
             // than 8 houses. A field already of the target colour must be buildable, or this
             // throws.
-            if (!action.EndOfRound && PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict) && activeplayer.Ressources[(int)RessourceType.Houses] < 8)
+            if (!action.EndOfRound && PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict, true) && activeplayer.Ressources[(int)RessourceType.Houses] < 8)
             {
                 placehouseaction.Preconditions.Clear();
                 placehouseaction.TargetFieldId = field.Id;
@@ -2606,9 +2606,9 @@ namespace garvoVo.Logic.TXM.Controller
                     }
                 }
             }
-            // A _None field left its former state, so other Fakirs lose it from their teleport
+            // A field that stopped being a desert, so other Fakirs lose it from their teleport
             // range.
-            if (from == FieldColor._None)
+            if (from == FieldColor.Desert)
             {
                 for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
                 {
@@ -2692,7 +2692,7 @@ namespace garvoVo.Logic.TXM.Controller
                     else
                     {
                         PlaceHouseAction placehouseaction = (PlaceHouseAction)activeplayer.BuildHouseAction;
-                        if ((PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict)) && activeplayer.Ressources[(int)RessourceType.Houses] < 8 && !action.EndOfRound)
+                        if ((PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict, true)) && activeplayer.Ressources[(int)RessourceType.Houses] < 8 && !action.EndOfRound)
                         {
                             placehouseaction.TargetFieldId = field.Id;
                             // The copy is made after TargetFieldId was set on the stored build
@@ -2785,7 +2785,7 @@ namespace garvoVo.Logic.TXM.Controller
                                 if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                                 {
                                     int mana = manaToPay;
-                                    activeplayer.Ressources[(int)RessourceType._PriestsInCult] += activeplayer.Ressources[(int)RessourceType.Priest];
+                                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] += activeplayer.Ressources[(int)RessourceType.Priest];
                                     activeplayer.Ressources[(int)RessourceType.Priest] = 0;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool3] -= mana;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool1] += mana;
@@ -2796,7 +2796,7 @@ namespace garvoVo.Logic.TXM.Controller
                                     int mana = activeplayer.Ressources[(int)RessourceType.ManaPool3];
                                     manaToPay -= mana;
                                     int twomana = manaToPay * 2;
-                                    activeplayer.Ressources[(int)RessourceType._PriestsInCult] += activeplayer.Ressources[(int)RessourceType.Priest];
+                                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] += activeplayer.Ressources[(int)RessourceType.Priest];
                                     activeplayer.Ressources[(int)RessourceType.Priest] = 0;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool3] -= mana;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
@@ -2811,7 +2811,7 @@ namespace garvoVo.Logic.TXM.Controller
                         }
                         else
                         {
-                            activeplayer.Ressources[(int)RessourceType._PriestsInCult] += moveWorker;
+                            activeplayer.Ressources[(int)RessourceType.PriestsLeft] += moveWorker;
                             activeplayer.Ressources[(int)RessourceType.Priest] -= moveWorker;
                             if (moveWorker > 0)
                             {
@@ -2850,7 +2850,7 @@ namespace garvoVo.Logic.TXM.Controller
                     if (homefield == target && !action.EndOfRound)
                     {
                         PlaceHouseAction placehouseaction = (PlaceHouseAction)activeplayer.BuildHouseAction;
-                        if ((PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict)) && activeplayer.Ressources[(int)RessourceType.Houses] < 8)
+                        if ((PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, placehouseaction.PaymentDict, true)) && activeplayer.Ressources[(int)RessourceType.Houses] < 8)
                         {
                             placehouseaction = (PlaceHouseAction)TXMActionBase.CopyAction(placehouseaction);
                             placehouseaction.Preconditions.Clear();
@@ -2889,7 +2889,7 @@ namespace garvoVo.Logic.TXM.Controller
                         }
                     }
                 }
-                if (from == FieldColor._None)
+                if (from == FieldColor.Desert)
                 {
                     for (int i = 0; i < game.PlayerGuidsSorted.Count; i++)
                     {
@@ -3108,7 +3108,7 @@ namespace garvoVo.Logic.TXM.Controller
             {
                 throw new Exception("Building on field is " + field.Building + " instead of " + upgradeAction.FromBuilding);
             }
-            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id);
+            List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id, false);
             // Upgrading without foreign neighbours costs extra coins, then power from bowl 3, then
             // bowl-2 pairs.
             if (upgradeAction.NoNeighborCoinCost > 0 && neighbors.Count <= 0)
@@ -3329,7 +3329,7 @@ namespace garvoVo.Logic.TXM.Controller
             // Initial placements do not offer power to neighbours.
             if (game.GamePhase != GamePhases.FirstBuildingPlacement)
             {
-                List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id);
+                List<Guid> neighbors = Model.Controllers.MapController.GetForeignNeighbors(game, field.Id, false);
                 neighbors = neighbors.OrderBy(guid => game.PlayerOrder.IndexOf(guid)).ToList();
                 foreach (Guid neighborid in neighbors)
                 {

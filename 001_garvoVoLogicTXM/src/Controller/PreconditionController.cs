@@ -309,7 +309,7 @@ namespace garvoVo.Logic.TXM.Controller
                             return false;
 
                         // faeries can use priests from automaton, dont do anything if there are no priests left
-                        if (activePlayer.Ressources[(int)RessourceType.AutomatonPriest] == 0)
+                        if (activePlayer.Ressources[(int)RessourceType.PriestsLeft] == 0)
                             return false;
 
                         pool3 += neededPowerPriest;
@@ -390,9 +390,9 @@ namespace garvoVo.Logic.TXM.Controller
 
             costs[RessourceType.Coin] += 2;
 
-            // An ActivePriest count of 8 or more rules out the house option, whatever the
+            // A Houses count of 8 or more rules out the house option, whatever the
             // resources.
-            if (CheckRessourceAndPowerCosts(game, activePlayer, costs, true) && activePlayer.Ressources[(int)RessourceType.ActivePriest] < 8)
+            if (CheckRessourceAndPowerCosts(game, activePlayer, costs, true) && activePlayer.Ressources[(int)RessourceType.Houses] < 8)
             {
                 canAffordHouse = true;
             }
@@ -435,7 +435,7 @@ namespace garvoVo.Logic.TXM.Controller
         }
 
         /// <summary>
-        /// Passes if any cult track is below 9, or sits at exactly 9 while MaximumPriestCult is
+        /// Passes if any cult track is below 9, or sits at exactly 9 while Key is
         /// above zero. The tracks are tried in the order water, earth, fire, air, and the first
         /// success returns.
         /// </summary>
@@ -443,22 +443,22 @@ namespace garvoVo.Logic.TXM.Controller
         {
             if (activePlayer.Ressources[(int)RessourceType.CultWater] < 9)
                 return true;
-            if (activePlayer.Ressources[(int)RessourceType.CultWater] == 9 && activePlayer.Ressources[(int)RessourceType.MaximumPriestCult] > 0)
+            if (activePlayer.Ressources[(int)RessourceType.CultWater] == 9 && activePlayer.Ressources[(int)RessourceType.Key] > 0)
                 return true;
 
             if (activePlayer.Ressources[(int)RessourceType.CultEarth] < 9)
                 return true;
-            if (activePlayer.Ressources[(int)RessourceType.CultEarth] == 9 && activePlayer.Ressources[(int)RessourceType.MaximumPriestCult] > 0)
+            if (activePlayer.Ressources[(int)RessourceType.CultEarth] == 9 && activePlayer.Ressources[(int)RessourceType.Key] > 0)
                 return true;
 
             if (activePlayer.Ressources[(int)RessourceType.CultFire] < 9)
                 return true;
-            if (activePlayer.Ressources[(int)RessourceType.CultFire] == 9 && activePlayer.Ressources[(int)RessourceType.MaximumPriestCult] > 0)
+            if (activePlayer.Ressources[(int)RessourceType.CultFire] == 9 && activePlayer.Ressources[(int)RessourceType.Key] > 0)
                 return true;
 
             if (activePlayer.Ressources[(int)RessourceType.CultAir] < 9)
                 return true;
-            if (activePlayer.Ressources[(int)RessourceType.CultAir] == 9 && activePlayer.Ressources[(int)RessourceType.MaximumPriestCult] > 0)
+            if (activePlayer.Ressources[(int)RessourceType.CultAir] == 9 && activePlayer.Ressources[(int)RessourceType.Key] > 0)
                 return true;
 
             return false;
@@ -557,7 +557,7 @@ namespace garvoVo.Logic.TXM.Controller
         {
             EmptyFieldInreachPrecondition p = (EmptyFieldInreachPrecondition)precondition;
             // Check if there are open fields in range of he player
-            bool inrange = MapController.AnyOpenFieldsInRange(game, activePlayer, p.EndOfRound || activePlayer.Ressources[(int)RessourceType.ActivePriest] > 7);
+            bool inrange = MapController.AnyOpenFieldsInRange(game, activePlayer, p.EndOfRound || activePlayer.Ressources[(int)RessourceType.Houses] > 7);
 
             // Only Dwarves and Fakirs fall back to teleporting. All other factions get the plain
             // range result.
@@ -631,7 +631,7 @@ namespace garvoVo.Logic.TXM.Controller
         private static bool EvaluateCanBuildBridgePrecondition(PreconditionBase precondition, Game game, Player activePlayer)
         {
             // No bridge token left
-            if (activePlayer.Ressources[(int)RessourceType.BridgeToken] < 1)
+            if (activePlayer.Ressources[(int)RessourceType.Bridge] < 1)
                 return false;
 
             foreach (var fieldid in activePlayer.OwnedFields)
@@ -665,7 +665,7 @@ namespace garvoVo.Logic.TXM.Controller
             foreach (var fieldid in activePlayer.OwnedFields)
             {
                 MapField mainfield = game.Map.Fields[fieldid];
-                if (mainfield.Building == BuildingType.Home)
+                if (mainfield.Building == BuildingType.House)
                 {
                     foreach (var nfieldid in mainfield.NeighborIds)
                     {
@@ -812,11 +812,11 @@ namespace garvoVo.Logic.TXM.Controller
             // if dwarf or fakirs determine if can afford teleport and house on/or shovel teleport to players color
             if (activePlayer.Faction == FactionType.Dwarves || activePlayer.Faction == FactionType.Fakirs)
             {
-                // Teleporting is not allowed at the end of the round, nor once ActivePriest
+                // Teleporting is not allowed at the end of the round, nor once Houses
                 // reaches 8.
                 if (game.GamePhase != GamePhases.EndofRound)
                 {
-                    if (activePlayer.Ressources[(int)RessourceType.ActivePriest] < 8)
+                    if (activePlayer.Ressources[(int)RessourceType.Houses] < 8)
                     {
                         Dictionary<RessourceType, int> costsHouse = new Dictionary<RessourceType, int>(activePlayer.TeleportCost);
                         

@@ -1,0 +1,18 @@
+using System;
+
+namespace garvoVo.Logic.TXM.Model.Preconditions
+{
+    /// <summary>
+    /// Passes when Amount shovels, or a house on a field in reach, can be paid.
+    /// </summary>
+    [Serializable]
+    public class CanAffordShovelOrHousePrecondition : PreconditionBase
+    {
+        public CanAffordShovelOrHousePrecondition()
+        {
+            Type = PreconditionType.CanAffordShovelOrHouse;
+        }
+
+        public int Amount { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    /// <summary>
+    /// The action of a local player is complete: the end-turn button becomes usable.
+    /// </summary>
+    public class DisplayActionEndedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public DisplayActionEndedCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            if (GameData.LocalPlayers.Contains(playerId))
+            {
+                PrompterManager._.Show(Name(playerId) + ", end your turn or revert it");
+                LeftSideConsoleManager._.EnableEndTurn();
+            }
+            def.Resolve();
+        }
+    }
+}

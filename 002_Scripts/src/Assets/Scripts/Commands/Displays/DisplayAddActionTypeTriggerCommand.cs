@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayAddActionTypeTriggerCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private ActionType actionType;
+        private TXMActionBase newAction;
+
+        public DisplayAddActionTypeTriggerCommand(Guid playerId, ActionType actionType, TXMActionBase newAction)
+        {
+            this.playerId = playerId;
+            this.actionType = actionType;
+            this.newAction = newAction;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayAddIncomeActionCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private TXMActionBase newAction;
+
+        public DisplayAddIncomeActionCommand(Guid playerId, TXMActionBase newAction)
+        {
+            this.playerId = playerId;
+            this.newAction = newAction;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " got a new income";
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayAiTakeOverCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private Guid gameId;
+
+        public DisplayAiTakeOverCommand(Guid playerId, Guid gameId)
+        {
+            this.playerId = playerId;
+            this.gameId = gameId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " is now played by the AI";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.UpdateData(true);
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayBoatUpgradedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int newBoatLevel;
+
+        public DisplayBoatUpgradedCommand(Guid playerId, int newBoatLevel)
+        {
+            this.playerId = playerId;
+            this.newBoatLevel = newBoatLevel;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " upgraded the ship to level " + newBoatLevel;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.UpdateData(true);
+            After(RaceViewManager._.BoatUpgraded(Game.Players[playerId], newBoatLevel), def);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayBridgePlacedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int fromFieldId;
+        private int toFieldId;
+
+        public DisplayBridgePlacedCommand(Guid playerId, int fromFieldId, int toFieldId)
+        {
+            this.playerId = playerId;
+            this.fromFieldId = fromFieldId;
+            this.toFieldId = toFieldId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " built a bridge from field " + fromFieldId + " to field " + toFieldId;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            MapGOManager._.ShowBridge(fromFieldId, toFieldId, Game.Players[playerId].Faction);
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCityBonusSelectedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int selectedCityBonus;
+
+        public DisplayCityBonusSelectedCommand(Guid playerId, int selectedCityBonus)
+        {
+            this.playerId = playerId;
+            this.selectedCityBonus = selectedCityBonus;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " founded a city and took city bonus " + selectedCityBonus;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayClaimedMiracleCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int miracleId;
+
+        public DisplayClaimedMiracleCommand(Guid playerId, int miracleId)
+        {
+            this.playerId = playerId;
+            this.miracleId = miracleId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " claimed miracle " + miracleId;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            MiraclesManager._.Init(null, string.Empty);
+            After(MiraclesManager._.HighlightMiracle(miracleId), def);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCoinBonusScrollsCommand : DisplayCommandBase
+    {
+        private List<int> coinbonusscrolls;
+
+        public DisplayCoinBonusScrollsCommand(List<int> coinbonusscrolls)
+        {
+            this.coinbonusscrolls = coinbonusscrolls;
+        }
+
+        public override string MessageAsString()
+        {
+            return "The following scrolls have more coins now: " + string.Join(", ", coinbonusscrolls.Select(i => i + " - " + Game.RoundScrolls[i].BonusCoins).ToArray());
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            RoundScrollsManager._.Init(Game, null, I2.Loc.ScriptLocalization.Get("RoundScrollDescription"), false, -1);
+            After(RoundScrollsManager._.HighlightCoins(coinbonusscrolls), def);
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.AI;
+using garvoVo.Logic.TXM.Model;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    /// <summary>
+    /// Base of the Display*/Interaction* commands: what the game logic reports, shown on the board when
+    /// the client's MessageManager runs it, and its line for the game log. A prompt for an AI seat is
+    /// handed to that seat's AI, a prompt for a local player opens the panel that answers it.
+    /// </summary>
+    public abstract class DisplayCommandBase : ICommand
+    {
+        public Promise<Exception> Execute()
+        {
+            Deferred<Exception> def = new Deferred<Exception>();
+            try
+            {
+                Show(def);
+            }
+            catch (Exception ex)
+            {
+                def.Reject(ex);
+            }
+            return def.Promise();
+        }
+
+        /// <summary>
+        /// Shows the step and resolves def once it is done.
+        /// </summary>
+        protected virtual void Show(Deferred<Exception> def)
+        {
+            def.Resolve();
+        }
+
+        public abstract string MessageAsString();
+
+        protected static GameData<Game, Player, Statistics> GameData
+        {
+            get { return GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData(); }
+        }
+
+        protected static Game Game
+        {
+            get { return GameData.Data; }
+        }
+
+        protected static string Name(Guid playerId)
+        {
+            var data = GameData;
+            Player player;
+            if (data != null && data.Data.Players.TryGetValue(playerId, out player))
+                return player.Name;
+            return playerId.ToString();
+        }
+
+        protected static string List(Dictionary<RessourceType, int> ressources)
+        {
+            return string.Join(", ", ressources.Where(r => r.Value != 0).Select(r => r.Key + " " + r.Value).ToArray());
+        }
+
+        /// <summary>
+        /// Resolves def when the animation is done.
+        /// </summary>
+        protected static void After(Promise animation, Deferred<Exception> def)
+        {
+            animation.Always(() => def.Resolve());
+        }
+
+        /// <summary>
+        /// Asks the player for an answer: the seat's AI answers at once, a local player gets the panel,
+        /// and for a player on another device the prompter says who is choosing.
+        /// </summary>
+        protected static void Ask(Guid playerId, Action<ItxmAI, Game, Player> byAI, Action byPlayer)
+        {
+            var ai = MessageManager._.GetAI(playerId);
+            if (ai != null)
+                byAI(ai, Game, Game.Players[playerId]);
+            else if (GameData.LocalPlayers.Contains(playerId))
+                byPlayer();
+            else
+                PrompterManager._.Show(Name(playerId) + " is choosing");
+        }
+    }
+}

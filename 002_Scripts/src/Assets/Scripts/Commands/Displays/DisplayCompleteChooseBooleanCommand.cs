@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCompleteChooseBooleanCommand : DisplayCommandBase
+    {
+        private bool boolean;
+        private Guid playerId;
+
+        public DisplayCompleteChooseBooleanCommand(bool boolean, Guid playerId)
+        {
+            this.boolean = boolean;
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + (boolean ? " accepted" : " declined");
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            GameLogicController.RequestCompleteChooseBoolean(Game, boolean, playerId, MessageManager._);
+            def.Resolve();
+        }
+    }
+}

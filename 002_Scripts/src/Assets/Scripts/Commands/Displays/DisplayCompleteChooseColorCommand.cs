@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCompleteChooseColorCommand : DisplayCommandBase
+    {
+        private FieldColor fieldColor;
+        private Guid playerId;
+
+        public DisplayCompleteChooseColorCommand(FieldColor fieldColor, Guid playerId)
+        {
+            this.fieldColor = fieldColor;
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " chose the color " + fieldColor;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            GameLogicController.RequestCompleteChooseColor(Game, fieldColor, playerId, MessageManager._);
+            TerraformViewManager._.Hide();
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCompleteChooseFactionCommand : DisplayCommandBase
+    {
+        private FactionType factionType;
+        private Guid playerId;
+
+        public DisplayCompleteChooseFactionCommand(FactionType factionType, Guid playerId)
+        {
+            this.factionType = factionType;
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            GameLogicController.RequestCompleteChooseFaction(Game, factionType, playerId, MessageManager._);
+            PlayerInfosManager._.UpdateData(true);
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayCompleteChooseIntegerCommand : DisplayCommandBase
+    {
+        private int id;
+        private Guid playerId;
+
+        public DisplayCompleteChooseIntegerCommand(int id, Guid playerId)
+        {
+            this.id = id;
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            GameLogicController.RequestCompleteChooseInteger(Game, id, playerId, MessageManager._);
+            MapGOManager._.ClearFocus();
+            def.Resolve();
+        }
+    }
+}

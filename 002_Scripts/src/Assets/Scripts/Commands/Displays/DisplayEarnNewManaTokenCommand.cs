@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayEarnNewManaTokenCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int amount;
+
+        public DisplayEarnNewManaTokenCommand(Guid playerId, int amount)
+        {
+            this.playerId = playerId;
+            this.amount = amount;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " earned " + amount + " new power tokens";
+        }
+    }
+}

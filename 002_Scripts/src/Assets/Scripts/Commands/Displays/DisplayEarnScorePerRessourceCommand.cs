@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayEarnScorePerRessourceCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private RessourceType ressourceType;
+        private int earnedscore;
+
+        public DisplayEarnScorePerRessourceCommand(Guid playerId, RessourceType ressourceType, int earnedscore)
+        {
+            this.playerId = playerId;
+            this.ressourceType = ressourceType;
+            this.earnedscore = earnedscore;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " earned " + earnedscore + " points for " + ressourceType;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            After(PlayerInfosManager._.UpdateScore(playerId, earnedscore, false), def);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    /// <summary>
+    /// The end of the game (DisplayVictory or DisplayDraw): the final scores.
+    /// </summary>
+    public class DisplayEndOfGameCommand : DisplayCommandBase
+    {
+        private List<Guid> scoreorder;
+        private bool draw;
+
+        public DisplayEndOfGameCommand(List<Guid> scoreorder, bool draw)
+        {
+            this.scoreorder = scoreorder;
+            this.draw = draw;
+        }
+
+        public override string MessageAsString()
+        {
+            return (draw ? "Draw! " : "The winner is " + Name(scoreorder[0]) + ". ") + string.Join(", ", scoreorder.Select(id => Name(id) + " " + Game.Players[id].ScoreDetail.TotalScore).ToArray());
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            ScoresManager._.ShowEndOfGame(Game, scoreorder);
+            def.Resolve();
+        }
+    }
+}

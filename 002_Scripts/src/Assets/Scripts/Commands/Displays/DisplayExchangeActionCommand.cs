@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayExchangeActionCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int actionIndex;
+
+        public DisplayExchangeActionCommand(Guid playerId, int actionIndex)
+        {
+            this.playerId = playerId;
+            this.actionIndex = actionIndex;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " exchanges with exchange " + actionIndex;
+        }
+    }
+}

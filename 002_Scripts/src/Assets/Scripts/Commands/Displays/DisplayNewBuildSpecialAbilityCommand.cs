@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayNewBuildSpecialAbilityCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private FieldColor newColor;
+
+        public DisplayNewBuildSpecialAbilityCommand(Guid playerId, FieldColor newColor)
+        {
+            this.playerId = playerId;
+            this.newColor = newColor;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " may now build on " + newColor;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayNewRoundCommand : DisplayCommandBase
+    {
+
+        public DisplayNewRoundCommand()
+        {
+        }
+
+        public override string MessageAsString()
+        {
+            return "Round " + (Game.RoundIndex + 1) + " begins";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.Reorder();
+            After(TXMRoundOverlayManager._.DoAnimation(Game), def);
+            Run.After(ParameterHolder._.GUIMovementDuration * 4, () => TXMRoundOverlayManager._.StopAnimation());
+        }
+    }
+}

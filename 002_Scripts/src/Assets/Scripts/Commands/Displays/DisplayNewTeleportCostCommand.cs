@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayNewTeleportCostCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private Dictionary<RessourceType, int> teleportCost;
+
+        public DisplayNewTeleportCostCommand(Guid playerId, Dictionary<RessourceType, int> teleportCost)
+        {
+            this.playerId = playerId;
+            this.teleportCost = teleportCost;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " has a new teleport cost of " + List(teleportCost);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayPayedRessourcesCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private Dictionary<RessourceType, int> paymentDict;
+
+        public DisplayPayedRessourcesCommand(Guid playerId, Dictionary<RessourceType, int> paymentDict)
+        {
+            this.playerId = playerId;
+            this.paymentDict = paymentDict;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " paid " + List(paymentDict);
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            After(PlayerInfosManager._.UpdateData(playerId, paymentDict, true), def);
+        }
+    }
+}

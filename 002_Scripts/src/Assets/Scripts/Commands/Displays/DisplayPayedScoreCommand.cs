@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayPayedScoreCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int scoreCost;
+
+        public DisplayPayedScoreCommand(Guid playerId, int scoreCost)
+        {
+            this.playerId = playerId;
+            this.scoreCost = scoreCost;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " paid " + scoreCost + " points";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            After(PlayerInfosManager._.UpdateScore(playerId, scoreCost, true), def);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayPlaceBuildingCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int fieldId;
+        private BuildingType buildingType;
+
+        public DisplayPlaceBuildingCommand(Guid playerId, int fieldId, BuildingType buildingType)
+        {
+            this.playerId = playerId;
+            this.fieldId = fieldId;
+            this.buildingType = buildingType;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " placed a " + buildingType + " on field " + fieldId;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            MapGOManager._.AddBuilding(fieldId, buildingType, Game.Players[playerId].Faction, def);
+            PlayerInfosManager._.UpdateData(true);
+        }
+    }
+}

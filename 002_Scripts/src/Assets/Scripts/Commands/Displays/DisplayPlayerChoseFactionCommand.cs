@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayPlayerChoseFactionCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private FactionType factionType;
+
+        public DisplayPlayerChoseFactionCommand(Guid playerId, FactionType factionType)
+        {
+            this.playerId = playerId;
+            this.factionType = factionType;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " chose the " + factionType;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.UpdateData(true);
+            def.Resolve();
+        }
+    }
+}

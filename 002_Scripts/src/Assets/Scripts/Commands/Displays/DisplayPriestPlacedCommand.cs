@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayPriestPlacedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private RessourceType cult;
+        private int cultIndex;
+
+        public DisplayPriestPlacedCommand(Guid playerId, RessourceType cult, int cultIndex)
+        {
+            this.playerId = playerId;
+            this.cult = cult;
+            this.cultIndex = cultIndex;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " placed a priest on " + cult + " slot " + cultIndex;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            CultsManager._.UpdateCult(cult, Guid.Empty);
+            def.Resolve();
+        }
+    }
+}

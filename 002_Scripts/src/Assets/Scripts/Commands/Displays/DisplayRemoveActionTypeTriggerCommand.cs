@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayRemoveActionTypeTriggerCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private ActionType actionType;
+        private List<TXMActionBase> actionstoremove;
+
+        public DisplayRemoveActionTypeTriggerCommand(Guid playerId, ActionType actionType, List<TXMActionBase> actionstoremove)
+        {
+            this.playerId = playerId;
+            this.actionType = actionType;
+            this.actionstoremove = actionstoremove;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+    }
+}

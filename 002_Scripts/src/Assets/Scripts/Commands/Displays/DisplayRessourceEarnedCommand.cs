@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayRessourceEarnedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private Dictionary<RessourceType, int> earnedRessources;
+        private IncomeSource source;
+
+        public DisplayRessourceEarnedCommand(Guid playerId, Dictionary<RessourceType, int> earnedRessources, IncomeSource source)
+        {
+            this.playerId = playerId;
+            this.earnedRessources = earnedRessources;
+            this.source = source;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " earned " + List(earnedRessources);
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.GetPlayerInfo(playerId).ShowSource(source, playerId);
+            After(PlayerInfosManager._.UpdateData(playerId, earnedRessources, false), def);
+        }
+    }
+}

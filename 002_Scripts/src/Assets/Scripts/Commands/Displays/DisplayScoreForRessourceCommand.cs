@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayScoreForRessourceCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private RessourceType ressourceType;
+        private int requiredAmout;
+        private int scoreperamount;
+        private int gainedscore;
+
+        public DisplayScoreForRessourceCommand(Guid playerId, RessourceType ressourceType, int requiredAmout, int scoreperamount, int gainedscore)
+        {
+            this.playerId = playerId;
+            this.ressourceType = ressourceType;
+            this.requiredAmout = requiredAmout;
+            this.scoreperamount = scoreperamount;
+            this.gainedscore = gainedscore;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " earned " + gainedscore + " points, " + scoreperamount + " for each " + requiredAmout + " " + ressourceType;
+        }
+    }
+}

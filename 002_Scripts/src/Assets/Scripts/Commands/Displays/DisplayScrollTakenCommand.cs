@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayScrollTakenCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int scrollIndex;
+
+        public DisplayScrollTakenCommand(Guid playerId, int scrollIndex)
+        {
+            this.playerId = playerId;
+            this.scrollIndex = scrollIndex;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " took scroll " + scrollIndex;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            RoundScrollsManager._.Init(Game, null, string.Empty, false, -1);
+            After(RoundScrollsManager._.HighlightScroll(scrollIndex), def);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayShovelUpgradedCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int newShovelCost;
+
+        public DisplayShovelUpgradedCommand(Guid playerId, int newShovelCost)
+        {
+            this.playerId = playerId;
+            this.newShovelCost = newShovelCost;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " upgraded digging, a shovel now costs " + newShovelCost + " workers";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            PlayerInfosManager._.UpdateData(true);
+            After(RaceViewManager._.ShovelUpgraded(Game.Players[playerId], newShovelCost), def);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayTerraformFieldCommand : DisplayCommandBase
+    {
+        private int fieldId;
+        private FieldColor newColor;
+
+        public DisplayTerraformFieldCommand(int fieldId, FieldColor newColor)
+        {
+            this.fieldId = fieldId;
+            this.newColor = newColor;
+        }
+
+        public override string MessageAsString()
+        {
+            return "Field " + fieldId + " is now " + newColor;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            MapGOManager._.Terraform(fieldId, newColor);
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayUpgradeBuildingCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private BuildingType buildingType;
+
+        public DisplayUpgradeBuildingCommand(Guid playerId, BuildingType buildingType)
+        {
+            this.playerId = playerId;
+            this.buildingType = buildingType;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " builds a " + buildingType;
+        }
+    }
+}

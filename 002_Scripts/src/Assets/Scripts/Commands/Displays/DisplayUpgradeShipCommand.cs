@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class DisplayUpgradeShipCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public DisplayUpgradeShipCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " upgrades the ship";
+        }
+    }
+}

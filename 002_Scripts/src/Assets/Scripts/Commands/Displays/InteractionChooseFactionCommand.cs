@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChooseFactionCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionChooseFactionCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a faction";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChooseFaction(game, player, MessageManager._), () => PlayersManager._.Init(true, playerId));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChooseNewPlacementSpecialAbilityCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionChooseNewPlacementSpecialAbilityCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a color to build on";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChooseNewPlacementSpecialAbility(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose a color to build on"));
+            def.Resolve();
+        }
+    }
+}

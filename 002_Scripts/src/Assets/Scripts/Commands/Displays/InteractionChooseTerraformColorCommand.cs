@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChooseTerraformColorCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private int fieldid;
+        private int freeshovels;
+        private bool endOfRound;
+
+        public InteractionChooseTerraformColorCommand(Guid playerId, int fieldid, int freeshovels, bool endOfRound)
+        {
+            this.playerId = playerId;
+            this.fieldid = fieldid;
+            this.freeshovels = freeshovels;
+            this.endOfRound = endOfRound;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose the new color of the field";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChooseTerraformColor(game, player, MessageManager._, fieldid, freeshovels, endOfRound), () => TerraformViewManager._.Init(playerId, "Choose the new color of the field"));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChooseTerraformFieldCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private bool endOfRound;
+
+        public InteractionChooseTerraformFieldCommand(Guid playerId, bool endOfRound)
+        {
+            this.playerId = playerId;
+            this.endOfRound = endOfRound;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a field to terraform";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChooseTerraformField(game, player, MessageManager._, endOfRound), () => MapGOManager._.ChooseField(playerId, "Choose a field to terraform", null));
+            def.Resolve();
+        }
+    }
+}

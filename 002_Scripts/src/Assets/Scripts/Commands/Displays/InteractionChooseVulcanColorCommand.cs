@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChooseVulcanColorCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionChooseVulcanColorCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose the color to build the first volcano buildings on";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChooseVulcanColor(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose the color to build the first volcano buildings on"));
+            def.Resolve();
+        }
+    }
+}

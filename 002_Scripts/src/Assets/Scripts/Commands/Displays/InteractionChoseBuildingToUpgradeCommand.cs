@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChoseBuildingToUpgradeCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private BuildingType fromBuilding;
+        private BuildingType toBuilding;
+
+        public InteractionChoseBuildingToUpgradeCommand(Guid playerId, BuildingType fromBuilding, BuildingType toBuilding)
+        {
+            this.playerId = playerId;
+            this.fromBuilding = fromBuilding;
+            this.toBuilding = toBuilding;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a " + fromBuilding + " to upgrade to a " + toBuilding;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChoseBuildingToUpgrade(fromBuilding, toBuilding, game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a " + fromBuilding + " to upgrade to a " + toBuilding, field => field.Owner == playerId && field.Building == fromBuilding));
+            def.Resolve();
+        }
+    }
+}

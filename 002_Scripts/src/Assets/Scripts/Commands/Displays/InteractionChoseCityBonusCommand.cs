@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChoseCityBonusCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionChoseCityBonusCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a city bonus";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChoseCityBonus(game, player, MessageManager._), () => CitiesManager._.Init(Game, id => MessageManager._.RequestCompleteChooseInteger(id, playerId)));
+            def.Resolve();
+        }
+    }
+}

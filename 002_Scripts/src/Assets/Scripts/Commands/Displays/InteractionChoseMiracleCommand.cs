@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionChoseMiracleCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionChoseMiracleCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a miracle";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ChoseMiracle(game, player, MessageManager._), () => MiraclesManager._.Init(id => MessageManager._.RequestCompleteChooseInteger(id, playerId), I2.Loc.ScriptLocalization.Get("InteractionChoseMiracleDescription")));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionExchangeScrollCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionExchangeScrollCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must pick a new scroll";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.ExchangeScroll(game, player, MessageManager._), () => RoundScrollsManager._.Init(Game, id => RoundScrollsManager._.ShowConfirm(id, () =>
+            {
+                RoundScrollsManager._.Hide(true);
+                MessageManager._.RequestCompleteChooseInteger(id, playerId);
+            }, Game.Players[playerId].Faction), I2.Loc.ScriptLocalization.Get("InteractionExchangeScrollDescription"), true, -1));
+            def.Resolve();
+        }
+    }
+}

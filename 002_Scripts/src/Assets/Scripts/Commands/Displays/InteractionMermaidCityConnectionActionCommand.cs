@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionMermaidCityConnectionActionCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionMermaidCityConnectionActionCommand(Guid activeplayerId)
+        {
+            this.playerId = activeplayerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a river field to connect a city";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.MermaidCityConnection(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a river field to connect a city", null));
+            def.Resolve();
+        }
+    }
+}

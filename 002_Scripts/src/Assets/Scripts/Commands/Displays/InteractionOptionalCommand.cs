@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionOptionalCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private string locaString;
+        private int locaValue;
+
+        public InteractionOptionalCommand(Guid playerId, string locaString, int locaValue)
+        {
+            this.playerId = playerId;
+            this.locaString = locaString;
+            this.locaValue = locaValue;
+        }
+
+        public override string MessageAsString()
+        {
+            return string.Empty;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.Optional(locaString, locaValue, game, player, MessageManager._), () => YesNoActionPanelManager._.Init(string.Format(I2.Loc.ScriptLocalization.Get(locaString), locaValue), () => MessageManager._.RequestCompleteChooseBoolean(true, playerId), () => MessageManager._.RequestCompleteChooseBoolean(false, playerId), false));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionPlaceBridgeCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionPlaceBridgeCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must place a bridge";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.PlaceBridge(game, player, MessageManager._), () => MapGOManager._.ChooseBridge(playerId, "Choose the two fields of the bridge"));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionPlacePriestForCultCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionPlacePriestForCultCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a cult for the priest";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.PlacePriestForCult(game, player, MessageManager._), () => CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
+            {
+                CultsManager._.Hide();
+                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
+            }), I2.Loc.ScriptLocalization.Get("InteractionPlacePriestForCultDescription")));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionPlayerTurnCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+        private bool hideanimation;
+
+        public InteractionPlayerTurnCommand(Guid playerId, bool hideanimation)
+        {
+            this.playerId = playerId;
+            this.hideanimation = hideanimation;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + "'s turn";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            MainGameScreenManager._.PlayerTurn(playerId);
+            Ask(playerId, (ai, game, player) => ai.PlayerTurn(game, player, MessageManager._), () => PrompterManager._.Show(Name(playerId) + ", your turn"));
+            def.Resolve();
+        }
+    }
+}

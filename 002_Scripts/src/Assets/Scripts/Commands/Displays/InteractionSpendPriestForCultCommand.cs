@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionSpendPriestForCultCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionSpendPriestForCultCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return Name(playerId) + " must choose a cult to sacrifice the priest to";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.SpendPriestForCult(game, player, MessageManager._), () => CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
+            {
+                CultsManager._.Hide();
+                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
+            }), I2.Loc.ScriptLocalization.Get("InteractionSpendPriestForCultDescription")));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Promises;
+
+namespace Assets.Scripts.Commands.Displays
+{
+    public class InteractionTeleportCommand : DisplayCommandBase
+    {
+        private Guid playerId;
+
+        public InteractionTeleportCommand(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
+        public override string MessageAsString()
+        {
+            return "" + Name(playerId) + " must choose a field to teleport to";
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            Ask(playerId, (ai, game, player) => ai.Teleport(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must choose a field to teleport to", null));
+            def.Resolve();
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.BaseLogic.Social;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.EmbeddedMaps;
+using garvoVo.Logic.TXM.Model;
+using Assets._GarvoVoLibs.Net;
+using UnityEngine;
+
+/// <summary>
+/// The in-game screen: shows the board of the game on screen, keeps the state at the start of a local
+/// player's turn for a revert ("stadium"), ends the turn, and runs the tutorial's step counter.
+/// </summary>
+public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenManager>
+{
+    /// <summary>
+    /// Shown beside the menus; may be left empty.
+    /// </summary>
+    public GameObject AdditionalCanvas;
+
+    public bool InTutorial;
+
+    public int TutorialStep;
+
+    /// <summary>
+    /// The field that the current tutorial step lets the player click.
+    /// </summary>
+    public int TutorialAcceptedId = -1;
+
+    /// <summary>
+    /// Set while a game is rebuilt from its stored turns.
+    /// </summary>
+    public bool Reloading;
+
+    private Game stadium;
+    private Guid stadiumPlayer;
+    private int stadiumLogCount;
+    private int stadiumSignalCount;
+
+    private static GameData<Game, Player, Statistics> GameData
+    {
+        get { return GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData(); }
+    }
+
+    /// <summary>
+    /// Builds the board of the game on screen.
+    /// </summary>
+    public void ShowGame()
+    {
+        gameObject.SetActive(true);
+        var game = GameData.Data;
+        MapGOManager._.Init(game);
+        PlayerInfosManager._.UpdateData(false);
+        LeftSideConsoleManager._.SetRevertInteractivity(false);
+    }
+
+    public void HideGame()
+    {
+        stadium = null;
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// A turn begins: a local player's turn keeps the state to revert to.
+    /// </summary>
+    public void PlayerTurn(Guid playerId)
+    {
+        var gameData = GameData;
+        PlayerInfosManager._.UpdateData(false);
+        MapGOManager._.SetAllShortcuts(gameData.Data.Players[playerId], gameData.Data);
+        if (gameData.LocalPlayers.Contains(playerId) && !gameData.Data.Players[playerId].IsAI)
+        {
+            stadium = new Game();
+            stadium.Initialize();
+            gameData.Data.ValueCopy(stadium);
+            stadium.Copy = false;
+            stadiumPlayer = playerId;
+            stadiumLogCount = MessageManager._.consoleMessages.Count;
+            stadiumSignalCount = MessageManager._.QueuedServerMessages.Count;
+            LeftSideConsoleManager._.SetRevertInteractivity(true);
+        }
+    }
+
+    /// <summary>
+    /// The turn has ended; it can no longer be reverted.
+    /// </summary>
+    public void ForgetStadium()
+    {
+        stadium = null;
+        LeftSideConsoleManager._.SetRevertInteractivity(false);
+    }
+
+    /// <summary>
+    /// Puts the game back to the start of the current turn: the moves, their log lines and their
+    /// signals are dropped, the board is redrawn and the turn is offered again.
+    /// </summary>
+    public void RevertToLastStadium()
+    {
+        if (stadium == null)
+            return;
+        var gameData = GameData;
+        var restored = new Game();
+        restored.Initialize();
+        stadium.ValueCopy(restored);
+        restored.Copy = false;
+        gameData.Data = restored;
+        var messages = MessageManager._;
+        messages.ClearQueue();
+        messages.consoleMessages.RemoveRange(stadiumLogCount, messages.consoleMessages.Count - stadiumLogCount);
+        messages.QueuedServerMessages.RemoveRange(stadiumSignalCount, messages.QueuedServerMessages.Count - stadiumSignalCount);
+        MapGOManager._.Init(restored);
+        PrompterManager._.Show("Turn reverted");
+        messages.InteractionPlayerTurn(stadiumPlayer, true, false);
+    }
+
+    /// <summary>
+    /// The current player ends the turn; the power preferences go with it.
+    /// </summary>
+    public void EndTurn()
+    {
+        var game = GameData.Data;
+        var player = game.Players[game.CurrentPlayer];
+        MessageManager._.RequestSetPowerPreferences(player.Id, player.ScoreSacrificeForPower, player.RejectPowerFromAcolyte, player.RejectPowerFromCultist,
+            player.ManualPower, player.RejectAir10, player.RejectFire10, player.RejectEarth10, player.RejectWater10);
+        MessageManager._.RequestEndTurn(player.Id);
+    }
+
+    public void AdvanceTutorial()
+    {
+        TutorialStep++;
+    }
+
+    /// <summary>
+    /// A local game of one player against the AI on Map1, started at the chapter's first step: the
+    /// whole tutorial (0) or one of its checkpoints (1-4).
+    /// </summary>
+    public void StartTutorial(int chapter)
+    {
+        var map = MapReader.ReadMap(MessageManager._.GameAssembly, JsonHelper.Deserialize<Dictionary<FactionType, int>>, "Map1");
+        var players = new List<PlayerIdNamePic>
+        {
+            new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "Player", ImageUrl = string.Empty },
+            new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "AI", ImageUrl = string.Empty },
+        };
+        var game = GameLogicController.CreateNewGame(GameType.VersusAI, Guid.NewGuid(), 0, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original,
+            false, FactionSelectionMode.Linear, map, false, false, 0);
+        game.Players[players[1].Id].IsAI = true;
+        var holder = GameHolderBase<Game, Player, Statistics>._;
+        holder.Games[game.Id] = new GameData<Game, Player, Statistics>
+        {
+            Data = game,
+            IsLocal = true,
+            LocalPlayers = new List<Guid> { players[0].Id },
+            AiPlayers = new List<Guid> { players[1].Id },
+        };
+        InTutorial = true;
+        TutorialStep = chapter * 100;
+        MessageManager._.RequestChangeGame(game.Id);
+        new GameLogicController().StartGame(game, MessageManager._);
+    }
+}

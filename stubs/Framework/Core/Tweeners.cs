@@ -1,0 +1,46 @@
+// Stand-ins for the maker's UI transition helpers (zf client framework). Nothing is drawn: a named
+// transition is recorded and its completion callback runs at once.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class zfUGUITweener : MonoBehaviour
+{
+	public string LastTransition;
+
+	public void StartTransition(string name)
+	{
+		StartTransition(name, null);
+	}
+
+	public void StartTransition(string name, Action onDone)
+	{
+		LastTransition = name;
+		if (onDone != null)
+			onDone();
+	}
+}
+
+public class zfCanvasGroupTweener : zfUGUITweener
+{
+}
+
+/// <summary>
+/// Named screen transitions ("ExitSideBars", "SwitchToRaceView1", ...), played in the order asked.
+/// </summary>
+public class zfTransitionQueueManager : zfMonoBehaviourSingleton<zfTransitionQueueManager>
+{
+	public List<string> Played = new List<string>();
+
+	public void Play(string transition)
+	{
+		Play(transition, null);
+	}
+
+	public void Play(string transition, Action onDone)
+	{
+		Played.Add(transition);
+		if (onDone != null)
+			onDone();
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for the OneSignal push SDK (Unity SDK 2.x API). There is no push service headless: the builder
+// keeps the opened-notification handler so that a caller can hand it a notification.
+using System.Collections.Generic;
+
+public class OneSignal
+{
+	public delegate void NotificationOpened(OSNotificationOpenedResult result);
+
+	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+
+	public static UnityBuilder builder;
+
+	public static UnityBuilder StartInit(string appID, string googleProjectNumber = null) => builder = new UnityBuilder { appID = appID };
+
+	public class UnityBuilder
+	{
+		public string appID;
+		public OSInFocusDisplayOption displayOption;
+		public NotificationOpened notificationOpenedDelegate;
+
+		public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption display)
+		{
+			displayOption = display;
+			return this;
+		}
+
+		public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
+		{
+			notificationOpenedDelegate = inNotificationOpenedDelegate;
+			return this;
+		}
+
+		public void EndInit() { }
+	}
+}
+
+public class OSNotificationOpenedResult
+{
+	public OSNotification notification;
+}
+
+public class OSNotification
+{
+	public OSNotificationPayload payload;
+}
+
+public class OSNotificationPayload
+{
+	public Dictionary<string, object> additionalData;
+}

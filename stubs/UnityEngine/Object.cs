@@ -1,0 +1,509 @@
+// Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component, Behaviour,
+// MonoBehaviour, Transform, RectTransform and the script attributes). It keeps a real hierarchy, components,
+// active flags and the script lifecycle (Awake, OnEnable, Start, Update, OnDisable, OnDestroy); it draws nothing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		internal bool destroyed;
+
+		public string name { get; set; }
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool aNull = (object)a == null || a.destroyed, bNull = (object)b == null || b.destroyed;
+			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(Object a, Object b) => !(a == b);
+
+		public static implicit operator bool(Object o) => o != null;
+
+		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+
+		public override int GetHashCode() => base.GetHashCode();
+
+		public override string ToString() => name;
+
+		/// <summary>Clones a GameObject (or the GameObject of a component) with its children, components and their serialized field values.</summary>
+		public static T Instantiate<T>(T original) where T : Object
+		{
+			var go = original as GameObject ?? ((Component)(Object)original).gameObject;
+			var map = new Dictionary<Object, Object>();
+			var clone = CloneHierarchy(go, null, map);
+			clone.name = go.name + "(Clone)";
+			foreach (var pair in map.ToList())
+				if (pair.Key is Component c && !(c is Transform))
+					CopyFields(c, (Component)pair.Value, map);
+			clone.UpdateActivation();
+			return (T)map[original];
+		}
+
+		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
+		{
+			var clone = new GameObject(source.name, false);
+			clone.activeFlag = source.activeSelf;
+			clone.tag = source.tag;
+			map[source] = clone;
+			if (source.transform is RectTransform)
+				clone.AddComponent<RectTransform>();
+			CopyFields(source.transform, clone.transform, map);
+			map[source.transform] = clone.transform;
+			if (parent != null)
+				clone.transform.Attach(parent);
+			foreach (var c in source.components)
+				if (!(c is Transform))
+					map[c] = clone.AddComponent(c.GetType(), false);
+			foreach (var child in source.transform.children)
+				CloneHierarchy(child.gameObject, clone.transform, map);
+			return clone;
+		}
+
+		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+		{
+			for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool engineState = t.Assembly == typeof(Object).Assembly && t != typeof(MonoBehaviour) && f.FieldType != typeof(List<Transform>) && f.FieldType != typeof(Transform);
+					bool serialized = f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField));
+					if ((engineState || serialized) && !f.IsInitOnly)
+						f.SetValue(to, CopyValue(f.GetValue(from), map));
+				}
+		}
+
+		static object CopyValue(object value, Dictionary<Object, Object> map)
+		{
+			if (value is Object o)
+				return map.TryGetValue(o, out var mapped) ? mapped : o;
+			if (value is Array array)
+			{
+				var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++)
+					copy.SetValue(CopyValue(array.GetValue(i), map), i);
+				return copy;
+			}
+			if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (var item in list)
+					copy.Add(CopyValue(item, map));
+				return copy;
+			}
+			return value;
+		}
+
+		/// <summary>Destroys a GameObject (with its children) or a component at once; afterwards it compares equal to null.</summary>
+		public static void Destroy(Object obj)
+		{
+			if (obj == null)
+				return;
+			if (obj is GameObject go)
+			{
+				go.transform.Detach();
+				go.DestroyTree();
+			}
+			else if (obj is Component c && !(c is Transform))
+			{
+				if (c is Behaviour b && b.Live)
+					b.Send("OnDisable");
+				if (c is MonoBehaviour m && m.awoken)
+					m.Send("OnDestroy");
+				c.gameObject.components.Remove(c);
+				c.destroyed = true;
+			}
+		}
+
+		/// <summary>All live components (or GameObjects) of the type on active GameObjects.</summary>
+		public static T[] FindObjectsOfType<T>() where T : Object
+			=> GameObject.all.Where(go => go.activeInHierarchy).SelectMany(go => go.components.Cast<Object>().Prepend(go)).OfType<T>().ToArray();
+
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+
+		/// <summary>The first live, active GameObject or component of the given type.</summary>
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (var go in GameObject.all.ToList())
+			{
+				if (!go.activeInHierarchy)
+					continue;
+				if (type.IsInstanceOfType(go))
+					return go;
+				var c = go.GetComponent(type);
+				if (c != null)
+					return c;
+			}
+			return null;
+		}
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal static readonly List<GameObject> all = new List<GameObject>();
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeFlag = true;
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name) : this(name, true) { }
+
+		public GameObject(string name, params Type[] components) : this(name, true)
+		{
+			foreach (var type in components)
+				AddComponent(type);
+		}
+
+		internal GameObject(string name, bool register)
+		{
+			this.name = name;
+			AddComponent(typeof(Transform), false);
+			all.Add(this);
+		}
+
+		public string tag { get; set; } = "Untagged";
+
+		public Transform transform { get; internal set; }
+
+		public GameObject gameObject => this;
+
+		public bool activeSelf => activeFlag;
+
+		public bool activeInHierarchy => !destroyed && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+		public void SetActive(bool value)
+		{
+			if (activeFlag == value)
+				return;
+			activeFlag = value;
+			UpdateActivation();
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+		public Component AddComponent(Type type) => AddComponent(type, true);
+
+		internal Component AddComponent(Type type, bool activate)
+		{
+			if (type == typeof(RectTransform) && transform != null)
+			{
+				if (!(transform is RectTransform))
+					transform.ReplaceWith(new RectTransform());
+				return transform;
+			}
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.gameObject = this;
+			c.name = name;
+			if (c is Transform t)
+			{
+				transform = t;
+				components.Insert(0, t);
+			}
+			else
+				components.Add(c);
+			if (activate)
+				UpdateActivation();
+			return c;
+		}
+
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
+		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			var found = new List<T>();
+			Collect(found, includeInactive);
+			return found.ToArray();
+		}
+
+		void Collect<T>(List<T> found, bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy)
+				return;
+			found.AddRange(components.OfType<T>());
+			foreach (var child in transform.children)
+				child.gameObject.Collect(found, includeInactive);
+		}
+
+		/// <summary>Brings every script in this subtree in line with its active state: Awake and OnEnable on becoming active, OnDisable on becoming inactive.</summary>
+		internal void UpdateActivation()
+		{
+			bool active = activeInHierarchy;
+			foreach (var c in components.ToList())
+				if (c is MonoBehaviour m && !m.destroyed)
+				{
+					if (active && !m.awoken)
+					{
+						m.awoken = true;
+						m.Send("Awake");
+					}
+					bool live = active && m.enabled;
+					if (live != m.wasLive)
+					{
+						m.wasLive = live;
+						m.Send(live ? "OnEnable" : "OnDisable");
+					}
+				}
+			foreach (var child in transform.children.ToList())
+				child.gameObject.UpdateActivation();
+		}
+
+		internal void DestroyTree()
+		{
+			foreach (var child in transform.children.ToList())
+				child.gameObject.DestroyTree();
+			foreach (var c in components.ToList())
+			{
+				if (c is MonoBehaviour m)
+				{
+					if (m.wasLive)
+						m.Send("OnDisable");
+					if (m.awoken)
+						m.Send("OnDestroy");
+				}
+				c.destroyed = true;
+			}
+			destroyed = true;
+			all.Remove(this);
+		}
+	}
+
+	public class Component : Object
+	{
+		public GameObject gameObject { get; internal set; }
+
+		public Transform transform => gameObject.transform;
+
+		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+
+		public T GetComponent<T>() => gameObject.GetComponent<T>();
+
+		public Component GetComponent(Type type) => gameObject.GetComponent(type);
+
+		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+
+		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+	}
+
+	public class Behaviour : Component
+	{
+		bool enabledFlag = true;
+
+		public bool enabled
+		{
+			get => enabledFlag;
+			set
+			{
+				if (enabledFlag == value)
+					return;
+				enabledFlag = value;
+				gameObject?.UpdateActivation();
+			}
+		}
+
+		public bool isActiveAndEnabled => Live;
+
+		internal bool Live => !destroyed && enabledFlag && gameObject != null && gameObject.activeInHierarchy;
+
+		internal virtual void Send(string message) { }
+	}
+
+	/// <summary>Base of every script. The engine calls its messages (found by name, private ones too) and steps its coroutines on frames.</summary>
+	public class MonoBehaviour : Behaviour
+	{
+		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+		internal bool awoken, wasLive, started;
+
+		internal static MethodInfo FindMessage(Type type, string message)
+		{
+			lock (messages)
+			{
+				if (messages.TryGetValue((type, message), out var found))
+					return found;
+				for (var t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
+					found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				return messages[(type, message)] = found;
+			}
+		}
+
+		/// <summary>Calls a message; like the player, an exception is logged and the frame goes on.</summary>
+		internal override void Send(string message)
+		{
+			var method = FindMessage(GetType(), message);
+			if (method == null)
+				return;
+			try
+			{
+				if (method.Invoke(this, null) is IEnumerator routine)
+					StartCoroutine(routine);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+			}
+		}
+
+		/// <summary>Runs the routine up to its first yield now, and the rest on later frames.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			var coroutine = new Coroutine(this, routine);
+			PlayerLoop.coroutines.Add(coroutine);
+			coroutine.Step();
+			return coroutine;
+		}
+
+		public void StopCoroutine(Coroutine coroutine) => coroutine.done = true;
+
+		public void StopAllCoroutines()
+		{
+			foreach (var c in PlayerLoop.coroutines.Where(c => c.owner == this))
+				c.done = true;
+		}
+
+		/// <summary>Calls the named method of this script after the given seconds, on a frame.</summary>
+		public void Invoke(string methodName, float time)
+		{
+			StartCoroutine(InvokeLater(methodName, time));
+		}
+
+		IEnumerator InvokeLater(string methodName, float time)
+		{
+			yield return new WaitForSeconds(time);
+			Send(methodName);
+		}
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentTransform;
+		internal List<Transform> children = new List<Transform>();
+
+		public Vector3 localPosition { get; set; }
+
+		public Vector3 localScale { get; set; } = Vector3.one;
+
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+		/// <summary>World position; the stand-in adds the parents' local positions (no rotation or scale).</summary>
+		public Vector3 position
+		{
+			get => parentTransform == null ? localPosition : Add(parentTransform.position, localPosition, 1);
+			set => localPosition = parentTransform == null ? value : Add(value, parentTransform.position, -1);
+		}
+
+		public Quaternion rotation { get => localRotation; set => localRotation = value; }
+
+		static Vector3 Add(Vector3 a, Vector3 b, float sign) => new Vector3(a.x + sign * b.x, a.y + sign * b.y, a.z + sign * b.z);
+
+		public Transform parent { get => parentTransform; set => SetParent(value); }
+
+		public int childCount => children.Count;
+
+		public Transform GetChild(int index) => children[index];
+
+		public void SetParent(Transform parent) => SetParent(parent, true);
+
+		public void SetParent(Transform parent, bool worldPositionStays)
+		{
+			var world = position;
+			Detach();
+			if (parent != null)
+				Attach(parent);
+			if (worldPositionStays)
+				position = world;
+			gameObject.UpdateActivation();
+		}
+
+		internal void Attach(Transform parent)
+		{
+			parentTransform = parent;
+			parent.children.Add(this);
+		}
+
+		internal void Detach()
+		{
+			parentTransform?.children.Remove(this);
+			parentTransform = null;
+		}
+
+		internal void ReplaceWith(Transform other)
+		{
+			other.gameObject = gameObject;
+			other.name = name;
+			other.localPosition = localPosition;
+			other.localScale = localScale;
+			other.localRotation = localRotation;
+			other.parentTransform = parentTransform;
+			if (parentTransform != null)
+				parentTransform.children[parentTransform.children.IndexOf(this)] = other;
+			other.children = children;
+			foreach (var child in children)
+				child.parentTransform = other;
+			gameObject.components[gameObject.components.IndexOf(this)] = other;
+			gameObject.transform = other;
+			destroyed = true;
+		}
+
+		public int GetSiblingIndex() => parentTransform?.children.IndexOf(this) ?? 0;
+
+		public void SetSiblingIndex(int index)
+		{
+			if (parentTransform == null)
+				return;
+			parentTransform.children.Remove(this);
+			parentTransform.children.Insert(Math.Clamp(index, 0, parentTransform.children.Count), this);
+		}
+
+		/// <summary>Finds a descendant by name or by a path of names such as "Panel/Button".</summary>
+		public Transform Find(string path)
+		{
+			var current = this;
+			foreach (var part in path.Split('/'))
+			{
+				current = current.children.FirstOrDefault(c => c.gameObject.name == part);
+				if (current == null)
+					return null;
+			}
+			return current;
+		}
+
+		/// <summary>Enumerates a snapshot of the children, so they may be moved away meanwhile.</summary>
+		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 anchoredPosition { get; set; }
+
+		public Vector2 sizeDelta { get; set; }
+
+		public Vector2 offsetMin { get; set; }
+
+		public Vector2 offsetMax { get; set; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	public sealed class ContextMenu : Attribute
+	{
+		public ContextMenu(string itemName) => menuItem = itemName;
+
+		public readonly string menuItem;
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+}

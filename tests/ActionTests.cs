@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.BaseLogic.Social;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.Controller.FactionCreators;
+using garvoVo.Logic.TXM.EmbeddedMaps;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Map;
+using Xunit;
+
+/// <summary>
+/// The player actions of the rules engine, each run through GameLogicController's requests on a
+/// game set up through its own requests: two human players, Witches (forest) and Giants
+/// (wasteland), on a small map.
+/// </summary>
+public class ActionTests
+{
+    /// <summary>
+    /// Remembers the last prompt (or end of action) that the engine sent and to whom.
+    /// </summary>
+    private class Prompts : TXMDummyMessageManager
+    {
+        public string Last;
+        public Guid Player;
+        public string Optional;
+
+        private void Ask(string what, Guid playerId)
+        {
+            Last = what;
+            Player = playerId;
+        }
+
+        public override void InteractionChooseFaction(Guid playerId) => Ask("Faction", playerId);
+        public override void InteractionPlaceHouseFreely(Guid playerId) => Ask("PlaceHouseFreely", playerId);
+        public override void InteractionExchangeScroll(Guid playerId) => Ask("Scroll", playerId);
+        public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay) => Ask("Turn", playerId);
+        public override void DisplayActionEnded(Guid activeplayerId) => Ask("Ended", activeplayerId);
+        public override void InteractionChooseTerraformField(Guid playerId, bool endOfRound) => Ask("TerraformField", playerId);
+        public override void InteractionChooseTerraformColor(Guid playerId, int fieldid, int freeshovels, bool endOfRound) => Ask("TerraformColor", playerId);
+        public override void InteractionOptional(Guid playerId, string locaString, int locaValue) { Ask("Optional", playerId); Optional = locaString; }
+        public override void InteractionChoseBuildingToUpgrade(Guid playerId, BuildingType fromBuilding, BuildingType toBuilding) => Ask("Upgrade", playerId);
+        public override void InteractionChoseMiracle(Guid playerId) => Ask("Miracle", playerId);
+        public override void InteractionPlacePriestForCult(Guid playerId) => Ask("PlacePriest", playerId);
+        public override void InteractionPlaceBridge(Guid playerId) => Ask("Bridge", playerId);
+        public override void InteractionChoseCityBonus(Guid playerId) => Ask("CityBonus", playerId);
+    }
+
+    // Rows of the map (odd-r, 7 wide): F forest, L lake, W wasteland, M mountain, D desert,
+    // S swamp, P fields, I river. Fields 8 and 22 are joined by a bridge slot over the river.
+    private static readonly string[] Rows = { "FLFWWMD", "FFMWSPL", "IIIIIII", "FWDLFSM" };
+    private const int Width = 7;
+
+    private static MapDescriptor SmallMap()
+    {
+        Dictionary<char, string> colors = new Dictionary<char, string>() { { 'F', "Forest" }, { 'L', "Lake" }, { 'W', "Wasteland" }, { 'M', "Mountain" }, { 'D', "Desert" }, { 'S', "Swamp" }, { 'P', "Fields" }, { 'I', "River" } };
+        List<string> fields = new List<string>();
+        for (int y = 0; y < Rows.Length; y++)
+        {
+            for (int x = 0; x < Width; x++)
+            {
+                int shift = y % 2 == 0 ? -1 : 0;
+                (int, int)[] near = { (x - 1, y), (x + 1, y), (x + shift, y - 1), (x + shift + 1, y - 1), (x + shift, y + 1), (x + shift + 1, y + 1) };
+                IEnumerable<int> neighbors = near.Where(p => p.Item1 >= 0 && p.Item1 < Width && p.Item2 >= 0 && p.Item2 < Rows.Length).Select(p => p.Item2 * Width + p.Item1);
+                int id = y * Width + x;
+                string bridge = id == 8 ? "22" : (id == 22 ? "8" : "");
+                fields.Add(id + ";" + string.Join(",", neighbors) + ";" + bridge + ";" + colors[Rows[y][x]] + ";" + x + ";" + y);
+            }
+        }
+        return new MapDescriptor()
+        {
+            Fields = fields,
+            StartScores = Enum.GetValues(typeof(FactionType)).Cast<FactionType>().ToDictionary(f => f, f => 20),
+            MapType = MapType.Even
+        };
+    }
+
+    private readonly Prompts mm = new Prompts();
+    private readonly Game game;
+    private readonly Player witches;
+    private readonly Player giants;
+
+    /// <summary>
+    /// Witches choose first and place houses on 0 and 8, Giants on 3 and 4; both take a scroll.
+    /// The game then stands at the Witches' first turn of round 1.
+    /// </summary>
+    public ActionTests()
+    {
+        List<PlayerIdNamePic> players = new List<PlayerIdNamePic>()
+        {
+            new PlayerIdNamePic() { Id = Guid.NewGuid(), Name = "A", ImageUrl = "" },
+            new PlayerIdNamePic() { Id = Guid.NewGuid(), Name = "B", ImageUrl = "" }
+        };
+        game = GameLogicController.CreateNewGame(GameType.CustomGame, Guid.NewGuid(), 30, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original, false, FactionSelectionMode.Linear, SmallMap(), false, false, 5);
+        witches = game.Players[players[0].Id];
+        giants = game.Players[players[1].Id];
+        new GameLogicController().StartGame(game, mm);
+        Queue<FactionType> factions = new Queue<FactionType>(new[] { FactionType.Witches, FactionType.Giants });
+        Dictionary<Guid, Queue<int>> houses = new Dictionary<Guid, Queue<int>>() { { witches.Id, new Queue<int>(new[] { 0, 8 }) }, { giants.Id, new Queue<int>(new[] { 3, 4 }) } };
+        for (int step = 0; step < 30 && mm.Last != "Turn"; step++)
+        {
+            switch (mm.Last)
+            {
+                case "Faction":
+                    GameLogicController.RequestCompleteChooseFaction(game, factions.Dequeue(), mm.Player, mm);
+                    break;
+                case "Ended":
+                    GameLogicController.RequestEndTurn(game, mm.Player, mm);
+                    break;
+                case "PlaceHouseFreely":
+                    GameLogicController.RequestCompleteChooseInteger(game, houses[mm.Player].Dequeue(), mm.Player, mm);
+                    break;
+                case "Scroll":
+                    GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, mm.Player, mm);
+                    break;
+                default:
+                    throw new Exception("Unexpected prompt " + mm.Last);
+            }
+        }
+        Assert.Equal(GamePhases.Action, game.GamePhase);
+        Assert.Equal(witches.Id, mm.Player);
+    }
+
+    private int R(Player player, RessourceType ressource) => player.Ressources[(int)ressource];
+
+    private void Set(Player player, RessourceType ressource, int value) => player.Ressources[(int)ressource] = value;
+
+    /// <summary>Confirms the end of the action; the other player's turn starts.</summary>
+    private void EndTurn(Player next)
+    {
+        Assert.Equal("Ended", mm.Last);
+        GameLogicController.RequestEndTurn(game, mm.Player, mm);
+        Assert.Equal("Turn", mm.Last);
+        Assert.Equal(next.Id, mm.Player);
+    }
+
+    /// <summary>Places a building of the player on a field, as earlier turns would have.</summary>
+    private void Build(Player player, int fieldId, BuildingType building, RessourceType count)
+    {
+        MapField field = game.Map.Fields[fieldId];
+        if (field.Owner != player.Id)
+        {
+            field.Owner = player.Id;
+            player.OwnedFields.Add(fieldId);
+        }
+        else
+        {
+            player.Ressources[(int)RessourceType.Houses]--;
+        }
+        field.Building = building;
+        player.Ressources[(int)count]++;
+    }
+
+    [Fact]
+    public void SetupGivesFactionsHousesScrollsAndIncome()
+    {
+        Assert.Equal(FieldColor.Forest, witches.Homefield);
+        Assert.Equal(new[] { FieldColor.Forest, FieldColor.Wasteland }, game.ReservedColors.OrderBy(c => c));
+        Assert.Equal(2, R(witches, RessourceType.Houses));
+        Assert.Equal(BuildingType.House, game.Map.Fields[8].Building);
+        Assert.Equal(giants.Id, game.Map.Fields[4].Owner);
+        Assert.Equal(5, game.RoundScrolls.Count);
+        Assert.NotEqual(-1, witches.CurrentRoundScrollIndex);
+        Assert.Equal(20, witches.Score);
+        // Base income 1 worker and 1 for each house, plus the scroll's: 3 start workers + 3 + scroll.
+        int scrollWorkers = game.RoundScrolls[witches.CurrentRoundScrollIndex].IncomeActions.Sum(a => a.RessourceDict.TryGetValue(RessourceType.Worker, out int w) ? w : 0);
+        Assert.Equal(6 + scrollWorkers, R(witches, RessourceType.Worker));
+        Assert.Contains(1, witches.OpenFieldsInRange);
+    }
+
+    [Fact]
+    public void TerraformPaysShovelsThenTheOptionalHouse()
+    {
+        int workers = R(witches, RessourceType.Worker);
+        int coins = R(witches, RessourceType.Coin);
+        GameLogicController.RequestTerraform(game, witches.Id, mm);
+        Assert.Equal("TerraformField", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, 1, witches.Id, mm);
+        Assert.Equal("TerraformColor", mm.Last);
+        GameLogicController.RequestCompleteChooseColor(game, FieldColor.Forest, witches.Id, mm);
+        // Lake to forest is one step: 3 workers.
+        Assert.Equal(FieldColor.Forest, game.Map.Fields[1].Color);
+        Assert.Equal(workers - 3, R(witches, RessourceType.Worker));
+        Assert.Equal("Optional", mm.Last);
+        Assert.Equal("OptionalPlaceHouse", mm.Optional);
+        GameLogicController.RequestCompleteChooseBoolean(game, true, witches.Id, mm);
+        Assert.Equal(BuildingType.House, game.Map.Fields[1].Building);
+        Assert.Equal(workers - 4, R(witches, RessourceType.Worker));
+        Assert.Equal(coins - 2, R(witches, RessourceType.Coin));
+        Assert.Equal(3, R(witches, RessourceType.Houses));
+        EndTurn(giants);
+    }
+
+    [Fact]
+    public void BuildingNextToAnOpponentOffersItPowerAndTradehouseCostsMoreAlone()
+    {
+        int giantsBowl1 = R(giants, RessourceType.ManaPool1);
+        GameLogicController.RequestTerraform(game, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, 9, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseColor(game, FieldColor.Forest, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseBoolean(game, true, witches.Id, mm);
+        Assert.Equal(witches.Id, game.Map.Fields[9].Owner);
+        // The Giants' house on 3 is next to 9: one power, taken without asking.
+        Assert.Equal(giantsBowl1 - 1, R(giants, RessourceType.ManaPool1));
+        EndTurn(giants);
+        GameLogicController.RequestPass(game, giants.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, giants.Id, mm);
+        EndTurn(witches);
+
+        // The house on 9 has a foreign neighbour: 2 workers and 3 coins.
+        Set(witches, RessourceType.Coin, 20);
+        Set(witches, RessourceType.Worker, 10);
+        GameLogicController.RequestUpgradeBuilding(game, witches.Id, BuildingType.Tradehouse, mm);
+        Assert.Equal("Upgrade", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, 9, witches.Id, mm);
+        Assert.Equal(BuildingType.Tradehouse, game.Map.Fields[9].Building);
+        Assert.Equal(17, R(witches, RessourceType.Coin));
+        Assert.Equal(8, R(witches, RessourceType.Worker));
+        Assert.Equal(1, R(witches, RessourceType.Tradehouses));
+        Assert.Equal(2, R(witches, RessourceType.Houses));
+        GameLogicController.RequestEndTurn(game, witches.Id, mm);
+
+        // The house on 8 has none: 3 coins more.
+        GameLogicController.RequestUpgradeBuilding(game, witches.Id, BuildingType.Tradehouse, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, 8, witches.Id, mm);
+        Assert.Equal(11, R(witches, RessourceType.Coin));
+    }
+
+    [Fact]
+    public void TempleLetsThePlayerClaimAMiracle()
+    {
+        Build(witches, 8, BuildingType.Tradehouse, RessourceType.Tradehouses);
+        int earth = R(witches, RessourceType.CultEarth);
+        GameLogicController.RequestUpgradeBuilding(game, witches.Id, BuildingType.Temple, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, 8, witches.Id, mm);
+        Assert.Equal("Miracle", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, 11, witches.Id, mm);
+        Assert.Equal(1, R(witches, RessourceType.Temples));
+        Assert.Equal(0, R(witches, RessourceType.Tradehouses));
+        Assert.Contains(11, witches.ClaimedMiracles);
+        Assert.Equal(2, game.AllMiracles[11].UsageAmount);
+        Assert.Equal(earth + 1, R(witches, RessourceType.CultEarth));
+        // Miracle 11 scores 2 for each house from now on.
+        Assert.Single(witches.ActionTypeTriggers[ActionType.PlaceHouse], a => !a.RoundAction);
+        EndTurn(giants);
+    }
+
+    [Fact]
+    public void PriestsGoToTheCultTracks()
+    {
+        Set(witches, RessourceType.Priest, 1);
+        Set(witches, RessourceType.PriestsLeft, 6);
+        int bowl1 = R(witches, RessourceType.ManaPool1);
+        GameLogicController.RequestPlacePriest(game, witches.Id, mm);
+        Assert.Equal("PlacePriest", mm.Last);
+        GameLogicController.RequestCompleteChooseRessource(game, RessourceType.CultFire, witches.Id, mm);
+        // The first fire slot gives 3 steps, and step 3 gives 1 power.
+        Assert.Equal(3, R(witches, RessourceType.CultFire));
+        Assert.Equal(witches.Id, game.FirePriestSlots[0].Owner);
+        Assert.Equal(0, R(witches, RessourceType.Priest));
+        Assert.Equal(6, R(witches, RessourceType.PriestsLeft));
+        Assert.Equal(bowl1 - 1, R(witches, RessourceType.ManaPool1));
+        EndTurn(giants);
+
+        // Spending a priest gives one step, and the priest returns to the supply.
+        Set(giants, RessourceType.Priest, 1);
+        Set(giants, RessourceType.PriestsLeft, 6);
+        int air = R(giants, RessourceType.CultAir);
+        GameLogicController.RequestSpendPriest(game, giants.Id, mm);
+        GameLogicController.RequestCompleteChooseRessource(game, RessourceType.CultAir, giants.Id, mm);
+        Assert.Equal(air + 1, R(giants, RessourceType.CultAir));
+        Assert.Equal(7, R(giants, RessourceType.PriestsLeft));
+    }
+
+    [Fact]
+    public void PowerActionsAreTakenOncePerRound()
+    {
+        Set(witches, RessourceType.ManaPool3, 4);
+        int coins = R(witches, RessourceType.Coin);
+        int bowl1 = R(witches, RessourceType.ManaPool1);
+        GameLogicController.RequestPowerAction(game, witches.Id, 3, mm);
+        Assert.Equal(coins + 7, R(witches, RessourceType.Coin));
+        Assert.Equal(0, R(witches, RessourceType.ManaPool3));
+        Assert.Equal(bowl1 + 4, R(witches, RessourceType.ManaPool1));
+        Assert.True(game.PowerActions[3].Exhausted);
+        EndTurn(giants);
+        Set(giants, RessourceType.ManaPool3, 4);
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestPowerAction(game, giants.Id, 3, mm));
+        Assert.Equal(4, R(giants, RessourceType.ManaPool3));
+    }
+
+    [Fact]
+    public void BridgePowerActionJoinsFieldsOverTheRiver()
+    {
+        Set(witches, RessourceType.ManaPool3, 3);
+        GameLogicController.RequestPowerAction(game, witches.Id, 0, mm);
+        Assert.Equal("Bridge", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger2(game, 8, 22, witches.Id, mm);
+        Assert.False(game.Map.Fields[8].Locked[22]);
+        Assert.False(game.Map.Fields[22].Locked[8]);
+        Assert.Equal(2, R(witches, RessourceType.Bridge));
+        Assert.Equal(0, R(witches, RessourceType.ManaPool3));
+        Assert.Contains(22, witches.OpenFieldsInRange);
+    }
+
+    [Fact]
+    public void ExchangeIsFreeAndKeepsTheTurn()
+    {
+        int workers = R(witches, RessourceType.Worker);
+        int coins = R(witches, RessourceType.Coin);
+        GameLogicController.RequestExchangeAction(game, witches.Id, 5, mm);
+        Assert.Equal(workers - 1, R(witches, RessourceType.Worker));
+        Assert.Equal(coins + 1, R(witches, RessourceType.Coin));
+        Assert.Equal("Turn", mm.Last);
+        Assert.Equal(witches.Id, game.CurrentPlayer);
+        // The Alchemists' rows refuse everyone else.
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestExchangeAction(game, witches.Id, 6, mm));
+    }
+
+    [Fact]
+    public void ShipAndShovelUpgradesCostAndScore()
+    {
+        Set(witches, RessourceType.Priest, 2);
+        Set(witches, RessourceType.PriestsLeft, 5);
+        Set(witches, RessourceType.Coin, 10);
+        int score = witches.Score;
+        GameLogicController.RequestUpgradeShip(game, witches.Id, mm);
+        Assert.Equal(1, witches.CurrentBoat);
+        Assert.Equal(6, R(witches, RessourceType.Coin));
+        Assert.Equal(score + 2, witches.Score);
+        // Shipping 1 reaches over the river.
+        Assert.Contains(22, witches.OpenFieldsInRange);
+        EndTurn(giants);
+        GameLogicController.RequestPass(game, giants.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, giants.Id, mm);
+        EndTurn(witches);
+        Set(witches, RessourceType.Worker, 2);
+        GameLogicController.RequestUpgradeShovel(game, witches.Id, mm);
+        Assert.Equal(2, witches.ShovelWorkerCost);
+        Assert.Equal(0, R(witches, RessourceType.Worker));
+        Assert.Equal(1, R(witches, RessourceType.Coin));
+        Assert.Equal(score + 8, witches.Score);
+    }
+
+    [Fact]
+    public void PreconditionsRefuseAndChangeNothing()
+    {
+        // No power to stand in for what is missing.
+        Set(witches, RessourceType.ManaPool1, 12);
+        Set(witches, RessourceType.ManaPool2, 0);
+        Set(witches, RessourceType.ManaPool3, 0);
+        int[] before = (int[])witches.Ressources.Clone();
+        // No trading house to build a castle on; no priest to place; no shipping for 0 coins.
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestUpgradeBuilding(game, witches.Id, BuildingType.Castle, mm));
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestPlacePriest(game, witches.Id, mm));
+        Set(witches, RessourceType.Coin, 0);
+        before[(int)RessourceType.Coin] = 0;
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestUpgradeShip(game, witches.Id, mm));
+        Assert.Equal(before, witches.Ressources);
+        Assert.Equal(witches.Id, game.CurrentPlayer);
+        Assert.Null(game.RoundDescription.ActionToComplete);
+    }
+
+    [Fact]
+    public void PassingExchangesTheScroll()
+    {
+        int old = witches.CurrentRoundScrollIndex;
+        RoundScroll free = game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty);
+        GameLogicController.RequestPass(game, witches.Id, mm);
+        Assert.Equal("Scroll", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, free.Id, witches.Id, mm);
+        Assert.True(witches.HasPassed);
+        Assert.Equal(new[] { witches.Id }, game.PassOrder);
+        Assert.Equal(free.Id, witches.CurrentRoundScrollIndex);
+        Assert.Equal(witches.Id, free.CurrentOwner);
+        Assert.Equal(Guid.Empty, game.RoundScrolls[old].CurrentOwner);
+        Assert.Equal(free.Actions.Count, witches.AdditionalActions.Count(a => a.Marker == MarkerType.ScrollAction));
+        EndTurn(giants);
+    }
+
+    [Fact]
+    public void FourBuildingsOfPowerSevenFormACityWithItsBonus()
+    {
+        // Castle on 0, trading house on 7, house on 8; a house on 2 makes 3 + 2 + 1 + 1.
+        Build(witches, 0, BuildingType.Castle, RessourceType.Castles);
+        Build(witches, 7, BuildingType.Tradehouse, RessourceType.Tradehouses);
+        foreach (List<TXMActionBase> triggers in witches.ActionTypeTriggers.Values)
+            triggers.RemoveAll(a => a.RoundAction);
+        int score = witches.Score;
+        int workers = R(witches, RessourceType.Worker);
+        GameLogicController.RequestTerraform(game, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, 2, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseColor(game, FieldColor.Forest, witches.Id, mm);
+        Assert.Equal("CityBonus", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, 1, witches.Id, mm);
+        // Bonus 1: 7 score, 2 workers and a key; the Witches add 5 for every city.
+        Assert.Equal(score + 12, witches.Score);
+        Assert.Equal(workers - 1 + 2, R(witches, RessourceType.Worker));
+        Assert.Equal(1, R(witches, RessourceType.Key));
+        Assert.Equal(1, game.AllCityBoni[1].BonusLeft);
+        Assert.Equal(1, witches.Stats.CitiesBuilt);
+        Assert.True(game.Map.Fields[2].CityIndex > 0);
+        Assert.Equal(game.Map.Fields[2].CityIndex, game.Map.Fields[0].CityIndex);
+    }
+
+    [Fact]
+    public void GiantsCastleGivesTwoFreeShovelsEachRound()
+    {
+        GameLogicController.RequestPass(game, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, witches.Id, mm);
+        EndTurn(giants);
+        Build(giants, 3, BuildingType.Tradehouse, RessourceType.Tradehouses);
+        Set(giants, RessourceType.Worker, 4);
+        Set(giants, RessourceType.Coin, 6);
+        GameLogicController.RequestUpgradeBuilding(game, giants.Id, BuildingType.Castle, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, 3, giants.Id, mm);
+        Assert.Equal(BuildingType.Castle, game.Map.Fields[3].Building);
+        TXMActionBase castleAction = giants.AdditionalActions[0];
+        Assert.Equal(MarkerType.FactionAction, castleAction.Marker);
+        GameLogicController.RequestEndTurn(game, giants.Id, mm);
+
+        // Mountain to wasteland with the two free shovels: no workers.
+        GameLogicController.RequestSpecialAction(game, giants.Id, 0, mm);
+        Assert.Equal("TerraformField", mm.Last);
+        GameLogicController.RequestCompleteChooseInteger(game, 5, giants.Id, mm);
+        Assert.Equal(FieldColor.Wasteland, game.Map.Fields[5].Color);
+        Assert.Equal(0, R(giants, RessourceType.Worker));
+        Assert.True(castleAction.Exhausted);
+    }
+
+    [Fact]
+    public void CopiesMatchTheirOriginalAndKeepTheirOwnData()
+    {
+        foreach (TXMActionBase action in game.PowerActions.Concat(game.ExchangeActions).Concat(game.RoundScrolls.SelectMany(s => s.Actions.Concat(s.PassActions))))
+        {
+            TXMActionBase copy = TXMActionBase.CopyAction(action);
+            Assert.True(copy.SameData(action));
+            copy.PaymentDict[RessourceType.Coin] = 99;
+            Assert.False(copy.SameData(action));
+            Assert.NotSame(action.Preconditions, copy.Preconditions);
+        }
+        // The AI tells the two spade power actions, and a scroll spade, apart.
+        Assert.False(game.PowerActions[4].SameData(game.PowerActions[5]));
+        TXMActionBase scrollSpade = TXMActionBase.CopyAction(game.PowerActions[4]);
+        scrollSpade.Marker = MarkerType.ScrollAction;
+        Assert.False(scrollSpade.SameData(game.PowerActions[4]));
+        PlaceHouseAction house = (PlaceHouseAction)witches.BuildHouseAction;
+        house.TargetFieldId = 7;
+        Assert.Equal(7, ((PlaceHouseAction)TXMActionBase.CopyAction(house)).TargetFieldId);
+    }
+
+    [Fact]
+    public void EveryFactionHasWhatTheEngineReads()
+    {
+        foreach (FactionType faction in Enum.GetValues(typeof(FactionType)).Cast<FactionType>().Where(f => f != FactionType.None))
+        {
+            Player player = garvoVo.Logic.TXM.Model.Controllers.PlayerController.CreatePlayer("x", Guid.NewGuid(), false);
+            Game g = new Game();
+            g.Initialize();
+            FactionFactory.AddFactionToPlayer(g, player, faction);
+            Assert.Equal(faction, player.Faction);
+            Assert.Contains(player.Homefield, g.ReservedColors);
+            Assert.Equal(new[] { 9, 5, 4, 2, 2 }, new[] { player.HouseIncomeActions.Count, player.TradeHouseIncomeActions.Count, player.TempleIncomeActions.Count, player.CastleIncomeActions.Count, player.SanctuaryIncomeActions.Count });
+            Assert.Equal(player.MaxBoat - player.MinBoat, player.UpgradeBoatActions.Count);
+            Assert.IsType<PlaceHouseAction>(player.BuildHouseAction);
+            Assert.Equal(BuildingType.Castle, ((UpgradeBuildingAction)player.BuildCastleAction).ToBuilding);
+            Assert.All(player.AdditionalActions, a => Assert.Equal(MarkerType.FactionAction, a.Marker));
+            Assert.Equal(7, R(player, RessourceType.Priest) + R(player, RessourceType.PriestsLeft));
+            Assert.Equal(3, R(player, RessourceType.Bridge));
+        }
+    }
+
+    [Fact]
+    public void ContentFollowsTheSeed()
+    {
+        Assert.Equal(6, game.PowerActions.Count);
+        Assert.Equal(8, game.ExchangeActions.Count);
+        Assert.Equal(6, game.Rounds.Count);
+        Assert.Equal(12, game.AllMiracles.Count);
+        Assert.Equal(8, game.AllCityBoni.Count);
+        Assert.All(game.Rounds.Skip(4), r => Assert.NotEqual(MonthType.Shovel_Round1, r.Type));
+        Game other = new Game() { Players = game.Players, FireAndIce = true, RandGenerator = new garvoVo.BaseLogic.Tools.CoreClrRandom(5) };
+        GameContentCreator.CreateContent(other);
+        Assert.Equal(game.RoundScrolls.Select(s => s.Type), other.RoundScrolls.Select(s => s.Type));
+        Assert.Equal(game.Rounds.Select(r => r.Type), other.Rounds.Select(r => r.Type));
+        Assert.NotEqual(AdditionalScoringType.None, other.AdditionalScoringType);
+    }
+}

@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets._GarvoVoLibs.Net;
+using Assets.Scripts.TXMSpecific;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.BaseLogic.Social;
+using garvoVo.Logic.TXM.AI;
+using garvoVo.Logic.TXM.Controller;
+using garvoVo.Logic.TXM.EmbeddedMaps;
+using garvoVo.Logic.TXM.Messages.Messages;
+using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Map;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The client's jobs outside the board: intro, menu, new-game settings, tutorial, the running-games list on
+/// the game-server stand-in, online turns, replays, the profile and the DLC screen. Each test loads the scene
+/// the way the start does.
+/// </summary>
+[Collection("Scene")]
+public class ClientMetaTests
+{
+	private readonly Host host;
+
+	public ClientMetaTests()
+	{
+		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
+			UnityEngine.Object.Destroy(root.gameObject);
+		PlayerPrefs.SetString("DeviceId", Guid.NewGuid().ToString());
+		host = new Host(Host.SceneTypes(typeof(MessageManager).Assembly));
+		host.Load();
+		garvoVoIdentityManager.Instance.RegisterOrLogin();
+		Scene<TXMOnlinePlayManager>().RowPrefab = RowPrefab();
+	}
+
+	private T Scene<T>() where T : MonoBehaviour => (T)host.Scene[typeof(T).Name];
+
+	private Guid Me => garvoVoIdentityManager.Instance.garvoVoId;
+
+	/// <summary>A row of the running-games list as a scene holds it: its texts and buttons, and five player slots.</summary>
+	private static TXMRunningGame RowPrefab()
+	{
+		var row = new GameObject("Row", typeof(TXMRunningGame)).GetComponent<TXMRunningGame>();
+		foreach (var field in typeof(TXMRunningGame).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (typeof(Component).IsAssignableFrom(field.FieldType))
+				field.SetValue(row, new GameObject(field.Name, field.FieldType).GetComponent(field.FieldType));
+			else if (field.FieldType == typeof(GameObject))
+				field.SetValue(row, new GameObject(field.Name));
+		}
+		row.Players = Enumerable.Range(0, 5).Select(i => new GameObject("Player" + i, typeof(RunningGamePlayer)).GetComponent<RunningGamePlayer>()).ToArray();
+		row.gameObject.SetActive(false);
+		return row;
+	}
+
+	/// <summary>Opens the running-games list (login, download, rebuild, fill) and waits for the rows.</summary>
+	private List<TXMRunningGame> OpenRunningGames()
+	{
+		MenuScreenManager.Instance.RunningClicked();
+		host.RunFrames(1);
+		return Scene<TXMOnlinePlayManager>().Rows.Cast<TXMRunningGame>().ToList();
+	}
+
+	/// <summary>A custom game of this user and a second account, stored on the server with the given turn steps.</summary>
+	private Guid StoredGame(params object[] turnSteps)
+	{
+		var other = GameServer.RegisterOrLogin(Guid.NewGuid().ToString());
+		var id = GameServer.CreateGame(new TXMAdditionalGameData
+		{
+			GameType = GameType.CustomGame, TurnTimeInMinutes = 60, SortedPlayerNamePairs = new List<PlayerIdNamePic> { garvoVoIdentityManager.Instance.Me, other },
+			SelectionMode = FactionSelectionMode.Linear, MapName = "Map1", RandomSeed = 3, KeepPassOrder = true, UseMapScores = true,
+		}, "TXM");
+		GameServer.Games[id].TurnSteps.AddRange(turnSteps);
+		return id;
+	}
+
+	[Fact]
+	public void ContinuingPastTheIntroOpensTheMenu()
+	{
+		var intro = Scene<TXMIntroManager>();
+		Assert.True(intro.acceptcontinue);
+		Assert.True(SoundManager.Instance.Playing.Contains("Theme"));
+		Scene<MenuManager>().MenuPanel.SetActive(false);
+
+		intro.ContinueClicked();
+		host.RunFrames(2);
+
+		Assert.False(intro.ProductLogo.gameObject.activeSelf);
+		Assert.True(Scene<MenuManager>().MenuPanel.activeSelf);
+		Assert.False(MainGameScreenManager.Instance.gameObject.activeSelf);
+		Assert.Equal(TopPanelManager.GameState.InMenu, TopPanelManager.Instance.State);
+	}
+
+	[Fact]
+	public void NewGameSettingsAreKeptAndUsedByTheLocalGameAndBackLeadsToTheMenu()
+	{
+		var newGame = Scene<TXMNewGameManager>();
+		newGame.ToggleLoonLakes(true);
+		newGame.ToggleBasic(false);
+		newGame.ToggleExpansion(false);
+		newGame.ToggleMapScore(false);
+		newGame.InitLocalGame();
+		newGame.VersusAIToggle.isOn = true;
+		Assert.True(newGame.LoonLakesToggle.isOn);
+		Assert.False(newGame.BasicToggle.isOn || newGame.ExpansionToggle.isOn || newGame.MapScoreToggle.isOn);
+
+		newGame.StartClicked();
+		host.RunFrames(1);
+
+		var data = GameHolder.Instance.GetCurrentGameData();
+		Assert.True(data.IsLocal);
+		Assert.Equal(GameType.VersusAI, data.Data.MetaGameInfos.GameType);
+		Assert.False(data.Data.KeepPassOrder || data.Data.UseMapScores);
+		var loonLakes = GameLogicController.CreateNewGame(GameType.VersusAI, Guid.NewGuid(), 0, data.Data.PlayerGuidsSorted.Select(id => new PlayerIdNamePic { Id = id }).ToList(),
+			CustomGameTimeoutMode.OneDay, RankedGameTimeMode.Original, false, FactionSelectionMode.Linear,
+			MapReader.ReadMap(typeof(Game).Assembly, JsonHelper.Deserialize<Dictionary<FactionType, int>>, "LoonLakes"), false, false, 1);
+		Assert.Equal(loonLakes.Map.Fields.Values.Select(f => f.Color), data.Data.Map.Fields.Values.Select(f => f.Color));
+		Assert.Single(data.AiPlayers);
+		Assert.Equal(TopPanelManager.GameState.InGame, TopPanelManager.Instance.State);
+
+		Scene<TXMTopPanelManager>().BackClicked();
+		YesNoActionPanelManager.Instance.YesClicked();
+
+		Assert.Equal(Guid.Empty, GameHolder.Instance.CurrentGameGuid);
+		Assert.Equal(TopPanelManager.GameState.InMenu, TopPanelManager.Instance.State);
+		Assert.True(Scene<MenuManager>().MenuPanel.activeSelf);
+	}
+
+	[Fact]
+	public void ACheckpointStartsTheTutorialGameAtItsChapter()
+	{
+		Scene<TutorialMenuManager>().StartCheckpoint2();
+		host.RunFrames(1);
+
+		Assert.True(MainGameScreenManager.Instance.InTutorial);
+		Assert.InRange(MainGameScreenManager.Instance.TutorialStep, 200, 299);
+		var data = GameHolder.Instance.GetCurrentGameData();
+		Assert.True(data.IsLocal);
+		Assert.Single(data.LocalPlayers);
+		Assert.Single(data.AiPlayers);
+		Assert.Contains("ToLoadingScreen", zfTransitionQueueManager.Instance.Played);
+	}
+
+	[Fact]
+	public void TheRunningGamesListShowsTheGamesTheServerHoldsForTheUser()
+	{
+		var newGame = Scene<TXMNewGameManager>();
+		newGame.InitCustomGame();
+		newGame.StartClicked();
+		host.RunFrames(1);
+		var rows = OpenRunningGames();
+
+		var row = Assert.Single(rows);
+		Assert.Equal(GameServer.GamesOf(Me).Single(), row.Game.Id);
+		Assert.Equal(Me, row.Game.PlayerGuidsSorted[0]);
+		Assert.True(row.Players[1].gameObject.activeSelf);
+		Assert.False(row.Players[2].gameObject.activeSelf);
+		Assert.Contains(Me, GameHolder.Instance.Games[row.Game.Id].LocalPlayers);
+		Assert.False(GameHolder.Instance.Games[row.Game.Id].IsLocal);
+	}
+
+	[Fact]
+	public void AListedGameIsRebuiltFromItsTurnSteps()
+	{
+		var id = StoredGame(new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Witches }, new NotifyEndTurnMessage { PlayerId = Me });
+
+		var row = Assert.Single(OpenRunningGames());
+
+		var game = row.Game;
+		Assert.Equal(id, game.Id);
+		Assert.Equal(FactionType.Witches, game.Players[Me].Faction);
+		Assert.NotEqual(Me, game.CurrentPlayer);
+		Assert.Equal("Waiting for Opponent", row.ActionPending.text);
+	}
+
+	[Fact]
+	public void AnOnlineTurnIsStoredByTheServerAndReplayedWhenTheGameIsReopened()
+	{
+		var id = StoredGame();
+		var row = Assert.Single(OpenRunningGames());
+		row.OpenClicked();
+		host.RunFrames(1);
+		Assert.Equal(id, GameHolder.Instance.CurrentGameGuid);
+
+		MessageManager.Instance.RequestCompleteChooseFaction(FactionType.Halflings, Me);
+		host.RunFrames(1);
+		MessageManager.Instance.RequestEndTurn(Me);
+		host.RunFrames(1);
+
+		var live = GameHolder.Instance.Games[id].Data;
+		var steps = GameServer.Games[id].TurnSteps;
+		Assert.Equal(FactionType.Halflings, steps.OfType<RequestCompleteChooseFactionMessage>().Single().FactionType);
+		Assert.IsType<NotifyEndTurnMessage>(steps.Last());
+		Assert.Empty(MessageManager.Instance.QueuedServerMessages);
+		var reopened = Assert.Single(OpenRunningGames()).Game;
+		Assert.Equal(FactionType.Halflings, reopened.Players[Me].Faction);
+		Assert.Equal(live.CurrentPlayer, reopened.CurrentPlayer);
+		Assert.NotEqual(Me, reopened.CurrentPlayer);
+	}
+
+	/// <summary>The AI's message manager, recording every request as the turn step that the server would store.</summary>
+	private class RecordingMessageManager : AIMessageManager
+	{
+		public readonly List<object> Steps = new List<object>();
+
+		public override void DisplayActionEnded(Guid activeplayerId) => QueuedCommands.Enqueue(() => RequestEndTurn(activeplayerId));
+		public override void RequestEndTurn(Guid playerId) { Steps.Add(new NotifyEndTurnMessage { PlayerId = playerId }); GameLogicController.RequestEndTurn(Game, playerId, this); }
+		public override void RequestCompleteChooseColor(FieldColor c, Guid p) { Steps.Add(new RequestCompleteChooseColorMessage { PlayerId = p, FieldColor = c }); base.RequestCompleteChooseColor(c, p); }
+		public override void RequestCompleteChooseInteger(int i, Guid p) { Steps.Add(new RequestCompleteChooseIntegerMessage { PlayerId = p, Id = i }); base.RequestCompleteChooseInteger(i, p); }
+		public override void RequestCompleteChooseBoolean(bool b, Guid p) { Steps.Add(new RequestCompleteChooseBooleanMessage { PlayerId = p, Boolean = b }); base.RequestCompleteChooseBoolean(b, p); }
+		public override void RequestCompleteChooseRessource(RessourceType r, Guid p) { Steps.Add(new RequestCompleteChooseRessourceMessage { PlayerId = p, ChosenRessource = r }); base.RequestCompleteChooseRessource(r, p); }
+		public override void RequestCompleteChooseInteger2(int a, int b, Guid p) { Steps.Add(new RequestCompleteChooseInteger2Message { PlayerId = p, ChosenInteger1 = a, ChosenInteger2 = b }); base.RequestCompleteChooseInteger2(a, b, p); }
+		public override void RequestCompleteChooseFaction(FactionType f, Guid p) { Steps.Add(new RequestCompleteChooseFactionMessage { PlayerId = p, FactionType = f }); base.RequestCompleteChooseFaction(f, p); }
+		public override void RequestTerraform(Guid p) { Steps.Add(new RequestTerraformMessage { PlayerId = p }); base.RequestTerraform(p); }
+		public override void RequestPass(Guid p) { Steps.Add(new RequestPassMessage { PlayerId = p }); base.RequestPass(p); }
+		public override void RequestUpgradeBuilding(Guid p, BuildingType b) { Steps.Add(new RequestUpgradeBuildingMessage { PlayerId = p, BuildingType = b }); base.RequestUpgradeBuilding(p, b); }
+		public override void RequestPowerAction(Guid p, int i) { Steps.Add(new RequestPowerActionMessage { PlayerId = p, ActionIndex = i }); base.RequestPowerAction(p, i); }
+		public override void RequestSpecialAction(Guid p, int i, bool prio) { Steps.Add(new RequestSpecialActionMessage { PlayerId = p, ActionIndex = i }); base.RequestSpecialAction(p, i, prio); }
+		public override void RequestUpgradeShovel(Guid p) { Steps.Add(new RequestUpgradeShovelMessage { PlayerId = p }); base.RequestUpgradeShovel(p); }
+		public override void RequestUpgradeShip(Guid p) { Steps.Add(new RequestUpgradeShipMessage { PlayerId = p }); base.RequestUpgradeShip(p); }
+		public override void RequestPlacePriest(Guid p) { Steps.Add(new RequestPlacePriestMessage { PlayerId = p }); base.RequestPlacePriest(p); }
+		public override void RequestSpendPriest(Guid p) { Steps.Add(new RequestSpendPriestMessage { PlayerId = p }); base.RequestSpendPriest(p); }
+		public override void RequestExchangeAction(Guid p, int i, bool prio) { Steps.Add(new RequestExchangeActionMessage { PlayerId = p, ActionIndex = i }); base.RequestExchangeAction(p, i, prio); }
+		public override void RequestFactionAction(Guid p, int i) { Steps.Add(new RequestFactionActionMessage { PlayerId = p, ActionIndex = i }); base.RequestFactionAction(p, i); }
+	}
+
+	private static Game NewOnlineGame(Guid id, List<PlayerIdNamePic> players) => GameLogicController.CreateNewGame(GameType.Online, id, 60, players,
+		CustomGameTimeoutMode.OneDay, RankedGameTimeMode.Original, false, FactionSelectionMode.Linear,
+		MapReader.ReadMap(typeof(Game).Assembly, JsonHelper.Deserialize<Dictionary<FactionType, int>>, "Map1"), true, true, 17);
+
+	[Fact]
+	public void AReplayOfARecordedGameReachesTheStateOfTheGameItWasRecordedFrom()
+	{
+		var id = Guid.NewGuid();
+		var players = Enumerable.Range(1, 2).Select(i => new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "P" + i }).ToList();
+		var recorder = new RecordingMessageManager { Ai = new TXMTestAI() };
+		var played = recorder.Game = NewOnlineGame(id, players);
+		new GameLogicController().StartGame(played, recorder);
+		for (int i = 0; i < 3000 && played.RoundIndex < 1 && recorder.QueuedCommands.Count > 0; i++)
+			recorder.RunNextQueuedCommand();
+		Assert.Equal(1, played.RoundIndex);
+
+		var replayed = NewOnlineGame(id, players);
+		new GameLogicController().StartGame(replayed, new TXMDummyMessageManager());
+		var reload = new ReloadMessageManager(false) { Game = replayed };
+		recorder.Steps.ForEach(reload.HandleMessage);
+
+		Assert.Equal(played.CurrentPlayer, replayed.CurrentPlayer);
+		Assert.Equal(played.GamePhase, replayed.GamePhase);
+		foreach (var player in played.PlayerGuidsSorted)
+		{
+			Assert.Equal(played.Players[player].Faction, replayed.Players[player].Faction);
+			Assert.Equal(played.Players[player].Score, replayed.Players[player].Score);
+			Assert.Equal(played.Players[player].OwnedFields, replayed.Players[player].OwnedFields);
+		}
+		Assert.Equal(played.Map.Fields.Values.Select(f => f.Color), replayed.Map.Fields.Values.Select(f => f.Color));
+	}
+
+	[Fact]
+	public void TheProfileShowsTheStatisticsOfTheUsersEndedGames()
+	{
+		var id = StoredGame(new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Giants }, new NotifyEndTurnMessage { PlayerId = Me });
+		GameServer.Games[id].TimeoutWinner = Me;
+
+		Scene<TXMProfileManager>().ProfileClicked();
+
+		var profile = Scene<TXMProfileManager>();
+		Assert.Equal("1", profile.FriendlyGamesPlayedText.text);
+		Assert.Equal("1", profile.FriendlyGamesWonText.text);
+		Assert.Equal("0", profile.GamesPlayedText.text);
+		var giants = (Text)typeof(TXMStatisticsManager).GetField("Giants", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene<TXMStatisticsManager>());
+		Assert.Equal("1", giants.text);
+	}
+
+	[Fact]
+	public void TheDlcIsShownAsNotBoughtAndABuyDoesNotChangeThat()
+	{
+		var dlc = new GameObject("DLC", typeof(TXMDLC)).GetComponent<TXMDLC>();
+		dlc.ProductId = "txm.expansion." + Guid.NewGuid();
+		dlc.StateText = new GameObject("State", typeof(Text)).GetComponent<Text>();
+		var manager = DLCManagerBase<Game, Player, Statistics>.Instance;
+
+		manager.Init();
+		dlc.BuyClicked();
+
+		Assert.Equal("Not bought", dlc.StateText.text);
+		Assert.False(dlc.Activated);
+		Assert.False(manager.restoreButton.gameObject.activeSelf);
+
+		StoreService.SetBought(dlc.ProductId);
+		manager.Init();
+		Assert.Equal("Bought", dlc.StateText.text);
+		Assert.True(dlc.Activated);
+	}
+}
