@@ -13,12 +13,16 @@ using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
+using garvoVo.Logic.TXM.Model.Controllers;
+using garvoVo.Logic.TXM.Model.Map;
 using Xunit;
 
 /// <summary>
 /// The AI players: whole games between them through the AI's message manager, an AI taking over a
-/// human's seat, and the neural net.
+/// human's seat, and the neural net. They run in the scene's collection, not beside the AI test
+/// match, because every TXMUctAI rebuilds MasterAction's static bridge table.
 /// </summary>
+[Collection("Scene")]
 public class AITests
 {
 	/// <summary>
@@ -143,6 +147,71 @@ public class AITests
 		Drain(mm);
 		Assert.True(game.Players[human].IsAI);
 		AssertEnded(game);
+	}
+
+	/// <summary>
+	/// A game of three random AIs whose first player keeps the first turn of the game.
+	/// </summary>
+	private static Game GameAtFirstTurn(AIMessageManager mm)
+	{
+		Game game = NewGame(3, 9, false, mm, g => new TXMRandomAI(g));
+		game.Players[game.PlayerGuidsSorted[0]].IsAI = false;
+		new GameLogicController().StartGame(game, mm);
+		Drain(mm);
+		return game;
+	}
+
+	[Fact]
+	public void TerraformColoursAreThoseThePlayerCanPayFor()
+	{
+		Game game = GameAtFirstTurn(new AIMessageManager());
+		Player player = game.Players[game.CurrentPlayer];
+		MapField field = player.OpenFieldsInRange.Select(id => game.Map.Fields[id]).First(f => f.Owner == Guid.Empty && f.Color != player.Homefield);
+		foreach (RessourceType paysWith in new[] { RessourceType.Worker, RessourceType.Priest, RessourceType.ManaPool2, RessourceType.ManaPool3 })
+			player.Ressources[(int)paysWith] = 0;
+		List<FieldColor> others = Enumerable.Range(0, 7).Select(c => (FieldColor)c).Where(c => c != field.Color).ToList();
+
+		Assert.Empty(BaseAiLogic.AllChooseTerraformColorActions(game, player, field.Id, 0, false));
+		// At the end of a round only the free shovels may be used.
+		Assert.Equal(others.Where(c => MapController.GetTerraformSteps(c, field.Color, game) == 1), BaseAiLogic.AllChooseTerraformColorActions(game, player, field.Id, 1, true));
+		player.Ressources[(int)RessourceType.Worker] = 100;
+		player.Ressources[(int)RessourceType.Priest] = 10;
+		Assert.Equal(others, BaseAiLogic.AllChooseTerraformColorActions(game, player, field.Id, 0, false));
+	}
+
+	/// <summary>
+	/// Records which request a main action is sent as.
+	/// </summary>
+	private class Requests : TXMDummyMessageManager
+	{
+		public List<string> Sent = new List<string>();
+		public override void RequestPass(Guid playerId) => Sent.Add("Pass");
+		public override void RequestTerraform(Guid playerId) => Sent.Add("Terraform");
+		public override void RequestPowerAction(Guid playerId, int actionIndex) => Sent.Add("Power" + actionIndex);
+		public override void RequestExchangeAction(Guid playerId, int actionIndex, bool priority) => Sent.Add("Exchange" + actionIndex);
+		public override void RequestSpecialAction(Guid playerId, int actionIndex, bool priority) => Sent.Add("Special" + actionIndex);
+	}
+
+	[Fact]
+	public void AnActionOfACopiedGameIsRequestedByItsData()
+	{
+		Game game = GameAtFirstTurn(new AIMessageManager());
+		Player player = game.Players[game.CurrentPlayer];
+		Game copy = new Game();
+		copy.Initialize();
+		game.ValueCopy(copy);
+		Requests requests = new Requests();
+		List<TXMActionBase> actions = copy.PowerActions.Concat(copy.ExchangeActions.Skip(1)).Concat(copy.Players[player.Id].AdditionalActions.Where(a => a.Marker != MarkerType.FactionAction)).ToList();
+		actions.Add(new PassAction());
+		actions.Add(new TerraformAction());
+		foreach (TXMActionBase action in actions)
+			BaseAiLogic.RequestAppropriatePlayerTurnAction(game, player, requests, action, null);
+
+		List<string> expected = Enumerable.Range(0, 6).Select(i => "Power" + i).Concat(Enumerable.Range(1, game.ExchangeActions.Count - 1).Select(i => "Exchange" + i)).ToList();
+		expected.AddRange(player.AdditionalActions.Select((a, i) => a.Marker != MarkerType.FactionAction ? "Special" + i : null).Where(r => r != null));
+		expected.Add("Pass");
+		expected.Add("Terraform");
+		Assert.Equal(expected, requests.Sent);
 	}
 
 	[Fact]

@@ -68,12 +68,14 @@ public class ClientMetaTests
 	}
 
 	/// <summary>A custom game of this user and a second account, stored on the server with the given turn steps.</summary>
-	private Guid StoredGame(params object[] turnSteps)
+	private Guid StoredGame(params object[] turnSteps) => StoredGame(GameType.CustomGame, turnSteps);
+
+	private Guid StoredGame(GameType type, params object[] turnSteps)
 	{
 		var other = GameServer.RegisterOrLogin(Guid.NewGuid().ToString());
 		var id = GameServer.CreateGame(new TXMAdditionalGameData
 		{
-			GameType = GameType.CustomGame, TurnTimeInMinutes = 60, SortedPlayerNamePairs = new List<PlayerIdNamePic> { garvoVoIdentityManager.Instance.Me, other },
+			GameType = type, TurnTimeInMinutes = 60, SortedPlayerNamePairs = new List<PlayerIdNamePic> { garvoVoIdentityManager.Instance.Me, other },
 			SelectionMode = FactionSelectionMode.Linear, MapName = "Map1", RandomSeed = 3, KeepPassOrder = true, UseMapScores = true,
 		}, "TXM");
 		GameServer.Games[id].TurnSteps.AddRange(turnSteps);
@@ -177,6 +179,9 @@ public class ClientMetaTests
 		Assert.Equal(FactionType.Witches, game.Players[Me].Faction);
 		Assert.NotEqual(Me, game.CurrentPlayer);
 		Assert.Equal("Waiting for Opponent", row.ActionPending.text);
+
+		row.OpenClicked();
+		Assert.Contains(MessageManager.Instance.consoleMessages, entry => entry.MessageAsString().Contains("Witches"));
 	}
 
 	[Fact]
@@ -276,6 +281,65 @@ public class ClientMetaTests
 		Assert.Equal("0", profile.GamesPlayedText.text);
 		var giants = (Text)typeof(TXMStatisticsManager).GetField("Giants", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene<TXMStatisticsManager>());
 		Assert.Equal("1", giants.text);
+	}
+
+	[Fact]
+	public void WhenTheOpponentRunsOutOfTimeTheUserClaimsTheVictory()
+	{
+		var id = StoredGame(GameType.Online, new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Nomads }, new NotifyEndTurnMessage { PlayerId = Me });
+		GameServer.ClockAdvance = TimeSpan.FromHours(2);
+		try
+		{
+			Assert.Single(OpenRunningGames()).OpenClicked();
+			var topPanel = Scene<TXMTopPanelManager>();
+			host.RunFrames(1.5f);
+			Assert.Equal("Out of Time", topPanel.timer.text);
+			Assert.True(topPanel.VictoryButton.activeSelf);
+
+			topPanel.VictoryClicked();
+
+			Assert.False(topPanel.VictoryButton.activeSelf);
+			Assert.True(GameServer.Rebuild(id).MetaGameInfos.GameEnded);
+		}
+		finally
+		{
+			GameServer.ClockAdvance = TimeSpan.Zero;
+		}
+	}
+
+	[Fact]
+	public void OpeningAPushNotificationShowsItsGameOrTheRunningGames()
+	{
+		var id = StoredGame();
+		new GameObject("Push", typeof(OneSignalInit));
+		host.RunFrames(0.1f);
+		void Open(Guid gameId) => OneSignal.builder.notificationOpenedDelegate(new OSNotificationOpenedResult
+		{
+			notification = new OSNotification { payload = new OSNotificationPayload { additionalData = new Dictionary<string, object> { { "Id", gameId.ToString() } } } },
+		});
+
+		Open(Guid.Empty);
+		host.RunFrames(1);
+		Assert.Equal(id, Assert.Single(Scene<TXMOnlinePlayManager>().Rows).Game.Id);
+
+		Open(id);
+		Assert.Equal(id, GameHolder.Instance.CurrentGameGuid);
+	}
+
+	[Fact]
+	public void AchievementsUnlockOnlyForTheLocalPlayerOfAnOnlineGame()
+	{
+		StoredGame();
+		Assert.Single(OpenRunningGames()).OpenClicked();
+		var achievements = AchievementsManager.Instance;
+
+		achievements.UnlockAchievement(GameHolder.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.Single(p => p != Me), "Powermonger", true);
+		achievements.UnlockAchievement(Me, "Noob", true);
+		achievements.UnlockQueuedAchievements(true, true);
+
+		Assert.True(AchievementsDisplayManager.Instance.AchievementSet("Noob"));
+		Assert.False(AchievementsDisplayManager.Instance.AchievementSet("Powermonger"));
+		Assert.Equal("NotificationAchievement", NotificationsManager.Instance.Text.text);
 	}
 
 	[Fact]

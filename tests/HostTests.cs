@@ -3,12 +3,15 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+/// <summary>The Unity stand-in's state is one per process, so these run in the scene's collection, one at a time.</summary>
+[Collection("Scene")]
 public class HostTests
 {
 	public class HostTestPanel : MonoBehaviour
 	{
 		public Text Title;
 		[SerializeField] private Button ok;
+		public Text[] Counts;
 		public List<string> Calls = new List<string>();
 
 		void Awake() => Calls.Add("Awake");
@@ -25,7 +28,11 @@ public class HostTests
 				Calls.Add("Update");
 		}
 
-		public void OkClicked(int times) => Title.text = ok.interactable ? "Clicked " + times : "Locked";
+		public void OkClicked(int times)
+		{
+			GetComponent<Animator>().SetTrigger("Pressed");
+			Counts[1].text = ok.interactable ? "Clicked " + times : "Locked";
+		}
 
 		[ContextMenu("Go")]
 		void Go() => Title.text = "Went";
@@ -48,9 +55,19 @@ public class HostTests
 		Assert.NotNull(Camera.main.GetComponent<BitBenderGames.MobileTouchCamera>());
 
 		host.Execute("HostTestPanel OkClicked 2");
-		Assert.Equal("Clicked 2", panel.Title.text);
+		Assert.Equal("Clicked 2", panel.Counts[1].text);
 		host.Execute("HostTestPanel Go");
 		Assert.Equal("Went", panel.Title.text);
+	}
+
+	[Fact]
+	public void TheScriptsSceneHoldsTheMostDerivedSingletonsAndAITestingMain()
+	{
+		var scene = new List<System.Type>(Host.SceneTypes(typeof(AITestingMain).Assembly));
+		Assert.Contains(typeof(AITestingMain), scene);
+		Assert.Contains(typeof(TXMNewGameManager), scene);
+		Assert.DoesNotContain(typeof(NewGameManager), scene);
+		Assert.DoesNotContain(typeof(RandomAnimator), scene);
 	}
 
 	[Fact]

@@ -18,6 +18,7 @@ using Xunit;
 /// The embedded maps read through MapReader and built by MapController, and the map rules: reach
 /// by ship, bridge and teleport, cities, and the area counted in the final scoring.
 /// </summary>
+[Collection("Scene")]
 public class MapTests
 {
 	private static MapDescriptor Read(string mapName)

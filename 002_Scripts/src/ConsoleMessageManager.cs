@@ -457,8 +457,8 @@ public class ConsoleMessageManager : MonoBehaviour, ITXMMessageManager, garvoVo.
     static private void DisplayScore(Guid playerid)
     {
         var player = zfMonoBehaviourSingleton<DataHolder>.Instance.Game.Players[playerid];
-        // The cult labels follow the fixed mapping written here: Cult3 is Fire, Cult5 is Earth,
-        // Cult6 is Air and Cult4 is Water. ScoreDetail.CultScores must contain all four keys.
+        // The cult labels follow the fixed mapping written here: the four cult tracks,
+        // CultFire, CultEarth, CultAir and CultWater. ScoreDetail.CultScores must contain all four keys.
         Console.WriteLine(player.Name + " " + player.Faction + " - Points: " + player.Score + ", AreaScore: " + player.ScoreDetail.AreaScore + ", RessourceScore: " + player.ScoreDetail.RessourceScore + ", CultFire: " + player.ScoreDetail.CultScores[RessourceType.CultFire] + ", CultEarth: " + player.ScoreDetail.CultScores[RessourceType.CultEarth] + ", CultAir: " + player.ScoreDetail.CultScores[RessourceType.CultAir] + ", CultWater: " + player.ScoreDetail.CultScores[RessourceType.CultWater]);
         Debug.Log("     Total Score: " + player.ScoreDetail.TotalScore);
     }

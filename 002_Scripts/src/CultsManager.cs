@@ -105,7 +105,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
             deferred.Resolve();
         });
 
-        // WORKER matches no track, so this clears every track highlight.
+        // Worker matches no track, so this clears every track highlight.
         EnableAnimation(RessourceType.Worker);
 
         scrollRect.verticalNormalizedPosition = 0;

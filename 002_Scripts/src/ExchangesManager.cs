@@ -81,9 +81,9 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
             confirmButton.interactable = false;
         }
         for (int i = 0; i < exchangeActionDatas.Length; i++) {
-            // The first six actions are always shown. Rows from index 6 on appear only for the DD
+            // The first six actions are always shown. Rows from index 6 on appear only for the Alchemists
             // faction and are hidden otherwise, so game.ExchangeActions needs at least as many
-            // entries as exchangeActionDatas whenever the player is DD.
+            // entries as exchangeActionDatas whenever the player is Alchemists.
             if (i < 6) {
                 exchangeActionDatas[i].Init(game.ExchangeActions[i], currentPlayer, ClickAction, i, selectedaction == i);
             } else if (currentPlayer.Faction == FactionType.Alchemists) {

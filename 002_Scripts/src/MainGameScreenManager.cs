@@ -8,6 +8,8 @@ using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
 using Assets._GarvoVoLibs.Net;
+using Assets.Scripts.AIBehaveRuntime;
+using garvoVo.Logic.TXM.AI;
 using UnityEngine;
 
 /// <summary>
@@ -50,6 +52,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     /// </summary>
     public void ShowGame()
     {
+        stadium = null;
         gameObject.SetActive(true);
         var game = GameData.Data;
         MapGOManager._.Init(game);
@@ -64,14 +67,18 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     }
 
     /// <summary>
-    /// A turn begins: a local player's turn keeps the state to revert to.
+    /// A turn begins: a local player's turn keeps the state to revert to. The turn is offered again
+    /// after a free action (an exchange), and the state of its start stays.
     /// </summary>
     public void PlayerTurn(Guid playerId)
     {
         var gameData = GameData;
         PlayerInfosManager._.UpdateData(false);
         MapGOManager._.SetAllShortcuts(gameData.Data.Players[playerId], gameData.Data);
-        if (gameData.LocalPlayers.Contains(playerId) && !gameData.Data.Players[playerId].IsAI)
+        if (!gameData.LocalPlayers.Contains(playerId) || gameData.Data.Players[playerId].IsAI)
+            return;
+        LeftSideConsoleManager._.SetRevertInteractivity(true);
+        if (stadium == null)
         {
             stadium = new Game();
             stadium.Initialize();
@@ -80,7 +87,6 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
             stadiumPlayer = playerId;
             stadiumLogCount = MessageManager._.consoleMessages.Count;
             stadiumSignalCount = MessageManager._.QueuedServerMessages.Count;
-            LeftSideConsoleManager._.SetRevertInteractivity(true);
         }
     }
 
@@ -102,15 +108,18 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
         if (stadium == null)
             return;
         var gameData = GameData;
+        var revertTo = stadium;
+        stadium = null;
         var restored = new Game();
         restored.Initialize();
-        stadium.ValueCopy(restored);
+        revertTo.ValueCopy(restored);
         restored.Copy = false;
         gameData.Data = restored;
         var messages = MessageManager._;
         messages.ClearQueue();
         messages.consoleMessages.RemoveRange(stadiumLogCount, messages.consoleMessages.Count - stadiumLogCount);
         messages.QueuedServerMessages.RemoveRange(stadiumSignalCount, messages.QueuedServerMessages.Count - stadiumSignalCount);
+        AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
         MapGOManager._.Init(restored);
         PrompterManager._.Show("Turn reverted");
         messages.InteractionPlayerTurn(stadiumPlayer, true, false);

@@ -46,7 +46,7 @@ public class MapGOManager : zfMonoBehaviourSingleton<MapGOManager>
                 fieldGO.image = tile.GetComponent<SpriteRenderer>() ?? tile.AddComponent<SpriteRenderer>();
             fieldGO.Data = mapFields[i];
             Fields[mapFields[i].Id] = fieldGO;
-            fieldGO.ChageColorInOne(mapFields[i].Color);
+            Terraform(mapFields[i].Id, mapFields[i].Color);
             if (mapFields[i].Building != BuildingType.None)
                 fieldGO.AddBuilding(mapFields[i].Building, game.Players[mapFields[i].Owner].Faction, null);
         }
@@ -101,9 +101,13 @@ public class MapGOManager : zfMonoBehaviourSingleton<MapGOManager>
         Fields[fieldId].AddBuilding(buildingType, faction, def);
     }
 
+    /// <summary>
+    /// The tile takes the colour; its name tells the field and its colour.
+    /// </summary>
     public void Terraform(int fieldId, FieldColor newColor)
     {
         Fields[fieldId].ChageColorInOne(newColor);
+        Fields[fieldId].gameObject.name = "Field " + fieldId + " " + newColor;
     }
 
     public void ShowBridge(int fromFieldId, int toFieldId, FactionType faction)

@@ -78,6 +78,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
             var command = commands[0];
             commands.RemoveAt(0);
             running = true;
+            int queueGeneration = generation;
             bool waiting = false;
             bool done = false;
             Promise<Exception> promise;
@@ -94,6 +95,8 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
             promise.Fail(ex => ShowError(ex)).Always(() =>
             {
                 done = true;
+                if (queueGeneration != generation)
+                    return;
                 running = false;
                 if (waiting)
                     RunCommands();
@@ -115,7 +118,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     {
         if (ex == null)
             return;
-        Debug.Log("Not possible: " + ex);
+        Debug.Log("Not possible: " + ex.Message);
         PrompterManager._.Show(ex.Message);
     }
 
@@ -144,10 +147,17 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         RunCommands();
     }
 
+    /// <summary>
+    /// Drops the queued commands; a command still waiting for its animation no longer holds the queue.
+    /// </summary>
     public void ClearQueue()
     {
         commands.Clear();
+        running = false;
+        generation++;
     }
+
+    private int generation;
 
     #endregion
 
@@ -182,7 +192,6 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     public void RequestChangeGame(Guid gameId)
     {
         ClearQueue();
-        running = false;
         consoleMessages.Clear();
         QueuedServerMessages.Clear();
         GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid = gameId;
@@ -204,7 +213,6 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     public void RequestBackToMenu(bool fromNotification)
     {
         ClearQueue();
-        running = false;
         MainGameScreenManager._.HideGame();
         GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid = Guid.Empty;
         MenuScreenManager._.FullyLoaded(false);

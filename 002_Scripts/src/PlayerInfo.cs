@@ -498,7 +498,7 @@ public class PlayerInfo : MonoBehaviour
             case IncomeSource.Exchange5:
             case IncomeSource.Exchange6:
             case IncomeSource.Exchange7:
-              // The exchange prefab index is the offset from GET_RESSOURCE_REGULAR_EXCHANGE, so
+              // The exchange prefab index is the offset from Exchange0, so
               // these enum values must stay contiguous and in prefab order.
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetExchange(((int)source) - (int)IncomeSource.Exchange0));
               break;

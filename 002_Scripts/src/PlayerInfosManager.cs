@@ -15,7 +15,7 @@ public class PlayerInfosManager : zfMonoBehaviourSingleton<PlayerInfosManager> {
 	public void UpdateData(bool skipscore) {
 		Game data = GameHolder.Instance.GetCurrentGameData().Data;
 		
-		// Panels beyond the player count, or whose player has FactionsSIZE as faction, are hidden
+		// Panels beyond the player count, or whose player has no faction, are hidden
 		// rather than filled.
 		for (int i = 0; i < playerInfos.Length; i++) {
 			if (i < data.Players.Count && data.Players[data.PlayerOrder[i]].Faction != FactionType.None) {

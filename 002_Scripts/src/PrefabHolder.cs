@@ -1536,7 +1536,7 @@ public class PrefabHolder : zfMonoBehaviourSingleton<PrefabHolder> {
     public GameObject RessourceVignette_Worker;
     public GameObject RessourceVignette_Priest;
     /// <summary>
-    /// Shared by the Killing and Mood resource types.
+    /// Shared by the ManaPool1 and ManaPool2 resource types.
     /// </summary>
     public GameObject RessourceVignette_Mana;
     public GameObject RessourceVignette_ManaBurn;

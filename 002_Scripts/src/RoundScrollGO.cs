@@ -27,7 +27,7 @@ public class RoundScrollGO : MonoBehaviour, IPointerClickHandler {
 		if (AnimationTransform.childCount > 0) {
 			TrashMan.despawn(AnimationTransform.GetChild (0).gameObject);
 		}
-		// FactionsSIZE stands for no owner, so no animation is spawned.
+		// FactionType.None stands for no owner, so no animation is spawned.
 		if (faction != FactionType.None) {
 			var instance = TrashMan.spawn(PrefabHolder.Instance.GetFactionAnimationPrefab (faction));
 			instance.GetComponent<Animator>().enabled = QualityManager.Instance.QualitySetting;

@@ -37,7 +37,10 @@ namespace Assets.Scripts.TXMHubs
 
 		public string GamePrefix { get; set; }
 
-		/// <summary>The user's stored games: ended ones that the user has not archived, and running ones.</summary>
+		/// <summary>
+		/// The user's stored games: ended ones that the user has not archived, and running ones. No seat is ever
+		/// handed to an AI here, so GamesWithPlayerIsAi stays empty.
+		/// </summary>
 		public Promise<MyGamesReply> MyGamesAsTurnSteps(EmptySignal signal)
 		{
 			return Answer(() =>

@@ -31,8 +31,11 @@ public static class GameServer
 	public static readonly Dictionary<Guid, List<Notification>> Notifications = new Dictionary<Guid, List<Notification>>();
 	public static readonly Dictionary<Guid, AchievementInfo> Achievements = new Dictionary<Guid, AchievementInfo>();
 
+	/// <summary>How far the server's clock is ahead of this machine's; a test moves it to let turns run out.</summary>
+	public static TimeSpan ClockAdvance = TimeSpan.Zero;
+
 	/// <summary>The server's clock.</summary>
-	public static DateTime Now => DateTime.UtcNow;
+	public static DateTime Now => DateTime.UtcNow + ClockAdvance;
 
 	public static PlayerIdNamePic RegisterOrLogin(string deviceId)
 	{
@@ -152,6 +155,7 @@ public static class GameServer
 				property.SetValue(statistics, (int)property.GetValue(statistics) + 1);
 			}
 		}
+		// The stand-in's rating: 1000, and 16 more or less for each ranked game won or lost.
 		statistics.CurrentELOScore = 1000 + 16 * (statistics.WonMatches - statistics.LostMatches);
 		return statistics;
 	}

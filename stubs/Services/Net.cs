@@ -35,17 +35,20 @@ namespace Assets._GarvoVoLibs.Net
 
 		public class AchievementsService
 		{
-			/// <summary>The user's achievement record.</summary>
+			/// <summary>A copy of the user's achievement record.</summary>
 			public Promise<AchievementsInfoSignal> MyAchievementsForGame(EmptySignal signal)
 			{
 				return TXMGameHub.Answer(() =>
 				{
-					var user = garvoVoIdentityManager.Instance.garvoVoId;
-					if (!GameServer.Achievements.ContainsKey(user))
+					var record = new AchievementInfo();
+					if (GameServer.Achievements.TryGetValue(garvoVoIdentityManager.Instance.garvoVoId, out var stored))
 					{
-						GameServer.Achievements[user] = new AchievementInfo();
+						foreach (var game in stored.TriggeredAchievements)
+						{
+							record.TriggeredAchievements[game.Key] = game.Value.ToDictionary(a => a.Key, a => new AchievementTuple { Unlocked = a.Value.Unlocked });
+						}
 					}
-					return new AchievementsInfoSignal { AchievementInfo = GameServer.Achievements[user] };
+					return new AchievementsInfoSignal { AchievementInfo = record };
 				});
 			}
 		}

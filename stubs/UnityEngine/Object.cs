@@ -71,11 +71,17 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engineState = t.Assembly == typeof(Object).Assembly && t != typeof(MonoBehaviour) && f.FieldType != typeof(List<Transform>) && f.FieldType != typeof(Transform);
-					bool serialized = f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField));
+					bool serialized = (f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType);
 					if ((engineState || serialized) && !f.IsInitOnly)
 						f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 		}
+
+		/// <summary>The field types that a scene or prefab keeps (no dictionaries, delegates or interfaces; those keep the clone's own value).</summary>
+		static bool Serializable(Type t) => t.IsArray ? Serializable(t.GetElementType())
+			: t.IsGenericType ? t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])
+			: t.IsPrimitive || t.IsEnum || t == typeof(string) || t.Assembly == typeof(Object).Assembly || typeof(Object).IsAssignableFrom(t)
+				|| t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
 
 		static object CopyValue(object value, Dictionary<Object, Object> map)
 		{

@@ -30,6 +30,8 @@ public class Host
 	readonly Type[] sceneTypes;
 	readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
 	readonly GameObject root = new GameObject("Scene");
+	/// <summary>Holds the blank prefabs: like assets, they are in no scene and only their clones run.</summary>
+	readonly GameObject prefabs = new GameObject("Prefabs");
 
 	/// <summary>The scene's components by class name.</summary>
 	public readonly Dictionary<string, MonoBehaviour> Scene = new Dictionary<string, MonoBehaviour>(StringComparer.OrdinalIgnoreCase);
@@ -57,11 +59,21 @@ public class Host
 	public void Load()
 	{
 		root.SetActive(false);
+		prefabs.SetActive(false);
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(BitBenderGames.MobileTouchCamera)) { tag = "MainCamera" };
 		camera.transform.SetParent(root.transform);
+		foreach (var type in sceneTypes.First().Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.ContainsGenericParameters))
+			Fetches(type);
 		foreach (var type in sceneTypes)
-			Scene[type.Name] = (MonoBehaviour)NewChild(type.Name, root.transform, type);
-		foreach (var component in Scene.Values.SelectMany(c => c.GetComponents<MonoBehaviour>()).ToList())
+			Scene[type.Name] = (MonoBehaviour)NewChild(type.Name, root.transform, type, Type.EmptyTypes);
+		// A holder whose class names an interface of components (AIHolderBase<IAIObject<..>, ..>) keeps those components below it.
+		var scripts = sceneTypes.First().Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
+		foreach (var holder in Scene.Values.ToList())
+			for (var t = holder.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (var held in t.GetGenericArguments().Where(a => a.IsInterface))
+					foreach (var type in scripts.Where(s => held.IsAssignableFrom(s) && !Scene.ContainsKey(s.Name)))
+						NewChild(type.Name, holder.transform, type, Type.EmptyTypes);
+		foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
 			Fill(component, 0);
 		root.SetActive(true);
 		RunFrames(MaxWait);
@@ -71,67 +83,135 @@ public class Host
 	{
 		if (component.GetType().Assembly == typeof(GameObject).Assembly)
 			return;
+		var fetched = Fetches(component.GetType());
 		for (var t = component.GetType(); t.Assembly == component.GetType().Assembly; t = t.BaseType)
 			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if ((field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField))) && field.GetValue(component) is null)
-					field.SetValue(component, Blank(field.FieldType, field.Name, component.transform, depth));
+				{
+					var uses = fetched.Where(f => f.field != null && f.field.MetadataToken == field.MetadataToken && f.field.Module == field.Module).ToList();
+					bool prefab = prefabParts.TryGetValue((field.Module, field.MetadataToken), out var parts);
+					var carried = uses.Where(f => f.component != null).Select(f => f.component).Concat(parts ?? Enumerable.Empty<Type>());
+					if (!field.FieldType.IsArray)
+						field.SetValue(component, Blank(field.FieldType, field.Name, prefab ? prefabs.transform : component.transform, depth, carried));
+					else
+					{
+						// As many elements as the code reaches by a fixed index.
+						var array = Array.CreateInstance(field.FieldType.GetElementType(), uses.Select(f => f.index + 1).DefaultIfEmpty(0).Max());
+						for (int i = 0; i < array.Length; i++)
+							array.SetValue(Blank(array.GetType().GetElementType(), field.Name + i, component.transform, depth, carried), i);
+						field.SetValue(component, array);
+					}
+				}
 	}
 
-	/// <summary>What a loaded scene holds in an inspector field that nobody filled: a blank object, the scene's component of that type, an empty list or string.</summary>
-	object Blank(Type type, string name, Transform parent, int depth)
+	/// <summary>What a loaded scene holds in an inspector field that nobody filled: a blank object (carrying what the scripts get from it), the scene's component of that type, an empty list or string.</summary>
+	object Blank(Type type, string name, Transform parent, int depth, IEnumerable<Type> carried)
 	{
 		var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 		if (element != null)
 			return type.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(type);
 		if (type == typeof(string))
 			return "";
-		if (type == typeof(GameObject))
-			return NewChild(name, parent, null).gameObject;
-		if (typeof(Component).IsAssignableFrom(type))
+		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{
 			var inScene = Scene.Values.FirstOrDefault(type.IsInstanceOfType);
 			if (inScene != null || type.IsAbstract || depth > 2)
 				return inScene;
-			var component = NewChild(name, parent, type);
+			var component = NewChild(name, parent, type == typeof(GameObject) ? null : type, carried);
 			foreach (var script in component.GetComponents<MonoBehaviour>())
 				Fill(script, depth + 1);
-			return component;
+			return type == typeof(GameObject) ? component.gameObject : (object)component;
 		}
 		return typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
 	}
 
-	/// <summary>A blank object under the parent, carrying the component and what that component fetches from its own object.</summary>
-	static Component NewChild(string name, Transform parent, Type type)
+	/// <summary>A blank object under the parent, carrying the component, what that component gets from its own object, and the given components.</summary>
+	static Component NewChild(string name, Transform parent, Type type, IEnumerable<Type> carried)
 	{
 		var go = new GameObject(name, typeof(RectTransform));
 		go.transform.SetParent(parent, false);
-		if (type == null || typeof(Transform).IsAssignableFrom(type))
-			return go.transform;
-		var component = go.AddComponent(type);
-		foreach (var own in OwnComponents(type).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
-			if (go.GetComponent(own) == null)
-				go.AddComponent(own);
+		var component = type == null || typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+		var own = type == null ? Enumerable.Empty<Type>() : Fetches(type).Where(f => f.self).Select(f => f.component);
+		foreach (var t in own.Concat(carried).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
+			if (go.GetComponent(t) == null)
+				go.AddComponent(t);
 		return component;
 	}
 
-	/// <summary>The types that a script gets with GetComponent&lt;T&gt;() on itself or on its gameObject (found in its code, lambdas and iterators included).</summary>
-	static IEnumerable<Type> OwnComponents(Type type)
+	static readonly Dictionary<Type, List<(bool self, FieldInfo field, Type component, int index)>> fetches = new Dictionary<Type, List<(bool, FieldInfo, Type, int)>>();
+	static readonly Dictionary<(Module, int), HashSet<Type>> prefabParts = new Dictionary<(Module, int), HashSet<Type>>();
+
+	/// <summary>
+	/// Read from a script's code (lambdas and iterators included): the components it gets with GetComponent&lt;T&gt;() from its own
+	/// object (self), from the object in one of its fields, or from another object (neither: one it spawned or was handed); and the
+	/// fixed indexes it reads its array fields at (component null). A prefab (a GameObject field of another script, read directly or
+	/// through a getter by a method that spawns or instantiates) gets the components that such a method gets from other objects (prefabParts).
+	/// </summary>
+	static List<(bool self, FieldInfo field, Type component, int index)> Fetches(Type type)
 	{
+		if (fetches.TryGetValue(type, out var found))
+			return found;
+		found = fetches[type] = new List<(bool, FieldInfo, Type, int)>();
+		var spawnedInto = new List<(List<FieldInfo> prefabs, FieldInfo field)>();
 		var types = new List<Type>();
 		for (var t = type; t.Assembly == type.Assembly; t = t.BaseType)
 			types.Add(t);
 		for (int k = 0; k < types.Count; k++)
 			types.AddRange(types[k].GetNestedTypes(BindingFlags.NonPublic));
-		foreach (var t in types)
-			foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				var il = m.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
-				for (int i = 1; i + 4 < il.Length; i++)
-					if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && call.Name == "GetComponent" && call.IsGenericMethod
-						&& call.DeclaringType.Assembly == typeof(GameObject).Assembly
-						&& (il[i - 1] == 0x02 || i >= 6 && il[i - 6] == 0x02 && Resolve(m, il, i - 4) is MemberInfo self && (self.Name == "get_gameObject" || self.Name == "<>4__this")))
-						yield return call.GetGenericArguments()[0];
-			}
+		foreach (var m in types.SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+		{
+			var il = m.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+			var prefabs = new List<FieldInfo>();
+			var parts = new List<Type>();
+			bool spawns = false;
+			for (int i = 1; i + 6 < il.Length; i++)
+				if ((il[i] == 0x7B || il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MemberInfo read && !types.Contains(read.DeclaringType) && read.DeclaringType?.Assembly == type.Assembly
+					&& ((read as FieldInfo)?.FieldType == typeof(GameObject) || (read as MethodInfo)?.ReturnType == typeof(GameObject)))
+					prefabs.AddRange(read is MethodInfo getter ? FieldsRead(getter) : new[] { (FieldInfo)read });
+				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo spawn && (spawn.Name == "spawn" || spawn.Name == "Instantiate"))
+					spawns = true;
+				else if (il[i] == 0x7D && spawns && Resolve(m, il, i + 1) is FieldInfo into && into.FieldType == typeof(GameObject))
+					spawnedInto.Add((prefabs, into));
+				else if (il[i] == 0x7B && (il[i + 5] >= 0x16 && il[i + 5] <= 0x1E || il[i + 5] == 0x1F) && Resolve(m, il, i + 1) is FieldInfo array && array.FieldType.IsArray)
+					found.Add((false, array, null, il[i + 5] == 0x1F ? il[i + 6] : il[i + 5] - 0x16));
+				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && call.Name == "GetComponent" && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
+				{
+					// Walks back over the receiver (this, its fields, .gameObject, .transform) to ldarg.0.
+					FieldInfo field = null;
+					int at = i;
+					for (int steps = 0; steps < 4 && il[at - 1] != 0x02 && at >= 5 && (il[at - 5] == 0x7B || il[at - 5] == 0x28 || il[at - 5] == 0x6F); steps++, at -= 5)
+					{
+						var step = Resolve(m, il, at - 4);
+						if (step is FieldInfo f && f.Name != "<>4__this")
+							field = f;
+						else if (step == null || step is MethodInfo get && get.Name != "get_gameObject" && get.Name != "get_transform")
+							break;
+					}
+					bool fromThis = il[at - 1] == 0x02;
+					found.Add((fromThis && field == null, fromThis ? field : null, call.GetGenericArguments()[0], -1));
+					if (!fromThis)
+						parts.Add(call.GetGenericArguments()[0]);
+				}
+			foreach (var prefab in spawns ? prefabs : new List<FieldInfo>())
+				if (prefabParts.TryGetValue((prefab.Module, prefab.MetadataToken), out var set))
+					set.UnionWith(parts);
+				else
+					prefabParts[(prefab.Module, prefab.MetadataToken)] = new HashSet<Type>(parts);
+		}
+		// A clone kept in a field also carries what the script gets from that field.
+		foreach (var (prefabList, into) in spawnedInto)
+			foreach (var prefab in prefabList)
+				prefabParts[(prefab.Module, prefab.MetadataToken)].UnionWith(found.Where(f => f.field == into && f.component != null).Select(f => f.component));
+		return found;
+	}
+
+	/// <summary>The GameObject fields that a getter returns (reads).</summary>
+	static IEnumerable<FieldInfo> FieldsRead(MethodInfo getter)
+	{
+		var il = getter.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+		for (int i = 0; i + 4 < il.Length; i++)
+			if (il[i] == 0x7B && Resolve(getter, il, i + 1) is FieldInfo field && field.FieldType == typeof(GameObject))
+				yield return field;
 	}
 
 	static MemberInfo Resolve(MethodInfo m, byte[] il, int at)
@@ -169,7 +249,7 @@ public class Host
 				return;
 			}
 			if (words[0] == "help" || words[0] == "list")
-				List();
+				List(words.Length > 1 ? words[1] : null);
 			else if (words[0] == "click" && words.Length == 2)
 			{
 				PlayerLoop.ReleaseMouseButton(0);
@@ -229,12 +309,21 @@ public class Host
 		=> UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>().ToArray();
 
 	/// <summary>Says what can be clicked now: the handlers of the active scene components, the clickable objects and the toggles.</summary>
-	void List()
+	void List(string only)
 	{
-		Console.WriteLine("<Component> <Method> [arguments]   click a button's handler or run a [ContextMenu] item:");
+		if (only != null)
+		{
+			foreach (var m in Handlers(Scene[only]))
+				Console.WriteLine("  " + only + " " + m.Name + string.Concat(m.GetParameters().Select(p => " <" + p.ParameterType.Name + ">")) + (m.IsDefined(typeof(ContextMenu)) ? "   [ContextMenu]" : ""));
+			return;
+		}
+		Console.WriteLine("<Component> <Method> [arguments]   click a button's handler or run a [ContextMenu] item (help <Component> for the arguments):");
 		foreach (var component in Scene.Values.Where(c => c.isActiveAndEnabled))
-			Console.WriteLine("  " + component.GetType().Name + ": " + string.Join(", ", Handlers(component).Select(m =>
-				m.Name + string.Concat(m.GetParameters().Select(p => " <" + p.ParameterType.Name + ">")) + (m.IsDefined(typeof(ContextMenu)) ? " [menu]" : ""))));
+		{
+			var names = Handlers(component).Select(m => m.Name).Distinct().ToList();
+			if (names.Count > 0)
+				Console.WriteLine("  " + component.GetType().Name + ": " + string.Join(", ", names.Take(12)) + (names.Count > 12 ? ", ... (" + (names.Count - 12) + " more)" : ""));
+		}
 		var clickables = Clickables();
 		Console.WriteLine("click <n>   click an object:");
 		for (int i = 0; i < clickables.Length; i++)

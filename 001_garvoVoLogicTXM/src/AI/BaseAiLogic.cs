@@ -286,6 +286,9 @@ namespace garvoVo.Logic.TXM.AI
 						result.Add(target);
 					continue;
 				}
+				// The rules count steps only from a terrain colour; an ice or volcano field can only be built on.
+				if (!LandColors.Contains(field.Color))
+					continue;
 				int toPay = Math.Max(0, MapController.GetTerraformSteps(target, field.Color, game) - freeShovels);
 				if (endOfRound && toPay > 0)
 					continue;
@@ -367,7 +370,7 @@ namespace garvoVo.Logic.TXM.AI
 		/// </summary>
 		private static bool CanPay(Game game, Player player, Dictionary<RessourceType, int> costs)
 		{
-			Dictionary<RessourceType, int> saved = new Dictionary<RessourceType, int>(game.RoundDescription.AdditionalActionCost);
+			Dictionary<RessourceType, int> saved = SaveCost(game);
 			bool result = PreconditionController.CheckRessourceAndPowerCosts(game, player, costs, true);
 			RestoreCost(game, saved);
 			return result;
@@ -375,15 +378,23 @@ namespace garvoVo.Logic.TXM.AI
 
 		private static bool Allowed(TXMActionBase action, Game game, Player player)
 		{
-			Dictionary<RessourceType, int> saved = new Dictionary<RessourceType, int>(game.RoundDescription.AdditionalActionCost);
+			Dictionary<RessourceType, int> saved = SaveCost(game);
 			bool result = PreconditionController.CheckAllPreconditions(action, game, player);
 			RestoreCost(game, saved);
 			return result;
 		}
 
+		private static Dictionary<RessourceType, int> SaveCost(Game game)
+		{
+			Dictionary<RessourceType, int> cost = game.RoundDescription.AdditionalActionCost;
+			return cost.Count == 0 ? null : new Dictionary<RessourceType, int>(cost);
+		}
+
 		private static void RestoreCost(Game game, Dictionary<RessourceType, int> saved)
 		{
 			game.RoundDescription.AdditionalActionCost.Clear();
+			if (saved == null)
+				return;
 			foreach (KeyValuePair<RessourceType, int> kv in saved)
 				game.RoundDescription.AdditionalActionCost[kv.Key] = kv.Value;
 		}
@@ -450,10 +461,17 @@ namespace garvoVo.Logic.TXM.AI
 
 		/// <summary>
 		/// Always declining first and accepting second: the search tree keeps bool moves in that
-		/// order.
+		/// order. A house offered after a terraform is accepted only while it can still be paid
+		/// (a surcharge paid after the offer may have taken the power it needed).
 		/// </summary>
 		public static List<bool> AllOptionalActions(string locaString, int locaValue, Game game, Player player)
 		{
+			OptionalAction optional = game.RoundDescription.ActionToComplete as OptionalAction;
+			if (locaString == "OptionalPlaceHouse" && optional != null
+				&& !PreconditionController.CheckRessourceAndPowerCosts(game, game.Players[player.Id], optional.Action.PaymentDict, true))
+			{
+				return new List<bool> { false };
+			}
 			return new List<bool> { false, true };
 		}
 
@@ -581,9 +599,15 @@ namespace garvoVo.Logic.TXM.AI
 			TerraformToColorAction toColor = terraform as TerraformToColorAction;
 			TerraformAction plain = terraform as TerraformAction;
 			if (plain != null && (player.Faction == FactionType.Dragonlords || player.Faction == FactionType.Acolytes))
-				return true;
+				return plain.FreeAmount != 0;
 			if (plain != null && player.Faction == FactionType.Giants)
+			{
+				// Giants go on only when they can pay their two shovels, even to build without digging.
+				int[] r = player.Ressources;
+				if (plain.FreeAmount < 2 && r[(int)RessourceType.Worker] + (r[(int)RessourceType.ManaPool3] + r[(int)RessourceType.ManaPool2] / 2) / 3 < player.ShovelWorkerCost)
+					return false;
 				toColor = new TerraformToColorAction() { FreeShovels = plain.FreeAmount, ShovelCost = 2, TargetColor = FieldColor.Wasteland, EndOfRound = plain.EndOfRound };
+			}
 			if (toColor != null)
 				return player.OpenFieldsInRange.Any(id => IsFreeLand(game.Map.Fields[id]) && CanTerraformToColor(game, player, game.Map.Fields[id], toColor));
 			List<int> fields = new List<int>(player.OpenFieldsInRange);

@@ -366,7 +366,7 @@ namespace garvoVo.Logic.TXM.Controller
             {
                 TurnTimeHelper.SetNextTurnDueTime(game);
             }
-            messageManager.InteractionPlayerTurn(playerId, false, false);
+            ActionController.CheckAndExecuteAction(new PlayerTurnAction() { Id = playerId }, game, game.Players[playerId], messageManager);
         }
 
         /// <summary>
@@ -592,9 +592,9 @@ namespace garvoVo.Logic.TXM.Controller
             {
                 throw new Exception("Player " + playerId + " has passed");
             }
-            if (game.RoundDescription.ActionToComplete != null && game.RoundDescription.ReplyType != ReplyType.None)
+            if (game.RoundDescription.ActionToComplete != null && game.RoundDescription.ReplyType != ReplyType.None || game.RoundDescription.EnqueuedActions.Count > 0)
             {
-                throw new Exception("Player " + playerId + " has to answer first");
+                throw new Exception("Player " + playerId + " has to answer or end the action first");
             }
             if (mainAction && game.TurnActionTaken)
             {
@@ -796,12 +796,13 @@ namespace garvoVo.Logic.TXM.Controller
         }
 
         /// <summary>
-        /// Once a free action chain is over (DontEnd was consumed), the turn goes on.
+        /// Once a free action chain is over (DontEnd was consumed), the player is asked for the turn
+        /// again, unless the main action of the turn was already taken.
         /// </summary>
         private static void ContinueFreeAction(Game game, bool wasDontEnd, ITXMMessageManager messageManager)
         {
             RoundDescription rd = game.RoundDescription;
-            if (wasDontEnd && !rd.DontEnd && game.GamePhase == GamePhases.Action && rd.ActionToComplete == null && rd.EnqueuedActions.Count == 0 && !game.MetaGameInfos.GameEnded)
+            if (wasDontEnd && !rd.DontEnd && game.GamePhase == GamePhases.Action && !game.TurnActionTaken && rd.ActionToComplete == null && rd.EnqueuedActions.Count == 0 && !game.MetaGameInfos.GameEnded)
             {
                 messageManager.InteractionPlayerTurn(game.CurrentPlayer, true, false);
             }

@@ -21,7 +21,7 @@ public abstract class MenuScreenManager : zfMonoBehaviourSingleton<MenuScreenMan
 	/// <summary>Opens the list of running online games.</summary>
 	public abstract void RunningClicked();
 
-	/// <summary>Opens a game that is held in the game holder (rebuilt or fetched), on the game screen.</summary>
+	/// <summary>Opens a game (rebuilt or fetched) on the game screen, with its history in the log when its turn steps are known.</summary>
 	public abstract void ReloadGame(Game game);
 
 	/// <summary>Creates a local game from the new-game settings and starts it.</summary>
@@ -79,6 +79,7 @@ public abstract class MenuScreenManagerBase<TG, TP, TS> : MenuScreenManager
 	{
 		Hold(game);
 		ShowGame(game.Id);
+		OnlinePlayManagerBase<Game, Player, Statistics>.Instance.LogTurnSteps(game.Id);
 		LoadingBlockerManager.Instance.HideBlock();
 	}
 

@@ -11,6 +11,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.Model;
 using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
+using Assets.Scripts.TXMSpecific;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,6 +28,9 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 
 	/// <summary>Every game shown in the list, by id.</summary>
 	protected Dictionary<Guid, TG> allgames = new Dictionary<Guid, TG>();
+
+	/// <summary>The turn steps that each rebuilt game was brought up to date with, by game id.</summary>
+	private readonly Dictionary<Guid, TurnStepAdditionalDataTuple> turnsteps = new Dictionary<Guid, TurnStepAdditionalDataTuple>();
 
 	public List<RunningGameBase<TG, TP, TS>> Rows { get; } = new List<RunningGameBase<TG, TP, TS>>();
 
@@ -54,10 +58,37 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 	protected void RepopulateGameByTurnsteps(GameLogicController controller, TG game, ITXMMessageManager startManager,
 		TurnStepAdditionalDataTuple turnsteps, ReloadMessageManagerBase<Game> reloadManager)
 	{
+		this.turnsteps[game.Id] = turnsteps;
 		controller.StartGame(game, startManager);
 		foreach (var step in turnsteps.TurnSteps)
 		{
 			reloadManager.HandleMessage(step);
+		}
+	}
+
+	/// <summary>
+	/// Writes the history of a rebuilt game into the in-game log: its turn steps are replayed once more, on a new
+	/// game made from the same settings, by a replaying manager with console entries on.
+	/// </summary>
+	public void LogTurnSteps(Guid gameId)
+	{
+		TurnStepAdditionalDataTuple steps;
+		if (!turnsteps.TryGetValue(gameId, out steps))
+		{
+			return;
+		}
+		var settings = (TXMAdditionalGameData)steps.AdditionalGameData;
+		var game = GameLogicController.CreateNewGame(settings.GameType, settings.GameId, settings.TurnTimeInMinutes, settings.SortedPlayerNamePairs,
+			settings.CustomGameTimeoutMode, settings.RankedGameTimeMode, settings.FireAndIceExpansion, settings.SelectionMode, settings.MapDescriptor,
+			settings.KeepPassOrder, settings.UseMapScores, settings.RandomSeed);
+		MainGameScreenManager.Instance.Reloading = true;
+		try
+		{
+			RepopulateGameByTurnsteps(new GameLogicController(), (TG)game, new TXMDummyMessageManager(), steps, new ReloadMessageManager(true) { Game = game });
+		}
+		finally
+		{
+			MainGameScreenManager.Instance.Reloading = false;
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newAction = newAction;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " got a new action";
         }

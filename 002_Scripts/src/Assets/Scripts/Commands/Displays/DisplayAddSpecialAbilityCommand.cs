@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newAbility = newAbility;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " gained the ability " + newAbility;
         }

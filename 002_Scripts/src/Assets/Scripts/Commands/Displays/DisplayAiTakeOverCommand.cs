@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.gameId = gameId;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " is now played by the AI";
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newBoatLevel = newBoatLevel;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " upgraded the ship to level " + newBoatLevel;
         }

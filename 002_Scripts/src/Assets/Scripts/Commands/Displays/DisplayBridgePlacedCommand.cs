@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.toFieldId = toFieldId;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " built a bridge from field " + fromFieldId + " to field " + toFieldId;
         }

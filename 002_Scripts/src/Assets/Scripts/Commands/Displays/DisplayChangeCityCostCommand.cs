@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newCost = newCost;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " has a new city cost of " + newCost;
         }

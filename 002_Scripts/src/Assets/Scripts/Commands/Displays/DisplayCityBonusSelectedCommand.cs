@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.selectedCityBonus = selectedCityBonus;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " founded a city and took city bonus " + selectedCityBonus;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.miracleId = miracleId;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " claimed miracle " + miracleId;
         }

@@ -18,9 +18,9 @@ namespace Assets.Scripts.Commands.Displays
             this.coinbonusscrolls = coinbonusscrolls;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
-            return "The following scrolls have more coins now: " + string.Join(", ", coinbonusscrolls.Select(i => i + " - " + Game.RoundScrolls[i].BonusCoins).ToArray());
+            return "These scrolls got one more coin: " + string.Join(", ", coinbonusscrolls.Select(i => i.ToString()).ToArray());
         }
 
         protected override void Show(Deferred<Exception> def)

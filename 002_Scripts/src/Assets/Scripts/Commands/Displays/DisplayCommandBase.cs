@@ -36,7 +36,17 @@ namespace Assets.Scripts.Commands.Displays
             def.Resolve();
         }
 
-        public abstract string MessageAsString();
+        private string message;
+
+        /// <summary>
+        /// The log line, fixed when it is first asked for (when the command is queued).
+        /// </summary>
+        public string MessageAsString()
+        {
+            return message ?? (message = Message());
+        }
+
+        protected abstract string Message();
 
         protected static GameData<Game, Player, Statistics> GameData
         {

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.amount = amount;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " earned " + amount + " new power tokens";
         }

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Commands.Displays
             this.ressourceDict = ressourceDict;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " earns " + List(ressourceDict) + " per " + multiplicator + " " + fromRessource;
         }

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.source = source;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " earned " + amount + " points";
         }

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.earnedscore = earnedscore;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " earned " + earnedscore + " points for " + ressourceType;
         }

@@ -23,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
             this.draw = draw;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return (draw ? "Draw! " : "The winner is " + Name(scoreorder[0]) + ". ") + string.Join(", ", scoreorder.Select(id => Name(id) + " " + Game.Players[id].ScoreDetail.TotalScore).ToArray());
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.factionType = factionType;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " plays the " + factionType;
         }

@@ -16,9 +16,9 @@ namespace Assets.Scripts.Commands.Displays
         {
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
-            return "Round " + (Game.RoundIndex + 1) + " begins";
+            return GameData == null ? "A new round begins" : "Round " + (Game.RoundIndex + 1) + " begins";
         }
 
         protected override void Show(Deferred<Exception> def)

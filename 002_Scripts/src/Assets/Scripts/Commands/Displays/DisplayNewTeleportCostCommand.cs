@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.teleportCost = teleportCost;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " has a new teleport cost of " + List(teleportCost);
         }

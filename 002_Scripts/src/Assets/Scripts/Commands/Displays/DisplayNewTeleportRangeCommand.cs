@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.teleportRange = teleportRange;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " has a new teleport range of " + teleportRange;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.paymentDict = paymentDict;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " paid " + List(paymentDict);
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.scoreCost = scoreCost;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " paid " + scoreCost + " points";
         }

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.buildingType = buildingType;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " placed a " + buildingType + " on field " + fieldId;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.actionIndex = actionIndex;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " takes power action " + actionIndex;
         }

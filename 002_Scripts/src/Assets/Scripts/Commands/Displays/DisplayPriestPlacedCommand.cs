@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.cultIndex = cultIndex;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " placed a priest on " + cult + " slot " + cultIndex;
         }

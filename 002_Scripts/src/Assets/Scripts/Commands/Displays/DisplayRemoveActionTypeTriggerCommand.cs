@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.actionstoremove = actionstoremove;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return string.Empty;
         }

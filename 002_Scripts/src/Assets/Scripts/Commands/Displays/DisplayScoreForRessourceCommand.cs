@@ -26,7 +26,7 @@ namespace Assets.Scripts.Commands.Displays
             this.gainedscore = gainedscore;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " earned " + gainedscore + " points, " + scoreperamount + " for each " + requiredAmout + " " + ressourceType;
         }

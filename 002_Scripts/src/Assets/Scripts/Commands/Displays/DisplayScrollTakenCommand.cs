@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.scrollIndex = scrollIndex;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " took scroll " + scrollIndex;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newShovelCost = newShovelCost;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " upgraded digging, a shovel now costs " + newShovelCost + " workers";
         }

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Commands.Displays
             this.playerId = playerId;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " terraforms";
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.newColor = newColor;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return "Field " + fieldId + " is now " + newColor;
         }

@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.buildingType = buildingType;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " builds a " + buildingType;
         }

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Commands.Displays
             this.chosenColor = chosenColor;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return "The new volcano color is " + chosenColor;
         }

@@ -24,7 +24,7 @@ namespace Assets.Scripts.Commands.Displays
             this.endOfRound = endOfRound;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " must choose the new color of the field";
         }

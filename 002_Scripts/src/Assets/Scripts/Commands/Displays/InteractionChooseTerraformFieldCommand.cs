@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.endOfRound = endOfRound;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " must choose a field to terraform";
         }

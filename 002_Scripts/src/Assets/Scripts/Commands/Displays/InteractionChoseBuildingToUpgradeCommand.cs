@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.toBuilding = toBuilding;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " must choose a " + fromBuilding + " to upgrade to a " + toBuilding;
         }

@@ -18,14 +18,18 @@ namespace Assets.Scripts.Commands.Displays
             this.playerId = playerId;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + " must choose a miracle";
         }
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChoseMiracle(game, player, MessageManager._), () => MiraclesManager._.Init(id => MessageManager._.RequestCompleteChooseInteger(id, playerId), I2.Loc.ScriptLocalization.Get("InteractionChoseMiracleDescription")));
+            Ask(playerId, (ai, game, player) => ai.ChoseMiracle(game, player, MessageManager._), () => MiraclesManager._.Init(id => MiraclesManager._.ShowConfirm(() =>
+            {
+                MiraclesManager._.Hide();
+                MessageManager._.RequestCompleteChooseInteger(id, playerId);
+            }, id, playerId), I2.Loc.ScriptLocalization.Get("InteractionChoseMiracleDescription")));
             def.Resolve();
         }
     }

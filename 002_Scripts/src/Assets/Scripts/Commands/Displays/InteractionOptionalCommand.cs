@@ -22,7 +22,7 @@ namespace Assets.Scripts.Commands.Displays
             this.locaValue = locaValue;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return string.Empty;
         }

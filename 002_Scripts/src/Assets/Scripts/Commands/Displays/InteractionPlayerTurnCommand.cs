@@ -20,7 +20,7 @@ namespace Assets.Scripts.Commands.Displays
             this.hideanimation = hideanimation;
         }
 
-        public override string MessageAsString()
+        protected override string Message()
         {
             return Name(playerId) + "'s turn";
         }
