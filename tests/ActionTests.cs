@@ -35,6 +35,8 @@ public class ActionTests
         }
 
         public override void InteractionChooseFaction(Guid playerId) => Ask("Faction", playerId);
+        public override void InteractionChooseVulcanColor(Guid playerId) => Ask("Color", playerId);
+        public override void InteractionRiverwalkerPlaceHouse(Guid playerId) => Ask("River", playerId);
         public override void InteractionPlaceHouseFreely(Guid playerId) => Ask("PlaceHouseFreely", playerId);
         public override void InteractionExchangeScroll(Guid playerId) => Ask("Scroll", playerId);
         public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay) => Ask("Turn", playerId);
@@ -89,39 +91,59 @@ public class ActionTests
     /// </summary>
     public ActionTests()
     {
+        game = SetUp(mm, false, new[] { FactionType.Witches, FactionType.Giants }, FieldColor.None, new[] { 0, 8 }, new[] { 3, 4 });
+        witches = game.Players[game.PlayerGuidsSorted[0]];
+        giants = game.Players[game.PlayerGuidsSorted[1]];
+    }
+
+    /// <summary>
+    /// Two players choose the factions in turn (one that stands for a colour gets standsFor),
+    /// place the given houses, take the first free scroll (and miracle 8 when asked), decline what is optional, up to the
+    /// first player's first turn of round 1.
+    /// </summary>
+    private static Game SetUp(Prompts mm, bool fireAndIce, FactionType[] factions, FieldColor standsFor, params int[][] houses)
+    {
         List<PlayerIdNamePic> players = new List<PlayerIdNamePic>()
         {
             new PlayerIdNamePic() { Id = Guid.NewGuid(), Name = "A", ImageUrl = "" },
             new PlayerIdNamePic() { Id = Guid.NewGuid(), Name = "B", ImageUrl = "" }
         };
-        game = GameLogicController.CreateNewGame(GameType.CustomGame, Guid.NewGuid(), 30, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original, false, FactionSelectionMode.Linear, SmallMap(), false, false, 5);
-        witches = game.Players[players[0].Id];
-        giants = game.Players[players[1].Id];
+        Game game = GameLogicController.CreateNewGame(GameType.CustomGame, Guid.NewGuid(), 30, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original, fireAndIce, FactionSelectionMode.Linear, SmallMap(), false, false, 5);
         new GameLogicController().StartGame(game, mm);
-        Queue<FactionType> factions = new Queue<FactionType>(new[] { FactionType.Witches, FactionType.Giants });
-        Dictionary<Guid, Queue<int>> houses = new Dictionary<Guid, Queue<int>>() { { witches.Id, new Queue<int>(new[] { 0, 8 }) }, { giants.Id, new Queue<int>(new[] { 3, 4 }) } };
+        Queue<FactionType> choices = new Queue<FactionType>(factions);
+        Dictionary<Guid, Queue<int>> toPlace = new Dictionary<Guid, Queue<int>>() { { players[0].Id, new Queue<int>(houses[0]) }, { players[1].Id, new Queue<int>(houses[1]) } };
         for (int step = 0; step < 30 && mm.Last != "Turn"; step++)
         {
             switch (mm.Last)
             {
                 case "Faction":
-                    GameLogicController.RequestCompleteChooseFaction(game, factions.Dequeue(), mm.Player, mm);
+                    GameLogicController.RequestCompleteChooseFaction(game, choices.Dequeue(), mm.Player, mm);
+                    break;
+                case "Color":
+                    GameLogicController.RequestCompleteChooseColor(game, standsFor, mm.Player, mm);
                     break;
                 case "Ended":
                     GameLogicController.RequestEndTurn(game, mm.Player, mm);
                     break;
                 case "PlaceHouseFreely":
-                    GameLogicController.RequestCompleteChooseInteger(game, houses[mm.Player].Dequeue(), mm.Player, mm);
+                    GameLogicController.RequestCompleteChooseInteger(game, toPlace[mm.Player].Dequeue(), mm.Player, mm);
                     break;
                 case "Scroll":
                     GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, mm.Player, mm);
+                    break;
+                case "Miracle":
+                    GameLogicController.RequestCompleteChooseInteger(game, 8, mm.Player, mm);
+                    break;
+                case "Optional":
+                    GameLogicController.RequestCompleteChooseBoolean(game, false, mm.Player, mm);
                     break;
                 default:
                     throw new Exception("Unexpected prompt " + mm.Last);
             }
         }
         Assert.Equal(GamePhases.Action, game.GamePhase);
-        Assert.Equal(witches.Id, mm.Player);
+        Assert.Equal(players[0].Id, mm.Player);
+        return game;
     }
 
     private int R(Player player, RessourceType ressource) => player.Ressources[(int)ressource];
@@ -290,6 +312,14 @@ public class ActionTests
         Set(giants, RessourceType.ManaPool3, 4);
         Assert.ThrowsAny<Exception>(() => GameLogicController.RequestPowerAction(game, giants.Id, 3, mm));
         Assert.Equal(4, R(giants, RessourceType.ManaPool3));
+        // Yetis pay one power less.
+        giants.SpecialAbilities.Add(SpecialAbility.DiscountedSpecialActions);
+        Set(giants, RessourceType.ManaPool3, 3);
+        Set(giants, RessourceType.ManaPool2, 0);
+        int workers = R(giants, RessourceType.Worker);
+        GameLogicController.RequestPowerAction(game, giants.Id, 2, mm);
+        Assert.Equal(0, R(giants, RessourceType.ManaPool3));
+        Assert.Equal(workers + 2, R(giants, RessourceType.Worker));
     }
 
     [Fact]
@@ -423,12 +453,68 @@ public class ActionTests
         GameLogicController.RequestEndTurn(game, giants.Id, mm);
 
         // Mountain to wasteland with the two free shovels: no workers.
-        GameLogicController.RequestSpecialAction(game, giants.Id, 0, mm);
+        Assert.Equal(new[] { castleAction }, giants.FactionActions);
+        GameLogicController.RequestFactionAction(game, giants.Id, 0, mm);
         Assert.Equal("TerraformField", mm.Last);
         GameLogicController.RequestCompleteChooseInteger(game, 5, giants.Id, mm);
         Assert.Equal(FieldColor.Wasteland, game.Map.Fields[5].Color);
         Assert.Equal(0, R(giants, RessourceType.Worker));
         Assert.True(castleAction.Exhausted);
+    }
+
+    [Fact]
+    public void GiantsWithoutWorkersForTwoShovelsMayNotTerraform()
+    {
+        GameLogicController.RequestPass(game, witches.Id, mm);
+        GameLogicController.RequestCompleteChooseInteger(game, game.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, witches.Id, mm);
+        EndTurn(giants);
+        // A house would be affordable on the wasteland field 10 beside them, but Giants always dig.
+        Set(giants, RessourceType.Worker, 2);
+        Set(giants, RessourceType.ManaPool2, 0);
+        Set(giants, RessourceType.ManaPool3, 0);
+        Assert.ThrowsAny<Exception>(() => GameLogicController.RequestTerraform(game, giants.Id, mm));
+        Assert.False(game.TurnActionTaken);
+        Assert.Equal("Turn", mm.Last);
+    }
+
+    [Fact]
+    public void RiverwalkersBuildByTheRiverEveryTurn()
+    {
+        Prompts p = new Prompts();
+        Game g = SetUp(p, true, new[] { FactionType.Witches, FactionType.Riverwalkers }, FieldColor.Swamp, new[] { 0, 8 }, new[] { 11 });
+        Player first = g.Players[g.PlayerGuidsSorted[0]];
+        Player river = g.Players[g.PlayerGuidsSorted[1]];
+        GameLogicController.RequestPass(g, first.Id, p);
+        GameLogicController.RequestCompleteChooseInteger(g, g.RoundScrolls.First(s => s.CurrentOwner == Guid.Empty).Id, first.Id, p);
+        GameLogicController.RequestEndTurn(g, first.Id, p);
+        // As priests spent on colours would have allowed.
+        river.SpecialAbilities.Add(SpecialAbility.CanBuildOnFields);
+        river.SpecialAbilities.Add(SpecialAbility.CanBuildOnDesert);
+        foreach (int field in new[] { 12, 23 })
+        {
+            Assert.Equal("Turn", p.Last);
+            GameLogicController.RequestFactionAction(g, river.Id, 0, p);
+            Assert.Equal("River", p.Last);
+            GameLogicController.RequestCompleteChooseInteger(g, field, river.Id, p);
+            Assert.Equal(river.Id, g.Map.Fields[field].Owner);
+            GameLogicController.RequestEndTurn(g, river.Id, p);
+        }
+        Assert.Equal(3, R(river, RessourceType.Houses));
+    }
+
+    [Fact]
+    public void IceMaidensStartWithAMiracle()
+    {
+        Prompts p = new Prompts();
+        Game g = SetUp(p, true, new[] { FactionType.Witches, FactionType.IceMaidens }, FieldColor.Swamp, new[] { 0, 8 }, new[] { 11, 26 });
+        Player first = g.Players[g.PlayerGuidsSorted[0]];
+        Player ice = g.Players[g.PlayerGuidsSorted[1]];
+        Assert.Empty(first.ClaimedMiracles);
+        Assert.Equal(new[] { 8 }, ice.ClaimedMiracles);
+        Assert.Equal(1, R(ice, RessourceType.CultFire));
+        // Miracle 8's three coins are already in the income of round 1.
+        int scrollCoins = g.RoundScrolls[ice.CurrentRoundScrollIndex].IncomeActions.Sum(a => a.RessourceDict.TryGetValue(RessourceType.Coin, out int c) ? c : 0);
+        Assert.Equal(15 + 3 + scrollCoins, R(ice, RessourceType.Coin));
     }
 
     [Fact]

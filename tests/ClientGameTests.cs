@@ -29,7 +29,7 @@ public class ClientGameTests
 			UnityEngine.Object.Destroy(root.gameObject);
 		host = new Host(Host.SceneTypes(typeof(MessageManager).Assembly));
 		host.Load();
-		AsTheSceneHoldsIt();
+		//AsTheSceneHoldsIt();
 	}
 
 	/// <summary>

@@ -36,28 +36,11 @@ public class ClientMetaTests
 		host = new Host(Host.SceneTypes(typeof(MessageManager).Assembly));
 		host.Load();
 		garvoVoIdentityManager.Instance.RegisterOrLogin();
-		Scene<TXMOnlinePlayManager>().RowPrefab = RowPrefab();
 	}
 
 	private T Scene<T>() where T : MonoBehaviour => (T)host.Scene[typeof(T).Name];
 
 	private Guid Me => garvoVoIdentityManager.Instance.garvoVoId;
-
-	/// <summary>A row of the running-games list as a scene holds it: its texts and buttons, and five player slots.</summary>
-	private static TXMRunningGame RowPrefab()
-	{
-		var row = new GameObject("Row", typeof(TXMRunningGame)).GetComponent<TXMRunningGame>();
-		foreach (var field in typeof(TXMRunningGame).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (typeof(Component).IsAssignableFrom(field.FieldType))
-				field.SetValue(row, new GameObject(field.Name, field.FieldType).GetComponent(field.FieldType));
-			else if (field.FieldType == typeof(GameObject))
-				field.SetValue(row, new GameObject(field.Name));
-		}
-		row.Players = Enumerable.Range(0, 5).Select(i => new GameObject("Player" + i, typeof(RunningGamePlayer)).GetComponent<RunningGamePlayer>()).ToArray();
-		row.gameObject.SetActive(false);
-		return row;
-	}
 
 	/// <summary>Opens the running-games list (login, download, rebuild, fill) and waits for the rows.</summary>
 	private List<TXMRunningGame> OpenRunningGames()
@@ -87,7 +70,7 @@ public class ClientMetaTests
 	{
 		var intro = Scene<TXMIntroManager>();
 		Assert.True(intro.acceptcontinue);
-		Assert.True(SoundManager.Instance.Playing.Contains("Theme"));
+		Assert.Contains("Theme", SoundManager.Instance.Playing);
 		Scene<MenuManager>().MenuPanel.SetActive(false);
 
 		intro.ContinueClicked();
@@ -134,19 +117,84 @@ public class ClientMetaTests
 		Assert.True(Scene<MenuManager>().MenuPanel.activeSelf);
 	}
 
+	/// <summary>Moves the tutorial's text steps on with Next up to the given step.</summary>
+	private void NextTo(int step)
+	{
+		while (MainGameScreenManager.Instance.TutorialStep < step)
+		{
+			var at = MainGameScreenManager.Instance.TutorialStep;
+			Scene<TutorialScreenManager>().NextClicked();
+			Assert.NotEqual(at, MainGameScreenManager.Instance.TutorialStep);
+		}
+	}
+
 	[Fact]
-	public void ACheckpointStartsTheTutorialGameAtItsChapter()
+	public void TheTutorialGoesFromTheFactionChoiceToTheFirstHouseOnItsField()
+	{
+		Scene<TutorialMenuManager>().StartTutorial();
+		host.RunFrames(1);
+		var game = GameHolder.Instance.GetCurrentGameData().Data;
+		var me = GameHolder.Instance.GetCurrentGameData().LocalPlayers.Single();
+		Assert.Equal("Tutorial100", Scene<TutorialScreenManager>().StepText.text);
+
+		NextTo(104);
+		Scene<TutorialScreenManager>().NextClicked();
+		Assert.Equal(104, MainGameScreenManager.Instance.TutorialStep);
+		host.Execute("PlayersManager FactionClicked Witches");
+		host.Execute("RaceViewManager GoToSide1");
+		host.Execute("RaceViewManager GoToSide3");
+		NextTo(108);
+		host.Execute("RaceViewManager AcceptFactionClicked");
+		host.RunFrames(1);
+		Assert.Equal(FactionType.Witches, game.Players[me].Faction);
+		Assert.Equal(FactionType.Engineers, game.Players[game.PlayerOrder[1]].Faction);
+		NextTo(111);
+		host.Execute("LeftSideTerraformManager ToggleShow");
+		var field = game.Map.Fields.Values.Single(f => f.XCoordinate == 5 && f.YCoordinate == 5);
+		host.Execute("MapGOManager FieldClicked " + field.Id);
+		host.RunFrames(1);
+
+		Assert.Equal(me, field.Owner);
+		Assert.Equal(113, MainGameScreenManager.Instance.TutorialStep);
+		Assert.Equal(me, game.CurrentPlayer);
+		Assert.All(new[] { (6, 4), (0, 3) }, xy => Assert.Equal(Guid.Empty, game.Map.Fields.Values.Single(f => f.XCoordinate == xy.Item1 && f.YCoordinate == xy.Item2).Owner));
+	}
+
+	[Fact]
+	public void ACheckpointStartsTheTutorialGameAtItsChapterWithTheEarlierChaptersPlayed()
 	{
 		Scene<TutorialMenuManager>().StartCheckpoint2();
 		host.RunFrames(1);
 
 		Assert.True(MainGameScreenManager.Instance.InTutorial);
-		Assert.InRange(MainGameScreenManager.Instance.TutorialStep, 200, 299);
+		Assert.Equal(200, MainGameScreenManager.Instance.TutorialStep);
 		var data = GameHolder.Instance.GetCurrentGameData();
-		Assert.True(data.IsLocal);
-		Assert.Single(data.LocalPlayers);
-		Assert.Single(data.AiPlayers);
+		var me = data.LocalPlayers.Single();
+		Assert.Equal(FactionType.Witches, data.Data.Players[me].Faction);
+		Assert.Equal(GamePhases.Action, data.Data.GamePhase);
+		Assert.Equal(me, data.Data.CurrentPlayer);
+		Assert.True(data.Data.Players[me].OwnedFields.Count >= 2);
 		Assert.Contains("ToLoadingScreen", zfTransitionQueueManager.Instance.Played);
+	}
+
+	[Fact]
+	public void MatchmakingGivesAnOnlineGameThatOpensWithItsTurnTimerAndTheFactionChoice()
+	{
+		Scene<TXMTopPanelManager>().MatchMakerClicked();
+		Assert.True(MatchmakingSelectManager.Instance.Panel.activeSelf);
+		MatchmakingSelectManager.Instance.SearchClicked();
+		host.RunFrames(1);
+
+		var row = Assert.Single(Scene<TXMOnlinePlayManager>().Rows.Cast<TXMRunningGame>());
+		Assert.Equal(GameType.Online, row.Game.MetaGameInfos.GameType);
+		Assert.Equal(Me, row.Game.PlayerGuidsSorted[0]);
+		row.OpenClicked();
+		host.RunFrames(1.5f);
+		Assert.Matches(@"^2[34]:\d\d:\d\d$", Scene<TXMTopPanelManager>().timer.text);
+		host.Execute("PlayersManager FactionClicked Witches");
+		host.Execute("RaceViewManager AcceptFactionClicked");
+		host.RunFrames(1);
+		Assert.Equal(FactionType.Witches, GameHolder.Instance.Games[row.Game.Id].Data.Players[Me].Faction);
 	}
 
 	[Fact]
@@ -340,6 +388,7 @@ public class ClientMetaTests
 		Assert.True(AchievementsDisplayManager.Instance.AchievementSet("Noob"));
 		Assert.False(AchievementsDisplayManager.Instance.AchievementSet("Powermonger"));
 		Assert.Equal("NotificationAchievement", NotificationsManager.Instance.Text.text);
+		Assert.NotEmpty(Prime31.PlayGameServices.Unlocked);
 	}
 
 	[Fact]

@@ -63,6 +63,8 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     public void HideGame()
     {
         stadium = null;
+        InTutorial = false;
+        TutorialScreenManager._.Hide();
         gameObject.SetActive(false);
     }
 
@@ -140,11 +142,14 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     public void AdvanceTutorial()
     {
         TutorialStep++;
+        TutorialScreenManager._.ShowStep(TutorialStep);
     }
 
     /// <summary>
-    /// A local game of one player against the AI on Map1, started at the chapter's first step: the
-    /// whole tutorial (0) or one of its checkpoints (1-4).
+    /// The tutorial's own game: the player (first in turn order, Witches) against the AI (Engineers) on
+    /// Map1 with a fixed seed. The whole tutorial (0) and checkpoint 1 begin with the faction choice at
+    /// step 100; checkpoint 2-4 begin at the chapter's step once the moves of the earlier chapters are
+    /// played, the player's seat by the same AI, up to the player's turn that opens the chapter.
     /// </summary>
     public void StartTutorial(int chapter)
     {
@@ -154,20 +159,65 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
             new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "Player", ImageUrl = string.Empty },
             new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "AI", ImageUrl = string.Empty },
         };
-        var game = GameLogicController.CreateNewGame(GameType.VersusAI, Guid.NewGuid(), 0, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original,
-            false, FactionSelectionMode.Linear, map, false, false, 0);
+        // A game with the AI in which a choice is followed by the next one at once (the opponent's faction too).
+        var game = GameLogicController.CreateNewGame(GameType.selbetiaWithAI, Guid.NewGuid(), 0, players, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original,
+            false, FactionSelectionMode.Linear, map, false, false, TutorialSeed);
         game.Players[players[1].Id].IsAI = true;
-        var holder = GameHolderBase<Game, Player, Statistics>._;
-        holder.Games[game.Id] = new GameData<Game, Player, Statistics>
-        {
-            Data = game,
-            IsLocal = true,
-            LocalPlayers = new List<Guid> { players[0].Id },
-            AiPlayers = new List<Guid> { players[1].Id },
-        };
+        MenuScreenManager.Hold(game);
         InTutorial = true;
-        TutorialStep = chapter * 100;
+        TutorialStep = Math.Max(chapter, 1) * 100;
+        if (chapter >= 2)
+        {
+            var earlier = new TutorialChaptersPlayer(game, players[0].Id, chapter - 1);
+            earlier.Ai = AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.GetAI(0, game) ?? new TXMTestAI();
+            new GameLogicController().StartGame(game, earlier);
+            while (earlier.QueuedCommands.Count > 0)
+                earlier.RunNextQueuedCommand();
+            AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
+        }
         MessageManager._.RequestChangeGame(game.Id);
-        new GameLogicController().StartGame(game, MessageManager._);
+        if (chapter < 2)
+            new GameLogicController().StartGame(game, MessageManager._);
+        TutorialScreenManager._.ShowStep(TutorialStep);
+    }
+
+    /// <summary>
+    /// The seed of the tutorial's game: with it the AI's first houses leave the fields that the tutorial's
+    /// steps point at free.
+    /// </summary>
+    public const int TutorialSeed = 1;
+
+    /// <summary>
+    /// Plays the chapters before a checkpoint without showing them: the factions as the tutorial gives them,
+    /// every other choice by the AI, until the player's turn that opens the checkpoint's chapter.
+    /// </summary>
+    private class TutorialChaptersPlayer : AIMessageManager
+    {
+        private readonly Guid player;
+        private int turnsLeft;
+
+        public TutorialChaptersPlayer(Game game, Guid player, int turns)
+        {
+            Game = game;
+            this.player = player;
+            turnsLeft = turns;
+        }
+
+        public override void InteractionChooseFaction(Guid playerId)
+        {
+            QueuedCommands.Enqueue(() => RequestCompleteChooseFaction(playerId == player ? FactionType.Witches : FactionType.Engineers, playerId));
+        }
+
+        public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay)
+        {
+            if (playerId == player && Game.GamePhase == GamePhases.Action && !Game.TurnActionTaken && turnsLeft-- == 0)
+                return;
+            base.InteractionPlayerTurn(playerId, noanimation, delay);
+        }
+
+        public override void DisplayActionEnded(Guid activeplayerId)
+        {
+            QueuedCommands.Enqueue(() => GameLogicController.RequestEndTurn(Game, activeplayerId, this));
+        }
     }
 }

@@ -62,9 +62,19 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     private void Enqueue(ICommand command, bool priority = false)
     {
         commands.Insert(priority ? 0 : commands.Count, command);
-        if (command.MessageAsString() != string.Empty)
-            consoleMessages.Add(command);
+        Log(command, consoleMessages.Count);
         RunCommands();
+    }
+
+    /// <summary>
+    /// Puts a command that has a text into the game log at the given place, and onto the console's short text.
+    /// </summary>
+    private void Log(ICommand command, int at)
+    {
+        if (command.MessageAsString() == string.Empty)
+            return;
+        consoleMessages.Insert(Math.Min(at, consoleMessages.Count), command);
+        LeftSideConsoleManager._.UpdateST = command.MessageAsString();
     }
 
     /// <summary>
@@ -142,8 +152,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         if (command == null)
             return;
         commands.Insert(Math.Min(queueAt, commands.Count), command);
-        if (command.MessageAsString() != string.Empty)
-            consoleMessages.Insert(Math.Min(logAt, consoleMessages.Count), command);
+        Log(command, logAt);
         RunCommands();
     }
 
@@ -187,7 +196,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
 
     /// <summary>
     /// Shows another held game: the board is rebuilt from it, and a local player whose turn it is gets
-    /// the turn prompt.
+    /// the turn prompt, or the faction choice that waits for them.
     /// </summary>
     public void RequestChangeGame(Guid gameId)
     {
@@ -197,6 +206,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid = gameId;
         AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
         MainGameScreenManager._.ShowGame();
+        LeftSideConsoleManager._.HideExit();
         TopPanelManager._.ChangeState(TopPanelManager.GameState.InGame);
         var gameData = CurrentGameData;
         var game = gameData.Data;
@@ -204,6 +214,10 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
             && !game.TurnActionTaken && (gameData.LocalPlayers.Contains(game.CurrentPlayer) || GetAI(game.CurrentPlayer) != null))
         {
             InteractionPlayerTurn(game.CurrentPlayer, false, false);
+        }
+        else if (game.RoundDescription.ActionToComplete != null && game.RoundDescription.ActionToComplete.Type == ActionType.ChoseFaction && gameData.LocalPlayers.Contains(game.CurrentPlayer))
+        {
+            InteractionChooseFaction(game.CurrentPlayer);
         }
     }
 
@@ -501,7 +515,13 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
 
     public void InteractionTeleport(Guid playerId) { Enqueue(new InteractionTeleportCommand(playerId)); }
 
-    public void InteractionChooseFaction(Guid playerId) { Enqueue(new InteractionChooseFactionCommand(playerId)); }
+    public void InteractionChooseFaction(Guid playerId)
+    {
+        // The tutorial gives its opponent a faction itself (PlayersManager.SelectedFaction); its AI doesn't choose one.
+        if (MainGameScreenManager._.InTutorial && !CurrentGameData.LocalPlayers.Contains(playerId))
+            return;
+        Enqueue(new InteractionChooseFactionCommand(playerId));
+    }
 
     public void InteractionMermaidCityConnectionAction(Guid activeplayerId) { Enqueue(new InteractionMermaidCityConnectionActionCommand(activeplayerId)); }
 

@@ -24,11 +24,11 @@ public class PowerActionData : MonoBehaviour {
   public void Init(TXMActionBase action, Player currentPlayer, Action<int> onClickAction, Action<int> infoAction, int index) {
     var game = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.GetCurrentGameData().Data;
     this.index = index;
-    // Works on a copy so the coin discount below never changes the shared game action.
+    // Works on a copy so the power discount below never changes the shared game action.
     var actionCopy = TXMActionBase.CopyAction(action);
     if (currentPlayer != null &&
         currentPlayer.SpecialAbilities.Contains(SpecialAbility.DiscountedSpecialActions)) {
-      actionCopy.PaymentDict[RessourceType.Coin]--;
+      actionCopy.PaymentDict[RessourceType.ManaPool3]--;
       var newPrecondition = new MinRessourcesPrecondition {
         MinRessources = new Dictionary<RessourceType, int>()
       };
@@ -36,7 +36,7 @@ public class PowerActionData : MonoBehaviour {
       // original's dictionary is untouched.
       foreach (var ressource in (actionCopy.Preconditions[0] as MinRessourcesPrecondition).MinRessources) {
         newPrecondition.MinRessources[ressource.Key] = ressource.Value;
-        if (ressource.Key == RessourceType.Coin) {
+        if (ressource.Key == RessourceType.ManaPool3) {
           newPrecondition.MinRessources[ressource.Key]--;
         }
       }

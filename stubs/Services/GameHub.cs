@@ -142,6 +142,12 @@ namespace Assets.Scripts.TXMHubs
 			return Answer(() => new GameSignal { GameId = GameServer.CreateGame(settings, GamePrefix) });
 		}
 
+		/// <summary>Matchmaking: stores a ranked online game of the user and an opponent found for the settings.</summary>
+		public Promise<GameSignal> Matchmake(TXMAdditionalGameData settings)
+		{
+			return Answer(() => new GameSignal { GameId = GameServer.Matchmake(settings, GamePrefix) });
+		}
+
 		/// <summary>Runs a server call: resolves with its answer, or rejects with what it threw.</summary>
 		internal static Promise<T> Answer<T>(Func<T> call)
 		{

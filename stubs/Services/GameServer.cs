@@ -68,6 +68,16 @@ public static class GameServer
 		return settings.GameId;
 	}
 
+	/// <summary>
+	/// Matchmaking: the stand-in has no other users of its own, so the user's request is paired with the
+	/// stand-in's opponent account, which never plays: its turns run out, and the user may claim the victory.
+	/// </summary>
+	public static Guid Matchmake(TXMAdditionalGameData settings, string gamePrefix)
+	{
+		settings.SortedPlayerNamePairs.Add(RegisterOrLogin("matchmaking opponent"));
+		return CreateGame(settings, gamePrefix);
+	}
+
 	public static void Notify(Guid userId, Notification notification)
 	{
 		if (!Notifications.ContainsKey(userId))

@@ -15,8 +15,7 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		var host = new Host(Host.SceneTypes(Assembly.Load("Assembly-CSharp")));
-		host.Load();
+		var host = Host.LoadScene();
 		Console.WriteLine("Type 'help' for what can be clicked now.");
 		for (string line; !PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit";)
 			host.Execute(line);
@@ -38,12 +37,19 @@ public class Host
 
 	public Host(IEnumerable<Type> sceneTypes) => this.sceneTypes = sceneTypes.ToArray();
 
-	/// <summary>The scripts' scene components: the singletons, and the scripts with a [ContextMenu] item that no other script holds; of a class and its subclass, the subclass.</summary>
+	/// <summary>
+	/// The scripts' scene components: the singletons, and the scripts that no other script holds and that stand in a scene for their
+	/// own sake: those with a [ContextMenu] item, those that the code looks for in the scene (FindObjectsOfType), and start-up scripts
+	/// (a Start that uses nothing of its own object). Of a class and its subclass, the subclass.
+	/// </summary>
 	public static IEnumerable<Type> SceneTypes(Assembly scripts)
 	{
 		var candidates = scripts.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
 		var held = new HashSet<Type>(candidates.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).Select(f => f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType));
-		var scene = candidates.Where(t => IsSingleton(t) || !held.Contains(t) && t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.IsDefined(typeof(ContextMenu)))).ToList();
+		bool startsItself(Type t) => t.GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null && !Fetches(t).Any(f => f.self);
+		candidates.ForEach(t => Fetches(t));
+		var scene = candidates.Where(t => IsSingleton(t) || !held.Contains(t) && (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.IsDefined(typeof(ContextMenu)))
+			|| startsItself(t) || sought.Any(s => s.IsAssignableFrom(t)))).ToList();
 		return scene.Where(t => !scene.Any(sub => sub != t && t.IsAssignableFrom(sub)));
 	}
 
@@ -53,6 +59,20 @@ public class Host
 			if (t.IsGenericType && (t.Name == "zfMonoBehaviourSingleton`1" || t.Name == "MonoBehaviourSingleton`1"))
 				return true;
 		return false;
+	}
+
+	/// <summary>
+	/// The game's scene, loaded, as the start and the tests use it; with the one inspector value that the code reads and no blank
+	/// object gives: the cult of each cult track, in the order fire, water, earth, air in which CultsManager reads them.
+	/// </summary>
+	public static Host LoadScene()
+	{
+		var host = new Host(SceneTypes(typeof(MessageManager).Assembly));
+		host.Load();
+		var tracks = (CultDataHolder[])typeof(CultsManager).GetField("cultDataHolders", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CultsManager._);
+		for (int i = 0; i < tracks.Length; i++)
+			typeof(CultDataHolder).GetField("CultType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tracks[i], garvoVo.Logic.TXM.Model.RessourceType.CultFire + i);
+		return host;
 	}
 
 	/// <summary>Loads the scene: creates the objects and the main camera, fills the inspector fields, wakes everything and runs the first frames.</summary>
@@ -89,14 +109,14 @@ public class Host
 				if ((field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField))) && field.GetValue(component) is null)
 				{
 					var uses = fetched.Where(f => f.field != null && f.field.MetadataToken == field.MetadataToken && f.field.Module == field.Module).ToList();
-					bool prefab = prefabParts.TryGetValue((field.Module, field.MetadataToken), out var parts);
+					bool prefab = prefabParts.TryGetValue((field.Module, field.MetadataToken), out var parts) | field.Name.EndsWith("Prefab");
 					var carried = uses.Where(f => f.component != null).Select(f => f.component).Concat(parts ?? Enumerable.Empty<Type>());
 					if (!field.FieldType.IsArray)
 						field.SetValue(component, Blank(field.FieldType, field.Name, prefab ? prefabs.transform : component.transform, depth, carried));
 					else
 					{
-						// As many elements as the code reaches by a fixed index.
-						var array = Array.CreateInstance(field.FieldType.GetElementType(), uses.Select(f => f.index + 1).DefaultIfEmpty(0).Max());
+						// As many elements as the code reaches by a fixed index, or as the scene holds where it reaches them by a variable.
+						var array = Array.CreateInstance(field.FieldType.GetElementType(), uses.Select(f => f.index + 1).Append(Elements.GetValueOrDefault(t.Name + "." + field.Name)).Max());
 						for (int i = 0; i < array.Length; i++)
 							array.SetValue(Blank(array.GetType().GetElementType(), field.Name + i, component.transform, depth, carried), i);
 						field.SetValue(component, array);
@@ -104,7 +124,20 @@ public class Host
 				}
 	}
 
-	/// <summary>What a loaded scene holds in an inspector field that nobody filled: a blank object (carrying what the scripts get from it), the scene's component of that type, an empty list or string.</summary>
+	/// <summary>
+	/// The elements of the arrays that the code reaches only by a variable, as the game's scene holds them: one per power action, exchange
+	/// and miracle that GameContentCreator lays out, per player seat (five), per terraform colour, per step of a cult track (0 to 10),
+	/// per priest slot of a track, per marker on a step (one a player), and the three bridge and three shovel icons of a player's row.
+	/// </summary>
+	static readonly Dictionary<string, int> Elements = new Dictionary<string, int>
+	{
+		["PowerActionsManager.powerActionDatas"] = 6, ["ExchangesManager.exchangeActionDatas"] = 8, ["MiraclesManager.miracleDataHolders"] = 12,
+		["PlayerInfosManager.playerInfos"] = 5, ["PlayersManager.playerDataHolders"] = 5, ["ScoresManager.Rows"] = 5, ["TXMRunningGame.Players"] = 5,
+		["LeftSideTerraformManager.terraformButtons"] = 7, ["RaceViewManager.terraformButtons"] = 7, ["TerraformViewManager.ColorButtons"] = 7,
+		["CultDataHolder.CultFields"] = 11, ["CultDataHolder.PlacedPriests"] = 4, ["CultFieldData.MeepleSlots"] = 5, ["PlayerInfo.Bridges"] = 3, ["PlayerInfo.Terraform"] = 3,
+	};
+
+	/// <summary>What a loaded scene holds in an inspector field that nobody filled: a blank object (carrying what the scripts get from it; of an abstract script class, its one subclass), the scene's component of that type, an empty list or string.</summary>
 	object Blank(Type type, string name, Transform parent, int depth, IEnumerable<Type> carried)
 	{
 		var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
@@ -115,8 +148,10 @@ public class Host
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{
 			var inScene = Scene.Values.FirstOrDefault(type.IsInstanceOfType);
-			if (inScene != null || type.IsAbstract || depth > 2)
+			var concrete = type.IsAbstract ? type.Assembly.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).ToList() : new List<Type> { type };
+			if (inScene != null || concrete.Count != 1 || depth > 2)
 				return inScene;
+			type = concrete[0];
 			var component = NewChild(name, parent, type == typeof(GameObject) ? null : type, carried);
 			foreach (var script in component.GetComponents<MonoBehaviour>())
 				Fill(script, depth + 1);
@@ -131,20 +166,29 @@ public class Host
 		var go = new GameObject(name, typeof(RectTransform));
 		go.transform.SetParent(parent, false);
 		var component = type == null || typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
-		var own = type == null ? Enumerable.Empty<Type>() : Fetches(type).Where(f => f.self).Select(f => f.component);
-		foreach (var t in own.Concat(carried).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
-			if (go.GetComponent(t) == null)
-				go.AddComponent(t);
+		var parts = (type == null ? Enumerable.Empty<Type>() : Own(type)).Concat(carried).ToList();
+		for (int i = 0; i < parts.Count; i++)
+			if (typeof(Component).IsAssignableFrom(parts[i]) && !parts[i].IsAbstract && !parts[i].ContainsGenericParameters && go.GetComponent(parts[i]) == null)
+			{
+				go.AddComponent(parts[i]);
+				parts.AddRange(Own(parts[i]));
+			}
 		return component;
 	}
 
+	/// <summary>What a script gets from its own object.</summary>
+	static IEnumerable<Type> Own(Type type)
+		=> type.Assembly == typeof(GameObject).Assembly ? Enumerable.Empty<Type>() : Fetches(type).Where(f => f.self).Select(f => f.component);
+
 	static readonly Dictionary<Type, List<(bool self, FieldInfo field, Type component, int index)>> fetches = new Dictionary<Type, List<(bool, FieldInfo, Type, int)>>();
 	static readonly Dictionary<(Module, int), HashSet<Type>> prefabParts = new Dictionary<(Module, int), HashSet<Type>>();
+	static readonly HashSet<Type> sought = new HashSet<Type>();
 
 	/// <summary>
 	/// Read from a script's code (lambdas and iterators included): the components it gets with GetComponent&lt;T&gt;() from its own
 	/// object (self), from the object in one of its fields, or from another object (neither: one it spawned or was handed); and the
-	/// fixed indexes it reads its array fields at (component null). A prefab (a GameObject field of another script, read directly or
+	/// fixed indexes it reads its array fields at (component null). What it gets from a singleton (X._ or X.Instance), or from that
+	/// singleton's field, goes to X's list; what it looks for in the scene (FindObjectsOfType) to <see cref="sought"/>. A prefab (a GameObject field of another script, read directly or
 	/// through a getter by a method that spawns or instantiates) gets the components that such a method gets from other objects (prefabParts).
 	/// </summary>
 	static List<(bool self, FieldInfo field, Type component, int index)> Fetches(Type type)
@@ -174,22 +218,33 @@ public class Host
 					spawnedInto.Add((prefabs, into));
 				else if (il[i] == 0x7B && (il[i + 5] >= 0x16 && il[i + 5] <= 0x1E || il[i + 5] == 0x1F) && Resolve(m, il, i + 1) is FieldInfo array && array.FieldType.IsArray)
 					found.Add((false, array, null, il[i + 5] == 0x1F ? il[i + 6] : il[i + 5] - 0x16));
+				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo find && find.Name.StartsWith("FindObject") && find.IsGenericMethod)
+					sought.Add(find.GetGenericArguments()[0]);
 				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && call.Name == "GetComponent" && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
 				{
-					// Walks back over the receiver (this, its fields, .gameObject, .transform) to ldarg.0.
+					// Walks back over the receiver (this or a singleton, its fields, .gameObject, .transform) to ldarg.0 or the singleton.
 					FieldInfo field = null;
+					Type singleton = null;
 					int at = i;
 					for (int steps = 0; steps < 4 && il[at - 1] != 0x02 && at >= 5 && (il[at - 5] == 0x7B || il[at - 5] == 0x28 || il[at - 5] == 0x6F); steps++, at -= 5)
 					{
 						var step = Resolve(m, il, at - 4);
 						if (step is FieldInfo f && f.Name != "<>4__this")
 							field = f;
+						else if (step is MethodInfo getter && getter.IsStatic && (getter.Name == "get__" || getter.Name == "get_Instance"))
+						{
+							singleton = getter.ReturnType;
+							break;
+						}
 						else if (step == null || step is MethodInfo get && get.Name != "get_gameObject" && get.Name != "get_transform")
 							break;
 					}
 					bool fromThis = il[at - 1] == 0x02;
-					found.Add((fromThis && field == null, fromThis ? field : null, call.GetGenericArguments()[0], -1));
-					if (!fromThis)
+					if (singleton != null)
+						Fetches(singleton).Add((field == null, field, call.GetGenericArguments()[0], -1));
+					else
+						found.Add((fromThis && field == null, fromThis ? field : null, call.GetGenericArguments()[0], -1));
+					if (!fromThis && singleton == null)
 						parts.Add(call.GetGenericArguments()[0]);
 				}
 			foreach (var prefab in spawns ? prefabs : new List<FieldInfo>())
@@ -253,7 +308,9 @@ public class Host
 			else if (words[0] == "click" && words.Length == 2)
 			{
 				PlayerLoop.ReleaseMouseButton(0);
-				Clickables()[int.Parse(words[1]) - 1].OnPointerClick(new PointerEventData(null));
+				var clickables = Clickables();
+				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1] : clickables.First(c => Path(c.target.transform) == words[1]);
+				handler.Invoke(target, handler.GetParameters().Length == 0 ? null : new object[] { new PointerEventData(null) });
 			}
 			else if (words[0] == "toggle" && words.Length >= 2)
 			{
@@ -305,8 +362,11 @@ public class Host
 				&& m.GetParameters().All(p => p.ParameterType.IsPrimitive || p.ParameterType.IsEnum || p.ParameterType == typeof(string) || p.ParameterType == typeof(Guid)))
 			.Concat(component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.IsDefined(typeof(ContextMenu))));
 
-	static IPointerClickHandler[] Clickables()
-		=> UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>().ToArray();
+	/// <summary>The active objects that take a click, with the method a click calls: an IPointerClickHandler, or the OnClick or Clicked handler that a scene wires to the object's button.</summary>
+	static List<(MonoBehaviour target, MethodInfo handler)> Clickables()
+		=> UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+			.Select(m => (m, m is IPointerClickHandler ? typeof(IPointerClickHandler).GetMethod("OnPointerClick") : m.GetType().GetMethod("OnClick", Type.EmptyTypes) ?? m.GetType().GetMethod("Clicked", Type.EmptyTypes)))
+			.Where(c => c.Item2 != null).ToList();
 
 	/// <summary>Says what can be clicked now: the handlers of the active scene components, the clickable objects and the toggles.</summary>
 	void List(string only)
@@ -325,9 +385,9 @@ public class Host
 				Console.WriteLine("  " + component.GetType().Name + ": " + string.Join(", ", names.Take(12)) + (names.Count > 12 ? ", ... (" + (names.Count - 12) + " more)" : ""));
 		}
 		var clickables = Clickables();
-		Console.WriteLine("click <n>   click an object:");
-		for (int i = 0; i < clickables.Length; i++)
-			Console.WriteLine("  " + (i + 1) + " " + Path(((Component)clickables[i]).transform));
+		Console.WriteLine("click <n> (or click <path>)   click an object:");
+		for (int i = 0; i < clickables.Count; i++)
+			Console.WriteLine("  " + (i + 1) + " " + Path(clickables[i].target.transform));
 		Console.WriteLine("toggle <Component>.<Field> [<Method>]   switch a toggle (and call its handler with the new value):");
 		foreach (var component in Scene.Values.Where(c => c.isActiveAndEnabled))
 			foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(Toggle)))

@@ -6,7 +6,6 @@ using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
 using garvoVo.Logic.TXM.Model.Controllers;
 using garvoVo.Logic.TXM.Model.Map;
-using garvoVo.Logic.TXM.Model.Preconditions;
 
 namespace garvoVo.Logic.TXM.AI
 {
@@ -29,7 +28,7 @@ namespace garvoVo.Logic.TXM.AI
 
 		public static List<FieldColor> AllChooseVulcanColorActions(Game game, Player player)
 		{
-			return LandColors.Where(c => !IsColorTaken(game, c)).ToList();
+			return GameLogicController.GetFreeColors(game);
 		}
 
 		public static List<FieldColor> AllChooseNewPlacementSpecialAbilityActions(Game game, Player player)
@@ -40,29 +39,27 @@ namespace garvoVo.Logic.TXM.AI
 
 		public static List<FieldColor> AllChooseNewHomeColorActions(Game game, Player player)
 		{
-			List<FieldColor> blocked = new List<FieldColor>(game.ReservedColors);
-			blocked.Remove(game.ColorToIce);
-			blocked.Remove(game.ColorToVolcano);
+			List<FieldColor> blocked = BlockedColors(game);
 			return LandColors.Where(c => c != game.ColorToColorless && !blocked.Contains(c)).ToList();
 		}
 
 		/// <summary>
-		/// The factions whose colour no one holds, as the game draws them at random: the expansion
-		/// factions only in a Fire and Ice game, and those that stand for a colour only while a
-		/// terrain colour is free.
+		/// The colours held by a faction: the reserved ones but those that Ice and Volcano stand for.
+		/// </summary>
+		private static List<FieldColor> BlockedColors(Game game)
+		{
+			List<FieldColor> blocked = new List<FieldColor>(game.ReservedColors);
+			blocked.Remove(game.ColorToIce);
+			blocked.Remove(game.ColorToVolcano);
+			return blocked;
+		}
+
+		/// <summary>
+		/// The factions the game would draw from at random.
 		/// </summary>
 		public static List<FactionType> AllChooseFactionActions(Game game, Player player)
 		{
-			bool anyFreeColor = LandColors.Any(c => !IsColorTaken(game, c));
-			List<FactionType> result = new List<FactionType>();
-			for (FactionType faction = 0; faction < FactionType.None; faction++)
-			{
-				FieldColor color = GameLogicController.GetFactionColor(faction);
-				bool expansion = color == FieldColor.Ice || color == FieldColor.Volcano || color == FieldColor.Colorless;
-				if ((game.FireAndIce || !expansion) && !IsColorTaken(game, color) && (color != FieldColor.Ice && color != FieldColor.Colorless || anyFreeColor))
-					result.Add(faction);
-			}
-			return result;
+			return GameLogicController.GetFreeFactions(game);
 		}
 
 		/// <summary>
@@ -83,11 +80,6 @@ namespace garvoVo.Logic.TXM.AI
 					return f;
 			}
 			return factions[0];
-		}
-
-		private static bool IsColorTaken(Game game, FieldColor color)
-		{
-			return game.ReservedColors.Contains(color) || game.Players.Values.Any(p => p.Homefield == color);
 		}
 
 		private static SpecialAbility BuildAbility(FieldColor color)
@@ -311,10 +303,7 @@ namespace garvoVo.Logic.TXM.AI
 			if (action.AdditionalUnownedCost == null)
 				return true;
 			Dictionary<RessourceType, int> surcharge = new Dictionary<RessourceType, int>(action.AdditionalUnownedCost);
-			List<FieldColor> blocked = new List<FieldColor>(game.ReservedColors);
-			blocked.Remove(game.ColorToIce);
-			blocked.Remove(game.ColorToVolcano);
-			if (blocked.Contains(field.Color) && field.Color != FieldColor.Volcano && action.AdditionalOwnedCost != null)
+			if (BlockedColors(game).Contains(field.Color) && field.Color != FieldColor.Volcano && action.AdditionalOwnedCost != null)
 			{
 				foreach (KeyValuePair<RessourceType, int> kv in action.AdditionalOwnedCost)
 					surcharge[kv.Key] = (surcharge.ContainsKey(kv.Key) ? surcharge[kv.Key] : 0) + kv.Value;
@@ -392,11 +381,7 @@ namespace garvoVo.Logic.TXM.AI
 
 		private static void RestoreCost(Game game, Dictionary<RessourceType, int> saved)
 		{
-			game.RoundDescription.AdditionalActionCost.Clear();
-			if (saved == null)
-				return;
-			foreach (KeyValuePair<RessourceType, int> kv in saved)
-				game.RoundDescription.AdditionalActionCost[kv.Key] = kv.Value;
+			Player.CopyDict(saved ?? new Dictionary<RessourceType, int>(), game.RoundDescription.AdditionalActionCost);
 		}
 
 		#endregion
@@ -515,10 +500,7 @@ namespace garvoVo.Logic.TXM.AI
 			player = game.Players[player.Id];
 			List<TXMActionBase> result = new List<TXMActionBase>();
 			// The templates are the ones GameLogicController runs for each request.
-			TXMActionBase terraform = player.TerraformAction ?? new TerraformAction()
-			{
-				Preconditions = new List<PreconditionBase>() { new EmptyFieldInreachPrecondition(), new CanAffordShovelOrHousePrecondition() { Amount = 1 } }
-			};
+			TXMActionBase terraform = GameLogicController.GetTerraformAction(player);
 			if (Allowed(terraform, game, player) && HasAnswer(game, player, terraform))
 				result.Add(terraform);
 			foreach (TXMActionBase upgrade in new[] { player.BuildTradeHouseAction, player.BuildTempleAction, player.BuildCastleAction, player.BuildSanctuaryAction })
@@ -535,19 +517,20 @@ namespace garvoVo.Logic.TXM.AI
 			if (player.Ressources[(int)RessourceType.Priest] > 0)
 			{
 				if (AllPlacePriestForCultActions(game, player).Count > 0)
-					result.Add(new PlacePriestForCultAction() { PaymentDict = new Dictionary<RessourceType, int>() { { RessourceType.Priest, 1 } } });
-				result.Add(new SpendPriestForCultAction() { PaymentDict = new Dictionary<RessourceType, int>() { { RessourceType.Priest, 1 } } });
+					result.Add(GameLogicController.GetSendPriestAction(player, true));
+				result.Add(GameLogicController.GetSendPriestAction(player, false));
 			}
 			bool takenToo = player.SpecialAbilities.Contains(SpecialAbility.UseTakenSpecialActions);
-			foreach (TXMActionBase action in game.PowerActions)
+			for (int i = 0; i < game.PowerActions.Count; i++)
 			{
-				if ((!action.Exhausted || takenToo) && Allowed(action, game, player) && HasAnswer(game, player, action))
+				TXMActionBase action = game.PowerActions[i];
+				if ((!action.Exhausted || takenToo) && Allowed(GameLogicController.GetPowerAction(game, player, i), game, player) && HasAnswer(game, player, action))
 					result.Add(action);
 			}
 			foreach (TXMActionBase action in player.AdditionalActions)
 			{
 				// The Riverwalkers' build is their terraform as well as a faction action; it is
-				// offered once.
+				// offered once, as the terraform.
 				if (!action.Exhausted && !action.SameData(terraform) && Allowed(action, game, player) && HasAnswer(game, player, action))
 					result.Add(action);
 			}

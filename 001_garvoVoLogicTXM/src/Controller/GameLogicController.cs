@@ -139,10 +139,9 @@ namespace garvoVo.Logic.TXM.Controller
         }
 
         /// <summary>
-        /// Draws a faction whose colour is still free (expansion factions only with FireAndIce).
-        /// A faction that stands for a colour also gets a free terrain colour drawn for it.
+        /// The terrain colours that no faction holds or stands for.
         /// </summary>
-        private static void ChooseRandomFaction(Game game, Player player, ITXMMessageManager messageManager)
+        public static List<FieldColor> GetFreeColors(Game game)
         {
             List<FieldColor> freeColors = new List<FieldColor>();
             for (FieldColor color = FieldColor.Desert; color <= FieldColor.Wasteland; color++)
@@ -152,16 +151,37 @@ namespace garvoVo.Logic.TXM.Controller
                     freeColors.Add(color);
                 }
             }
+            return freeColors;
+        }
+
+        /// <summary>
+        /// The factions whose colour no one holds: the expansion factions only with FireAndIce,
+        /// and those that stand for a colour only while a terrain colour is free.
+        /// </summary>
+        public static List<FactionType> GetFreeFactions(Game game)
+        {
+            bool anyFreeColor = GetFreeColors(game).Count > 0;
             List<FactionType> candidates = new List<FactionType>();
             for (FactionType faction = 0; faction < FactionType.None; faction++)
             {
                 FieldColor color = GetFactionColor(faction);
                 bool expansion = color == FieldColor.Ice || color == FieldColor.Volcano || color == FieldColor.Colorless;
-                if ((game.FireAndIce || !expansion) && !IsColorTaken(game, color) && (color != FieldColor.Ice && color != FieldColor.Colorless || freeColors.Count > 0))
+                if ((game.FireAndIce || !expansion) && !IsColorTaken(game, color) && (color != FieldColor.Ice && color != FieldColor.Colorless || anyFreeColor))
                 {
                     candidates.Add(faction);
                 }
             }
+            return candidates;
+        }
+
+        /// <summary>
+        /// Draws a free faction. A faction that stands for a colour also gets a free terrain
+        /// colour drawn for it.
+        /// </summary>
+        private static void ChooseRandomFaction(Game game, Player player, ITXMMessageManager messageManager)
+        {
+            List<FieldColor> freeColors = GetFreeColors(game);
+            List<FactionType> candidates = GetFreeFactions(game);
             if (candidates.Count == 0)
             {
                 throw new Exception("No faction left for " + player.Name);
@@ -281,6 +301,11 @@ namespace garvoVo.Logic.TXM.Controller
                 TurnTimeHelper.SetNextTurnDueTime(game);
             }
             TXMActionBase step = game.GamePhase == GamePhases.FirstBuildingPlacement ? (TXMActionBase)new PlaceHouseFreelyAction() : new ExchangeRoundScrollAction();
+            if (game.GamePhase == GamePhases.FirstScrollSelection && game.Players[playerId].Faction == FactionType.IceMaidens)
+            {
+                // Ice Maidens start with a miracle of their choice, taken with their first scroll.
+                step.FollowUpActions = new List<TXMActionBase>() { new ChoseMiracleAction() };
+            }
             ActionController.CheckAndExecuteAction(step, game, game.Players[playerId], messageManager);
         }
 
@@ -745,7 +770,22 @@ namespace garvoVo.Logic.TXM.Controller
             {
                 throw new Exception("Power action " + actionIndex + " was already taken this round");
             }
-            RunTurnAction(game, player, template, messageManager, true, template);
+            RunTurnAction(game, player, GetPowerAction(game, player, actionIndex), messageManager, true, template);
+        }
+
+        /// <summary>
+        /// The power action as the player takes it: a player with discounted power actions pays
+        /// one power less.
+        /// </summary>
+        public static TXMActionBase GetPowerAction(Game game, Player player, int actionIndex)
+        {
+            TXMActionBase action = TXMActionBase.CopyAction(game.PowerActions[actionIndex]);
+            if (player.SpecialAbilities.Contains(SpecialAbility.DiscountedSpecialActions))
+            {
+                action.PaymentDict[RessourceType.ManaPool3]--;
+                action.Preconditions[0] = new MinRessourcesPrecondition() { MinRessources = new Dictionary<RessourceType, int>() { { RessourceType.ManaPool3, action.PaymentDict[RessourceType.ManaPool3] } } };
+            }
+            return action;
         }
 
         /// <summary>
@@ -765,7 +805,7 @@ namespace garvoVo.Logic.TXM.Controller
 
         /// <summary>
         /// The Mermaids' city connection is a free action; every other held action is the main
-        /// action of the turn.
+        /// action of the turn. The Riverwalkers' build is their ordinary build and is not used up.
         /// </summary>
         private static void RunHeldAction(Game game, Guid playerId, TXMActionBase template, ITXMMessageManager messageManager)
         {
@@ -775,7 +815,7 @@ namespace garvoVo.Logic.TXM.Controller
             {
                 throw new Exception("Action " + template.Type + " was already used this round");
             }
-            RunTurnAction(game, player, template, messageManager, !free, template);
+            RunTurnAction(game, player, template, messageManager, !free, template.Type == ActionType.RiverwalkerPlaceHouse ? null : template);
         }
 
         /// <summary>
@@ -895,47 +935,45 @@ namespace garvoVo.Logic.TXM.Controller
             ContinueFreeAction(game, wasDontEnd, messageManager);
         }
 
+        /// <summary>
+        /// Checks that the pending action waits for this reply from this player, stores the
+        /// answer and resumes the action.
+        /// </summary>
+        private static void Answer(Game game, Guid playerId, ReplyType replyType, Action<RoundDescription> store, ITXMMessageManager messageManager)
+        {
+            CheckReply(game, playerId, replyType);
+            store(game.RoundDescription);
+            Complete(game, playerId, messageManager);
+        }
+
         public static void RequestCompleteChooseColor(Game game, FieldColor fieldColor, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.FieldColorReply);
-            game.RoundDescription.SelectedColor = fieldColor;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.FieldColorReply, rd => rd.SelectedColor = fieldColor, messageManager);
         }
 
         public static void RequestCompleteChooseInteger(Game game, int id, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.IntegerReply);
-            game.RoundDescription.SelectedInteger = id;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.IntegerReply, rd => rd.SelectedInteger = id, messageManager);
         }
 
         public static void RequestCompleteChooseInteger2(Game game, int chosenInteger1, int chosenInteger2, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.Integer2Reply);
-            game.RoundDescription.SelectedInteger = chosenInteger1;
-            game.RoundDescription.SelectedInteger2 = chosenInteger2;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.Integer2Reply, rd => { rd.SelectedInteger = chosenInteger1; rd.SelectedInteger2 = chosenInteger2; }, messageManager);
         }
 
         public static void RequestCompleteChooseBoolean(Game game, bool boolean, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.BoolReply);
-            game.RoundDescription.SelectedBool = boolean;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.BoolReply, rd => rd.SelectedBool = boolean, messageManager);
         }
 
         public static void RequestCompleteChooseRessource(Game game, RessourceType chosenRessource, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.RessourceReply);
-            game.RoundDescription.SelectedRessource = chosenRessource;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.RessourceReply, rd => rd.SelectedRessource = chosenRessource, messageManager);
         }
 
         public static void RequestCompleteChooseFaction(Game game, FactionType factionType, Guid playerId, ITXMMessageManager messageManager)
         {
-            CheckReply(game, playerId, ReplyType.FactionReply);
-            game.RoundDescription.SelectedFaction = factionType;
-            Complete(game, playerId, messageManager);
+            Answer(game, playerId, ReplyType.FactionReply, rd => rd.SelectedFaction = factionType, messageManager);
         }
 
         // ---------------------------------------------------------------- AI takeover

@@ -63,7 +63,7 @@ namespace garvoVo.Logic.TXM.Controller
                     result = EvaluateCanAffordHousePrecondition(precondition, game, activePlayer);
                     break;
                 case PreconditionType.CanAffordShovelOrHouse:
-                    result = EvaluateCanAffordShovelOrHousePrecondition(precondition, game, activePlayer);
+                    result = ((CanAffordShovelOrHousePrecondition)precondition).ShovelOnly ? EvaluateCanAffordShovelPrecondition((CanAffordShovelOrHousePrecondition)precondition, game, activePlayer) : EvaluateCanAffordShovelOrHousePrecondition(precondition, game, activePlayer);
                     break;
                 case PreconditionType.CanBuildBridge:
                     result = EvaluateCanBuildBridgePrecondition(precondition, game, activePlayer);

@@ -273,11 +273,7 @@ namespace garvoVo.Logic.TXM.Model
                 copy.Owner = field.Owner;
                 copy.Building = field.Building;
                 copy.CityIndex = field.CityIndex;
-                copy.Locked.Clear();
-                foreach (KeyValuePair<int, bool> locked in field.Locked)
-                {
-                    copy.Locked[locked.Key] = locked.Value;
-                }
+                Player.CopyDict(field.Locked, copy.Locked);
             }
             target.FieldIdsByColor.Clear();
             foreach (KeyValuePair<FieldColor, List<int>> kv in source.FieldIdsByColor)

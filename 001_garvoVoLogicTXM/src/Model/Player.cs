@@ -39,7 +39,10 @@ namespace garvoVo.Logic.TXM.Model
         public Dictionary<RessourceType, int> TeleportCost { get; set; } = new Dictionary<RessourceType, int>();
         public int TeleportRange { get; set; }
         public List<TXMActionBase> AdditionalActions { get; set; } = new List<TXMActionBase>();
-        public List<TXMActionBase> FactionActions { get; set; } = new List<TXMActionBase>();
+        /// <summary>
+        /// The faction actions among the additional actions, where they are held and used up.
+        /// </summary>
+        public List<TXMActionBase> FactionActions => AdditionalActions.FindAll(a => a.Marker == MarkerType.FactionAction);
         public Dictionary<ActionType, List<TXMActionBase>> ActionTypeTriggers { get; set; } = new Dictionary<ActionType, List<TXMActionBase>>();
         /// <summary>
         /// The player's own terraform (a TerraformAction, or a TerraformToColorAction for factions that
@@ -94,11 +97,7 @@ namespace garvoVo.Logic.TXM.Model
             target.ScoreDetail.TotalScore = ScoreDetail.TotalScore;
             target.ScoreDetail.AreaScore = ScoreDetail.AreaScore;
             target.ScoreDetail.RessourceScore = ScoreDetail.RessourceScore;
-            target.ScoreDetail.CultScores.Clear();
-            foreach (KeyValuePair<RessourceType, int> kv in ScoreDetail.CultScores)
-            {
-                target.ScoreDetail.CultScores[kv.Key] = kv.Value;
-            }
+            CopyDict(ScoreDetail.CultScores, target.ScoreDetail.CultScores);
             target.Stats.CitiesBuilt = Stats.CitiesBuilt;
             target.Faction = Faction;
             target.Homefield = Homefield;
@@ -114,14 +113,9 @@ namespace garvoVo.Logic.TXM.Model
             target.ShovelWorkerCost = ShovelWorkerCost;
             target.MinShovelWorkerCost = MinShovelWorkerCost;
             target.MaxShovelWorkerCost = MaxShovelWorkerCost;
-            target.TeleportCost.Clear();
-            foreach (KeyValuePair<RessourceType, int> kv in TeleportCost)
-            {
-                target.TeleportCost[kv.Key] = kv.Value;
-            }
+            CopyDict(TeleportCost, target.TeleportCost);
             target.TeleportRange = TeleportRange;
             CopyActions(AdditionalActions, target.AdditionalActions);
-            CopyActions(FactionActions, target.FactionActions);
             target.ActionTypeTriggers.Clear();
             foreach (KeyValuePair<ActionType, List<TXMActionBase>> kv in ActionTypeTriggers)
             {
@@ -160,6 +154,15 @@ namespace garvoVo.Logic.TXM.Model
         {
             target.Clear();
             target.AddRange(source);
+        }
+
+        internal static void CopyDict<K, V>(Dictionary<K, V> source, Dictionary<K, V> target)
+        {
+            target.Clear();
+            foreach (KeyValuePair<K, V> kv in source)
+            {
+                target[kv.Key] = kv.Value;
+            }
         }
 
         internal static void CopyActions(List<TXMActionBase> source, List<TXMActionBase> target)

@@ -68,11 +68,7 @@ namespace garvoVo.Logic.TXM.Model
             target.SelectedBool = SelectedBool;
             target.SelectedRessource = SelectedRessource;
             target.SelectedFaction = SelectedFaction;
-            target.AdditionalActionCost.Clear();
-            foreach (KeyValuePair<RessourceType, int> kv in AdditionalActionCost)
-            {
-                target.AdditionalActionCost[kv.Key] = kv.Value;
-            }
+            Player.CopyDict(AdditionalActionCost, target.AdditionalActionCost);
             target.AlreadyGettingMana = AlreadyGettingMana;
             target.CanAffordShovel = CanAffordShovel;
             target.DontEnd = DontEnd;

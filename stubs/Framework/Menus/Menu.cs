@@ -30,13 +30,17 @@ public abstract class MenuScreenManager : zfMonoBehaviourSingleton<MenuScreenMan
 	/// <summary>Creates a custom online game from the new-game settings on the game server.</summary>
 	public abstract void StartCustomGame(List<PlayerIdNamePic> invited);
 
+	/// <summary>Asks the game server's matchmaking for a ranked online game with the new-game settings.</summary>
+	public abstract void StartOnlineGame();
+
 	/// <summary>
 	/// Keeps a game in the game holder: a local game is played by its human seats on this device, any other by
 	/// the logged-in user's seat.
 	/// </summary>
 	public static void Hold(Game game)
 	{
-		var local = game.MetaGameInfos.GameType == GameType.VersusAI || game.MetaGameInfos.GameType == GameType.Hotseat;
+		var type = game.MetaGameInfos.GameType;
+		var local = type == GameType.VersusAI || type == GameType.selbetiaWithAI || type == GameType.Hotseat;
 		var me = garvoVoIdentityManager.Instance.garvoVoId;
 		GameHolderBase<Game, Player, Statistics>.Instance.Games[game.Id] = new GameData<Game, Player, Statistics>
 		{
@@ -108,16 +112,30 @@ public abstract class MenuScreenManagerBase<TG, TP, TS> : MenuScreenManager
 
 	public override void StartCustomGame(List<PlayerIdNamePic> invited)
 	{
+		StartServerGame(GameType.CustomGame, invited, MessageManager.GameHub.CreateCustomGame);
+	}
+
+	public override void StartOnlineGame()
+	{
+		StartServerGame(GameType.Online, new List<PlayerIdNamePic>(), MessageManager.GameHub.Matchmake);
+	}
+
+	/// <summary>
+	/// Sends the new-game settings (stripped of the map) to the server, which makes the game with this user
+	/// first and the other players after; then the running games are shown.
+	/// </summary>
+	private void StartServerGame(GameType gameType, List<PlayerIdNamePic> others, Func<TXMAdditionalGameData, Promises.Promise<garvoVo.BaseLogic.garvoVoMessaging.Signals.Games.GameSignal>> create)
+	{
 		var additionalData = (TXMAdditionalGameData)CreateAdditionalGameData(true);
-		additionalData.GameType = GameType.CustomGame;
+		additionalData.GameType = gameType;
 		additionalData.CustomGameTimeoutMode = garvoVo.BaseLogic.MatchMaking.CustomGameTimeoutMode.OneDay;
 		additionalData.TurnTimeInMinutes = 24 * 60;
-		LocalOrCustomGameStartedAnalytics(additionalData, GameType.CustomGame);
+		LocalOrCustomGameStartedAnalytics(additionalData, gameType);
 		garvoVoIdentityManager.Instance.RegisterOrLogin().Done(() =>
 		{
 			additionalData.SortedPlayerNamePairs = new List<PlayerIdNamePic> { garvoVoIdentityManager.Instance.Me };
-			additionalData.SortedPlayerNamePairs.AddRange(invited);
-			MessageManager.GameHub.CreateCustomGame(additionalData).Done(reply => RunningClicked());
+			additionalData.SortedPlayerNamePairs.AddRange(others);
+			create(additionalData).Done(reply => RunningClicked());
 		});
 	}
 

@@ -127,8 +127,8 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 	}
 }
 
-/// <summary>One row of the running-games list, for a game or for an invite.</summary>
-public abstract class RunningGameBase<TG, TP, TS> : MonoBehaviour
+/// <summary>One row of the running-games list, for a game or for an invite; a click on a game's row opens it.</summary>
+public abstract class RunningGameBase<TG, TP, TS> : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
 	where TG : Game
 {
 	public Button AcceptButton;
@@ -196,6 +196,11 @@ public abstract class RunningGameBase<TG, TP, TS> : MonoBehaviour
 		}
 	}
 
+	public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+	{
+		OpenClicked();
+	}
+
 	/// <summary>Opens the row's game on the game screen.</summary>
 	public void OpenClicked()
 	{
@@ -259,6 +264,17 @@ public class MatchmakingSelectManager : zfMonoBehaviourSingleton<MatchmakingSele
 	public virtual void Init(bool automatchmake)
 	{
 		Panel?.SetActive(true);
+		if (automatchmake)
+		{
+			SearchClicked();
+		}
+	}
+
+	/// <summary>Looks for an online game with the new-game settings.</summary>
+	public void SearchClicked()
+	{
+		Panel?.SetActive(false);
+		MenuScreenManager.Instance.StartOnlineGame();
 	}
 }
 

@@ -29,7 +29,6 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
             player.Ressources[(int)RessourceType.Bridge] = 3;
             player.SpecialAbilities.Clear();
             player.AdditionalActions.Clear();
-            player.FactionActions.Clear();
             player.ActionTypeTriggers.Clear();
             player.AdditionalIncomeActions.Clear();
             player.TeleportCost = new Dictionary<RessourceType, int>();

@@ -23,7 +23,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
             SetCastleIncome(player, RessourceType.ManaPool1, 4);
             player.TerraformAction = new TerraformAction()
             {
-                Preconditions = new List<PreconditionBase>() { new EmptyFieldInreachPrecondition(), new CanAffordShovelOrHousePrecondition() { Amount = 2 } }
+                Preconditions = new List<PreconditionBase>() { new EmptyFieldInreachPrecondition(), new CanAffordShovelOrHousePrecondition() { Amount = 2, ShovelOnly = true } }
             };
             AddCastleFactionAction(player, new TerraformAction() { FreeAmount = 2, Preconditions = new List<PreconditionBase>() { new EmptyFieldInreachPrecondition() { FreeShovel = true } } });
         }

@@ -14,5 +14,9 @@ namespace garvoVo.Logic.TXM.Model.Preconditions
         }
 
         public int Amount { get; set; }
+        /// <summary>
+        /// Only the shovels count, for a faction that always digs before it builds.
+        /// </summary>
+        public bool ShovelOnly { get; set; }
     }
 }

@@ -14,11 +14,9 @@ namespace Assets.Scripts.Commands.Displays
     /// </summary>
     public class DisplayActionEndedCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayActionEndedCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddActionTypeTriggerCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private ActionType actionType;
         private TXMActionBase newAction;
 
         public DisplayAddActionTypeTriggerCommand(Guid playerId, ActionType actionType, TXMActionBase newAction)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.actionType = actionType;
             this.newAction = newAction;
         }

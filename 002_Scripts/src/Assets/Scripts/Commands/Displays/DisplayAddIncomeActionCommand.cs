@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddIncomeActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private TXMActionBase newAction;
 
         public DisplayAddIncomeActionCommand(Guid playerId, TXMActionBase newAction)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newAction = newAction;
         }
 

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddSpecialAbilityCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private SpecialAbility newAbility;
 
         public DisplayAddSpecialAbilityCommand(Guid playerId, SpecialAbility newAbility)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newAbility = newAbility;
         }
 

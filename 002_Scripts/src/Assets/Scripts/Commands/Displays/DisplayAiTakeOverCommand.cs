@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAiTakeOverCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private Guid gameId;
 
         public DisplayAiTakeOverCommand(Guid playerId, Guid gameId)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.gameId = gameId;
         }
 

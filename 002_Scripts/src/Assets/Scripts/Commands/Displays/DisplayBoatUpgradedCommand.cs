@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayBoatUpgradedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int newBoatLevel;
 
         public DisplayBoatUpgradedCommand(Guid playerId, int newBoatLevel)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newBoatLevel = newBoatLevel;
         }
 

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayBridgePlacedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int fromFieldId;
         private int toFieldId;
 
         public DisplayBridgePlacedCommand(Guid playerId, int fromFieldId, int toFieldId)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.fromFieldId = fromFieldId;
             this.toFieldId = toFieldId;
         }

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayChangeCityCostCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int newCost;
 
         public DisplayChangeCityCostCommand(Guid playerId, int newCost)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newCost = newCost;
         }
 

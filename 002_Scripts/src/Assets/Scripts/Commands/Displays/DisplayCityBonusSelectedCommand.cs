@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayCityBonusSelectedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int selectedCityBonus;
 
         public DisplayCityBonusSelectedCommand(Guid playerId, int selectedCityBonus)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.selectedCityBonus = selectedCityBonus;
         }
 

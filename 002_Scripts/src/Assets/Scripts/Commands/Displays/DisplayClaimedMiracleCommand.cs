@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayClaimedMiracleCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int miracleId;
 
         public DisplayClaimedMiracleCommand(Guid playerId, int miracleId)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.miracleId = miracleId;
         }
 

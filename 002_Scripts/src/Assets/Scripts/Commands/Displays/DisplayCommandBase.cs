@@ -14,6 +14,20 @@ namespace Assets.Scripts.Commands.Displays
     /// </summary>
     public abstract class DisplayCommandBase : ICommand
     {
+        /// <summary>
+        /// The player the step is about (empty for a step of the whole game).
+        /// </summary>
+        protected readonly Guid playerId;
+
+        protected DisplayCommandBase()
+        {
+        }
+
+        protected DisplayCommandBase(Guid playerId)
+        {
+            this.playerId = playerId;
+        }
+
         public Promise<Exception> Execute()
         {
             Deferred<Exception> def = new Deferred<Exception>();
@@ -84,7 +98,7 @@ namespace Assets.Scripts.Commands.Displays
         /// Asks the player for an answer: the seat's AI answers at once, a local player gets the panel,
         /// and for a player on another device the prompter says who is choosing.
         /// </summary>
-        protected static void Ask(Guid playerId, Action<ItxmAI, Game, Player> byAI, Action byPlayer)
+        protected void Ask(Action<ItxmAI, Game, Player> byAI, Action byPlayer)
         {
             var ai = MessageManager._.GetAI(playerId);
             if (ai != null)
@@ -93,6 +107,18 @@ namespace Assets.Scripts.Commands.Displays
                 byPlayer();
             else
                 PrompterManager._.Show(Name(playerId) + " is choosing");
+        }
+
+        /// <summary>
+        /// The cult board for a local player's answer: the cult picked answers the prompt.
+        /// </summary>
+        protected void ChooseCult(string descriptionKey)
+        {
+            CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
+            {
+                CultsManager._.Hide();
+                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
+            }), I2.Loc.ScriptLocalization.Get(descriptionKey));
         }
     }
 }

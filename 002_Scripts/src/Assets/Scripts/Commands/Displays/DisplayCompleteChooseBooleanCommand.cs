@@ -12,12 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayCompleteChooseBooleanCommand : DisplayCommandBase
     {
         private bool boolean;
-        private Guid playerId;
 
         public DisplayCompleteChooseBooleanCommand(bool boolean, Guid playerId)
+            : base(playerId)
         {
             this.boolean = boolean;
-            this.playerId = playerId;
         }
 
         protected override string Message()

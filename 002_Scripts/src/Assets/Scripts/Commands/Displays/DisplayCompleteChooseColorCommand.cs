@@ -12,12 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayCompleteChooseColorCommand : DisplayCommandBase
     {
         private FieldColor fieldColor;
-        private Guid playerId;
 
         public DisplayCompleteChooseColorCommand(FieldColor fieldColor, Guid playerId)
+            : base(playerId)
         {
             this.fieldColor = fieldColor;
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -12,12 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayCompleteChooseFactionCommand : DisplayCommandBase
     {
         private FactionType factionType;
-        private Guid playerId;
 
         public DisplayCompleteChooseFactionCommand(FactionType factionType, Guid playerId)
+            : base(playerId)
         {
             this.factionType = factionType;
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -13,13 +13,12 @@ namespace Assets.Scripts.Commands.Displays
     {
         private int chosenInteger1;
         private int chosenInteger2;
-        private Guid playerId;
 
         public DisplayCompleteChooseInteger2Command(int chosenInteger1, int chosenInteger2, Guid playerId)
+            : base(playerId)
         {
             this.chosenInteger1 = chosenInteger1;
             this.chosenInteger2 = chosenInteger2;
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -12,12 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayCompleteChooseIntegerCommand : DisplayCommandBase
     {
         private int id;
-        private Guid playerId;
 
         public DisplayCompleteChooseIntegerCommand(int id, Guid playerId)
+            : base(playerId)
         {
             this.id = id;
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -12,12 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayCompleteChooseRessourceCommand : DisplayCommandBase
     {
         private RessourceType chosenRessource;
-        private Guid playerId;
 
         public DisplayCompleteChooseRessourceCommand(RessourceType chosenRessource, Guid playerId)
+            : base(playerId)
         {
             this.chosenRessource = chosenRessource;
-            this.playerId = playerId;
         }
 
         protected override string Message()

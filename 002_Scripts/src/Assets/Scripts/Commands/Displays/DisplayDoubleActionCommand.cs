@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayDoubleActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayDoubleActionCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayEarnNewManaTokenCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int amount;
 
         public DisplayEarnNewManaTokenCommand(Guid playerId, int amount)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.amount = amount;
         }
 

@@ -11,14 +11,13 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayEarnRessourcePerRessourceCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int multiplicator;
         private RessourceType fromRessource;
         private Dictionary<RessourceType, int> ressourceDict;
 
         public DisplayEarnRessourcePerRessourceCommand(Guid playerId, int multiplicator, RessourceType fromRessource, Dictionary<RessourceType, int> ressourceDict)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.multiplicator = multiplicator;
             this.fromRessource = fromRessource;
             this.ressourceDict = ressourceDict;

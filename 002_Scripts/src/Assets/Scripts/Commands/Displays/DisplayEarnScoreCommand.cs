@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayEarnScoreCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int amount;
         private IncomeSource source;
 
         public DisplayEarnScoreCommand(Guid playerId, int amount, IncomeSource source)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.amount = amount;
             this.source = source;
         }

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayEarnScorePerRessourceCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private RessourceType ressourceType;
         private int earnedscore;
 
         public DisplayEarnScorePerRessourceCommand(Guid playerId, RessourceType ressourceType, int earnedscore)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.ressourceType = ressourceType;
             this.earnedscore = earnedscore;
         }

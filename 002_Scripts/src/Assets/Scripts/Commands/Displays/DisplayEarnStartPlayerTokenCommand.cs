@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayEarnStartPlayerTokenCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayEarnStartPlayerTokenCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

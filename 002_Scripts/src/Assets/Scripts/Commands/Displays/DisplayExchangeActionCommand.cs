@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayExchangeActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int actionIndex;
 
         public DisplayExchangeActionCommand(Guid playerId, int actionIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.actionIndex = actionIndex;
         }
 

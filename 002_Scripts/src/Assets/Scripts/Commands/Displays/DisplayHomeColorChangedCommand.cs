@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayHomeColorChangedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private FieldColor newColor;
 
         public DisplayHomeColorChangedCommand(Guid playerId, FieldColor newColor)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newColor = newColor;
         }
 

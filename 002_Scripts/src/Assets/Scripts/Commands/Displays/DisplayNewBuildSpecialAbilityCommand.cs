@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayNewBuildSpecialAbilityCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private FieldColor newColor;
 
         public DisplayNewBuildSpecialAbilityCommand(Guid playerId, FieldColor newColor)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newColor = newColor;
         }
 

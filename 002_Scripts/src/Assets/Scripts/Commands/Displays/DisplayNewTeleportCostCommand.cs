@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayNewTeleportCostCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private Dictionary<RessourceType, int> teleportCost;
 
         public DisplayNewTeleportCostCommand(Guid playerId, Dictionary<RessourceType, int> teleportCost)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.teleportCost = teleportCost;
         }
 

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayNewTeleportRangeCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int teleportRange;
 
         public DisplayNewTeleportRangeCommand(Guid playerId, int teleportRange)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.teleportRange = teleportRange;
         }
 

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPassCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayPassCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

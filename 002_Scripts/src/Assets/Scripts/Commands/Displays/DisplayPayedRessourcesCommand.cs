@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPayedRessourcesCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private Dictionary<RessourceType, int> paymentDict;
 
         public DisplayPayedRessourcesCommand(Guid playerId, Dictionary<RessourceType, int> paymentDict)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.paymentDict = paymentDict;
         }
 

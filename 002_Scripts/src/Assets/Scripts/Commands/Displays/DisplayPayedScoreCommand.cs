@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPayedScoreCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int scoreCost;
 
         public DisplayPayedScoreCommand(Guid playerId, int scoreCost)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.scoreCost = scoreCost;
         }
 

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPlaceBuildingCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int fieldId;
         private BuildingType buildingType;
 
         public DisplayPlaceBuildingCommand(Guid playerId, int fieldId, BuildingType buildingType)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.fieldId = fieldId;
             this.buildingType = buildingType;
         }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPlacePriestCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayPlacePriestCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPlayerChoseFactionCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private FactionType factionType;
 
         public DisplayPlayerChoseFactionCommand(Guid playerId, FactionType factionType)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.factionType = factionType;
         }
 

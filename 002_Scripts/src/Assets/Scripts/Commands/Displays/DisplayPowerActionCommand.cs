@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPowerActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int actionIndex;
 
         public DisplayPowerActionCommand(Guid playerId, int actionIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.actionIndex = actionIndex;
         }
 

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayPriestPlacedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private RessourceType cult;
         private int cultIndex;
 
         public DisplayPriestPlacedCommand(Guid playerId, RessourceType cult, int cultIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.cult = cult;
             this.cultIndex = cultIndex;
         }

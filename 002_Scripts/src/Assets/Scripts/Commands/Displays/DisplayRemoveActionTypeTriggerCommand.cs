@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayRemoveActionTypeTriggerCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private ActionType actionType;
         private List<TXMActionBase> actionstoremove;
 
         public DisplayRemoveActionTypeTriggerCommand(Guid playerId, ActionType actionType, List<TXMActionBase> actionstoremove)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.actionType = actionType;
             this.actionstoremove = actionstoremove;
         }

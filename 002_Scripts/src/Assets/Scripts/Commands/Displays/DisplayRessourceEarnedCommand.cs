@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayRessourceEarnedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private Dictionary<RessourceType, int> earnedRessources;
         private IncomeSource source;
 
         public DisplayRessourceEarnedCommand(Guid playerId, Dictionary<RessourceType, int> earnedRessources, IncomeSource source)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.earnedRessources = earnedRessources;
             this.source = source;
         }

@@ -11,15 +11,14 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayScoreForRessourceCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private RessourceType ressourceType;
         private int requiredAmout;
         private int scoreperamount;
         private int gainedscore;
 
         public DisplayScoreForRessourceCommand(Guid playerId, RessourceType ressourceType, int requiredAmout, int scoreperamount, int gainedscore)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.ressourceType = ressourceType;
             this.requiredAmout = requiredAmout;
             this.scoreperamount = scoreperamount;

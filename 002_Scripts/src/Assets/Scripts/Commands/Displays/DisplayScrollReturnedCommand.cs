@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayScrollReturnedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int scrollIndex;
 
         public DisplayScrollReturnedCommand(Guid playerId, int scrollIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.scrollIndex = scrollIndex;
         }
 

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayScrollTakenCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int scrollIndex;
 
         public DisplayScrollTakenCommand(Guid playerId, int scrollIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.scrollIndex = scrollIndex;
         }
 

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayShovelUpgradedCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int newShovelCost;
 
         public DisplayShovelUpgradedCommand(Guid playerId, int newShovelCost)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.newShovelCost = newShovelCost;
         }
 

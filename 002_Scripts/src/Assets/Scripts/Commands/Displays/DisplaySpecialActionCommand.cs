@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplaySpecialActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int actionIndex;
 
         public DisplaySpecialActionCommand(Guid playerId, int actionIndex)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.actionIndex = actionIndex;
         }
 

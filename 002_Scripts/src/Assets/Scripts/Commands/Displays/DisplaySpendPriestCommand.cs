@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplaySpendPriestCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplaySpendPriestCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

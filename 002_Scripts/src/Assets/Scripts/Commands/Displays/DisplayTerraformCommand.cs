@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayTerraformCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayTerraformCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayUpgradeBuildingCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private BuildingType buildingType;
 
         public DisplayUpgradeBuildingCommand(Guid playerId, BuildingType buildingType)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.buildingType = buildingType;
         }
 

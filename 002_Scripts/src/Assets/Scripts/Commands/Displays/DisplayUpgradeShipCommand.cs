@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayUpgradeShipCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayUpgradeShipCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayUpgradeShovelCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public DisplayUpgradeShovelCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()

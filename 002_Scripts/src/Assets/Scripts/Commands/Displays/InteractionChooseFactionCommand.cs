@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChooseFactionCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionChooseFactionCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChooseFaction(game, player, MessageManager._), () => PlayersManager._.Init(true, playerId));
+            Ask((ai, game, player) => ai.ChooseFaction(game, player, MessageManager._), () => PlayersManager._.Init(true, playerId));
             def.Resolve();
         }
     }

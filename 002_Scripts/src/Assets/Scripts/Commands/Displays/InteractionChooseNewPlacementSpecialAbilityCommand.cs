@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChooseNewPlacementSpecialAbilityCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionChooseNewPlacementSpecialAbilityCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChooseNewPlacementSpecialAbility(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose a color to build on"));
+            Ask((ai, game, player) => ai.ChooseNewPlacementSpecialAbility(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose a color to build on"));
             def.Resolve();
         }
     }

@@ -11,14 +11,13 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChooseTerraformColorCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int fieldid;
         private int freeshovels;
         private bool endOfRound;
 
         public InteractionChooseTerraformColorCommand(Guid playerId, int fieldid, int freeshovels, bool endOfRound)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.fieldid = fieldid;
             this.freeshovels = freeshovels;
             this.endOfRound = endOfRound;
@@ -31,7 +30,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChooseTerraformColor(game, player, MessageManager._, fieldid, freeshovels, endOfRound), () => TerraformViewManager._.Init(playerId, "Choose the new color of the field"));
+            Ask((ai, game, player) => ai.ChooseTerraformColor(game, player, MessageManager._, fieldid, freeshovels, endOfRound), () => TerraformViewManager._.Init(playerId, "Choose the new color of the field"));
             def.Resolve();
         }
     }

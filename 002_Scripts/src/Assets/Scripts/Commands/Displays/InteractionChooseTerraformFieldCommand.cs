@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChooseTerraformFieldCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private bool endOfRound;
 
         public InteractionChooseTerraformFieldCommand(Guid playerId, bool endOfRound)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.endOfRound = endOfRound;
         }
 
@@ -27,7 +26,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChooseTerraformField(game, player, MessageManager._, endOfRound), () => MapGOManager._.ChooseField(playerId, "Choose a field to terraform", null));
+            Ask((ai, game, player) => ai.ChooseTerraformField(game, player, MessageManager._, endOfRound), () => MapGOManager._.ChooseField(playerId, "Choose a field to terraform", null));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChooseVulcanColorCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionChooseVulcanColorCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChooseVulcanColor(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose the color to build the first volcano buildings on"));
+            Ask((ai, game, player) => ai.ChooseVulcanColor(game, player, MessageManager._), () => TerraformViewManager._.Init(playerId, "Choose the color to build the first volcano buildings on"));
             def.Resolve();
         }
     }

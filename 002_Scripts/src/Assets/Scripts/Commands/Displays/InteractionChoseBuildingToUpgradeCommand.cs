@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChoseBuildingToUpgradeCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private BuildingType fromBuilding;
         private BuildingType toBuilding;
 
         public InteractionChoseBuildingToUpgradeCommand(Guid playerId, BuildingType fromBuilding, BuildingType toBuilding)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.fromBuilding = fromBuilding;
             this.toBuilding = toBuilding;
         }
@@ -29,7 +28,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChoseBuildingToUpgrade(fromBuilding, toBuilding, game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a " + fromBuilding + " to upgrade to a " + toBuilding, field => field.Owner == playerId && field.Building == fromBuilding));
+            Ask((ai, game, player) => ai.ChoseBuildingToUpgrade(fromBuilding, toBuilding, game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a " + fromBuilding + " to upgrade to a " + toBuilding, field => field.Owner == playerId && field.Building == fromBuilding));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChoseCityBonusCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionChoseCityBonusCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChoseCityBonus(game, player, MessageManager._), () => CitiesManager._.Init(Game, id => MessageManager._.RequestCompleteChooseInteger(id, playerId)));
+            Ask((ai, game, player) => ai.ChoseCityBonus(game, player, MessageManager._), () => CitiesManager._.Init(Game, id => MessageManager._.RequestCompleteChooseInteger(id, playerId)));
             def.Resolve();
         }
     }

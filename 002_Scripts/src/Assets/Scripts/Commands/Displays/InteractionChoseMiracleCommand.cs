@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionChoseMiracleCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionChoseMiracleCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ChoseMiracle(game, player, MessageManager._), () => MiraclesManager._.Init(id => MiraclesManager._.ShowConfirm(() =>
+            Ask((ai, game, player) => ai.ChoseMiracle(game, player, MessageManager._), () => MiraclesManager._.Init(id => MiraclesManager._.ShowConfirm(() =>
             {
                 MiraclesManager._.Hide();
                 MessageManager._.RequestCompleteChooseInteger(id, playerId);

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionEarnChosenCultCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private int amount;
 
         public InteractionEarnChosenCultCommand(Guid playerId, int amount)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.amount = amount;
         }
 
@@ -27,11 +26,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.EarnChosenCult(game, player, MessageManager._, amount), () => CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
-            {
-                CultsManager._.Hide();
-                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
-            }), I2.Loc.ScriptLocalization.Get("InteractionEarnChosenCultDescription")));
+            Ask((ai, game, player) => ai.EarnChosenCult(game, player, MessageManager._, amount), () => ChooseCult("InteractionEarnChosenCultDescription"));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionExchangeScrollCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionExchangeScrollCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.ExchangeScroll(game, player, MessageManager._), () => RoundScrollsManager._.Init(Game, id => RoundScrollsManager._.ShowConfirm(id, () =>
+            Ask((ai, game, player) => ai.ExchangeScroll(game, player, MessageManager._), () => RoundScrollsManager._.Init(Game, id => RoundScrollsManager._.ShowConfirm(id, () =>
             {
                 RoundScrollsManager._.Hide(true);
                 MessageManager._.RequestCompleteChooseInteger(id, playerId);

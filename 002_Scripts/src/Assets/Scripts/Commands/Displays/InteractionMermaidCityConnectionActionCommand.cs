@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionMermaidCityConnectionActionCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionMermaidCityConnectionActionCommand(Guid activeplayerId)
+            : base(activeplayerId)
         {
-            this.playerId = activeplayerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.MermaidCityConnection(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a river field to connect a city", null));
+            Ask((ai, game, player) => ai.MermaidCityConnection(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Choose a river field to connect a city", null));
             def.Resolve();
         }
     }

@@ -11,13 +11,12 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionOptionalCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private string locaString;
         private int locaValue;
 
         public InteractionOptionalCommand(Guid playerId, string locaString, int locaValue)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.locaString = locaString;
             this.locaValue = locaValue;
         }
@@ -29,7 +28,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.Optional(locaString, locaValue, game, player, MessageManager._), () => YesNoActionPanelManager._.Init(string.Format(I2.Loc.ScriptLocalization.Get(locaString), locaValue), () => MessageManager._.RequestCompleteChooseBoolean(true, playerId), () => MessageManager._.RequestCompleteChooseBoolean(false, playerId), false));
+            Ask((ai, game, player) => ai.Optional(locaString, locaValue, game, player, MessageManager._), () => YesNoActionPanelManager._.Init(string.Format(I2.Loc.ScriptLocalization.Get(locaString), locaValue), () => MessageManager._.RequestCompleteChooseBoolean(true, playerId), () => MessageManager._.RequestCompleteChooseBoolean(false, playerId), false));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPayChosenCultCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionPayChosenCultCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,11 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.PayChosenCult(game, player, MessageManager._), () => CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
-            {
-                CultsManager._.Hide();
-                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
-            }), I2.Loc.ScriptLocalization.Get("InteractionPayChosenCultDescription")));
+            Ask((ai, game, player) => ai.PayChosenCult(game, player, MessageManager._), () => ChooseCult("InteractionPayChosenCultDescription"));
             def.Resolve();
         }
     }

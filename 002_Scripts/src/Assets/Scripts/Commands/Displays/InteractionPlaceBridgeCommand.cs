@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPlaceBridgeCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionPlaceBridgeCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.PlaceBridge(game, player, MessageManager._), () => MapGOManager._.ChooseBridge(playerId, "Choose the two fields of the bridge"));
+            Ask((ai, game, player) => ai.PlaceBridge(game, player, MessageManager._), () => MapGOManager._.ChooseBridge(playerId, "Choose the two fields of the bridge"));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPlaceHouseFreelyCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionPlaceHouseFreelyCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.PlaceHouseFreely(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must place a house anywhere", null));
+            Ask((ai, game, player) => ai.PlaceHouseFreely(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must place a house anywhere", null));
             def.Resolve();
         }
     }

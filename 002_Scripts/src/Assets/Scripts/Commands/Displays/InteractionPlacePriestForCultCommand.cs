@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPlacePriestForCultCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionPlacePriestForCultCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,11 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.PlacePriestForCult(game, player, MessageManager._), () => CultsManager._.Init(cult => CultsManager._.EnableAction(() =>
-            {
-                CultsManager._.Hide();
-                MessageManager._.RequestCompleteChooseRessource(cult, playerId);
-            }), I2.Loc.ScriptLocalization.Get("InteractionPlacePriestForCultDescription")));
+            Ask((ai, game, player) => ai.PlacePriestForCult(game, player, MessageManager._), () => ChooseCult("InteractionPlacePriestForCultDescription"));
             def.Resolve();
         }
     }

@@ -11,12 +11,11 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPlayerTurnCommand : DisplayCommandBase
     {
-        private Guid playerId;
         private bool hideanimation;
 
         public InteractionPlayerTurnCommand(Guid playerId, bool hideanimation)
+            : base(playerId)
         {
-            this.playerId = playerId;
             this.hideanimation = hideanimation;
         }
 
@@ -28,7 +27,7 @@ namespace Assets.Scripts.Commands.Displays
         protected override void Show(Deferred<Exception> def)
         {
             MainGameScreenManager._.PlayerTurn(playerId);
-            Ask(playerId, (ai, game, player) => ai.PlayerTurn(game, player, MessageManager._), () => PrompterManager._.Show(Name(playerId) + ", your turn"));
+            Ask((ai, game, player) => ai.PlayerTurn(game, player, MessageManager._), () => PrompterManager._.Show(Name(playerId) + ", your turn"));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionRiverwalkerPlaceHouseCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionRiverwalkerPlaceHouseCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.RiverwalkerPlaceHouse(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must choose a field to build a house on as a riverwalker", null));
+            Ask((ai, game, player) => ai.RiverwalkerPlaceHouse(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must choose a field to build a house on as a riverwalker", null));
             def.Resolve();
         }
     }

@@ -11,11 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionTeleportCommand : DisplayCommandBase
     {
-        private Guid playerId;
-
         public InteractionTeleportCommand(Guid playerId)
+            : base(playerId)
         {
-            this.playerId = playerId;
         }
 
         protected override string Message()
@@ -25,7 +23,7 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask(playerId, (ai, game, player) => ai.Teleport(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must choose a field to teleport to", null));
+            Ask((ai, game, player) => ai.Teleport(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must choose a field to teleport to", null));
             def.Resolve();
         }
     }
