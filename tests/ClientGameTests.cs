@@ -27,71 +27,7 @@ public class ClientGameTests
 	{
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
 			UnityEngine.Object.Destroy(root.gameObject);
-		host = new Host(Host.SceneTypes(typeof(MessageManager).Assembly));
-		host.Load();
-		//AsTheSceneHoldsIt();
-	}
-
-	/// <summary>
-	/// What a scene gives the scripts and the start does not make yet: the transition on each panel, a
-	/// random AI under the AI holder (the one that plays here), prefabs that carry their components, and
-	/// the rows of the player strip.
-	/// </summary>
-	private void AsTheSceneHoldsIt()
-	{
-		foreach (var component in host.Scene.Values.ToList())
-			if (component.GetComponent<zfUGUITweener>() == null)
-				component.gameObject.AddComponent<zfUGUITweener>();
-		if (LeftSideConsoleManager._.EndTurnButton2.GetComponent<Animator>() == null)
-			LeftSideConsoleManager._.EndTurnButton2.gameObject.AddComponent<Animator>();
-		var holder = (AIHolder)host.Scene["AIHolder"];
-		if (holder.GetComponentInChildren<RandomAIObject>() == null)
-			holder.gameObject.AddComponent<RandomAIObject>();
-		holder.SelectedAI = holder.AIObjects().FindIndex(ai => ai is RandomAIObject);
-		foreach (var field in typeof(PrefabHolder).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-		{
-			var prefab = (GameObject)field.GetValue(PrefabHolder._);
-			if (prefab.GetComponent<SpriteRenderer>() == null)
-				prefab.AddComponent<SpriteRenderer>();
-			if (prefab.GetComponent<Animator>() == null)
-				prefab.AddComponent<Animator>();
-			if (field.Name.StartsWith("RoundScroll_") && prefab.GetComponent<RoundScrollGO>() == null)
-				FillFields(prefab.AddComponent<RoundScrollGO>());
-		}
-		var playerInfos = typeof(PlayerInfosManager).GetField("playerInfos", BindingFlags.Instance | BindingFlags.NonPublic);
-		if (((PlayerInfo[])playerInfos.GetValue(PlayerInfosManager._)).Length == 0)
-		{
-			var infos = Enumerable.Range(0, 5).Select(i => NewChild(PlayerInfosManager._, "PlayerInfo" + i).AddComponent<PlayerInfo>()).ToArray();
-			foreach (var info in infos)
-				FillFields(info);
-			playerInfos.SetValue(PlayerInfosManager._, infos);
-		}
-	}
-
-	private static void FillFields(Component component)
-	{
-		foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			if (field.FieldType == typeof(GameObject) || field.FieldType == typeof(Transform))
-				field.SetValue(component, field.FieldType == typeof(Transform) ? (object)NewChild(component, field.Name).transform : NewChild(component, field.Name));
-			else if (typeof(Component).IsAssignableFrom(field.FieldType))
-				field.SetValue(component, NewChild(component, field.Name).AddComponent(field.FieldType));
-			else if (field.FieldType.IsArray)
-			{
-				var type = field.FieldType.GetElementType();
-				var array = Array.CreateInstance(type, 21);
-				for (int i = 0; i < array.Length; i++)
-					array.SetValue(typeof(Component).IsAssignableFrom(type) ? NewChild(component, field.Name + i).AddComponent(type) : Activator.CreateInstance(type), i);
-				field.SetValue(component, array);
-			}
-		}
-	}
-
-	private static GameObject NewChild(Component parent, string name)
-	{
-		var child = new GameObject(name);
-		child.transform.SetParent(parent.transform);
-		return child;
+		host = Host.LoadScene();
 	}
 
 	private static Game Game => GameHolder._.GetCurrentGameData().Data;
@@ -113,7 +49,7 @@ public class ClientGameTests
 			host.Execute("MapGOManager FieldClicked " + Game.Map.Fields.Values.First(f => f.Color == FieldColor.Forest && f.Owner == Guid.Empty
 				&& f.NeighborIds.All(n => Game.Map.Fields[n].Owner == Guid.Empty)).Id);
 		Assert.Equal(2, Game.Players[me].OwnedFields.Count);
-		ScrollGO(Game.RoundScrolls.First(r => r.CurrentOwner == Guid.Empty).Id).OnPointerClick(null);
+		host.Execute(ClickScroll(Game.RoundScrolls.First(r => r.CurrentOwner == Guid.Empty).Id));
 		host.Execute("RoundScrollsManager ConfirmClicked");
 		Assert.Equal(GamePhases.Action, Game.GamePhase);
 		Assert.Equal(me, Game.CurrentPlayer);
@@ -131,19 +67,19 @@ public class ClientGameTests
 		Assert.Equal(FieldColor.Forest, Game.Map.Fields[target.Id].Color);
 		Assert.Equal(me, Game.Map.Fields[target.Id].Owner);
 		Assert.Contains("Player 1 placed a House on field " + target.Id, Log.Split('\n'));
-		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.Worker].ToString(), Text("PlayerInfo0/WorkerText"));
+		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.Worker].ToString(), Text("playerInfos0/WorkerText"));
 		Assert.NotEqual(workers, Game.Players[me].Ressources[(int)RessourceType.Worker]);
 		host.Execute("LeftSideConsoleManager Revert");
 		Assert.Equal(color, Game.Map.Fields[target.Id].Color);
 		Assert.Equal(Guid.Empty, Game.Map.Fields[target.Id].Owner);
 		Assert.Equal(workers, Game.Players[me].Ressources[(int)RessourceType.Worker]);
-		Assert.Equal(workers.ToString(), Text("PlayerInfo0/WorkerText"));
+		Assert.Equal(workers.ToString(), Text("playerInfos0/WorkerText"));
 		Assert.DoesNotContain("Player 1 placed a House on field " + target.Id, Log.Split('\n'));
 
 		// Pass, pick a scroll, end the turn: the AI plays on until it is this player's turn again.
 		host.Execute("ActionViewManager PassClicked");
 		var scroll = Game.RoundScrolls.First(r => r.CurrentOwner == Guid.Empty).Id;
-		ScrollGO(scroll).OnPointerClick(null);
+		host.Execute(ClickScroll(scroll));
 		host.Execute("RoundScrollsManager ConfirmClicked");
 		host.Execute("LeftSideConsoleManager EndTurn");
 		Assert.True(Game.Players[me].HasPassed || Game.RoundIndex > 0);
@@ -190,6 +126,7 @@ public class ClientGameTests
 	private string Text(string path)
 		=> UnityEngine.Object.FindObjectsOfType<Text>().First(t => (t.transform.parent.name + "/" + t.name) == path).text;
 
-	private static RoundScrollGO ScrollGO(int id)
-		=> ((Dictionary<int, RoundScrollGO>)typeof(RoundScrollsManager).GetField("scrollDict", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(RoundScrollsManager._))[id];
+	/// <summary>The typed line that clicks a round scroll on the scroll screen.</summary>
+	private static string ClickScroll(int id)
+		=> "click RoundScrollsManager/scrollsContainer/" + ((Dictionary<int, RoundScrollGO>)typeof(RoundScrollsManager).GetField("scrollDict", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(RoundScrollsManager._))[id].gameObject.name;
 }

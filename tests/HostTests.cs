@@ -66,6 +66,8 @@ public class HostTests
 		var scene = new List<System.Type>(Host.SceneTypes(typeof(AITestingMain).Assembly));
 		Assert.Contains(typeof(AITestingMain), scene);
 		Assert.Contains(typeof(TXMNewGameManager), scene);
+		Assert.Contains(typeof(OneSignalInit), scene);
+		Assert.Contains(typeof(TXMDLC), scene);
 		Assert.DoesNotContain(typeof(NewGameManager), scene);
 		Assert.DoesNotContain(typeof(RandomAnimator), scene);
 	}

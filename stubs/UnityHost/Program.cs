@@ -62,16 +62,28 @@ public class Host
 	}
 
 	/// <summary>
-	/// The game's scene, loaded, as the start and the tests use it; with the one inspector value that the code reads and no blank
-	/// object gives: the cult of each cult track, in the order fire, water, earth, air in which CultsManager reads them.
+	/// The game's scene, loaded, as the start and the tests use it; with what the code reads of it and no blank object gives: the cult
+	/// of each cult track (in the order fire, water, earth, air in which CultsManager reads them), a miracle's owner slots (one per copy of
+	/// the miracle: one of miracles 0 to 3, three of the others, as GameContentCreator lays them out) and the level entries of the upgrade tracks.
 	/// </summary>
 	public static Host LoadScene()
 	{
 		var host = new Host(SceneTypes(typeof(MessageManager).Assembly));
 		host.Load();
-		var tracks = (CultDataHolder[])typeof(CultsManager).GetField("cultDataHolders", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CultsManager._);
+		var tracks = (CultDataHolder[])FieldOf(CultsManager._, "cultDataHolders").GetValue(CultsManager._);
 		for (int i = 0; i < tracks.Length; i++)
-			typeof(CultDataHolder).GetField("CultType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tracks[i], garvoVo.Logic.TXM.Model.RessourceType.CultFire + i);
+			FieldOf(tracks[i], "CultType").SetValue(tracks[i], garvoVo.Logic.TXM.Model.RessourceType.CultFire + i);
+		var miracles = (MiracleDataHolder[])FieldOf(MiraclesManager._, "miracleDataHolders").GetValue(MiraclesManager._);
+		for (int i = 0; i < miracles.Length; i++)
+			for (int copy = 0; copy < (i < 4 ? 1 : 3); copy++)
+			{
+				((List<Image>)FieldOf(miracles[i], "OwnerImages").GetValue(miracles[i])).Add((Image)NewChild("OwnerImages" + copy, miracles[i].transform, typeof(Image), Type.EmptyTypes));
+				((List<GameObject>)FieldOf(miracles[i], "BlockedGameObjects").GetValue(miracles[i])).Add(NewChild("BlockedGameObjects" + copy, miracles[i].transform, null, Type.EmptyTypes).gameObject);
+			}
+		// The upgrade tracks' prefabs hold one entry a level under their second child, which RaceScreenUpgradeDataHolder.Upgraded walks to.
+		foreach (var track in host.prefabs.GetComponentsInChildren<RaceScreenUpgradeDataHolder>(true))
+			for (var levels = NewChild("Levels", track.transform, null, Type.EmptyTypes); levels.transform.childCount < 5;)
+				NewChild("Level" + levels.transform.childCount, levels.transform, null, Type.EmptyTypes);
 		return host;
 	}
 
@@ -220,12 +232,20 @@ public class Host
 					found.Add((false, array, null, il[i + 5] == 0x1F ? il[i + 6] : il[i + 5] - 0x16));
 				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo find && find.Name.StartsWith("FindObject") && find.IsGenericMethod)
 					sought.Add(find.GetGenericArguments()[0]);
-				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && call.Name == "GetComponent" && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
+				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && (call.Name == "GetComponent" || call.Name == "GetComponentInChildren" && il[i - 2] == 0x9A) && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
 				{
 					// Walks back over the receiver (this or a singleton, its fields, .gameObject, .transform) to ldarg.0 or the singleton.
 					FieldInfo field = null;
 					Type singleton = null;
-					int at = i;
+					int at = il[i - 1] == 0x16 || il[i - 1] == 0x17 ? i - 1 : i; // past GetComponentInChildren's includeInactive
+					// Or an element of an array field (this.field[index]; of GetComponentInChildren, only that): the array read nearest before it.
+					for (int back = at - 6; il[at - 1] == 0x9A && back > at - 16 && back > 0; back--)
+						if (il[back] == 0x7B && il[back - 1] == 0x02 && Resolve(m, il, back + 1) is FieldInfo elements && elements.FieldType.IsArray)
+						{
+							field = elements;
+							at = back;
+							break;
+						}
 					for (int steps = 0; steps < 4 && il[at - 1] != 0x02 && at >= 5 && (il[at - 5] == 0x7B || il[at - 5] == 0x28 || il[at - 5] == 0x6F); steps++, at -= 5)
 					{
 						var step = Resolve(m, il, at - 4);
@@ -315,7 +335,7 @@ public class Host
 			else if (words[0] == "toggle" && words.Length >= 2)
 			{
 				var parts = words[1].Split('.');
-				var toggle = (Toggle)Scene[parts[0]].GetType().GetField(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(Scene[parts[0]]);
+				var toggle = (Toggle)FieldOf(Scene[parts[0]], parts[1]).GetValue(Scene[parts[0]]);
 				toggle.isOn = !toggle.isOn;
 				if (words.Length > 2)
 					Call(Scene[parts[0]], words[2], new[] { toggle.isOn.ToString() });
@@ -335,6 +355,8 @@ public class Host
 		}
 		RunFrames(MaxWait);
 	}
+
+	static FieldInfo FieldOf(object target, string name) => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
 	/// <summary>Calls a handler method (or a [ContextMenu] item) by name, converting the typed arguments to its parameters.</summary>
 	static void Call(MonoBehaviour component, string name, string[] args)

@@ -4,22 +4,8 @@
 using System;
 using UnityEngine;
 
-public abstract class zfMonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
+public abstract class zfMonoBehaviourSingleton<T> : MonoBehaviourSingleton<T> where T : MonoBehaviour
 {
-	private static T instance;
-
-	public static T Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				instance = SingletonLookup.Find<T>();
-			}
-			return instance;
-		}
-	}
-
 	public static T _
 	{
 		get { return Instance; }
