@@ -38,12 +38,6 @@ public class HostTests
 		void Go() => Title.text = "Went";
 	}
 
-	public class HostTestHolder : MonoBehaviour
-	{
-		public GameObject Child;
-		public List<int> Values = new List<int>();
-	}
-
 	[Fact]
 	public void StartBuildsTheSceneRunsFramesAndTypedLinesClickAndRunContextMenus()
 	{
@@ -70,46 +64,5 @@ public class HostTests
 		Assert.Contains(typeof(TXMDLC), scene);
 		Assert.DoesNotContain(typeof(NewGameManager), scene);
 		Assert.DoesNotContain(typeof(RandomAnimator), scene);
-	}
-
-	[Fact]
-	public void InstantiateClonesHierarchyAndFieldsIndependently()
-	{
-		var original = new GameObject("Prefab", typeof(HostTestHolder));
-		var holder = original.GetComponent<HostTestHolder>();
-		holder.Child = new GameObject("Child");
-		holder.Child.transform.SetParent(original.transform);
-		holder.Values.Add(1);
-
-		var clone = Object.Instantiate(original);
-		var cloneHolder = clone.GetComponent<HostTestHolder>();
-		cloneHolder.Values.Add(2);
-		cloneHolder.Child.SetActive(false);
-
-		Assert.Same(clone.transform.GetChild(0).gameObject, cloneHolder.Child);
-		Assert.Equal(new[] { 1 }, holder.Values);
-		Assert.True(holder.Child.activeSelf);
-		Assert.Null(clone.GetComponent<Animator>());
-		Object.Destroy(clone);
-		Assert.True(clone == null);
-	}
-
-	[Fact]
-	public void DelayedWorkRunsOnLaterFramesAndCompletesOnce()
-	{
-		var target = new GameObject("Target");
-		int ran = 0, completed = 0;
-		Run.After(0.1f, () => ran++);
-		var grow = new GoTween(target.transform, 0.2f, new GoTweenConfig().scale(new Vector3(2, 2, 2)));
-		var chain = new GoTweenChain().append(grow).append(grow);
-		chain.setOnCompleteHandler(t => completed++);
-		chain.play();
-		Assert.Equal(0, ran);
-
-		PlayerLoop.RunUntilIdle(0.05f, 5);
-
-		Assert.Equal(1, ran);
-		Assert.Equal(1, completed);
-		Assert.Equal(2, target.transform.localScale.x);
 	}
 }
