@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's built-in components and assets that the scripts touch (Camera, Animator,
-// Renderer, SpriteRenderer, CanvasGroup, Sprite, Texture, Texture2D): they keep the values set on them.
+// SpriteRenderer, CanvasGroup, Sprite, Texture, Texture2D): they keep the values set on them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,13 +30,10 @@ namespace UnityEngine
 		public void SetTrigger(string name) => triggers.Add(name);
 	}
 
-	public class Renderer : Component
+	public class SpriteRenderer : Component
 	{
 		public int sortingOrder { get; set; }
-	}
 
-	public class SpriteRenderer : Renderer
-	{
 		public Sprite sprite { get; set; }
 
 		public Color color { get; set; } = Color.white;
@@ -45,26 +42,15 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1;
-
-		public bool interactable { get; set; } = true;
-
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class Sprite : Object { }
 
 	public class Texture : Object { }
 
+	/// <summary>A blank texture; nothing reads its size.</summary>
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
-		public int width { get; }
-
-		public int height { get; }
+		public Texture2D(int width, int height) { }
 	}
 }

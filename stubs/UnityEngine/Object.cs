@@ -23,8 +23,6 @@ namespace UnityEngine
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static implicit operator bool(Object o) => o != null;
-
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 
 		public override int GetHashCode() => base.GetHashCode();
@@ -47,12 +45,10 @@ namespace UnityEngine
 
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			var clone = new GameObject(source.name, false);
+			var clone = new GameObject(source.name, source.transform.GetType());
 			clone.activeFlag = source.activeSelf;
 			clone.tag = source.tag;
 			map[source] = clone;
-			if (source.transform is RectTransform)
-				clone.AddComponent<RectTransform>();
 			CopyFields(source.transform, clone.transform, map);
 			map[source.transform] = clone.transform;
 			if (parent != null)
@@ -104,48 +100,23 @@ namespace UnityEngine
 			return value;
 		}
 
-		/// <summary>Destroys a GameObject (with its children) or a component at once; afterwards it compares equal to null.</summary>
+		/// <summary>Destroys a GameObject with its children at once (the scripts destroy no single component); afterwards it compares equal to null.</summary>
 		public static void Destroy(Object obj)
 		{
-			if (obj == null)
-				return;
-			if (obj is GameObject go)
+			if (obj is GameObject go && go != null)
 			{
 				go.transform.Detach();
 				go.DestroyTree();
 			}
-			else if (obj is Component c && !(c is Transform))
-			{
-				if (c is Behaviour b && b.Live)
-					b.Send("OnDisable");
-				if (c is MonoBehaviour m && m.awoken)
-					m.Send("OnDestroy");
-				c.gameObject.components.Remove(c);
-				c.destroyed = true;
-			}
 		}
 
-		/// <summary>All live components (or GameObjects) of the type on active GameObjects.</summary>
+		/// <summary>All components of the type on active GameObjects.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Object
-			=> GameObject.all.Where(go => go.activeInHierarchy).SelectMany(go => go.components.Cast<Object>().Prepend(go)).OfType<T>().ToArray();
+			=> GameObject.all.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
 
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-		/// <summary>The first live, active GameObject or component of the given type.</summary>
+		/// <summary>The first component of the type on an active GameObject.</summary>
 		public static Object FindObjectOfType(Type type)
-		{
-			foreach (var go in GameObject.all.ToList())
-			{
-				if (!go.activeInHierarchy)
-					continue;
-				if (type.IsInstanceOfType(go))
-					return go;
-				var c = go.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
+			=> GameObject.all.Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
 	}
 
 	public sealed class GameObject : Object
@@ -154,28 +125,19 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
 
-		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name) : this(name, true) { }
-
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (var type in components)
-				AddComponent(type);
-		}
-
-		internal GameObject(string name, bool register)
+		/// <summary>A GameObject with the given components; a Transform type among them (RectTransform) is its transform.</summary>
+		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
-			AddComponent(typeof(Transform), false);
+			AddComponent(components.FirstOrDefault(typeof(Transform).IsAssignableFrom) ?? typeof(Transform), false);
 			all.Add(this);
+			foreach (var type in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
+				AddComponent(type);
 		}
 
 		public string tag { get; set; } = "Untagged";
 
 		public Transform transform { get; internal set; }
-
-		public GameObject gameObject => this;
 
 		public bool activeSelf => activeFlag;
 
@@ -195,12 +157,6 @@ namespace UnityEngine
 
 		internal Component AddComponent(Type type, bool activate)
 		{
-			if (type == typeof(RectTransform) && transform != null)
-			{
-				if (!(transform is RectTransform))
-					transform.ReplaceWith(new RectTransform());
-				return transform;
-			}
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			c.name = name;
@@ -289,11 +245,7 @@ namespace UnityEngine
 
 		public Transform transform => gameObject.transform;
 
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
@@ -314,15 +266,13 @@ namespace UnityEngine
 				if (enabledFlag == value)
 					return;
 				enabledFlag = value;
-				gameObject?.UpdateActivation();
+				gameObject.UpdateActivation();
 			}
 		}
 
 		public bool isActiveAndEnabled => Live;
 
-		internal bool Live => !destroyed && enabledFlag && gameObject != null && gameObject.activeInHierarchy;
-
-		internal virtual void Send(string message) { }
+		internal bool Live => !destroyed && enabledFlag && gameObject.activeInHierarchy;
 	}
 
 	/// <summary>Base of every script. The engine calls its messages (found by name, private ones too) and steps its coroutines on frames.</summary>
@@ -344,7 +294,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message; like the player, an exception is logged and the frame goes on.</summary>
-		internal override void Send(string message)
+		internal void Send(string message)
 		{
 			var method = FindMessage(GetType(), message);
 			if (method == null)
@@ -361,32 +311,11 @@ namespace UnityEngine
 		}
 
 		/// <summary>Runs the routine up to its first yield now, and the rest on later frames.</summary>
-		public Coroutine StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine)
 		{
 			var coroutine = new Coroutine(this, routine);
 			PlayerLoop.coroutines.Add(coroutine);
 			coroutine.Step();
-			return coroutine;
-		}
-
-		public void StopCoroutine(Coroutine coroutine) => coroutine.done = true;
-
-		public void StopAllCoroutines()
-		{
-			foreach (var c in PlayerLoop.coroutines.Where(c => c.owner == this))
-				c.done = true;
-		}
-
-		/// <summary>Calls the named method of this script after the given seconds, on a frame.</summary>
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Send(methodName);
 		}
 	}
 
@@ -399,8 +328,6 @@ namespace UnityEngine
 
 		public Vector3 localScale { get; set; } = Vector3.one;
 
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
-
 		/// <summary>World position; the stand-in adds the parents' local positions (no rotation or scale).</summary>
 		public Vector3 position
 		{
@@ -408,7 +335,7 @@ namespace UnityEngine
 			set => localPosition = parentTransform == null ? value : Add(value, parentTransform.position, -1);
 		}
 
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
+		public Quaternion rotation { get; set; }
 
 		static Vector3 Add(Vector3 a, Vector3 b, float sign) => new Vector3(a.x + sign * b.x, a.y + sign * b.y, a.z + sign * b.z);
 
@@ -443,45 +370,12 @@ namespace UnityEngine
 			parentTransform = null;
 		}
 
-		internal void ReplaceWith(Transform other)
-		{
-			other.gameObject = gameObject;
-			other.name = name;
-			other.localPosition = localPosition;
-			other.localScale = localScale;
-			other.localRotation = localRotation;
-			other.parentTransform = parentTransform;
-			if (parentTransform != null)
-				parentTransform.children[parentTransform.children.IndexOf(this)] = other;
-			other.children = children;
-			foreach (var child in children)
-				child.parentTransform = other;
-			gameObject.components[gameObject.components.IndexOf(this)] = other;
-			gameObject.transform = other;
-			destroyed = true;
-		}
-
-		public int GetSiblingIndex() => parentTransform?.children.IndexOf(this) ?? 0;
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
 				return;
 			parentTransform.children.Remove(this);
 			parentTransform.children.Insert(Math.Clamp(index, 0, parentTransform.children.Count), this);
-		}
-
-		/// <summary>Finds a descendant by name or by a path of names such as "Panel/Button".</summary>
-		public Transform Find(string path)
-		{
-			var current = this;
-			foreach (var part in path.Split('/'))
-			{
-				current = current.children.FirstOrDefault(c => c.gameObject.name == part);
-				if (current == null)
-					return null;
-			}
-			return current;
 		}
 
 		/// <summary>Enumerates a snapshot of the children, so they may be moved away meanwhile.</summary>
@@ -505,9 +399,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
-		public ContextMenu(string itemName) => menuItem = itemName;
-
-		public readonly string menuItem;
+		public ContextMenu(string itemName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

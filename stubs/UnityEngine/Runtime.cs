@@ -17,17 +17,17 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>True while a coroutine (a delayed call, a tween, a Run.After...) still waits to run.</summary>
-		public static bool Pending => coroutines.Any(c => !c.done);
+		static bool Pending => coroutines.Any(c => !c.done);
 
 		/// <summary>Marks a mouse button as released in the next frame (Input.GetMouseButtonUp).</summary>
 		public static void ReleaseMouseButton(int button) => mouseUp.Add(button);
 
-		public static void RunFrame(float deltaTime)
+		static void RunFrame(float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			Time.frameCount++;
-			var scripts = GameObject.all.ToList().SelectMany(go => go.components.OfType<MonoBehaviour>().ToList()).ToList();
+			var scripts = GameObject.all.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 			foreach (var m in scripts.Where(m => m.Live && !m.started))
 			{
 				m.started = true;
@@ -51,73 +51,47 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
 		public WaitForSeconds(float seconds) => this.seconds = seconds;
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	/// <summary>A running routine: it waits for the next frame, or for the seconds that it yields with WaitForSeconds.</summary>
+	internal sealed class Coroutine
 	{
-		internal readonly MonoBehaviour owner;
-		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		readonly MonoBehaviour owner;
+		readonly IEnumerator routine;
 		internal bool done;
 		float resumeAt;
 		int yieldFrame;
-		Coroutine waitingFor;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			stack.Push(routine);
+			this.routine = routine;
 		}
 
-		internal bool Ready => Time.frameCount > yieldFrame && Time.time >= resumeAt && (waitingFor == null || waitingFor.done);
+		internal bool Ready => Time.frameCount > yieldFrame && Time.time >= resumeAt;
 
-		/// <summary>Moves the routine on to its next yield; a yielded IEnumerator runs nested, a Coroutine is waited for.</summary>
+		/// <summary>Moves the routine on to its next yield.</summary>
 		internal void Step()
 		{
-			waitingFor = null;
 			yieldFrame = Time.frameCount;
 			resumeAt = 0;
-			while (stack.Count > 0)
+			try
 			{
-				if (owner.destroyed)
-					break;
-				bool moved;
-				try
-				{
-					moved = stack.Peek().MoveNext();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-					break;
-				}
-				if (!moved)
-				{
-					stack.Pop();
-					continue;
-				}
-				switch (stack.Peek().Current)
-				{
-					case IEnumerator nested:
-						stack.Push(nested);
-						continue;
-					case WaitForSeconds wait:
-						resumeAt = Time.time + wait.seconds;
-						return;
-					case Coroutine other:
-						waitingFor = other;
-						return;
-					default:
-						return;
-				}
+				if (owner.destroyed || !routine.MoveNext())
+					done = true;
+				else if (routine.Current is WaitForSeconds wait)
+					resumeAt = Time.time + wait.seconds;
 			}
-			done = true;
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				done = true;
+			}
 		}
 	}
 
@@ -152,11 +126,11 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+		public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 
 		public static void SetInt(string key, int value) => values[key] = value;
 
-		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+		public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
 		public static void SetString(string key, string value) => values[key] = value;
 	}
@@ -168,8 +142,8 @@ namespace UnityEngine
 		/// <summary>A float from min to max, both included.</summary>
 		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 
-		/// <summary>An int from min included to max excluded (min when max is not above it).</summary>
-		public static int Range(int min, int max) => max > min ? random.Next(min, max) : min;
+		/// <summary>An int from min included to max excluded.</summary>
+		public static int Range(int min, int max) => random.Next(min, max);
 	}
 
 	public static class Application

@@ -2,23 +2,9 @@
 // values (text, sprite, colour, interactable, isOn...). Nothing is drawn; clicks come from the host.
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour { }
+	public class PointerEventData { }
 
-	public class EventSystem : UIBehaviour { }
-
-	public class BaseEventData
-	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
-
-	public class PointerEventData : BaseEventData
-	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-	}
-
-	public interface IEventSystemHandler { }
-
-	public interface IPointerClickHandler : IEventSystemHandler
+	public interface IPointerClickHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
 	}
@@ -26,16 +12,14 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-	using UnityEngine.EventSystems;
-
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
-		public virtual Color color { get; set; } = Color.white;
+		public Color color { get; set; } = Color.white;
 	}
 
 	public class Text : Graphic
 	{
-		public virtual string text { get; set; } = "";
+		public string text { get; set; } = "";
 	}
 
 	public class Image : Graphic
@@ -48,7 +32,7 @@ namespace UnityEngine.UI
 		public Texture texture { get; set; }
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable { get; set; } = true;
 	}
@@ -60,7 +44,7 @@ namespace UnityEngine.UI
 		public bool isOn { get; set; }
 	}
 
-	public class ScrollRect : UIBehaviour
+	public class ScrollRect : MonoBehaviour
 	{
 		public float verticalNormalizedPosition { get; set; }
 	}

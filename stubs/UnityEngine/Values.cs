@@ -12,8 +12,6 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero => new Vector2(0, 0);
-
-		public override string ToString() => $"({x}, {y})";
 	}
 
 	public struct Vector3
@@ -27,28 +25,15 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y) : this(x, y, 0) { }
-
 		public static Vector3 zero => new Vector3(0, 0, 0);
 
 		public static Vector3 one => new Vector3(1, 1, 1);
-
-		public override string ToString() => $"({x}, {y}, {z})";
 	}
 
+	/// <summary>Nothing is rotated: every rotation is the identity.</summary>
 	public struct Quaternion
 	{
-		public float x, y, z, w;
-
-		public Quaternion(float x, float y, float z, float w)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-			this.w = w;
-		}
-
-		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+		public static Quaternion identity => new Quaternion();
 	}
 
 	public struct Color
@@ -66,13 +51,10 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static Color red => new Color(1, 0, 0);
 		public static Color green => new Color(0, 1, 0);
 		public static Color cyan => new Color(0, 1, 1);
 		public static Color yellow => new Color(1, 0.92f, 0.016f);
-
-		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
 }

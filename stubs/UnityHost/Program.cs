@@ -25,6 +25,7 @@ public static class Program
 public class Host
 {
 	const float FrameTime = 0.05f, MaxWait = 5;
+	const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 	static readonly string[] Messages = { "Awake", "OnEnable", "Start", "Update", "OnDisable", "OnDestroy" };
 	readonly Type[] sceneTypes;
 	readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
@@ -44,19 +45,27 @@ public class Host
 	/// </summary>
 	public static IEnumerable<Type> SceneTypes(Assembly scripts)
 	{
-		var candidates = scripts.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
-		var held = new HashSet<Type>(candidates.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).Select(f => f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType));
-		bool startsItself(Type t) => t.GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null && !Fetches(t).Any(f => f.self);
-		candidates.ForEach(t => Fetches(t));
-		var scene = candidates.Where(t => IsSingleton(t) || !held.Contains(t) && (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.IsDefined(typeof(ContextMenu)))
+		var candidates = Scripts(scripts);
+		var held = new HashSet<Type>(candidates.SelectMany(t => t.GetFields(Members)).Select(f => f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType));
+		bool startsItself(Type t) => t.GetMethod("Start", Members) != null && !Fetches(t).Any(f => f.self);
+		var scene = candidates.Where(t => IsSingleton(t) || !held.Contains(t) && (t.GetMethods(Members).Any(m => m.IsDefined(typeof(ContextMenu)))
 			|| startsItself(t) || sought.Any(s => s.IsAssignableFrom(t)))).ToList();
 		return scene.Where(t => !scene.Any(sub => sub != t && t.IsAssignableFrom(sub)));
 	}
 
+	/// <summary>The concrete script classes of the assembly, each read by <see cref="Fetches"/> (which also fills what other classes fetch, the sought types and the prefabs' parts).</summary>
+	static List<Type> Scripts(Assembly assembly)
+	{
+		var scripts = assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
+		scripts.ForEach(t => Fetches(t));
+		return scripts;
+	}
+
+	/// <summary>A subclass of the framework's MonoBehaviourSingleton&lt;T&gt; (zfMonoBehaviourSingleton&lt;T&gt; is one).</summary>
 	static bool IsSingleton(Type type)
 	{
 		for (var t = type; t != null; t = t.BaseType)
-			if (t.IsGenericType && (t.Name == "zfMonoBehaviourSingleton`1" || t.Name == "MonoBehaviourSingleton`1"))
+			if (t.IsGenericType && t.Name == "MonoBehaviourSingleton`1")
 				return true;
 		return false;
 	}
@@ -70,15 +79,15 @@ public class Host
 	{
 		var host = new Host(SceneTypes(typeof(MessageManager).Assembly));
 		host.Load();
-		var tracks = (CultDataHolder[])FieldOf(CultsManager._, "cultDataHolders").GetValue(CultsManager._);
+		var tracks = (CultDataHolder[])Field(CultsManager._, "cultDataHolders");
 		for (int i = 0; i < tracks.Length; i++)
-			FieldOf(tracks[i], "CultType").SetValue(tracks[i], garvoVo.Logic.TXM.Model.RessourceType.CultFire + i);
-		var miracles = (MiracleDataHolder[])FieldOf(MiraclesManager._, "miracleDataHolders").GetValue(MiraclesManager._);
+			typeof(CultDataHolder).GetField("CultType", Members).SetValue(tracks[i], garvoVo.Logic.TXM.Model.RessourceType.CultFire + i);
+		var miracles = (MiracleDataHolder[])Field(MiraclesManager._, "miracleDataHolders");
 		for (int i = 0; i < miracles.Length; i++)
 			for (int copy = 0; copy < (i < 4 ? 1 : 3); copy++)
 			{
-				((List<Image>)FieldOf(miracles[i], "OwnerImages").GetValue(miracles[i])).Add((Image)NewChild("OwnerImages" + copy, miracles[i].transform, typeof(Image), Type.EmptyTypes));
-				((List<GameObject>)FieldOf(miracles[i], "BlockedGameObjects").GetValue(miracles[i])).Add(NewChild("BlockedGameObjects" + copy, miracles[i].transform, null, Type.EmptyTypes).gameObject);
+				((List<Image>)Field(miracles[i], "OwnerImages")).Add((Image)NewChild("OwnerImages" + copy, miracles[i].transform, typeof(Image), Type.EmptyTypes));
+				((List<GameObject>)Field(miracles[i], "BlockedGameObjects")).Add(NewChild("BlockedGameObjects" + copy, miracles[i].transform, null, Type.EmptyTypes).gameObject);
 			}
 		// The upgrade tracks' prefabs hold one entry a level under their second child, which RaceScreenUpgradeDataHolder.Upgraded walks to.
 		foreach (var track in host.prefabs.GetComponentsInChildren<RaceScreenUpgradeDataHolder>(true))
@@ -94,12 +103,10 @@ public class Host
 		prefabs.SetActive(false);
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(BitBenderGames.MobileTouchCamera)) { tag = "MainCamera" };
 		camera.transform.SetParent(root.transform);
-		foreach (var type in sceneTypes.First().Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.ContainsGenericParameters))
-			Fetches(type);
+		var scripts = Scripts(sceneTypes.First().Assembly);
 		foreach (var type in sceneTypes)
 			Scene[type.Name] = (MonoBehaviour)NewChild(type.Name, root.transform, type, Type.EmptyTypes);
 		// A holder whose class names an interface of components (AIHolderBase<IAIObject<..>, ..>) keeps those components below it.
-		var scripts = sceneTypes.First().Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToList();
 		foreach (var holder in Scene.Values.ToList())
 			for (var t = holder.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var held in t.GetGenericArguments().Where(a => a.IsInterface))
@@ -117,7 +124,7 @@ public class Host
 			return;
 		var fetched = Fetches(component.GetType());
 		for (var t = component.GetType(); t.Assembly == component.GetType().Assembly; t = t.BaseType)
-			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			foreach (var field in t.GetFields(Members | BindingFlags.DeclaredOnly))
 				if ((field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField))) && field.GetValue(component) is null)
 				{
 					var uses = fetched.Where(f => f.field != null && f.field.MetadataToken == field.MetadataToken && f.field.Module == field.Module).ToList();
@@ -128,9 +135,11 @@ public class Host
 					else
 					{
 						// As many elements as the code reaches by a fixed index, or as the scene holds where it reaches them by a variable.
-						var array = Array.CreateInstance(field.FieldType.GetElementType(), uses.Select(f => f.index + 1).Append(Elements.GetValueOrDefault(t.Name + "." + field.Name)).Max());
+						var element = field.FieldType.GetElementType();
+						var array = Array.CreateInstance(element, uses.Select(f => f.index + 1).Append(Elements.GetValueOrDefault(t.Name + "." + field.Name)).Max());
 						for (int i = 0; i < array.Length; i++)
-							array.SetValue(Blank(array.GetType().GetElementType(), field.Name + i, component.transform, depth, carried), i);
+							array.SetValue(element.Assembly == t.Assembly && element.IsDefined(typeof(SerializableAttribute), false) ? Entry(element, i, field.Name + i, component.transform, depth)
+								: Blank(element, field.Name + i, component.transform, depth, carried), i);
 						field.SetValue(component, array);
 					}
 				}
@@ -139,22 +148,31 @@ public class Host
 	/// <summary>
 	/// The elements of the arrays that the code reaches only by a variable, as the game's scene holds them: one per power action, exchange
 	/// and miracle that GameContentCreator lays out, per player seat (five), per terraform colour, per step of a cult track (0 to 10),
-	/// per priest slot of a track, per marker on a step (one a player), and the three bridge and three shovel icons of a player's row.
+	/// per priest slot of a track, per marker on a step (one a player), the three bridge and three shovel icons of a player's row, and
+	/// one faction button per faction.
 	/// </summary>
 	static readonly Dictionary<string, int> Elements = new Dictionary<string, int>
 	{
 		["PowerActionsManager.powerActionDatas"] = 6, ["ExchangesManager.exchangeActionDatas"] = 8, ["MiraclesManager.miracleDataHolders"] = 12,
-		["PlayerInfosManager.playerInfos"] = 5, ["PlayersManager.playerDataHolders"] = 5, ["ScoresManager.Rows"] = 5, ["TXMRunningGame.Players"] = 5,
+		["PlayerInfosManager.playerInfos"] = 5, ["PlayersManager.playerDataHolders"] = 5, ["ScoresManager.Rows"] = 5, ["TXMRunningGame.Players"] = 5, ["PlayersManager.factionButtons"] = 20,
 		["LeftSideTerraformManager.terraformButtons"] = 7, ["RaceViewManager.terraformButtons"] = 7, ["TerraformViewManager.ColorButtons"] = 7,
 		["CultDataHolder.CultFields"] = 11, ["CultDataHolder.PlacedPriests"] = 4, ["CultFieldData.MeepleSlots"] = 5, ["PlayerInfo.Bridges"] = 3, ["PlayerInfo.Terraform"] = 3,
 	};
 
+	/// <summary>The i-th entry of an array of a script's [Serializable] class (a FactionButton): the i-th value of its enum field and blank objects in the others.</summary>
+	object Entry(Type type, int i, string name, Transform parent, int depth)
+	{
+		var entry = Activator.CreateInstance(type);
+		foreach (var f in type.GetFields())
+			f.SetValue(entry, f.FieldType.IsEnum ? Enum.GetValues(f.FieldType).GetValue(i) : Blank(f.FieldType, name, parent, depth, Enumerable.Empty<Type>()));
+		return entry;
+	}
+
 	/// <summary>What a loaded scene holds in an inspector field that nobody filled: a blank object (carrying what the scripts get from it; of an abstract script class, its one subclass), the scene's component of that type, an empty list or string.</summary>
 	object Blank(Type type, string name, Transform parent, int depth, IEnumerable<Type> carried)
 	{
-		var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
-		if (element != null)
-			return type.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(type);
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			return Activator.CreateInstance(type);
 		if (type == typeof(string))
 			return "";
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -214,25 +232,31 @@ public class Host
 			types.Add(t);
 		for (int k = 0; k < types.Count; k++)
 			types.AddRange(types[k].GetNestedTypes(BindingFlags.NonPublic));
-		foreach (var m in types.SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+		foreach (var m in types.SelectMany(t => t.GetMethods(Members | BindingFlags.Static | BindingFlags.DeclaredOnly)))
 		{
 			var il = m.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
 			var prefabs = new List<FieldInfo>();
 			var parts = new List<Type>();
 			bool spawns = false;
 			for (int i = 1; i + 6 < il.Length; i++)
-				if ((il[i] == 0x7B || il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MemberInfo read && !types.Contains(read.DeclaringType) && read.DeclaringType?.Assembly == type.Assembly
-					&& ((read as FieldInfo)?.FieldType == typeof(GameObject) || (read as MethodInfo)?.ReturnType == typeof(GameObject)))
-					prefabs.AddRange(read is MethodInfo getter ? FieldsRead(getter) : new[] { (FieldInfo)read });
-				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo spawn && (spawn.Name == "spawn" || spawn.Name == "Instantiate"))
+			{
+				// ldfld, stfld, call, callvirt: the member that the token after the opcode names.
+				bool isCall = il[i] == 0x28 || il[i] == 0x6F;
+				var member = isCall || il[i] == 0x7B || il[i] == 0x7D ? Resolve(m, il, i + 1) : null;
+				if (member == null)
+					continue;
+				if (il[i] != 0x7D && !types.Contains(member.DeclaringType) && member.DeclaringType?.Assembly == type.Assembly
+					&& ((member as FieldInfo)?.FieldType == typeof(GameObject) || (member as MethodInfo)?.ReturnType == typeof(GameObject)))
+					prefabs.AddRange(member is MethodInfo getter ? FieldsRead(getter) : new[] { (FieldInfo)member });
+				else if (isCall && member is MethodInfo spawn && (spawn.Name == "spawn" || spawn.Name == "Instantiate"))
 					spawns = true;
-				else if (il[i] == 0x7D && spawns && Resolve(m, il, i + 1) is FieldInfo into && into.FieldType == typeof(GameObject))
+				else if (il[i] == 0x7D && spawns && member is FieldInfo into && into.FieldType == typeof(GameObject))
 					spawnedInto.Add((prefabs, into));
-				else if (il[i] == 0x7B && (il[i + 5] >= 0x16 && il[i + 5] <= 0x1E || il[i + 5] == 0x1F) && Resolve(m, il, i + 1) is FieldInfo array && array.FieldType.IsArray)
+				else if (il[i] == 0x7B && (il[i + 5] >= 0x16 && il[i + 5] <= 0x1E || il[i + 5] == 0x1F) && member is FieldInfo array && array.FieldType.IsArray)
 					found.Add((false, array, null, il[i + 5] == 0x1F ? il[i + 6] : il[i + 5] - 0x16));
-				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo find && find.Name.StartsWith("FindObject") && find.IsGenericMethod)
+				else if (isCall && member is MethodInfo find && find.Name.StartsWith("FindObject") && find.IsGenericMethod)
 					sought.Add(find.GetGenericArguments()[0]);
-				else if ((il[i] == 0x28 || il[i] == 0x6F) && Resolve(m, il, i + 1) is MethodInfo call && (call.Name == "GetComponent" || call.Name == "GetComponentInChildren" && il[i - 2] == 0x9A) && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
+				else if (isCall && member is MethodInfo call && (call.Name == "GetComponent" || call.Name == "GetComponentInChildren" && il[i - 2] == 0x9A) && call.IsGenericMethod && call.DeclaringType.Assembly == typeof(GameObject).Assembly)
 				{
 					// Walks back over the receiver (this or a singleton, its fields, .gameObject, .transform) to ldarg.0 or the singleton.
 					FieldInfo field = null;
@@ -260,18 +284,22 @@ public class Host
 							break;
 					}
 					bool fromThis = il[at - 1] == 0x02;
+					var got = call.GetGenericArguments()[0];
 					if (singleton != null)
-						Fetches(singleton).Add((field == null, field, call.GetGenericArguments()[0], -1));
+						Fetches(singleton).Add((field == null, field, got, -1));
 					else
-						found.Add((fromThis && field == null, fromThis ? field : null, call.GetGenericArguments()[0], -1));
-					if (!fromThis && singleton == null)
-						parts.Add(call.GetGenericArguments()[0]);
+					{
+						found.Add((fromThis && field == null, fromThis ? field : null, got, -1));
+						if (!fromThis)
+							parts.Add(got);
+					}
 				}
+			}
 			foreach (var prefab in spawns ? prefabs : new List<FieldInfo>())
-				if (prefabParts.TryGetValue((prefab.Module, prefab.MetadataToken), out var set))
-					set.UnionWith(parts);
-				else
-					prefabParts[(prefab.Module, prefab.MetadataToken)] = new HashSet<Type>(parts);
+			{
+				prefabParts.TryAdd((prefab.Module, prefab.MetadataToken), new HashSet<Type>());
+				prefabParts[(prefab.Module, prefab.MetadataToken)].UnionWith(parts);
+			}
 		}
 		// A clone kept in a field also carries what the script gets from that field.
 		foreach (var (prefabList, into) in spawnedInto)
@@ -330,12 +358,12 @@ public class Host
 				PlayerLoop.ReleaseMouseButton(0);
 				var clickables = Clickables();
 				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1] : clickables.First(c => Path(c.target.transform) == words[1]);
-				handler.Invoke(target, handler.GetParameters().Length == 0 ? null : new object[] { new PointerEventData(null) });
+				handler.Invoke(target, handler.GetParameters().Length == 0 ? null : new object[] { new PointerEventData() });
 			}
 			else if (words[0] == "toggle" && words.Length >= 2)
 			{
 				var parts = words[1].Split('.');
-				var toggle = (Toggle)FieldOf(Scene[parts[0]], parts[1]).GetValue(Scene[parts[0]]);
+				var toggle = (Toggle)Field(Scene[parts[0]], parts[1]);
 				toggle.isOn = !toggle.isOn;
 				if (words.Length > 2)
 					Call(Scene[parts[0]], words[2], new[] { toggle.isOn.ToString() });
@@ -356,14 +384,13 @@ public class Host
 		RunFrames(MaxWait);
 	}
 
-	static FieldInfo FieldOf(object target, string name) => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+	/// <summary>The value of an object's field, private ones too.</summary>
+	static object Field(object target, string name) => target.GetType().GetField(name, Members).GetValue(target);
 
-	/// <summary>Calls a handler method (or a [ContextMenu] item) by name, converting the typed arguments to its parameters.</summary>
+	/// <summary>Calls a handler method (or a [ContextMenu] method; the scripts name each after its item) by name, converting the typed arguments to its parameters.</summary>
 	static void Call(MonoBehaviour component, string name, string[] args)
 	{
-		var method = Handlers(component).FirstOrDefault(m => m.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && m.GetParameters().Length == args.Length)
-			?? component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.First(m => m.GetCustomAttributes<ContextMenu>().Any(c => c.menuItem.Equals(name, StringComparison.OrdinalIgnoreCase)));
+		var method = Handlers(component).First(m => m.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && m.GetParameters().Length == args.Length);
 		var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
 		method.Invoke(component, values);
 	}
@@ -412,7 +439,7 @@ public class Host
 			Console.WriteLine("  " + (i + 1) + " " + Path(clickables[i].target.transform));
 		Console.WriteLine("toggle <Component>.<Field> [<Method>]   switch a toggle (and call its handler with the new value):");
 		foreach (var component in Scene.Values.Where(c => c.isActiveAndEnabled))
-			foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(Toggle)))
+			foreach (var field in component.GetType().GetFields(Members).Where(f => f.FieldType == typeof(Toggle)))
 				if (field.GetValue(component) is Toggle toggle && toggle.isActiveAndEnabled)
 					Console.WriteLine("  " + component.GetType().Name + "." + field.Name + (toggle.isOn ? " (on)" : " (off)"));
 		Console.WriteLine("wait [seconds]   let time pass; quit   end");

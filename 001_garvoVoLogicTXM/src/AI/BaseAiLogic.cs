@@ -17,12 +17,10 @@ namespace garvoVo.Logic.TXM.AI
 	/// </summary>
 	public static class BaseAiLogic
 	{
-		private static readonly RessourceType[] Cults = { RessourceType.CultFire, RessourceType.CultWater, RessourceType.CultEarth, RessourceType.CultAir };
-
 		/// <summary>
 		/// The seven terrain colours, the only ones the colour prompts offer.
 		/// </summary>
-		private static readonly FieldColor[] LandColors = { FieldColor.Desert, FieldColor.Fields, FieldColor.Swamp, FieldColor.Lake, FieldColor.Forest, FieldColor.Mountain, FieldColor.Wasteland };
+		private static readonly List<FieldColor> LandColors = MapController.GetSortedColors(FieldColor.Desert);
 
 		#region Colours and factions
 
@@ -34,7 +32,7 @@ namespace garvoVo.Logic.TXM.AI
 		public static List<FieldColor> AllChooseNewPlacementSpecialAbilityActions(Game game, Player player)
 		{
 			player = game.Players[player.Id];
-			return LandColors.Where(c => !player.SpecialAbilities.Contains(BuildAbility(c))).ToList();
+			return LandColors.Where(c => !player.SpecialAbilities.Contains(PlayerController.BuildAbility(c).Value)).ToList();
 		}
 
 		public static List<FieldColor> AllChooseNewHomeColorActions(Game game, Player player)
@@ -82,39 +80,6 @@ namespace garvoVo.Logic.TXM.AI
 			return factions[0];
 		}
 
-		private static SpecialAbility BuildAbility(FieldColor color)
-		{
-			switch (color)
-			{
-				case FieldColor.Desert: return SpecialAbility.CanBuildOnDesert;
-				case FieldColor.Fields: return SpecialAbility.CanBuildOnFields;
-				case FieldColor.Swamp: return SpecialAbility.CanBuildOnSwamp;
-				case FieldColor.Lake: return SpecialAbility.CanBuildOnLake;
-				case FieldColor.Forest: return SpecialAbility.CanBuildOnForest;
-				case FieldColor.Mountain: return SpecialAbility.CanBuildOnMountain;
-				default: return SpecialAbility.CanBuildOnWasteland;
-			}
-		}
-
-		/// <summary>
-		/// The colour the player builds on: Colorless stands for the colour chosen for it.
-		/// </summary>
-		private static FieldColor HomeColor(Game game, Player player)
-		{
-			return player.Homefield == FieldColor.Colorless ? game.ColorToColorless : player.Homefield;
-		}
-
-		/// <summary>
-		/// Whether a house may stand on this colour: the home colour or a colour the player has
-		/// been given the right to build on.
-		/// </summary>
-		private static bool CanBuildOnColor(Game game, Player player, FieldColor color)
-		{
-			if (color == HomeColor(game, player))
-				return true;
-			return LandColors.Contains(color) && player.SpecialAbilities.Contains(BuildAbility(color));
-		}
-
 		private static bool IsFreeLand(MapField field)
 		{
 			return field.Owner == Guid.Empty && field.Building == BuildingType.None && field.Color != FieldColor.River;
@@ -142,7 +107,7 @@ namespace garvoVo.Logic.TXM.AI
 				else if (player.Homefield == FieldColor.Volcano)
 					ok = LandColors.Contains(field.Color);
 				else
-					ok = CanBuildOnColor(game, player, field.Color);
+					ok = PlayerController.CanBuildOnColor(player, field.Color, game);
 				if (ok)
 					result.Add(field.Id);
 			}
@@ -152,13 +117,13 @@ namespace garvoVo.Logic.TXM.AI
 		public static List<int> AllTeleportActions(Game game, Player player)
 		{
 			player = game.Players[player.Id];
-			return player.FieldsInTeleportRange.Distinct().Where(id => IsFreeLand(game.Map.Fields[id]) && CanBuildOnColor(game, player, game.Map.Fields[id].Color)).ToList();
+			return player.FieldsInTeleportRange.Distinct().Where(id => IsFreeLand(game.Map.Fields[id]) && PlayerController.CanBuildOnColor(player, game.Map.Fields[id].Color, game)).ToList();
 		}
 
 		public static List<int> AllRiverwalkerPlaceHouseActions(Game game, Player player)
 		{
 			player = game.Players[player.Id];
-			return MapController.GetOpenFieldsInRiverwalkerRange(game, player).Distinct().Where(id => IsFreeLand(game.Map.Fields[id]) && CanBuildOnColor(game, player, game.Map.Fields[id].Color)).ToList();
+			return MapController.GetOpenFieldsInRiverwalkerRange(game, player).Distinct().Where(id => IsFreeLand(game.Map.Fields[id]) && PlayerController.CanBuildOnColor(player, game.Map.Fields[id].Color, game)).ToList();
 		}
 
 		public static List<int> AllMermaidCityConnectionActions(Game game, Player player)
@@ -176,8 +141,7 @@ namespace garvoVo.Logic.TXM.AI
 			player = game.Players[player.Id];
 			UpgradeBuildingAction upgrade = game.RoundDescription.ActionToComplete as UpgradeBuildingAction;
 			int extraCoins = upgrade == null ? 0 : upgrade.NoNeighborCoinCost;
-			int[] r = player.Ressources;
-			bool canPayExtra = !check || r[(int)RessourceType.Coin] + r[(int)RessourceType.ManaPool3] + r[(int)RessourceType.ManaPool2] / 2 >= extraCoins;
+			bool canPayExtra = !check || player.Ressources[(int)RessourceType.Coin] + Power(player) >= extraCoins;
 			return UpgradeTargets(game, player, fromBuilding, extraCoins, canPayExtra);
 		}
 
@@ -228,24 +192,33 @@ namespace garvoVo.Logic.TXM.AI
 		{
 			player = game.Players[player.Id];
 			TXMActionBase pending = game.RoundDescription.ActionToComplete;
+			return TerraformCandidates(game, player, !endOfRound).Where(id => pending is TerraformToColorAction
+				? CanTerraformToColor(game, player, game.Map.Fields[id], (TerraformToColorAction)pending)
+				: TerraformColors(game, player, id, pending is TerraformAction ? ((TerraformAction)pending).FreeAmount : 0, endOfRound, true).Count > 0).ToList();
+		}
+
+		/// <summary>
+		/// Free land in reach (and, with teleport, in the teleport range of Dwarves and Fakirs) that
+		/// is not the ice or volcano of another faction.
+		/// </summary>
+		private static IEnumerable<int> TerraformCandidates(Game game, Player player, bool teleport)
+		{
 			List<int> candidates = new List<int>(player.OpenFieldsInRange);
-			if (!endOfRound && (player.Faction == FactionType.Dwarves || player.Faction == FactionType.Fakirs))
+			if (teleport && Teleports(player))
 				candidates.AddRange(player.FieldsInTeleportRange);
-			List<int> result = new List<int>();
-			foreach (int id in candidates.Distinct())
+			return candidates.Distinct().Where(id =>
 			{
 				MapField field = game.Map.Fields[id];
-				if (!IsFreeLand(field))
-					continue;
-				if ((field.Color == FieldColor.Ice || field.Color == FieldColor.Volcano) && field.Color != player.Homefield)
-					continue;
-				bool ok = pending is TerraformToColorAction
-					? CanTerraformToColor(game, player, field, (TerraformToColorAction)pending)
-					: TerraformColors(game, player, id, pending is TerraformAction ? ((TerraformAction)pending).FreeAmount : 0, endOfRound, true).Count > 0;
-				if (ok)
-					result.Add(id);
-			}
-			return result;
+				return IsFreeLand(field) && !((field.Color == FieldColor.Ice || field.Color == FieldColor.Volcano) && field.Color != player.Homefield);
+			});
+		}
+
+		/// <summary>
+		/// Dwarves and Fakirs may reach a field by teleport.
+		/// </summary>
+		private static bool Teleports(Player player)
+		{
+			return player.Faction == FactionType.Dwarves || player.Faction == FactionType.Fakirs;
 		}
 
 		/// <summary>
@@ -265,7 +238,7 @@ namespace garvoVo.Logic.TXM.AI
 		private static List<FieldColor> TerraformColors(Game game, Player player, int fieldId, int freeShovels, bool endOfRound, bool beforeField)
 		{
 			MapField field = game.Map.Fields[fieldId];
-			bool teleport = beforeField && (player.Faction == FactionType.Dwarves || player.Faction == FactionType.Fakirs) && !player.OpenFieldsInRange.Contains(fieldId);
+			bool teleport = beforeField && Teleports(player) && !player.OpenFieldsInRange.Contains(fieldId);
 			List<FieldColor> targets = new List<FieldColor>(LandColors);
 			if (player.Homefield == FieldColor.Ice)
 				targets.Add(FieldColor.Ice);
@@ -274,7 +247,7 @@ namespace garvoVo.Logic.TXM.AI
 			{
 				if (field.Color == target)
 				{
-					if (target == HomeColor(game, player) && !endOfRound && CanAffordHouse(game, player, teleport ? player.TeleportCost : null))
+					if (target == PlayerController.HomeColor(player, game) && !endOfRound && CanAffordHouse(game, player, teleport ? player.TeleportCost : null))
 						result.Add(target);
 					continue;
 				}
@@ -296,21 +269,17 @@ namespace garvoVo.Logic.TXM.AI
 				return !action.EndOfRound && CanAffordHouse(game, player, null);
 			int workers = Math.Max(0, action.ShovelCost - action.FreeShovels) * player.ShovelWorkerCost;
 			int[] r = player.Ressources;
-			int power = r[(int)RessourceType.ManaPool3] + r[(int)RessourceType.ManaPool2] / 2;
+			int power = Power(player);
 			int missing = workers - r[(int)RessourceType.Worker];
 			if (missing > 0 && missing * 3 > power && power / 3 + r[(int)RessourceType.Priest] < missing)
 				return false;
 			if (action.AdditionalUnownedCost == null)
 				return true;
-			Dictionary<RessourceType, int> surcharge = new Dictionary<RessourceType, int>(action.AdditionalUnownedCost);
-			if (BlockedColors(game).Contains(field.Color) && field.Color != FieldColor.Volcano && action.AdditionalOwnedCost != null)
-			{
-				foreach (KeyValuePair<RessourceType, int> kv in action.AdditionalOwnedCost)
-					surcharge[kv.Key] = (surcharge.ContainsKey(kv.Key) ? surcharge[kv.Key] : 0) + kv.Value;
-			}
+			bool owned = BlockedColors(game).Contains(field.Color) && field.Color != FieldColor.Volcano;
+			Dictionary<RessourceType, int> surcharge = Sum(action.AdditionalUnownedCost, owned ? action.AdditionalOwnedCost : null);
 			if (surcharge.ContainsKey(RessourceType.ManaPool1) && r[(int)RessourceType.ManaPool1] + r[(int)RessourceType.ManaPool2] + r[(int)RessourceType.ManaPool3] < surcharge[RessourceType.ManaPool1])
 				return false;
-			return !surcharge.ContainsKey(RessourceType.AnyCult) || Cults.Any(c => r[(int)c] >= surcharge[RessourceType.AnyCult]);
+			return !surcharge.ContainsKey(RessourceType.AnyCult) || GameLogicController.Cults.Any(c => r[(int)c] >= surcharge[RessourceType.AnyCult]);
 		}
 
 		/// <summary>
@@ -323,20 +292,30 @@ namespace garvoVo.Logic.TXM.AI
 			RessourceType payWith = darklings ? RessourceType.Priest : RessourceType.Worker;
 			int amount = darklings ? shovels : shovels * player.ShovelWorkerCost;
 			if (teleportCost != null)
-			{
-				Dictionary<RessourceType, int> costs = new Dictionary<RessourceType, int>(teleportCost);
-				costs[payWith] = (costs.ContainsKey(payWith) ? costs[payWith] : 0) + amount;
-				return CanPay(game, player, costs);
-			}
+				return CanPay(game, player, Sum(teleportCost, new Dictionary<RessourceType, int>() { { payWith, amount } }));
 			int missing = amount - player.Ressources[(int)payWith];
-			int power = player.Ressources[(int)RessourceType.ManaPool3] + player.Ressources[(int)RessourceType.ManaPool2] / 2;
-			return missing <= 0 || missing * (darklings ? 5 : 3) <= power;
+			return missing <= 0 || missing * (darklings ? 5 : 3) <= Power(player);
 		}
 
-		private static Dictionary<RessourceType, int> WithCoins(Dictionary<RessourceType, int> costs, int coins)
+		/// <summary>
+		/// The power that can be spent now: bowl 3 and the pairs of bowl 2.
+		/// </summary>
+		private static int Power(Player player)
+		{
+			return player.Ressources[(int)RessourceType.ManaPool3] + player.Ressources[(int)RessourceType.ManaPool2] / 2;
+		}
+
+		/// <summary>
+		/// Both costs added up, in a new dictionary; extra may be null.
+		/// </summary>
+		private static Dictionary<RessourceType, int> Sum(Dictionary<RessourceType, int> costs, Dictionary<RessourceType, int> extra)
 		{
 			Dictionary<RessourceType, int> result = new Dictionary<RessourceType, int>(costs);
-			result[RessourceType.Coin] = (result.ContainsKey(RessourceType.Coin) ? result[RessourceType.Coin] : 0) + coins;
+			if (extra != null)
+			{
+				foreach (KeyValuePair<RessourceType, int> kv in extra)
+					result[kv.Key] = (result.ContainsKey(kv.Key) ? result[kv.Key] : 0) + kv.Value;
+			}
 			return result;
 		}
 
@@ -344,13 +323,7 @@ namespace garvoVo.Logic.TXM.AI
 		{
 			if (player.Ressources[(int)RessourceType.Houses] >= 8 || player.BuildHouseAction == null)
 				return false;
-			Dictionary<RessourceType, int> costs = new Dictionary<RessourceType, int>(player.BuildHouseAction.PaymentDict);
-			if (extraCost != null)
-			{
-				foreach (KeyValuePair<RessourceType, int> kv in extraCost)
-					costs[kv.Key] = (costs.ContainsKey(kv.Key) ? costs[kv.Key] : 0) + kv.Value;
-			}
-			return CanPay(game, player, costs);
+			return CanPay(game, player, Sum(player.BuildHouseAction.PaymentDict, extraCost));
 		}
 
 		/// <summary>
@@ -420,28 +393,28 @@ namespace garvoVo.Logic.TXM.AI
 		{
 			List<RessourceType> result = new List<RessourceType>();
 			List<PriestSlot>[] slots = { game.FirePriestSlots, game.WaterPriestSlots, game.EarthPriestSlots, game.AirPriestSlots };
-			for (int i = 0; i < Cults.Length; i++)
+			for (int i = 0; i < GameLogicController.Cults.Length; i++)
 			{
 				if (slots[i].Any(s => s.Owner == Guid.Empty))
-					result.Add(Cults[i]);
+					result.Add(GameLogicController.Cults[i]);
 			}
 			return result;
 		}
 
 		public static List<RessourceType> AllSpendPriestForCultActions(Game game, Player player)
 		{
-			return Cults.ToList();
+			return GameLogicController.Cults.ToList();
 		}
 
 		public static List<RessourceType> AllEarnChosenCultActions(Game game, Player player, int amount)
 		{
-			return Cults.ToList();
+			return GameLogicController.Cults.ToList();
 		}
 
 		public static List<RessourceType> AllPayChosenCultActions(Game game, Player player, int amount)
 		{
 			player = game.Players[player.Id];
-			return Cults.Where(c => player.Ressources[(int)c] >= amount).ToList();
+			return GameLogicController.Cults.Where(c => player.Ressources[(int)c] >= amount).ToList();
 		}
 
 		/// <summary>
@@ -500,31 +473,30 @@ namespace garvoVo.Logic.TXM.AI
 			player = game.Players[player.Id];
 			List<TXMActionBase> result = new List<TXMActionBase>();
 			// The templates are the ones GameLogicController runs for each request.
-			TXMActionBase terraform = GameLogicController.GetTerraformAction(player);
+			TXMActionBase terraform = player.TerraformAction;
 			if (Allowed(terraform, game, player) && HasAnswer(game, player, terraform))
 				result.Add(terraform);
 			foreach (TXMActionBase upgrade in new[] { player.BuildTradeHouseAction, player.BuildTempleAction, player.BuildCastleAction, player.BuildSanctuaryAction })
 			{
 				if (upgrade != null && Allowed(upgrade, game, player)
-					&& UpgradeTargets(game, player, ((UpgradeBuildingAction)upgrade).FromBuilding, ((UpgradeBuildingAction)upgrade).NoNeighborCoinCost, CanPay(game, player, WithCoins(upgrade.PaymentDict, ((UpgradeBuildingAction)upgrade).NoNeighborCoinCost))).Count > 0)
+					&& UpgradeTargets(game, player, ((UpgradeBuildingAction)upgrade).FromBuilding, ((UpgradeBuildingAction)upgrade).NoNeighborCoinCost, CanPay(game, player, Sum(upgrade.PaymentDict, new Dictionary<RessourceType, int>() { { RessourceType.Coin, ((UpgradeBuildingAction)upgrade).NoNeighborCoinCost } }))).Count > 0)
 					result.Add(upgrade);
 			}
-			int boatLevel = player.CurrentBoat - player.MinBoat;
-			if (player.CurrentBoat < player.MaxBoat && boatLevel >= 0 && boatLevel < player.UpgradeBoatActions.Count && Allowed(player.UpgradeBoatActions[boatLevel], game, player))
-				result.Add(player.UpgradeBoatActions[boatLevel]);
-			if (player.UpgradeShovelAction != null && player.ShovelWorkerCost > player.MinShovelWorkerCost && Allowed(player.UpgradeShovelAction, game, player))
-				result.Add(player.UpgradeShovelAction);
+			foreach (TXMActionBase upgrade in new[] { GameLogicController.GetUpgradeShipAction(player), GameLogicController.GetUpgradeShovelAction(player) })
+			{
+				if (upgrade != null && Allowed(upgrade, game, player))
+					result.Add(upgrade);
+			}
 			if (player.Ressources[(int)RessourceType.Priest] > 0)
 			{
 				if (AllPlacePriestForCultActions(game, player).Count > 0)
 					result.Add(GameLogicController.GetSendPriestAction(player, true));
 				result.Add(GameLogicController.GetSendPriestAction(player, false));
 			}
-			bool takenToo = player.SpecialAbilities.Contains(SpecialAbility.UseTakenSpecialActions);
 			for (int i = 0; i < game.PowerActions.Count; i++)
 			{
 				TXMActionBase action = game.PowerActions[i];
-				if ((!action.Exhausted || takenToo) && Allowed(GameLogicController.GetPowerAction(game, player, i), game, player) && HasAnswer(game, player, action))
+				if (GameLogicController.IsPowerActionOpen(player, action) && Allowed(GameLogicController.GetPowerAction(game, player, i), game, player) && HasAnswer(game, player, action))
 					result.Add(action);
 			}
 			foreach (TXMActionBase action in player.AdditionalActions)
@@ -586,26 +558,14 @@ namespace garvoVo.Logic.TXM.AI
 			if (plain != null && player.Faction == FactionType.Giants)
 			{
 				// Giants go on only when they can pay their two shovels, even to build without digging.
-				int[] r = player.Ressources;
-				if (plain.FreeAmount < 2 && r[(int)RessourceType.Worker] + (r[(int)RessourceType.ManaPool3] + r[(int)RessourceType.ManaPool2] / 2) / 3 < player.ShovelWorkerCost)
+				if (plain.FreeAmount < 2 && player.Ressources[(int)RessourceType.Worker] + Power(player) / 3 < player.ShovelWorkerCost)
 					return false;
 				toColor = new TerraformToColorAction() { FreeShovels = plain.FreeAmount, ShovelCost = 2, TargetColor = FieldColor.Wasteland, EndOfRound = plain.EndOfRound };
 			}
 			if (toColor != null)
 				return player.OpenFieldsInRange.Any(id => IsFreeLand(game.Map.Fields[id]) && CanTerraformToColor(game, player, game.Map.Fields[id], toColor));
-			List<int> fields = new List<int>(player.OpenFieldsInRange);
-			if (player.Faction == FactionType.Dwarves || player.Faction == FactionType.Fakirs)
-				fields.AddRange(player.FieldsInTeleportRange);
 			int free = plain == null ? 0 : plain.FreeAmount;
-			foreach (int id in fields.Distinct())
-			{
-				MapField field = game.Map.Fields[id];
-				if (!IsFreeLand(field) || ((field.Color == FieldColor.Ice || field.Color == FieldColor.Volcano) && field.Color != player.Homefield))
-					continue;
-				if (TerraformColors(game, player, id, free, plain != null && plain.EndOfRound, true).Count > 0)
-					return true;
-			}
-			return false;
+			return TerraformCandidates(game, player, true).Any(id => TerraformColors(game, player, id, free, plain != null && plain.EndOfRound, true).Count > 0);
 		}
 
 		/// <summary>

@@ -260,10 +260,9 @@ namespace garvoVo.Logic.TXM.Controller
         private static void CreateMiracles(Game game)
         {
             game.AllMiracles = new Dictionary<int, Miracle>();
-            RessourceType[] cults = { RessourceType.CultFire, RessourceType.CultWater, RessourceType.CultEarth, RessourceType.CultAir };
             for (int i = 0; i < 4; i++)
             {
-                AddMiracle(game, i, 1, cults[i], 3);
+                AddMiracle(game, i, 1, GameLogicController.Cults[i], 3);
             }
             AddMiracle(game, 4, 3, RessourceType.CultFire, 2, new ChangeCityCostAction() { NewCost = 6 });
             AddMiracle(game, 5, 3, RessourceType.CultWater, 2, new AddPlayerActionAction()
@@ -347,7 +346,7 @@ namespace garvoVo.Logic.TXM.Controller
         /// <summary>
         /// A gain from pairs of (RessourceType, int).
         /// </summary>
-        private static EarnRessourceAction Earn(IncomeSource source, params object[] pairs)
+        internal static EarnRessourceAction Earn(IncomeSource source, params object[] pairs)
         {
             EarnRessourceAction earn = new EarnRessourceAction() { RessourceDict = new Dictionary<RessourceType, int>(), IncomeSource = source };
             for (int i = 0; i < pairs.Length; i += 2)

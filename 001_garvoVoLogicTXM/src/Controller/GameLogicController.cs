@@ -24,7 +24,10 @@ namespace garvoVo.Logic.TXM.Controller
     /// </summary>
     public class GameLogicController
     {
-        private static readonly RessourceType[] Cults = { RessourceType.CultFire, RessourceType.CultWater, RessourceType.CultEarth, RessourceType.CultAir };
+        /// <summary>
+        /// The four cult tracks, in the order of the priest slots.
+        /// </summary>
+        public static readonly RessourceType[] Cults = { RessourceType.CultFire, RessourceType.CultWater, RessourceType.CultEarth, RessourceType.CultAir };
 
         /// <summary>
         /// Builds a game from its settings. Everything drawn at random comes from a generator seeded
@@ -57,7 +60,6 @@ namespace garvoVo.Logic.TXM.Controller
             game.TurnOwner = game.PlayerOneID;
             game.Map = MapController.CreateMap(map);
             GameContentCreator.CreateContent(game);
-            game.RoundIndex = -1;
             game.GamePhase = GamePhases.FactionSelection;
             return game;
         }
@@ -293,13 +295,7 @@ namespace garvoVo.Logic.TXM.Controller
             }
             Guid playerId = game.SetupOrder[0];
             game.SetupOrder.RemoveAt(0);
-            game.CurrentPlayer = playerId;
-            game.TurnOwner = playerId;
-            game.RoundDescription.CurrentPlayerID = playerId;
-            if (!game.Copy)
-            {
-                TurnTimeHelper.SetNextTurnDueTime(game);
-            }
+            GiveTurn(game, playerId);
             TXMActionBase step = game.GamePhase == GamePhases.FirstBuildingPlacement ? (TXMActionBase)new PlaceHouseFreelyAction() : new ExchangeRoundScrollAction();
             if (game.GamePhase == GamePhases.FirstScrollSelection && game.Players[playerId].Faction == FactionType.IceMaidens)
             {
@@ -334,7 +330,6 @@ namespace garvoVo.Logic.TXM.Controller
                 game.RoundDescription.EnqueuedActions.Add(new ChangeActivePlayerAction() { NewPlayerId = playerId });
                 if (round.ScoringAction != null)
                 {
-                    round.ScoringAction.RoundAction = true;
                     game.RoundDescription.EnqueuedActions.Add(new AddActionTypeTriggerActionAction() { ActionType = round.ScoringActionType, NewAction = round.ScoringAction });
                 }
                 EarnRessourceAction income = ActionController.MergeIncomeActions(game, player, GetIncomeActions(game, player), IncomeSource.GeneralIncome);
@@ -381,16 +376,24 @@ namespace garvoVo.Logic.TXM.Controller
             ActionController.CheckAndExecuteAction(next, game, game.Players[game.CurrentPlayer], messageManager);
         }
 
-        private static void StartTurn(Game game, Guid playerId, ITXMMessageManager messageManager)
+        /// <summary>
+        /// The turn, its prompts and the turn timer go to the player.
+        /// </summary>
+        private static void GiveTurn(Game game, Guid playerId)
         {
             game.TurnOwner = playerId;
             game.CurrentPlayer = playerId;
             game.RoundDescription.CurrentPlayerID = playerId;
-            game.TurnActionTaken = false;
             if (!game.Copy)
             {
                 TurnTimeHelper.SetNextTurnDueTime(game);
             }
+        }
+
+        private static void StartTurn(Game game, Guid playerId, ITXMMessageManager messageManager)
+        {
+            GiveTurn(game, playerId);
+            game.TurnActionTaken = false;
             ActionController.CheckAndExecuteAction(new PlayerTurnAction() { Id = playerId }, game, game.Players[playerId], messageManager);
         }
 
@@ -656,27 +659,20 @@ namespace garvoVo.Logic.TXM.Controller
         }
 
         /// <summary>
-        /// The player's terraform: the faction's own, or one shovel on a field in reach.
-        /// </summary>
-        public static TXMActionBase GetTerraformAction(Player player)
-        {
-            return player.TerraformAction ?? new TerraformAction()
-            {
-                Preconditions = new List<PreconditionBase>() { new EmptyFieldInreachPrecondition(), new CanAffordShovelOrHousePrecondition() { Amount = 1 } }
-            };
-        }
-
-        public static TXMActionBase GetPassAction(Player player)
-        {
-            return new PassAction();
-        }
-
-        /// <summary>
         /// The player's shovel upgrade, while one is left.
         /// </summary>
         public static TXMActionBase GetUpgradeShovelAction(Player player)
         {
             return player.ShovelWorkerCost > player.MinShovelWorkerCost ? player.UpgradeShovelAction : null;
+        }
+
+        /// <summary>
+        /// The player's next ship upgrade, while one is left.
+        /// </summary>
+        public static TXMActionBase GetUpgradeShipAction(Player player)
+        {
+            int level = player.CurrentBoat - player.MinBoat;
+            return player.CurrentBoat < player.MaxBoat && level >= 0 && level < player.UpgradeBoatActions.Count ? player.UpgradeBoatActions[level] : null;
         }
 
         /// <summary>
@@ -697,13 +693,13 @@ namespace garvoVo.Logic.TXM.Controller
         public static void RequestTerraform(Game game, Guid playerId, ITXMMessageManager messageManager)
         {
             Player player = CheckTurn(game, playerId, true);
-            RunTurnAction(game, player, GetTerraformAction(player), messageManager);
+            RunTurnAction(game, player, player.TerraformAction, messageManager);
         }
 
         public static void RequestPass(Game game, Guid playerId, ITXMMessageManager messageManager)
         {
             Player player = CheckTurn(game, playerId, true);
-            RunTurnAction(game, player, GetPassAction(player), messageManager);
+            RunTurnAction(game, player, new PassAction(), messageManager);
         }
 
         public static void RequestUpgradeBuilding(Game game, Guid playerId, BuildingType buildingType, ITXMMessageManager messageManager)
@@ -739,12 +735,12 @@ namespace garvoVo.Logic.TXM.Controller
         public static void RequestUpgradeShip(Game game, Guid playerId, ITXMMessageManager messageManager)
         {
             Player player = CheckTurn(game, playerId, true);
-            int level = player.CurrentBoat - player.MinBoat;
-            if (player.CurrentBoat >= player.MaxBoat || level < 0 || level >= player.UpgradeBoatActions.Count)
+            TXMActionBase upgrade = GetUpgradeShipAction(player);
+            if (upgrade == null)
             {
                 throw new Exception("No ship upgrade left for player " + playerId);
             }
-            RunTurnAction(game, player, player.UpgradeBoatActions[level], messageManager);
+            RunTurnAction(game, player, upgrade, messageManager);
         }
 
         public static void RequestPlacePriest(Game game, Guid playerId, ITXMMessageManager messageManager)
@@ -766,11 +762,20 @@ namespace garvoVo.Logic.TXM.Controller
         {
             Player player = CheckTurn(game, playerId, true);
             TXMActionBase template = game.PowerActions[actionIndex];
-            if (template.Exhausted && !player.SpecialAbilities.Contains(SpecialAbility.UseTakenSpecialActions))
+            if (!IsPowerActionOpen(player, template))
             {
                 throw new Exception("Power action " + actionIndex + " was already taken this round");
             }
             RunTurnAction(game, player, GetPowerAction(game, player, actionIndex), messageManager, true, template);
+        }
+
+        /// <summary>
+        /// Whether the player may take the power action this round: it is not taken yet, or the
+        /// player may use taken ones.
+        /// </summary>
+        public static bool IsPowerActionOpen(Player player, TXMActionBase powerAction)
+        {
+            return !powerAction.Exhausted || player.SpecialAbilities.Contains(SpecialAbility.UseTakenSpecialActions);
         }
 
         /// <summary>

@@ -11,9 +11,7 @@ namespace garvoVo.Logic.TXM.Controller
     {
         public static void SetNextTurnDueTime(Game game)
         {
-            DateTime now = DateTime.UtcNow;
-            game.MetaGameInfos.LastTurnTime = now;
-            game.MetaGameInfos.NextTurnDueTime = game.MetaGameInfos.TurnTimeInMinutes > 0 ? now.AddMinutes(game.MetaGameInfos.TurnTimeInMinutes) : DateTime.MaxValue;
+            game.MetaGameInfos.NextTurnDueTime = game.MetaGameInfos.TurnTimeInMinutes > 0 ? DateTime.UtcNow.AddMinutes(game.MetaGameInfos.TurnTimeInMinutes) : DateTime.MaxValue;
         }
     }
 }

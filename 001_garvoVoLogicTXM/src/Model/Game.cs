@@ -275,10 +275,19 @@ namespace garvoVo.Logic.TXM.Model
                 copy.CityIndex = field.CityIndex;
                 Player.CopyDict(field.Locked, copy.Locked);
             }
-            target.FieldIdsByColor.Clear();
+            if (target.FieldIdsByColor.Count != source.FieldIdsByColor.Count)
+            {
+                target.FieldIdsByColor.Clear();
+            }
             foreach (KeyValuePair<FieldColor, List<int>> kv in source.FieldIdsByColor)
             {
-                target.FieldIdsByColor[kv.Key] = new List<int>(kv.Value);
+                List<int> ids;
+                if (!target.FieldIdsByColor.TryGetValue(kv.Key, out ids))
+                {
+                    ids = new List<int>(kv.Value.Count);
+                    target.FieldIdsByColor[kv.Key] = ids;
+                }
+                Player.CopyList(kv.Value, ids);
             }
         }
     }

@@ -19,6 +19,5 @@ namespace garvoVo.Logic.TXM.Model
         public int TurnTimeInMinutes { get; set; }
         public CustomGameTimeoutMode CustomGameTimeoutMode { get; set; }
         public RankedGameTimeMode RankedGameTimeMode { get; set; }
-        public DateTime LastTurnTime { get; set; }
     }
 }

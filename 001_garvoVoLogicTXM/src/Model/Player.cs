@@ -46,7 +46,7 @@ namespace garvoVo.Logic.TXM.Model
         public Dictionary<ActionType, List<TXMActionBase>> ActionTypeTriggers { get; set; } = new Dictionary<ActionType, List<TXMActionBase>>();
         /// <summary>
         /// The player's own terraform (a TerraformAction, or a TerraformToColorAction for factions that
-        /// always dig to one colour). Null means the plain one-shovel TerraformAction.
+        /// always dig to one colour).
         /// </summary>
         public TXMActionBase TerraformAction { get; set; }
         /// <summary>
@@ -123,13 +123,13 @@ namespace garvoVo.Logic.TXM.Model
                 CopyActions(kv.Value, triggers);
                 target.ActionTypeTriggers[kv.Key] = triggers;
             }
-            target.TerraformAction = CopyAction(TerraformAction);
-            target.UpgradeShovelAction = CopyAction(UpgradeShovelAction);
-            target.BuildHouseAction = CopyAction(BuildHouseAction);
-            target.BuildTradeHouseAction = CopyAction(BuildTradeHouseAction);
-            target.BuildTempleAction = CopyAction(BuildTempleAction);
-            target.BuildCastleAction = CopyAction(BuildCastleAction);
-            target.BuildSanctuaryAction = CopyAction(BuildSanctuaryAction);
+            target.TerraformAction = TXMActionBase.CopyAction(TerraformAction);
+            target.UpgradeShovelAction = TXMActionBase.CopyAction(UpgradeShovelAction);
+            target.BuildHouseAction = TXMActionBase.CopyAction(BuildHouseAction);
+            target.BuildTradeHouseAction = TXMActionBase.CopyAction(BuildTradeHouseAction);
+            target.BuildTempleAction = TXMActionBase.CopyAction(BuildTempleAction);
+            target.BuildCastleAction = TXMActionBase.CopyAction(BuildCastleAction);
+            target.BuildSanctuaryAction = TXMActionBase.CopyAction(BuildSanctuaryAction);
             target.HouseIncomeActions = HouseIncomeActions;
             target.TradeHouseIncomeActions = TradeHouseIncomeActions;
             target.TempleIncomeActions = TempleIncomeActions;
@@ -172,11 +172,6 @@ namespace garvoVo.Logic.TXM.Model
             {
                 target.Add(TXMActionBase.CopyAction(action));
             }
-        }
-
-        internal static TXMActionBase CopyAction(TXMActionBase action)
-        {
-            return action == null ? null : TXMActionBase.CopyAction(action);
         }
     }
 }

@@ -54,12 +54,8 @@ namespace garvoVo.Logic.TXM.Model
 
         public void ValueCopy(RoundDescription target)
         {
-            target.EnqueuedActions.Clear();
-            foreach (TXMActionBase action in EnqueuedActions)
-            {
-                target.EnqueuedActions.Add(TXMActionBase.CopyAction(action));
-            }
-            target.ActionToComplete = ActionToComplete == null ? null : TXMActionBase.CopyAction(ActionToComplete);
+            Player.CopyActions(EnqueuedActions, target.EnqueuedActions);
+            target.ActionToComplete = TXMActionBase.CopyAction(ActionToComplete);
             target.CurrentPlayerID = CurrentPlayerID;
             target.ReplyType = ReplyType;
             target.SelectedColor = SelectedColor;

@@ -19,16 +19,17 @@ public static class Go
 
 public class GoTweenConfig
 {
-	internal readonly List<(string property, object end, bool relative)> properties = new List<(string, object, bool)>();
+	internal readonly List<(string property, object end)> properties = new List<(string, object)>();
 	internal Action<AbstractGoTween> completeHandler, updateHandler;
 
-	public GoTweenConfig scale(Vector3 endValue, bool isRelative = false) => Add("localScale", endValue, isRelative);
+	/// <summary>The scripts tween to absolute values only (isRelative is always false).</summary>
+	public GoTweenConfig scale(Vector3 endValue, bool isRelative = false) => Add("localScale", endValue);
 
-	public GoTweenConfig position(Vector3 endValue, bool isRelative = false) => Add("position", endValue, isRelative);
+	public GoTweenConfig position(Vector3 endValue) => Add("position", endValue);
 
-	public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false) => Add(propertyName, endValue, isRelative);
+	public GoTweenConfig floatProp(string propertyName, float endValue) => Add(propertyName, endValue);
 
-	public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false) => Add(propertyName, endValue, isRelative);
+	public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative) => Add(propertyName, endValue);
 
 	public GoTweenConfig onComplete(Action<AbstractGoTween> onComplete)
 	{
@@ -42,9 +43,9 @@ public class GoTweenConfig
 		return this;
 	}
 
-	GoTweenConfig Add(string property, object end, bool relative)
+	GoTweenConfig Add(string property, object end)
 	{
-		properties.Add((property, end, relative));
+		properties.Add((property, end));
 		return this;
 	}
 }
@@ -80,18 +81,17 @@ public class GoTween : AbstractGoTween
 	internal override IEnumerator Play()
 	{
 		var props = new List<(MemberInfo member, object from, object to)>();
-		foreach (var (name, end, relative) in config.properties)
+		foreach (var (name, end) in config.properties)
 		{
 			var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			var member = (MemberInfo)target.GetType().GetProperty(name, flags) ?? target.GetType().GetField(name, flags);
-			var from = Get(member);
-			props.Add((member, from, relative ? Lerp(from, end, 1, true) : end));
+			props.Add((member, Get(member), end));
 		}
 		for (float elapsed = 0; ;)
 		{
 			float t = duration > 0 ? Math.Min(1, elapsed / duration) : 1;
 			foreach (var (member, from, to) in props)
-				Set(member, Lerp(from, to, t, false));
+				Set(member, Lerp(from, to, t));
 			config.updateHandler?.Invoke(this);
 			if (t >= 1)
 				break;
@@ -111,10 +111,10 @@ public class GoTween : AbstractGoTween
 			((FieldInfo)member).SetValue(target, value);
 	}
 
-	/// <summary>Interpolates floats, Vector3s and Colors; "add" adds the second value to the first instead.</summary>
-	static object Lerp(object from, object to, float t, bool add)
+	/// <summary>Interpolates floats, Vector3s and Colors.</summary>
+	static object Lerp(object from, object to, float t)
 	{
-		float L(float a, float b) => add ? a + b : a + (b - a) * t;
+		float L(float a, float b) => a + (b - a) * t;
 		switch (from)
 		{
 			case Vector3 a when to is Vector3 b:
@@ -140,7 +140,8 @@ public class GoTweenChain : AbstractGoTween
 	internal override IEnumerator Play()
 	{
 		foreach (var tween in tweens)
-			yield return tween.Play();
+			for (var play = tween.Play(); play.MoveNext();)
+				yield return play.Current;
 		completeHandler?.Invoke(this);
 	}
 }

@@ -6,23 +6,17 @@ public class OneSignal
 {
 	public delegate void NotificationOpened(OSNotificationOpenedResult result);
 
-	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+	public enum OSInFocusDisplayOption { None }
 
 	public static UnityBuilder builder;
 
-	public static UnityBuilder StartInit(string appID, string googleProjectNumber = null) => builder = new UnityBuilder { appID = appID };
+	public static UnityBuilder StartInit(string appID, string googleProjectNumber) => builder = new UnityBuilder();
 
 	public class UnityBuilder
 	{
-		public string appID;
-		public OSInFocusDisplayOption displayOption;
 		public NotificationOpened notificationOpenedDelegate;
 
-		public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption display)
-		{
-			displayOption = display;
-			return this;
-		}
+		public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption display) => this;
 
 		public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
 		{

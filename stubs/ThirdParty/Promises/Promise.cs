@@ -51,19 +51,11 @@ namespace Promises
 		protected T Value { get; set; }
 
 		public Promise<T> Done(Action<T> callback) => (Promise<T>)Add(Outcome.Resolved, () => callback(Value));
-
-		public new Promise<T> Fail(Action callback) => (Promise<T>)Add(Outcome.Rejected, callback);
-
-		public new Promise<T> Fail(Action<Exception> callback) => (Promise<T>)Add(Outcome.Rejected, () => callback(Error));
-
-		public new Promise<T> Always(Action callback) => (Promise<T>)Add(Outcome.Any, callback);
 	}
 
 	public class Deferred : Promise
 	{
 		public void Resolve() => Settle(true, null);
-
-		public void Reject() => Settle(false, null);
 
 		public void Reject(Exception error) => Settle(false, error);
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public class Run
+public static class Run
 {
 	/// <summary>The hidden scene object whose coroutines the helpers (Run, GoKit) run on.</summary>
 	internal class Runner : MonoBehaviour
@@ -13,19 +13,11 @@ public class Run
 		internal static Runner Instance => instance != null ? instance : instance = new GameObject("[Run]").AddComponent<Runner>();
 	}
 
-	public bool isDone { get; private set; }
+	public static void After(float delay, Action action) => Runner.Instance.StartCoroutine(Later(delay, action));
 
-	public static Run After(float delay, Action action)
-	{
-		var run = new Run();
-		Runner.Instance.StartCoroutine(run.Later(delay, action));
-		return run;
-	}
-
-	IEnumerator Later(float delay, Action action)
+	static IEnumerator Later(float delay, Action action)
 	{
 		yield return new WaitForSeconds(delay);
 		action();
-		isDone = true;
 	}
 }

@@ -147,8 +147,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         internal static UpgradeBuildingAction Upgrade(BuildingType from, BuildingType to, int workers, int coins, int maxBefore)
         {
-            RessourceType fromCount = from == BuildingType.House ? RessourceType.Houses : (from == BuildingType.Tradehouse ? RessourceType.Tradehouses : RessourceType.Temples);
-            Dictionary<RessourceType, int> cost = new Dictionary<RessourceType, int>() { { RessourceType.Worker, workers }, { RessourceType.Coin, coins }, { fromCount, 1 } };
+            Dictionary<RessourceType, int> cost = new Dictionary<RessourceType, int>() { { RessourceType.Worker, workers }, { RessourceType.Coin, coins }, { Count(from), 1 } };
             UpgradeBuildingAction upgrade = new UpgradeBuildingAction()
             {
                 FromBuilding = from,
@@ -213,12 +212,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         internal static EarnRessourceAction Income(params object[] pairs)
         {
-            EarnRessourceAction income = new EarnRessourceAction() { RessourceDict = new Dictionary<RessourceType, int>(), IncomeSource = IncomeSource.GeneralIncome };
-            for (int i = 0; i < pairs.Length; i += 2)
-            {
-                income.RessourceDict[(RessourceType)pairs[i]] = (int)pairs[i + 1];
-            }
-            return income;
+            return GameContentCreator.Earn(IncomeSource.GeneralIncome, pairs);
         }
 
         /// <summary>
@@ -230,16 +224,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
             List<EarnRessourceAction> table = new List<EarnRessourceAction>() { Income() };
             foreach (EarnRessourceAction building in eachBuilding)
             {
-                EarnRessourceAction sum = Income();
-                foreach (KeyValuePair<RessourceType, int> kv in table[table.Count - 1].RessourceDict)
-                {
-                    sum.RessourceDict[kv.Key] = kv.Value;
-                }
-                foreach (KeyValuePair<RessourceType, int> kv in building.RessourceDict)
-                {
-                    sum.RessourceDict[kv.Key] = (sum.RessourceDict.ContainsKey(kv.Key) ? sum.RessourceDict[kv.Key] : 0) + kv.Value;
-                }
-                table.Add(sum);
+                table.Add(ActionController.MergeIncomeActions(null, null, new List<EarnRessourceAction>() { table[table.Count - 1], building }, IncomeSource.GeneralIncome));
             }
             return table;
         }

@@ -22,7 +22,7 @@ namespace garvoVo.Logic.TXM.Model.Actions
             return new AddActionTypeTriggerActionAction()
             {
                 ActionType = source.ActionType,
-                NewAction = source.NewAction == null ? null : CopyAction(source.NewAction)
+                NewAction = CopyAction(source.NewAction)
             };
         }
 

@@ -20,7 +20,7 @@ namespace garvoVo.Logic.TXM.Model.Actions
             AddIncomeActionAction source = (AddIncomeActionAction)action;
             return new AddIncomeActionAction()
             {
-                IncomeAction = source.IncomeAction == null ? null : (EarnRessourceAction)CopyAction(source.IncomeAction)
+                IncomeAction = (EarnRessourceAction)CopyAction(source.IncomeAction)
             };
         }
 

@@ -20,7 +20,7 @@ namespace garvoVo.Logic.TXM.Model.Actions
             AddPlayerActionAction source = (AddPlayerActionAction)action;
             return new AddPlayerActionAction()
             {
-                NewAction = source.NewAction == null ? null : CopyAction(source.NewAction)
+                NewAction = CopyAction(source.NewAction)
             };
         }
 

@@ -24,7 +24,7 @@ namespace garvoVo.Logic.TXM.Model.Actions
             {
                 LocaString = source.LocaString,
                 LocaValue = source.LocaValue,
-                Action = source.Action == null ? null : CopyAction(source.Action)
+                Action = CopyAction(source.Action)
             };
         }
 

@@ -52,11 +52,15 @@ namespace garvoVo.Logic.TXM.Model.Actions
         }
 
         /// <summary>
-        /// A copy with new Preconditions, PaymentDict and FollowUpActions lists. The subclass data
-        /// is copied by the class's own Copy, the base data (Exhausted included) here.
+        /// A copy with new Preconditions, PaymentDict and FollowUpActions lists (null for null). The
+        /// subclass data is copied by the class's own Copy, the base data (Exhausted included) here.
         /// </summary>
         public static TXMActionBase CopyAction(TXMActionBase action)
         {
+            if (action == null)
+            {
+                return null;
+            }
             TXMActionBase copy;
             switch (action.Type)
             {
@@ -124,10 +128,7 @@ namespace garvoVo.Logic.TXM.Model.Actions
             if (action.FollowUpActions != null)
             {
                 copy.FollowUpActions = new List<TXMActionBase>(action.FollowUpActions.Count);
-                foreach (TXMActionBase followUp in action.FollowUpActions)
-                {
-                    copy.FollowUpActions.Add(CopyAction(followUp));
-                }
+                Player.CopyActions(action.FollowUpActions, copy.FollowUpActions);
             }
             copy.FollowUpTriggerType = action.FollowUpTriggerType;
             copy.Marker = action.Marker;

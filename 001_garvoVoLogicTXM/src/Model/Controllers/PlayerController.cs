@@ -23,30 +23,48 @@ namespace garvoVo.Logic.TXM.Model.Controllers
         }
 
         /// <summary>
-        /// Throws unless the player may build on the field's colour: the home colour (the colour
-        /// that Colorless stands for, for colourless factions) or a colour unlocked by a CanBuildOn
-        /// ability. Ice and volcano fields are turned to that colour before this check.
+        /// The colour the player builds on: for colourless factions the colour that Colorless stands for.
+        /// </summary>
+        public static FieldColor HomeColor(Player player, Game game)
+        {
+            return player.Homefield == FieldColor.Colorless ? game.ColorToColorless : player.Homefield;
+        }
+
+        /// <summary>
+        /// The CanBuildOn ability that unlocks a terrain colour; null for any other colour.
+        /// </summary>
+        public static SpecialAbility? BuildAbility(FieldColor color)
+        {
+            switch (color)
+            {
+                case FieldColor.Desert: return SpecialAbility.CanBuildOnDesert;
+                case FieldColor.Fields: return SpecialAbility.CanBuildOnFields;
+                case FieldColor.Swamp: return SpecialAbility.CanBuildOnSwamp;
+                case FieldColor.Lake: return SpecialAbility.CanBuildOnLake;
+                case FieldColor.Forest: return SpecialAbility.CanBuildOnForest;
+                case FieldColor.Mountain: return SpecialAbility.CanBuildOnMountain;
+                case FieldColor.Wasteland: return SpecialAbility.CanBuildOnWasteland;
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// Whether the player may build on the colour: the home colour or a colour unlocked by a
+        /// CanBuildOn ability.
+        /// </summary>
+        public static bool CanBuildOnColor(Player player, FieldColor color, Game game)
+        {
+            SpecialAbility? ability = BuildAbility(color);
+            return color == HomeColor(player, game) || ability.HasValue && player.SpecialAbilities.Contains(ability.Value);
+        }
+
+        /// <summary>
+        /// Throws unless the player may build on the field's colour. Ice and volcano fields are
+        /// turned to that colour before this check.
         /// </summary>
         public static void CheckPlayerFieldColor(Player player, MapField field, Game game)
         {
-            FieldColor home = player.Homefield == FieldColor.Colorless ? game.ColorToColorless : player.Homefield;
-            if (field.Color == home)
-            {
-                return;
-            }
-            SpecialAbility ability;
-            switch (field.Color)
-            {
-                case FieldColor.Desert: ability = SpecialAbility.CanBuildOnDesert; break;
-                case FieldColor.Fields: ability = SpecialAbility.CanBuildOnFields; break;
-                case FieldColor.Swamp: ability = SpecialAbility.CanBuildOnSwamp; break;
-                case FieldColor.Lake: ability = SpecialAbility.CanBuildOnLake; break;
-                case FieldColor.Forest: ability = SpecialAbility.CanBuildOnForest; break;
-                case FieldColor.Mountain: ability = SpecialAbility.CanBuildOnMountain; break;
-                case FieldColor.Wasteland: ability = SpecialAbility.CanBuildOnWasteland; break;
-                default: throw new Exception(player.Faction + " cannot build on " + field.Color + " field " + field.Id);
-            }
-            if (!player.SpecialAbilities.Contains(ability))
+            if (!CanBuildOnColor(player, field.Color, game))
             {
                 throw new Exception(player.Faction + " cannot build on " + field.Color + " field " + field.Id);
             }

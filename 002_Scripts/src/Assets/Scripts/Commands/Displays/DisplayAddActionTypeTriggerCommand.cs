@@ -11,14 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddActionTypeTriggerCommand : DisplayCommandBase
     {
-        private ActionType actionType;
-        private TXMActionBase newAction;
-
         public DisplayAddActionTypeTriggerCommand(Guid playerId, ActionType actionType, TXMActionBase newAction)
             : base(playerId)
         {
-            this.actionType = actionType;
-            this.newAction = newAction;
         }
 
         protected override string Message()

@@ -11,12 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddIncomeActionCommand : DisplayCommandBase
     {
-        private TXMActionBase newAction;
-
         public DisplayAddIncomeActionCommand(Guid playerId, TXMActionBase newAction)
             : base(playerId)
         {
-            this.newAction = newAction;
         }
 
         protected override string Message()

@@ -11,12 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAddPlayerActionCommand : DisplayCommandBase
     {
-        private TXMActionBase newAction;
-
         public DisplayAddPlayerActionCommand(Guid playerId, TXMActionBase newAction)
             : base(playerId)
         {
-            this.newAction = newAction;
         }
 
         protected override string Message()

@@ -11,12 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayAiTakeOverCommand : DisplayCommandBase
     {
-        private Guid gameId;
-
         public DisplayAiTakeOverCommand(Guid playerId, Guid gameId)
             : base(playerId)
         {
-            this.gameId = gameId;
         }
 
         protected override string Message()

@@ -12,13 +12,11 @@ namespace Assets.Scripts.Commands.Displays
     public class DisplayEarnScoreCommand : DisplayCommandBase
     {
         private int amount;
-        private IncomeSource source;
 
         public DisplayEarnScoreCommand(Guid playerId, int amount, IncomeSource source)
             : base(playerId)
         {
             this.amount = amount;
-            this.source = source;
         }
 
         protected override string Message()

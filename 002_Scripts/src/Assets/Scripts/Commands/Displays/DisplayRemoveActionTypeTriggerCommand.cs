@@ -11,14 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class DisplayRemoveActionTypeTriggerCommand : DisplayCommandBase
     {
-        private ActionType actionType;
-        private List<TXMActionBase> actionstoremove;
-
         public DisplayRemoveActionTypeTriggerCommand(Guid playerId, ActionType actionType, List<TXMActionBase> actionstoremove)
             : base(playerId)
         {
-            this.actionType = actionType;
-            this.actionstoremove = actionstoremove;
         }
 
         protected override string Message()

@@ -11,12 +11,9 @@ namespace Assets.Scripts.Commands.Displays
 {
     public class InteractionPlayerTurnCommand : DisplayCommandBase
     {
-        private bool hideanimation;
-
         public InteractionPlayerTurnCommand(Guid playerId, bool hideanimation)
             : base(playerId)
         {
-            this.hideanimation = hideanimation;
         }
 
         protected override string Message()
