@@ -171,7 +171,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         {
             GameData<Game, Player, Statistics> game = GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData();
             // A pending earn-cult action for a local player, with end turn locked, opens the panel
-            // in choose mode. A local player with nothing pending and gold above 0 opens it in
+            // in choose mode. A local player with nothing pending and a priest opens it in
             // priest mode. Anyone else opens a view-only panel.
             if (!LeftSideConsoleManager._.EndTurnButton.interactable && game.Data.RoundDescription.ActionToComplete != null &&
                 (game.Data.RoundDescription.ActionToComplete.Type == ActionType.PlacePriestForCult ||

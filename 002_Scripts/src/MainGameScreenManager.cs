@@ -42,11 +42,6 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     private int stadiumLogCount;
     private int stadiumSignalCount;
 
-    private static GameData<Game, Player, Statistics> GameData
-    {
-        get { return GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData(); }
-    }
-
     /// <summary>
     /// Builds the board of the game on screen.
     /// </summary>
@@ -54,8 +49,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     {
         stadium = null;
         gameObject.SetActive(true);
-        var game = GameData.Data;
-        MapGOManager._.Init(game);
+        MapGOManager._.Init(MessageManager.CurrentGame);
         PlayerInfosManager._.UpdateData(false);
         LeftSideConsoleManager._.SetRevertInteractivity(false);
     }
@@ -74,7 +68,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     /// </summary>
     public void PlayerTurn(Guid playerId)
     {
-        var gameData = GameData;
+        var gameData = MessageManager.CurrentGameData;
         PlayerInfosManager._.UpdateData(false);
         MapGOManager._.SetAllShortcuts(gameData.Data.Players[playerId], gameData.Data);
         if (!gameData.LocalPlayers.Contains(playerId) || gameData.Data.Players[playerId].IsAI)
@@ -109,14 +103,9 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     {
         if (stadium == null)
             return;
-        var gameData = GameData;
-        var revertTo = stadium;
+        var restored = stadium;
         stadium = null;
-        var restored = new Game();
-        restored.Initialize();
-        revertTo.ValueCopy(restored);
-        restored.Copy = false;
-        gameData.Data = restored;
+        MessageManager.CurrentGameData.Data = restored;
         var messages = MessageManager._;
         messages.ClearQueue();
         messages.consoleMessages.RemoveRange(stadiumLogCount, messages.consoleMessages.Count - stadiumLogCount);
@@ -132,7 +121,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     /// </summary>
     public void EndTurn()
     {
-        var game = GameData.Data;
+        var game = MessageManager.CurrentGame;
         var player = game.Players[game.CurrentPlayer];
         MessageManager._.RequestSetPowerPreferences(player.Id, player.ScoreSacrificeForPower, player.RejectPowerFromAcolyte, player.RejectPowerFromCultist,
             player.ManualPower, player.RejectAir10, player.RejectFire10, player.RejectEarth10, player.RejectWater10);

@@ -25,8 +25,6 @@ public class MapGOManager : zfMonoBehaviourSingleton<MapGOManager>
 
     public Dictionary<int, MapFieldGO> Fields = new Dictionary<int, MapFieldGO>();
 
-    private Action<int> bridgeStart;
-
     /// <summary>
     /// Builds the board of a game: the tiles, their colours and buildings.
     /// </summary>
@@ -67,8 +65,7 @@ public class MapGOManager : zfMonoBehaviourSingleton<MapGOManager>
     /// </summary>
     public void ChooseBridge(Guid playerId, string text)
     {
-        bridgeStart = first => Focus(text + " (second field)", null, second => MessageManager._.RequestCompleteChooseInteger2(first, second, playerId));
-        Focus(text, null, bridgeStart);
+        Focus(text, null, first => Focus(text + " (second field)", null, second => MessageManager._.RequestCompleteChooseInteger2(first, second, playerId)));
     }
 
     private void Focus(string text, Func<MapField, bool> selectable, Action<int> onclick)

@@ -61,20 +61,22 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     /// </summary>
     private void Enqueue(ICommand command, bool priority = false)
     {
-        commands.Insert(priority ? 0 : commands.Count, command);
-        Log(command, consoleMessages.Count);
-        RunCommands();
+        Insert(command, priority ? 0 : commands.Count, consoleMessages.Count);
     }
 
     /// <summary>
-    /// Puts a command that has a text into the game log at the given place, and onto the console's short text.
+    /// Queues a command at the given place and, when it has a text, puts it into the game log at the given
+    /// place and onto the console's short text; then runs the queue.
     /// </summary>
-    private void Log(ICommand command, int at)
+    private void Insert(ICommand command, int queueAt, int logAt)
     {
-        if (command.MessageAsString() == string.Empty)
-            return;
-        consoleMessages.Insert(Math.Min(at, consoleMessages.Count), command);
-        LeftSideConsoleManager._.UpdateST = command.MessageAsString();
+        commands.Insert(Math.Min(queueAt, commands.Count), command);
+        if (command.MessageAsString() != string.Empty)
+        {
+            consoleMessages.Insert(Math.Min(logAt, consoleMessages.Count), command);
+            LeftSideConsoleManager._.UpdateST = command.MessageAsString();
+        }
+        RunCommands();
     }
 
     /// <summary>
@@ -149,11 +151,8 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
             ShowError(ex);
             return;
         }
-        if (command == null)
-            return;
-        commands.Insert(Math.Min(queueAt, commands.Count), command);
-        Log(command, logAt);
-        RunCommands();
+        if (command != null)
+            Insert(command, queueAt, logAt);
     }
 
     /// <summary>

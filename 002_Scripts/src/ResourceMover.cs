@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The layer of the flying resources, with the bank they fly from.
 /// </summary>

@@ -1,6 +1,5 @@
 using System.Linq;
 using garvoVo.Logic.TXM.Model;
-using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>

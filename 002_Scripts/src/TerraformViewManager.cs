@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Map;
 using UnityEngine;
 using UnityEngine.UI;

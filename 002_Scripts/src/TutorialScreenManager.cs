@@ -20,9 +20,6 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
     /// <summary>The steps that the panels move on themselves, when the player does what the step asks.</summary>
     private static readonly HashSet<int> PanelSteps = new HashSet<int> { 104, 105, 106, 108, 111, 112, 127, 131, 133, 137, 209, 212, 216, 218, 310, 313, 314, 316, 406 };
 
-    /// <summary>The animation being played, or null.</summary>
-    public string CurrentAnimation { get; private set; }
-
     public void ShowStep(int step)
     {
         if (Overlay != null)
@@ -75,7 +72,6 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
 
     public void DisableAnims()
     {
-        CurrentAnimation = null;
         if (Pointer != null)
         {
             Pointer.SetTrigger("Stop");
@@ -115,7 +111,6 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
 
     private void Play(string animation)
     {
-        CurrentAnimation = animation;
         if (Overlay != null)
         {
             Overlay.SetActive(true);

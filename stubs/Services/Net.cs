@@ -1,6 +1,5 @@
 // Stand-in for the maker's network facade to the social and achievement services: calls go to the in-process
 // GameServer as the logged-in user.
-using System;
 using System.Linq;
 using Assets.Scripts.TXMHubs;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;

@@ -1,7 +1,6 @@
 // Stand-ins for the maker's global settings components (zf client framework): sound, tuning values
 // and the quality switch. Sounds are only recorded as playing or stopped.
 using System.Collections.Generic;
-using UnityEngine;
 
 public class SoundManager : MonoBehaviourSingleton<SoundManager>
 {

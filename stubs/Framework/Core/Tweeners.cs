@@ -1,13 +1,11 @@
-// Stand-ins for the maker's UI transition helpers (zf client framework). Nothing is drawn: a named
-// transition is recorded and its completion callback runs at once.
+// Stand-ins for the maker's UI transition helpers (zf client framework). Nothing is drawn: a transition's
+// completion callback runs at once, and the queue manager records the named transitions played.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class zfUGUITweener : MonoBehaviour
 {
-	public string LastTransition;
-
 	public void StartTransition(string name)
 	{
 		StartTransition(name, null);
@@ -15,7 +13,6 @@ public class zfUGUITweener : MonoBehaviour
 
 	public void StartTransition(string name, Action onDone)
 	{
-		LastTransition = name;
 		if (onDone != null)
 			onDone();
 	}

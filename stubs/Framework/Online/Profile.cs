@@ -3,7 +3,6 @@
 // project's scripts call or override, and the buttons that start them.
 using System;
 using System.Collections.Generic;
-using garvoVo.BaseLogic.BaseModel;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;

@@ -64,12 +64,12 @@ namespace Assets.Scripts.Commands.Displays
 
         protected static GameData<Game, Player, Statistics> GameData
         {
-            get { return GameHolderBase<Game, Player, Statistics>._.GetCurrentGameData(); }
+            get { return MessageManager.CurrentGameData; }
         }
 
         protected static Game Game
         {
-            get { return GameData.Data; }
+            get { return MessageManager.CurrentGame; }
         }
 
         protected static string Name(Guid playerId)
