@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Alchemists, FieldColor.Swamp);
+            SetStandard(player, FactionType.Alchemists);
             SetCults(player, 1, 1, 0, 0);
             SetCastleIncome(player, RessourceType.Coin, 6);
             player.BuildCastleAction.FollowUpActions.Add(new EarnRessourceAction() { RessourceDict = new Dictionary<RessourceType, int>() { { RessourceType.ManaPool1, 12 } }, IncomeSource = IncomeSource.FactionFeat });

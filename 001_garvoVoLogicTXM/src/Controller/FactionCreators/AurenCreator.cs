@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Auren, FieldColor.Forest);
+            SetStandard(player, FactionType.Auren);
             SetCults(player, 0, 1, 0, 1);
             SetUpgradeCost(player.BuildSanctuaryAction, 4, 8);
             player.BuildCastleAction.FollowUpActions.Add(new ChoseMiracleAction());

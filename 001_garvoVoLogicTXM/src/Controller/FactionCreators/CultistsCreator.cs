@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Cultists, FieldColor.Fields);
+            SetStandard(player, FactionType.Cultists);
             SetCults(player, 1, 0, 1, 0);
             SetUpgradeCost(player.BuildCastleAction, 4, 8);
             SetUpgradeCost(player.BuildSanctuaryAction, 4, 8);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Darklings, FieldColor.Swamp);
+            SetStandard(player, FactionType.Darklings);
             SetRessources(player, 15, 1, 1, 5, 7, 0);
             SetCults(player, 0, 1, 1, 0);
             SetShovels(player, 1, 1);

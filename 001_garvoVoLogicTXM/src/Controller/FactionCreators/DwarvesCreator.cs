@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Dwarves, FieldColor.Mountain);
+            SetStandard(player, FactionType.Dwarves);
             SetCults(player, 0, 0, 2, 0);
             SetBoats(player, 0, 0);
             player.TeleportCost = new Dictionary<RessourceType, int>() { { RessourceType.Worker, 2 } };

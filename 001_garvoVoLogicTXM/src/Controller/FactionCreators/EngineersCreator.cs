@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Engineers, FieldColor.Mountain);
+            SetStandard(player, FactionType.Engineers);
             SetRessources(player, 10, 2, 0, 3, 9, 0);
             player.BuildHouseAction = House(1, 1);
             SetUpgradeCost(player.BuildTradeHouseAction, 1, 2);

@@ -17,10 +17,10 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// (down to 1), shipping 0 to 3, the standard buildings and incomes, and a one-shovel
         /// terraform.
         /// </summary>
-        internal static void SetStandard(Player player, FactionType faction, FieldColor homefield)
+        internal static void SetStandard(Player player, FactionType faction)
         {
             player.Faction = faction;
-            player.Homefield = homefield;
+            player.Homefield = GameLogicController.GetFactionColor(faction);
             for (int i = 0; i < player.Ressources.Length; i++)
             {
                 player.Ressources[i] = 0;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.IceMaidens, FieldColor.Ice);
+            SetStandard(player, FactionType.IceMaidens);
             SetRessources(player, 15, 3, 0, 6, 6, 0);
             SetCults(player, 0, 1, 0, 1);
             SetCastleIncome(player, RessourceType.ManaPool1, 4);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Mermaids, FieldColor.Lake);
+            SetStandard(player, FactionType.Mermaids);
             player.Ressources[(int)RessourceType.ManaPool1] = 3;
             player.Ressources[(int)RessourceType.ManaPool2] = 9;
             SetCults(player, 0, 2, 0, 0);

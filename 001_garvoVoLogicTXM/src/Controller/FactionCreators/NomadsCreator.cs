@@ -18,7 +18,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Nomads, FieldColor.Desert);
+            SetStandard(player, FactionType.Nomads);
             SetRessources(player, 15, 2, 0, 5, 7, 0);
             SetCults(player, 1, 0, 1, 0);
             SetUpgradeCost(player.BuildCastleAction, 4, 8);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Swarmlings, FieldColor.Lake);
+            SetStandard(player, FactionType.Swarmlings);
             SetRessources(player, 20, 8, 0, 3, 9, 0);
             SetCults(player, 1, 1, 1, 1);
             player.BuildHouseAction = House(2, 3);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
-using garvoVo.Logic.TXM.Model.Map;
 using garvoVo.Logic.TXM.Model.Preconditions;
 using static garvoVo.Logic.TXM.Controller.FactionCreators.FactionCreatorHelper;
 
@@ -18,7 +17,7 @@ namespace garvoVo.Logic.TXM.Controller.FactionCreators
         /// </summary>
         public static void Create(Player player, bool inGame)
         {
-            SetStandard(player, FactionType.Witches, FieldColor.Forest);
+            SetStandard(player, FactionType.Witches);
             SetCults(player, 0, 0, 0, 2);
             AddTrigger(player, ActionType.ChoseCityBonus, new EarnScoreAction() { Amount = 5, IncomeSource = IncomeSource.FactionFeat });
             AddCastleFactionAction(player, new PlaceHouseFreelyAction()
