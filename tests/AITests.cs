@@ -110,12 +110,6 @@ public class AITests
 	}
 
 	[Fact]
-	public void RandomAIsPlayAWholeGame()
-	{
-		PlayWholeGame(4, 11, true, game => new TXMRandomAI(game));
-	}
-
-	[Fact]
 	public void TestAIsPlayTheSameGameEveryTime()
 	{
 		Game first = PlayWholeGame(3, 5, false, game => new TXMTestAI());

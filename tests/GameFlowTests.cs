@@ -30,6 +30,8 @@ public class GameFlowTests
         public List<Guid> Victory;
         public List<Guid> Draw;
         public Action NewRound;
+        /// <summary>The factions that the players choose in turn, where the test sets them.</summary>
+        public Queue<FactionType> Factions;
 
         public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay)
         {
@@ -37,6 +39,14 @@ public class GameFlowTests
                 TurnOf = playerId;
             else
                 base.InteractionPlayerTurn(playerId, noanimation, delay);
+        }
+
+        public override void InteractionChooseFaction(Guid playerId)
+        {
+            if (Factions == null)
+                base.InteractionChooseFaction(playerId);
+            else
+                QueuedCommands.Enqueue(() => RequestCompleteChooseFaction(Factions.Dequeue(), playerId));
         }
 
         public override void DisplayActionEnded(Guid activeplayerId)
@@ -57,11 +67,11 @@ public class GameFlowTests
         }
     }
 
-    private static Game NewGame(int players, int seed, FlowMessageManager mm, FactionSelectionMode mode = FactionSelectionMode.Random)
+    private static Game NewGame(int players, int seed, FlowMessageManager mm, FactionSelectionMode mode = FactionSelectionMode.Random, string mapName = "Map1", bool fireAndIce = false)
     {
-        MapDescriptor map = MapReader.ReadMap(typeof(Game).Assembly, s => JsonSerializer.Deserialize<Dictionary<FactionType, int>>(s), "Map1");
+        MapDescriptor map = MapReader.ReadMap(typeof(Game).Assembly, s => JsonSerializer.Deserialize<Dictionary<FactionType, int>>(s), mapName);
         List<PlayerIdNamePic> sorted = Enumerable.Range(1, players).Select(i => new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "Player " + i, ImageUrl = "" }).ToList();
-        Game game = GameLogicController.CreateNewGame(GameType.CustomGame, Guid.NewGuid(), 30, sorted, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original, false, mode, map, false, false, seed);
+        Game game = GameLogicController.CreateNewGame(GameType.CustomGame, Guid.NewGuid(), 30, sorted, CustomGameTimeoutMode.FiveSeconds, RankedGameTimeMode.Original, fireAndIce, mode, map, false, false, seed);
         foreach (Player player in game.Players.Values)
             player.IsAI = !mm.Humans;
         mm.Ai = new TXMRandomAI(game);
@@ -70,10 +80,10 @@ public class GameFlowTests
     }
 
     /// <summary>A game of AIs that stops at the first player turn of round 1.</summary>
-    private static Game GameAtFirstTurn(int players, FlowMessageManager mm, int seed = 7)
+    private static Game GameAtFirstTurn(int players, FlowMessageManager mm, int seed = 7, FactionSelectionMode mode = FactionSelectionMode.Random)
     {
         mm.ManualTurns = true;
-        Game game = NewGame(players, seed, mm);
+        Game game = NewGame(players, seed, mm, mode);
         new GameLogicController().StartGame(game, mm);
         mm.Drain();
         Assert.Equal(GamePhases.Action, game.GamePhase);
@@ -93,30 +103,34 @@ public class GameFlowTests
         }
     }
 
-    [Theory]
-    [InlineData(2, 11)]
-    [InlineData(4, 12)]
-    public void AIsPlayAWholeGameToTheFinalScoring(int players, int seed)
+    /// <summary>Five games of four on both maps, between them played by all 20 factions (a game has one of each home colour).</summary>
+    [Fact]
+    public void AIsPlayAWholeGameToTheFinalScoring()
     {
-        FlowMessageManager mm = new FlowMessageManager();
-        Game game = NewGame(players, seed, mm);
-        new GameLogicController().StartGame(game, mm);
-        mm.Drain();
-
-        Assert.True(game.MetaGameInfos.GameEnded);
-        Assert.Equal(GamePhases.End, game.GamePhase);
-        Assert.Equal(game.Rounds.Count - 1, game.RoundIndex);
-        Assert.All(game.Players.Values, p => Assert.NotEqual(FactionType.None, p.Faction));
-        Assert.Equal(players, game.Players.Values.Select(p => p.Homefield).Distinct().Count());
-        List<Guid> order = mm.Victory ?? mm.Draw;
-        Assert.Equal(players, order.Count);
-        Assert.Equal(order.Select(id => game.Players[id].Score).OrderByDescending(s => s), order.Select(id => game.Players[id].Score));
-        Assert.Equal(mm.Draw != null, game.Players[order[0]].Score == game.Players[order[1]].Score);
-        foreach (Player p in game.Players.Values)
+        const int players = 4;
+        for (int g = 0; g < 5; g++)
         {
-            Assert.Equal(p.Score, p.ScoreDetail.TotalScore);
-            Assert.Equal(4, p.ScoreDetail.CultScores.Count);
-            Assert.All(p.ScoreDetail.CultScores.Values, points => Assert.InRange(points, 0, 8));
+            FactionType[] factions = Enumerable.Range(0, players).Select(i => (FactionType)(g + 5 * i)).ToArray();
+            FlowMessageManager mm = new FlowMessageManager { Factions = new Queue<FactionType>(factions) };
+            Game game = NewGame(players, 11 + g, mm, FactionSelectionMode.Linear, g % 2 == 0 ? "Map1" : "LoonLakes", true);
+            new GameLogicController().StartGame(game, mm);
+            mm.Drain();
+
+            Assert.True(game.MetaGameInfos.GameEnded);
+            Assert.Equal(GamePhases.End, game.GamePhase);
+            Assert.Equal(game.Rounds.Count - 1, game.RoundIndex);
+            Assert.Equal(factions, game.Players.Values.Select(p => p.Faction).OrderBy(f => f));
+            Assert.Equal(players, game.Players.Values.Select(p => p.Homefield).Distinct().Count());
+            List<Guid> order = mm.Victory ?? mm.Draw;
+            Assert.Equal(players, order.Count);
+            Assert.Equal(order.Select(id => game.Players[id].Score).OrderByDescending(s => s), order.Select(id => game.Players[id].Score));
+            Assert.Equal(mm.Draw != null, game.Players[order[0]].Score == game.Players[order[1]].Score);
+            foreach (Player p in game.Players.Values)
+            {
+                Assert.Equal(p.Score, p.ScoreDetail.TotalScore);
+                Assert.Equal(4, p.ScoreDetail.CultScores.Count);
+                Assert.All(p.ScoreDetail.CultScores.Values, points => Assert.InRange(points, 0, 8));
+            }
         }
     }
 
@@ -224,7 +238,10 @@ public class GameFlowTests
     [Fact]
     public void RoundIncomePaysBuildingsAndScroll()
     {
-        FlowMessageManager mm = new FlowMessageManager();
+        // What each round scroll kind pays in coins and workers.
+        int[] scrollCoins = { 2, 4, 0, 0, 0, 6, 0, 0, 2, 0 };
+        int[] scrollWorkers = { 0, 0, 0, 1, 0, 0, 2, 1, 0, 0 };
+        FlowMessageManager mm = new FlowMessageManager { Factions = new Queue<FactionType>(new[] { FactionType.Witches, FactionType.Halflings }) };
         Game before = null;
         mm.NewRound = () =>
         {
@@ -232,15 +249,15 @@ public class GameFlowTests
             before.Initialize();
             mm.Game.ValueCopy(before);
         };
-        Game game = GameAtFirstTurn(2, mm);
+        Game game = GameAtFirstTurn(2, mm, 7, FactionSelectionMode.Linear);
         foreach (Player player in game.Players.Values)
         {
-            EarnRessourceAction income = ActionController.MergeIncomeActions(game, player, GameLogicController.GetIncomeActions(game, player), IncomeSource.GeneralIncome);
-            foreach (RessourceType type in new[] { RessourceType.Coin, RessourceType.Worker })
-            {
-                int expected = before.Players[player.Id].Ressources[(int)type] + (income.RessourceDict.TryGetValue(type, out int gain) ? gain : 0);
-                Assert.Equal(expected, player.Ressources[(int)type]);
-            }
+            Player was = before.Players[player.Id];
+            int scroll = game.RoundScrolls[player.CurrentRoundScrollIndex].Type;
+            Assert.Equal(2, player.Ressources[(int)RessourceType.Houses]);
+            // The base income of one worker and one for each of the two houses, and the scroll's.
+            Assert.Equal(was.Ressources[(int)RessourceType.Worker] + 3 + scrollWorkers[scroll], player.Ressources[(int)RessourceType.Worker]);
+            Assert.Equal(was.Ressources[(int)RessourceType.Coin] + scrollCoins[scroll], player.Ressources[(int)RessourceType.Coin]);
         }
     }
 

@@ -118,8 +118,8 @@ public class PlayerInfo : MonoBehaviour
 
     Game game = zfMonoBehaviourSingleton<GameHolderBase<Game, garvoVo.Logic.TXM.Model.Player, Statistics>>._.GetCurrentGameData().Data;
     List<EarnRessourceAction> incomeActions = new List<EarnRessourceAction>();
-    // Each income table is indexed by the player's upgrade level for that building, so every level
-    // the player can reach needs an entry in its table.
+    // Each income table is indexed by the number of buildings of its kind the player has built, so
+    // every count the player can reach needs an entry in its table.
     incomeActions.Add(player.HouseIncomeActions[player.Ressources[(int)RessourceType.Houses]]);
     incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[(int)RessourceType.Tradehouses]]);
     incomeActions.Add(player.TempleIncomeActions[player.Ressources[(int)RessourceType.Temples]]);
@@ -511,8 +511,8 @@ public class PlayerInfo : MonoBehaviour
             case IncomeSource.Miracle6:
             case IncomeSource.Miracle7:
             case IncomeSource.Miracle8:
-              // The miracle prefab index is the offset from the first architect castle value,
-              // which relies on the same contiguous order.
+              // The miracle prefab index is the offset from Miracle0, which relies on the same
+              // contiguous order.
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetMiracle(((int)source) - (int)IncomeSource.Miracle0));
               break;
             case IncomeSource.TerraformAction:
@@ -546,7 +546,7 @@ public class PlayerInfo : MonoBehaviour
             case IncomeSource.PowerAction1:
             case IncomeSource.PowerAction2:
             case IncomeSource.PowerAction3:
-              // Power action index is the offset from PREY_FIRE: fire 0, water 1, earth 2, air 3.
+              // The power action index is the offset from PowerAction0.
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetPowerAction(((int)source) - (int)IncomeSource.PowerAction0));
               break;
             case IncomeSource.FactionFeat:
@@ -561,7 +561,7 @@ public class PlayerInfo : MonoBehaviour
               break;
             default:
               // Other sources are placed by their offset. Offsets 0 to 11 from the first miracle
-              // value map to a miracle prefab. Values strictly between PREY_FIRE and FEAT map to a
+              // value map to a miracle prefab. Values strictly between PowerAction0 and FactionFeat map to a
               // power action. Anything else shows nothing.
               int miracleIndex = source - IncomeSource.Miracle0;
               if (miracleIndex >= 0 && miracleIndex < 12)

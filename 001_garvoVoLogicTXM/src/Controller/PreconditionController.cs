@@ -308,7 +308,7 @@ namespace garvoVo.Logic.TXM.Controller
                         if (neededPowerPriest + pool3 > powerInPool31)
                             return false;
 
-                        // faeries can use priests from automaton, dont do anything if there are no priests left
+                        // A priest bought with power comes from the supply, so none can be bought once it is empty.
                         if (activePlayer.Ressources[(int)RessourceType.PriestsLeft] == 0)
                             return false;
 
