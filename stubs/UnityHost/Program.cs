@@ -329,10 +329,12 @@ public class Host
 		}
 	}
 
-	/// <summary>Runs frames until nothing waits any more (at most the given game seconds), then prints the texts that changed.</summary>
+	/// <summary>Runs frames until nothing waits any more (at most the given game seconds) and the game's queues are idle, then prints the texts that changed.</summary>
 	public void RunFrames(float seconds)
 	{
 		PlayerLoop.RunUntilIdle(FrameTime, seconds);
+		while (!MessageManager._.AreQueuesEmpty())
+			PlayerLoop.RunUntilIdle(FrameTime, 0);
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
 			if ((shown.TryGetValue(text, out var old) ? old : "") != text.text)
 				Console.WriteLine(Path(text.transform) + ": " + (shown[text] = text.text));
