@@ -143,8 +143,12 @@ namespace UnityEngine
 
 		public bool activeInHierarchy => !destroyed && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
+		/// <summary>Told of each SetActive, whether or not it changes the flag: the host prints what the scripts show and hide.</summary>
+		public static event Action<GameObject, bool> ActiveSet;
+
 		public void SetActive(bool value)
 		{
+			ActiveSet?.Invoke(this, value);
 			if (activeFlag == value)
 				return;
 			activeFlag = value;

@@ -29,6 +29,8 @@ public class Host
 	static readonly string[] Messages = { "Awake", "OnEnable", "Start", "Update", "OnDisable", "OnDestroy" };
 	readonly Type[] sceneTypes;
 	readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+	/// <summary>The scene objects that the scripts showed or hid since the last print, each with the last value set; and each one's value last printed.</summary>
+	readonly Dictionary<GameObject, bool> activeSet = new Dictionary<GameObject, bool>(), activePrinted = new Dictionary<GameObject, bool>();
 	readonly GameObject root = new GameObject("Scene");
 	/// <summary>Holds the blank prefabs: like assets, they are in no scene and only their clones run.</summary>
 	readonly GameObject prefabs = new GameObject("Prefabs");
@@ -114,6 +116,7 @@ public class Host
 						NewChild(type.Name, holder.transform, type, Type.EmptyTypes);
 		foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
 			Fill(component, 0);
+		GameObject.ActiveSet += (go, active) => { if (Top(go.transform) == null) activeSet.Remove(go); else activeSet[go] = active; };
 		root.SetActive(true);
 		RunFrames(MaxWait);
 	}
@@ -335,10 +338,22 @@ public class Host
 		PlayerLoop.RunUntilIdle(FrameTime, seconds);
 		while (!MessageManager._.AreQueuesEmpty())
 			PlayerLoop.RunUntilIdle(FrameTime, 0);
+		// Each scene object that the scripts showed or hid (pooled clones taken or put back aside); a text is printed again when an object of its scene component is shown, as a question asked again waits there.
+		var opened = new List<Transform>();
+		foreach (var (go, active) in activeSet.Where(s => s.Key != null && Top(s.Key.transform) != null && (!activePrinted.TryGetValue(s.Key, out var was) || was != s.Value)))
+		{
+			Console.WriteLine(Path(go.transform) + ((activePrinted[go] = active) ? " shown" : " hidden"));
+			if (active)
+				opened.Add(Top(go.transform));
+		}
+		activeSet.Clear();
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
-			if ((shown.TryGetValue(text, out var old) ? old : "") != text.text)
+			if ((shown.TryGetValue(text, out var old) ? old : "") != text.text || opened.Contains(Top(text.transform)))
 				Console.WriteLine(Path(text.transform) + ": " + (shown[text] = text.text));
 	}
+
+	/// <summary>The object of the scene component (the child of the scene's root) that holds t, or null for an object out of the scene.</summary>
+	Transform Top(Transform t) => t == null || t.parent == root.transform ? t : Top(t.parent);
 
 	string Path(Transform t) => t.parent == null || t.parent == root.transform ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 
