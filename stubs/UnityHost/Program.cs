@@ -1,6 +1,7 @@
 // The start: does the Unity player's part for the client scripts, headless. It builds the scene's objects, fills
-// their inspector fields with blank objects, runs frames, prints what the screen would show (each Text that
-// changes, and Debug.Log), and turns typed lines into clicks, toggles and [ContextMenu] calls.
+// their inspector fields with blank objects, runs frames, prints what the screen would show (each scene object
+// shown or hidden, each Text that changes or is shown again, and Debug.Log), and turns typed lines into clicks,
+// toggles, [ContextMenu] calls, inspector values and opened push notifications.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ public class Host
 	static readonly string[] Messages = { "Awake", "OnEnable", "Start", "Update", "OnDisable", "OnDestroy" };
 	readonly Type[] sceneTypes;
 	readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
-	/// <summary>The scene objects that the scripts showed or hid since the last print, each with the last value set; and each one's value last printed.</summary>
+	/// <summary>The scene objects that the scripts showed or hid since the last print, each with the last value set; and each one's value last printed (hidden until shown, as a scene's panels are).</summary>
 	readonly Dictionary<GameObject, bool> activeSet = new Dictionary<GameObject, bool>(), activePrinted = new Dictionary<GameObject, bool>();
 	readonly GameObject root = new GameObject("Scene");
 	/// <summary>Holds the blank prefabs: like assets, they are in no scene and only their clones run.</summary>
@@ -338,9 +339,9 @@ public class Host
 		PlayerLoop.RunUntilIdle(FrameTime, seconds);
 		while (!MessageManager._.AreQueuesEmpty())
 			PlayerLoop.RunUntilIdle(FrameTime, 0);
-		// Each scene object that the scripts showed or hid (pooled clones taken or put back aside); a text is printed again when an object of its scene component is shown, as a question asked again waits there.
+		// Each scene object that the scripts showed or hid (not a pooled clone as it is taken or put back); a text is printed again when an object of its scene component is shown, as a question asked again waits there.
 		var opened = new List<Transform>();
-		foreach (var (go, active) in activeSet.Where(s => s.Key != null && Top(s.Key.transform) != null && (!activePrinted.TryGetValue(s.Key, out var was) || was != s.Value)))
+		foreach (var (go, active) in activeSet.Where(s => s.Key != null && Top(s.Key.transform) != null && activePrinted.GetValueOrDefault(s.Key) != s.Value))
 		{
 			Console.WriteLine(Path(go.transform) + ((activePrinted[go] = active) ? " shown" : " hidden"));
 			if (active)
@@ -385,6 +386,17 @@ public class Host
 				if (words.Length > 2)
 					Call(Scene[parts[0]], words[2], new[] { toggle.isOn.ToString() });
 			}
+			else if (words[0] == "set" && words.Length == 3)
+			{
+				// An inspector field of a scene component, or of a component below one (UctAIObject under AIHolder).
+				var parts = words[1].Split('.');
+				var target = Scene.GetValueOrDefault(parts[0]) ?? root.GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().Name.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
+				var field = target.GetType().GetField(parts[1], Members);
+				field.SetValue(target, Convert(words[2], field.FieldType));
+			}
+			else if (words[0] == "push" && words.Length <= 2)
+				OneSignal.builder.notificationOpenedDelegate(new OSNotificationOpenedResult { notification = new OSNotification { payload = new OSNotificationPayload
+					{ additionalData = new Dictionary<string, object> { ["Id"] = words.Length == 2 ? words[1] : Guid.Empty.ToString() } } } });
 			else if (Scene.TryGetValue(words[0], out var component) && words.Length >= 2)
 				Call(component, words[1], words.Skip(2).ToArray());
 			else
@@ -459,6 +471,9 @@ public class Host
 			foreach (var field in component.GetType().GetFields(Members).Where(f => f.FieldType == typeof(Toggle)))
 				if (field.GetValue(component) is Toggle toggle && toggle.isActiveAndEnabled)
 					Console.WriteLine("  " + component.GetType().Name + "." + field.Name + (toggle.isOn ? " (on)" : " (off)"));
+		Console.WriteLine("set <Component>.<Field> <value>   set a scene component's inspector field, e.g. set AIHolder.SelectedAI 2 (the AI objects: "
+			+ string.Join(", ", AIHolder._.AIObjects().Select((ai, i) => i + " " + ai.GetType().Name)) + ")");
+		Console.WriteLine("push [<gameId>]   open a push notification for that game (held: " + string.Join(", ", GameHolder._.Games.Keys) + ") or for none");
 		Console.WriteLine("wait [seconds]   let time pass; quit   end");
 	}
 }
