@@ -1,6 +1,7 @@
 // The start: does the Unity player's part for the client scripts, headless. It builds the scene's objects, fills
-// their inspector fields with blank objects, runs frames, prints what the screen would show (each Text that
-// changes, and Debug.Log), and turns typed lines into clicks, toggles and [ContextMenu] calls.
+// their inspector fields with blank objects, runs frames, prints what the screen would show (each scene object
+// shown or hidden, each Text that changes or is shown again, and Debug.Log), and turns typed lines into clicks,
+// toggles, [ContextMenu] calls, inspector values and opened push notifications.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +30,8 @@ public class Host
 	static readonly string[] Messages = { "Awake", "OnEnable", "Start", "Update", "OnDisable", "OnDestroy" };
 	readonly Type[] sceneTypes;
 	readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
+	/// <summary>The scene objects that the scripts showed or hid since the last print, each with the last value set; and each one's value last printed (hidden until shown, as a scene's panels are).</summary>
+	readonly Dictionary<GameObject, bool> activeSet = new Dictionary<GameObject, bool>(), activePrinted = new Dictionary<GameObject, bool>();
 	readonly GameObject root = new GameObject("Scene");
 	/// <summary>Holds the blank prefabs: like assets, they are in no scene and only their clones run.</summary>
 	readonly GameObject prefabs = new GameObject("Prefabs");
@@ -114,6 +117,7 @@ public class Host
 						NewChild(type.Name, holder.transform, type, Type.EmptyTypes);
 		foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
 			Fill(component, 0);
+		GameObject.ActiveSet += (go, active) => { if (Top(go.transform) == null) activeSet.Remove(go); else activeSet[go] = active; };
 		root.SetActive(true);
 		RunFrames(MaxWait);
 	}
@@ -329,14 +333,28 @@ public class Host
 		}
 	}
 
-	/// <summary>Runs frames until nothing waits any more (at most the given game seconds), then prints the texts that changed.</summary>
+	/// <summary>Runs frames until nothing waits any more (at most the given game seconds) and the game's queues are idle, then prints the texts that changed.</summary>
 	public void RunFrames(float seconds)
 	{
 		PlayerLoop.RunUntilIdle(FrameTime, seconds);
+		while (!MessageManager._.AreQueuesEmpty())
+			PlayerLoop.RunUntilIdle(FrameTime, 0);
+		// Each scene object that the scripts showed or hid (not a pooled clone as it is taken or put back); a text is printed again when an object of its scene component is shown, as a question asked again waits there.
+		var opened = new List<Transform>();
+		foreach (var (go, active) in activeSet.Where(s => s.Key != null && Top(s.Key.transform) != null && activePrinted.GetValueOrDefault(s.Key) != s.Value))
+		{
+			Console.WriteLine(Path(go.transform) + ((activePrinted[go] = active) ? " shown" : " hidden"));
+			if (active)
+				opened.Add(Top(go.transform));
+		}
+		activeSet.Clear();
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
-			if ((shown.TryGetValue(text, out var old) ? old : "") != text.text)
+			if ((shown.TryGetValue(text, out var old) ? old : "") != text.text || opened.Contains(Top(text.transform)))
 				Console.WriteLine(Path(text.transform) + ": " + (shown[text] = text.text));
 	}
+
+	/// <summary>The object of the scene component (the child of the scene's root) that holds t, or null for an object out of the scene.</summary>
+	Transform Top(Transform t) => t == null || t.parent == root.transform ? t : Top(t.parent);
 
 	string Path(Transform t) => t.parent == null || t.parent == root.transform ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 
@@ -368,6 +386,17 @@ public class Host
 				if (words.Length > 2)
 					Call(Scene[parts[0]], words[2], new[] { toggle.isOn.ToString() });
 			}
+			else if (words[0] == "set" && words.Length == 3)
+			{
+				// An inspector field of a scene component, or of a component below one (UctAIObject under AIHolder).
+				var parts = words[1].Split('.');
+				var target = Scene.GetValueOrDefault(parts[0]) ?? root.GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().Name.Equals(parts[0], StringComparison.OrdinalIgnoreCase));
+				var field = target.GetType().GetField(parts[1], Members);
+				field.SetValue(target, Convert(words[2], field.FieldType));
+			}
+			else if (words[0] == "push" && words.Length <= 2)
+				OneSignal.builder.notificationOpenedDelegate(new OSNotificationOpenedResult { notification = new OSNotification { payload = new OSNotificationPayload
+					{ additionalData = new Dictionary<string, object> { ["Id"] = words.Length == 2 ? words[1] : Guid.Empty.ToString() } } } });
 			else if (Scene.TryGetValue(words[0], out var component) && words.Length >= 2)
 				Call(component, words[1], words.Skip(2).ToArray());
 			else
@@ -442,6 +471,9 @@ public class Host
 			foreach (var field in component.GetType().GetFields(Members).Where(f => f.FieldType == typeof(Toggle)))
 				if (field.GetValue(component) is Toggle toggle && toggle.isActiveAndEnabled)
 					Console.WriteLine("  " + component.GetType().Name + "." + field.Name + (toggle.isOn ? " (on)" : " (off)"));
+		Console.WriteLine("set <Component>.<Field> <value>   set a scene component's inspector field, e.g. set AIHolder.SelectedAI 2 (the AI objects: "
+			+ string.Join(", ", AIHolder._.AIObjects().Select((ai, i) => i + " " + ai.GetType().Name)) + ")");
+		Console.WriteLine("push [<gameId>]   open a push notification for that game (held: " + string.Join(", ", GameHolder._.Games.Keys) + ") or for none");
 		Console.WriteLine("wait [seconds]   let time pass; quit   end");
 	}
 }
