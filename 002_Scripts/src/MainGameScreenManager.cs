@@ -81,7 +81,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
             gameData.Data.ValueCopy(stadium);
             stadium.Copy = false;
             stadiumPlayer = playerId;
-            stadiumLogCount = MessageManager._.consoleMessages.Count;
+            stadiumLogCount = MessageManager._.consoleMessages.Count - 1; // the turn's own line goes too: a revert offers the turn again
             stadiumSignalCount = MessageManager._.QueuedServerMessages.Count;
         }
     }

@@ -124,6 +124,20 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     private void Update()
     {
         RunCommands();
+        SendWhenPlayPassed();
+    }
+
+    /// <summary>
+    /// Once play has passed to a seat that this device does not play (the first houses and scroll picks
+    /// pass on without an end of turn), what is queued for the server goes to it as the end of a turn sends it.
+    /// </summary>
+    private void SendWhenPlayPassed()
+    {
+        var gameData = CurrentGameData;
+        if (QueuedServerMessages.Count == 0 || !AreQueuesEmpty() || gameData == null || gameData.LocalPlayers.Contains(gameData.Data.CurrentPlayer))
+            return;
+        GameHub.EndTurn(new EndTurnSignal { GameId = gameData.Data.Id, Signals = new List<IddNetSignal>(QueuedServerMessages) });
+        QueuedServerMessages.Clear();
     }
 
     private void ShowError(Exception ex)
@@ -194,8 +208,8 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
     }
 
     /// <summary>
-    /// Shows another held game: the board is rebuilt from it, and a local player whose turn it is gets
-    /// the turn prompt, or the faction choice that waits for them.
+    /// Shows another held game: the board is rebuilt from it, the log holds its history, and a local
+    /// player whose turn it is gets the turn prompt, or the prompt of the answer that waits for them.
     /// </summary>
     public void RequestChangeGame(Guid gameId)
     {
@@ -207,16 +221,18 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         MainGameScreenManager._.ShowGame();
         LeftSideConsoleManager._.HideExit();
         TopPanelManager._.ChangeState(TopPanelManager.GameState.InGame);
+        OnlinePlayManagerBase<Game, Player, Statistics>.Instance.LogTurnSteps(gameId);
         var gameData = CurrentGameData;
         var game = gameData.Data;
-        if (!game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && game.RoundDescription.ActionToComplete == null
+        var rd = game.RoundDescription;
+        if (!game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && rd.ActionToComplete == null
             && !game.TurnActionTaken && (gameData.LocalPlayers.Contains(game.CurrentPlayer) || GetAI(game.CurrentPlayer) != null))
         {
             InteractionPlayerTurn(game.CurrentPlayer, false, false);
         }
-        else if (game.RoundDescription.ActionToComplete != null && game.RoundDescription.ActionToComplete.Type == ActionType.ChoseFaction && gameData.LocalPlayers.Contains(game.CurrentPlayer))
+        else if (rd.ActionToComplete != null && rd.ReplyType != ReplyType.None && gameData.LocalPlayers.Contains(rd.CurrentPlayerID))
         {
-            InteractionChooseFaction(game.CurrentPlayer);
+            GameLogicController.AskAgain(game, rd.CurrentPlayerID, rd.ActionToComplete, this);
         }
     }
 

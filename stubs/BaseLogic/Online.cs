@@ -142,12 +142,14 @@ namespace garvoVo.BaseLogic.garvoVoMessaging
 		public string GamePrefix { get; set; }
 	}
 
-	/// <summary>A stored game as the server keeps it: its settings and the messages of every turn step.</summary>
+	/// <summary>A stored game as the server keeps it: its settings and the messages of every turn step, when its current turn is due, and whether it ended outside its turn steps (a turn ran out).</summary>
 	[Serializable]
 	public class TurnStepAdditionalDataTuple
 	{
 		public IAdditionalGameData AdditionalGameData { get; set; }
 		public List<object> TurnSteps { get; set; } = new List<object>();
+		public DateTime NextTurnDueTime { get; set; } = DateTime.MaxValue;
+		public bool GameEnded { get; set; }
 	}
 }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.TXMSpecific;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals;
 using garvoVo.BaseLogic.garvoVoMessaging.Signals.Games;
@@ -36,6 +37,9 @@ namespace Assets.Scripts.TXMHubs
 
 		public string GamePrefix { get; set; }
 
+		/// <summary>The client's handler for the hub's word that a game of the user's changed.</summary>
+		public Action<Guid> GameChanged { get; set; }
+
 		/// <summary>
 		/// The user's stored games: ended ones that the user has not archived, and running ones. No seat is ever
 		/// handed to an AI here, so GamesWithPlayerIsAi stays empty.
@@ -66,12 +70,15 @@ namespace Assets.Scripts.TXMHubs
 			return Answer(() => new GameReply { Game = GameServer.Rebuild(signal.GameId) });
 		}
 
-		/// <summary>Stores the turn's signals as turn steps of the user, followed by the end of the turn.</summary>
+		/// <summary>
+		/// Stores the turn's signals as turn steps of the user, followed by the end of the turn unless the play has
+		/// passed to another seat already; what the rules refuse is not stored, and the promise fails.
+		/// </summary>
 		public Promise EndTurn(EndTurnSignal signal)
 		{
 			return Answer(() =>
 			{
-				var steps = GameServer.Games[signal.GameId].TurnSteps;
+				var steps = new List<object>();
 				var player = UserId;
 				var toMessage = new TypeSwitch()
 					.Case<RequestTerraformSignal>(s => steps.Add(new RequestTerraformMessage { PlayerId = player }))
@@ -100,7 +107,16 @@ namespace Assets.Scripts.TXMHubs
 				{
 					toMessage.Switch(step);
 				}
-				steps.Add(new NotifyEndTurnMessage { PlayerId = player });
+				var game = GameServer.Rebuild(signal.GameId);
+				var replay = new ReloadMessageManager(false) { Game = game };
+				steps.ForEach(replay.HandleMessage);
+				if (game.CurrentPlayer == player)
+				{
+					steps.Add(new NotifyEndTurnMessage { PlayerId = player });
+					replay.HandleMessage(steps.Last());
+				}
+				GameServer.Games[signal.GameId].TurnSteps.AddRange(steps);
+				GameServer.Games[signal.GameId].TurnEnded = GameServer.Now;
 				return true;
 			});
 		}
@@ -116,6 +132,7 @@ namespace Assets.Scripts.TXMHubs
 					return false;
 				}
 				GameServer.Games[signal.Id].TimeoutWinner = UserId;
+				GameChanged?.Invoke(signal.Id);
 				return true;
 			});
 		}

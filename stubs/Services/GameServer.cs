@@ -24,6 +24,8 @@ public static class GameServer
 		public HashSet<Guid> ArchivedBy = new HashSet<Guid>();
 		/// <summary>Set when a player claimed the victory because the current player ran out of time.</summary>
 		public Guid TimeoutWinner;
+		/// <summary>When the last stored turn ended (at first, when the game was made): the current turn is due a turn time later.</summary>
+		public DateTime TurnEnded = Now;
 	}
 
 	public static readonly Dictionary<string, PlayerIdNamePic> AccountsByDevice = new Dictionary<string, PlayerIdNamePic>();
@@ -92,7 +94,7 @@ public static class GameServer
 		return Games.Where(g => g.Value.Settings.SortedPlayerNamePairs.Any(p => p.Id == userId)).Select(g => g.Key).ToList();
 	}
 
-	/// <summary>The stored game as the client receives it: its settings (a copy) and its turn steps.</summary>
+	/// <summary>The stored game as the client receives it: its settings (a copy), its turn steps, its due time and whether a timeout ended it.</summary>
 	public static TurnStepAdditionalDataTuple AsTurnSteps(Guid gameId)
 	{
 		var stored = Games[gameId];
@@ -100,7 +102,14 @@ public static class GameServer
 		{
 			AdditionalGameData = CopySettings(stored.Settings),
 			TurnSteps = stored.TurnSteps.ToList(),
+			NextTurnDueTime = DueTime(stored),
+			GameEnded = stored.TimeoutWinner != Guid.Empty,
 		};
+	}
+
+	private static DateTime DueTime(StoredGame stored)
+	{
+		return stored.Settings.TurnTimeInMinutes > 0 ? stored.TurnEnded.AddMinutes(stored.Settings.TurnTimeInMinutes) : DateTime.MaxValue;
 	}
 
 	/// <summary>Rebuilds a stored game: creates it from its settings and replays every turn step.</summary>
@@ -122,6 +131,7 @@ public static class GameServer
 		{
 			game.MetaGameInfos.GameEnded = true;
 		}
+		game.MetaGameInfos.NextTurnDueTime = DueTime(stored);
 		return game;
 	}
 

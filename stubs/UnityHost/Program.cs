@@ -348,7 +348,9 @@ public class Host
 		{
 			if (words.Length == 0 || words[0] == "wait")
 			{
-				RunFrames(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : MaxWait);
+				var seconds = words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : MaxWait;
+				GameServer.ClockAdvance += TimeSpan.FromSeconds(seconds); // the time passes on the stand-in server's clock too
+				RunFrames(seconds);
 				return;
 			}
 			if (words[0] == "help" || words[0] == "list")

@@ -1021,7 +1021,7 @@ namespace garvoVo.Logic.TXM.Controller
         /// <summary>
         /// Sends the prompt of a pending action again, as its Execute method sent it.
         /// </summary>
-        private static void AskAgain(Game game, Guid playerId, TXMActionBase action, ITXMMessageManager messageManager)
+        public static void AskAgain(Game game, Guid playerId, TXMActionBase action, ITXMMessageManager messageManager)
         {
             switch (action.Type)
             {

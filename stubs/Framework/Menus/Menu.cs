@@ -83,7 +83,6 @@ public abstract class MenuScreenManagerBase<TG, TP, TS> : MenuScreenManager
 	{
 		Hold(game);
 		ShowGame(game.Id);
-		OnlinePlayManagerBase<Game, Player, Statistics>.Instance.LogTurnSteps(game.Id);
 		LoadingBlockerManager.Instance.HideBlock();
 	}
 

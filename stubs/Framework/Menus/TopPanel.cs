@@ -15,7 +15,7 @@ public abstract class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager
 	public Text timer;
 	public GameObject VictoryButton;
 
-	private float sinceUpdate;
+	private DateTime lastUpdate;
 
 	public GameState State { get; private set; } = GameState.InMenu;
 
@@ -30,12 +30,12 @@ public abstract class TopPanelManager : zfMonoBehaviourSingleton<TopPanelManager
 		VictoryButton?.SetActive(visible);
 	}
 
+	/// <summary>Once a second by the server's clock, which is the clock the countdown shows.</summary>
 	private void Update()
 	{
-		sinceUpdate += Time.deltaTime;
-		if (sinceUpdate >= 1f)
+		if ((ServerTimeHolder.Instance.Time - lastUpdate).TotalSeconds >= 1)
 		{
-			sinceUpdate = 0f;
+			lastUpdate = ServerTimeHolder.Instance.Time;
 			UpdateData();
 		}
 	}

@@ -36,6 +36,12 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 
 	public abstract void MyGamesAPICall(Guid focusid);
 
+	/// <summary>The hub tells of a change to a game of the user's: the held game is fetched again.</summary>
+	private void Awake()
+	{
+		MessageManager.GameHub.GameChanged = UpdateGame;
+	}
+
 	/// <summary>Shows the held game's fresh data in its row.</summary>
 	public virtual void UpdateGame(Guid gameid)
 	{
@@ -53,7 +59,8 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 
 	/// <summary>
 	/// Brings a newly created game to the state the server holds: the game is started with startManager (which
-	/// shows nothing), then every stored turn step is handed to the replaying manager.
+	/// shows nothing), then every stored turn step is handed to the replaying manager; the due time and a timeout's
+	/// end are the server's.
 	/// </summary>
 	protected void RepopulateGameByTurnsteps(GameLogicController controller, TG game, ITXMMessageManager startManager,
 		TurnStepAdditionalDataTuple turnsteps, ReloadMessageManagerBase<Game> reloadManager)
@@ -64,6 +71,8 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 		{
 			reloadManager.HandleMessage(step);
 		}
+		game.MetaGameInfos.NextTurnDueTime = turnsteps.NextTurnDueTime;
+		game.MetaGameInfos.GameEnded |= turnsteps.GameEnded;
 	}
 
 	/// <summary>

@@ -54,7 +54,7 @@ public abstract class SmallProfileManager : zfMonoBehaviourSingleton<SmallProfil
 	public Text GamesWonText;
 	public Text GamesLostText;
 	public Text GamesPlayedText;
-	public Image[] RankImages = new Image[0];
+	public Image[] RankImages;
 
 	/// <summary>Whose profile is shown.</summary>
 	public Guid ID;
@@ -216,10 +216,16 @@ public class NotificationsManager : zfMonoBehaviourSingleton<NotificationsManage
 	}
 }
 
-/// <summary>The server's clock, as the server last said it.</summary>
+/// <summary>The server's clock: the time the server last said, moved on as the stand-in server's clock moves.</summary>
 public class ServerTimeHolder : zfMonoBehaviourSingleton<ServerTimeHolder>
 {
-	public DateTime Time;
+	private TimeSpan skew;
+
+	public DateTime Time
+	{
+		get { return GameServer.Now + skew; }
+		set { skew = value - GameServer.Now; }
+	}
 }
 
 /// <summary>The logged-in account, as the server last said it.</summary>

@@ -883,15 +883,11 @@ namespace Assets.Scripts.TXMSpecific
                     MessageManager._.consoleMessages.Add(newentry);
             }
         }
-        /// <summary>
-        /// This builds an InteractionRiverwalkerPlaceHouseCommand, so an ended action is logged
-        /// with the same entry type as a Riverwalker house placement.
-        /// </summary>
         public void DisplayActionEnded(Guid activeplayerId)
         {
             if (consoleentries)
             {
-                var newentry = new InteractionRiverwalkerPlaceHouseCommand(activeplayerId);
+                var newentry = new DisplayActionEndedCommand(activeplayerId);
                 if (newentry.MessageAsString() != string.Empty)
                     MessageManager._.consoleMessages.Add(newentry);
             }
