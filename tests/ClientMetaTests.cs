@@ -257,6 +257,48 @@ public class ClientMetaTests
 		Assert.NotEqual(Me, reopened.CurrentPlayer);
 	}
 
+	/// <summary>A stored game of this user (the Witches) and a second account (the Halflings), at its first houses.</summary>
+	private Guid GameAtTheFirstHouses(out Guid other)
+	{
+		var id = StoredGame(new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Witches }, new NotifyEndTurnMessage { PlayerId = Me });
+		other = GameServer.Games[id].Settings.SortedPlayerNamePairs[1].Id;
+		GameServer.Games[id].TurnSteps.AddRange(new object[] { new RequestCompleteChooseFactionMessage { PlayerId = other, FactionType = FactionType.Halflings }, new NotifyEndTurnMessage { PlayerId = other } });
+		return id;
+	}
+
+	[Fact]
+	public void AFirstHouseReachesTheServerWhenThePlayPassesToTheOtherSeat()
+	{
+		var id = GameAtTheFirstHouses(out var other);
+		Assert.Single(OpenRunningGames()).OpenClicked();
+
+		host.Execute("MapGOManager FieldClicked 2");
+
+		Assert.Empty(MessageManager.Instance.QueuedServerMessages);
+		var reopened = Assert.Single(OpenRunningGames()).Game;
+		Assert.Equal(Me, reopened.Map.Fields[2].Owner);
+		Assert.Equal(other, reopened.CurrentPlayer);
+	}
+
+	[Fact]
+	public void AReopenedGameAsksTheLocalPlayerForTheAnswerThatWaits()
+	{
+		var id = GameAtTheFirstHouses(out var other);
+		var steps = GameServer.Games[id].TurnSteps;
+		foreach (var (player, field) in new[] { (Me, 2), (other, 0), (other, 6), (Me, 9) })
+			steps.Add(new RequestCompleteChooseIntegerMessage { PlayerId = player, Id = field });
+		var scrolls = GameServer.Rebuild(id).RoundScrolls;
+		steps.Add(new RequestCompleteChooseIntegerMessage { PlayerId = other, Id = scrolls[0].Id });
+		Assert.Single(OpenRunningGames()).OpenClicked();
+
+		host.Execute("click RoundScrollsManager/scrollsContainer/RoundScroll_" + scrolls[1].Type + "(Clone)");
+		host.Execute("RoundScrollsManager ConfirmClicked");
+
+		var game = GameHolder.Instance.GetCurrentGameData().Data;
+		Assert.Equal(Me, game.RoundScrolls.Single(s => s.Id == scrolls[1].Id).CurrentOwner);
+		Assert.Equal(GamePhases.Action, game.GamePhase);
+	}
+
 	/// <summary>The AI's message manager, recording every request as the turn step that the server would store.</summary>
 	private class RecordingMessageManager : AIMessageManager
 	{
@@ -332,13 +374,15 @@ public class ClientMetaTests
 	}
 
 	[Fact]
-	public void WhenTheOpponentRunsOutOfTimeTheUserClaimsTheVictory()
+	public void WhenTheOpponentRunsOutOfTimeTheUserClaimsTheVictoryAndIsOfferedTheNextGame()
 	{
 		var id = StoredGame(GameType.Online, new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Nomads }, new NotifyEndTurnMessage { PlayerId = Me });
+		var next = StoredGame(GameType.Online);
 		GameServer.ClockAdvance = TimeSpan.FromHours(2);
 		try
 		{
-			Assert.Single(OpenRunningGames()).OpenClicked();
+			var row = OpenRunningGames().Single(r => r.Game.Id == id);
+			row.OpenClicked();
 			var topPanel = Scene<TXMTopPanelManager>();
 			host.RunFrames(1.5f);
 			Assert.Equal("Out of Time", topPanel.timer.text);
@@ -347,7 +391,10 @@ public class ClientMetaTests
 			topPanel.VictoryClicked();
 
 			Assert.False(topPanel.VictoryButton.activeSelf);
-			Assert.True(GameServer.Rebuild(id).MetaGameInfos.GameEnded);
+			Assert.True(GameHolder.Instance.Games[id].Data.MetaGameInfos.GameEnded);
+			Assert.Equal("Game Ended", row.ActionPending.text);
+			host.Execute("click GoToNextGameManager");
+			Assert.Equal(next, GameHolder.Instance.CurrentGameGuid);
 		}
 		finally
 		{
