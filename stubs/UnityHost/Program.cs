@@ -157,6 +157,7 @@ public class Host
 		["PlayerInfosManager.playerInfos"] = 5, ["PlayersManager.playerDataHolders"] = 5, ["ScoresManager.Rows"] = 5, ["TXMRunningGame.Players"] = 5, ["PlayersManager.factionButtons"] = 20,
 		["LeftSideTerraformManager.terraformButtons"] = 7, ["RaceViewManager.terraformButtons"] = 7, ["TerraformViewManager.ColorButtons"] = 7,
 		["CultDataHolder.CultFields"] = 11, ["CultDataHolder.PlacedPriests"] = 4, ["CultFieldData.MeepleSlots"] = 5, ["PlayerInfo.Bridges"] = 3, ["PlayerInfo.Terraform"] = 3,
+		["SmallProfileManager.RankImages"] = 5, // the small profile's rank images, one a place from the best
 	};
 
 	/// <summary>The i-th entry of an array of a script's [Serializable] class (a FactionButton): the i-th value of its enum field and blank objects in the others.</summary>
