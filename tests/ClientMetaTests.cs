@@ -269,7 +269,7 @@ public class ClientMetaTests
 	[Fact]
 	public void AFirstHouseReachesTheServerWhenThePlayPassesToTheOtherSeat()
 	{
-		var id = GameAtTheFirstHouses(out var other);
+		GameAtTheFirstHouses(out var other);
 		Assert.Single(OpenRunningGames()).OpenClicked();
 
 		host.Execute("MapGOManager FieldClicked 2");
