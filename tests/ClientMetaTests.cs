@@ -158,22 +158,50 @@ public class ClientMetaTests
 		Assert.Equal(113, MainGameScreenManager.Instance.TutorialStep);
 		Assert.Equal(me, game.CurrentPlayer);
 		Assert.All(new[] { (6, 4), (0, 3) }, xy => Assert.Equal(Guid.Empty, game.Map.Fields.Values.Single(f => f.XCoordinate == xy.Item1 && f.YCoordinate == xy.Item2).Owner));
+
+		// Step 116 waits for the second house.
+		NextTo(116);
+		Scene<TutorialScreenManager>().NextClicked();
+		Assert.Equal(116, MainGameScreenManager.Instance.TutorialStep);
+		host.Execute("MapGOManager FieldClicked 2");
+		host.RunFrames(1);
+		Assert.Equal(me, game.Map.Fields[2].Owner);
+		Assert.Equal(117, MainGameScreenManager.Instance.TutorialStep);
 	}
 
 	[Fact]
 	public void ACheckpointStartsTheTutorialGameAtItsChapterWithTheEarlierChaptersPlayed()
 	{
+		string Board(Game game) => game.RoundIndex + string.Concat(game.PlayerOrder.Select(id => game.Players[id]).Select(p =>
+			$"|{p.Score}:{string.Join(",", p.Ressources)}:{string.Join(",", p.OwnedFields.Select(f => f + "" + game.Map.Fields[f].Building))}"));
+		Scene<TutorialMenuManager>().StartCheckpoint2();
+		host.RunFrames(1);
+		var first = Board(GameHolder.Instance.GetCurrentGameData().Data);
+		// A local game in which the AI chooses its faction, then the checkpoint again.
+		foreach (var line in new[] { "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked", "MenuManager StartLocalGame true 2", "PlayersManager FactionClicked Witches",
+			"PlayersManager SelectedFaction", "LeftSideConsoleManager EndTurn", "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked" })
+			host.Execute(line);
 		Scene<TutorialMenuManager>().StartCheckpoint2();
 		host.RunFrames(1);
 
 		Assert.True(MainGameScreenManager.Instance.InTutorial);
 		Assert.Equal(200, MainGameScreenManager.Instance.TutorialStep);
 		var data = GameHolder.Instance.GetCurrentGameData();
+		var game = data.Data;
 		var me = data.LocalPlayers.Single();
-		Assert.Equal(FactionType.Witches, data.Data.Players[me].Faction);
-		Assert.Equal(GamePhases.Action, data.Data.GamePhase);
-		Assert.Equal(me, data.Data.CurrentPlayer);
-		Assert.True(data.Data.Players[me].OwnedFields.Count >= 2);
+		var ai = game.Players[game.PlayerOrder.Single(id => id != me)];
+		Assert.Equal(first, Board(game));
+		Assert.Equal(FactionType.Witches, game.Players[me].Faction);
+		Assert.Equal(GamePhases.Action, game.GamePhase);
+		Assert.Equal(me, game.CurrentPlayer);
+		// The player's turn of chapter 1 was played (its AI passed), the opponent built on, and round 2 has begun.
+		Assert.Equal(1, game.RoundIndex);
+		Assert.Equal(2, game.Players[me].OwnedFields.Count);
+		Assert.Equal(new[] { BuildingType.Tradehouse, BuildingType.Castle }, ai.OwnedFields.Select(f => game.Map.Fields[f].Building));
+		// The chapter's first step: the player's board opens the actions of the turn.
+		NextTo(203);
+		host.Execute("click PlayerInfosManager/playerInfos" + game.PlayerOrder.IndexOf(me));
+		Assert.Contains("EnterPlayerScreenAction", zfTransitionQueueManager.Instance.Played);
 		Assert.Contains("ToLoadingScreen", zfTransitionQueueManager.Instance.Played);
 	}
 

@@ -158,11 +158,11 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
         if (chapter >= 2)
         {
             var earlier = new TutorialChaptersPlayer(game, players[0].Id, chapter - 1);
+            AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
             earlier.Ai = AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.GetAI(0, game) ?? new TXMTestAI();
             new GameLogicController().StartGame(game, earlier);
             while (earlier.QueuedCommands.Count > 0)
                 earlier.RunNextQueuedCommand();
-            AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
         }
         MessageManager._.RequestChangeGame(game.Id);
         if (chapter < 2)
@@ -199,13 +199,16 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
 
         public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay)
         {
-            if (playerId == player && Game.GamePhase == GamePhases.Action && !Game.TurnActionTaken && turnsLeft-- == 0)
+            if (playerId == player && Game.GamePhase == GamePhases.Action && !Game.TurnActionTaken && turnsLeft == 0)
                 return;
             base.InteractionPlayerTurn(playerId, noanimation, delay);
         }
 
         public override void DisplayActionEnded(Guid activeplayerId)
         {
+            // A turn of the player counts when it ends, with nothing queued after it; a free action asks for the same turn again.
+            if (activeplayerId == player && Game.GamePhase == GamePhases.Action && Game.RoundDescription.EnqueuedActions.Count == 0)
+                turnsLeft--;
             QueuedCommands.Enqueue(() => GameLogicController.RequestEndTurn(Game, activeplayerId, this));
         }
     }

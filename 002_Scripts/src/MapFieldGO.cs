@@ -133,10 +133,10 @@ public class MapFieldGO : MonoBehaviour, IPointerClickHandler
 				return;
 			}
 		}
-		// These three steps advance the tutorial on a click; any other accepted click hides the
-		// tutorial screen instead.
+		// These steps advance the tutorial on a click (116 on a field that takes the house); any other
+		// accepted click hides the tutorial screen instead.
 		if (MainGameScreenManager._.InTutorial && (MainGameScreenManager._.TutorialStep == 112 || MainGameScreenManager._.TutorialStep == 137 
-            || MainGameScreenManager._.TutorialStep == 212))
+            || MainGameScreenManager._.TutorialStep == 212 || MainGameScreenManager._.TutorialStep == 116 && action != null))
         {
 			MainGameScreenManager._.AdvanceTutorial();
 		}

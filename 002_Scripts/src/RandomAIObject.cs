@@ -28,5 +28,6 @@ public class RandomAIObject : MonoBehaviour, IAIObject<ItxmAI, Game>
 
     public void ResetInitialization()
     {
+        initialized = false;
     }
 }

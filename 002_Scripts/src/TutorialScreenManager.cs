@@ -18,7 +18,7 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
     private static readonly int[] ChapterEnds = { 137, 221, 319, 406 };
 
     /// <summary>The steps that the panels move on themselves, when the player does what the step asks.</summary>
-    private static readonly HashSet<int> PanelSteps = new HashSet<int> { 104, 105, 106, 108, 111, 112, 127, 131, 133, 137, 209, 212, 216, 218, 310, 313, 314, 316, 406 };
+    private static readonly HashSet<int> PanelSteps = new HashSet<int> { 104, 105, 106, 108, 111, 112, 116, 127, 131, 133, 137, 209, 212, 216, 218, 310, 313, 314, 316, 406 };
 
     public void ShowStep(int step)
     {
