@@ -1,4 +1,5 @@
 using System;
+using garvoVo.Logic.TXM.AI;
 using garvoVo.Logic.TXM.Model;
 using Promises;
 
@@ -21,7 +22,11 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask((ai, game, player) => ai.ChooseTerraformField(game, player, MessageManager._, endOfRound), () => MapGOManager._.ChooseField(playerId, "Choose a field to terraform", null));
+            Ask((ai, game, player) => ai.ChooseTerraformField(game, player, MessageManager._, endOfRound), () =>
+            {
+                var fields = BaseAiLogic.AllChooseTerraformFieldActions(Game, Game.Players[playerId], endOfRound);
+                MapGOManager._.ChooseField(playerId, "Choose a field to terraform", f => fields.Contains(f.Id));
+            });
             def.Resolve();
         }
     }
