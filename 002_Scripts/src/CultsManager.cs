@@ -98,6 +98,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         {
             cult.Init(game.Data, onclickAction, Guid.Empty, minamount);
         }
+        UpdateValues();
 
         gameObject.GetComponent<zfUGUITweener>().StartTransition("Enter", () =>
         {
@@ -224,8 +225,6 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                     // panel last set.
                     Action confimEvent = () =>
                     {
-                        CultsManager._.Hide();
-
                         if (place)
                         {
                             MessageManager._.RequestPlacePriest(game.Data.CurrentPlayer);
@@ -235,8 +234,10 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                             MessageManager._.RequestSpendPriest(game.Data.CurrentPlayer);
                         }
 
-                        // The place or spend request is sent before the chosen cult.
+                        // The place or spend request is sent before the chosen cult, which answers the rules'
+                        // cult prompt; the panel that prompt opened closes with it.
                         MessageManager._.RequestCompleteChooseRessource(selectedCult, game.Data.CurrentPlayer);
+                        CultsManager._.Hide();
                     };
 
                     CultsManager._.EnableAction(confimEvent);

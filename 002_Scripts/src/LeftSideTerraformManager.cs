@@ -46,12 +46,12 @@ public class LeftSideTerraformManager : zfMonoBehaviourSingleton<LeftSideTerrafo
 		// colors[i] throws.
 		for(int i = 0; i < terraformButtons.Length; i++)
 		{
-			terraformButtons[i].Init(colors[i]);
+			terraformButtons[i].Init(colors[i], true);
 		}
 
 		if(player.Homefield == FieldColor.Ice)
 		{
-			iceTerraformButton.Init(FieldColor.Ice);
+			iceTerraformButton.Init(FieldColor.Ice, true);
 		}
 	}
 

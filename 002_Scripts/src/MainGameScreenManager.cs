@@ -70,6 +70,8 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     {
         var gameData = MessageManager.CurrentGameData;
         PlayerInfosManager._.UpdateData(false);
+        CultsManager._.UpdateValues();
+        LeftSideTerraformManager._.Init(gameData.Data.Players[playerId]);
         MapGOManager._.SetAllShortcuts(gameData.Data.Players[playerId], gameData.Data);
         if (!gameData.LocalPlayers.Contains(playerId) || gameData.Data.Players[playerId].IsAI)
             return;

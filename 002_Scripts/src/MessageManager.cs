@@ -66,7 +66,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
 
     /// <summary>
     /// Queues a command at the given place and, when it has a text, puts it into the game log at the given
-    /// place and onto the console's short text; then runs the queue.
+    /// place; then runs the queue.
     /// </summary>
     private void Insert(ICommand command, int queueAt, int logAt)
     {
@@ -74,9 +74,18 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         if (command.MessageAsString() != string.Empty)
         {
             consoleMessages.Insert(Math.Min(logAt, consoleMessages.Count), command);
-            LeftSideConsoleManager._.UpdateST = command.MessageAsString();
+            ShowNewestLine();
         }
         RunCommands();
+    }
+
+    /// <summary>
+    /// The console's short text shows the newest line of the game log.
+    /// </summary>
+    private void ShowNewestLine()
+    {
+        if (consoleMessages.Count > 0)
+            LeftSideConsoleManager._.UpdateST = consoleMessages[consoleMessages.Count - 1].MessageAsString();
     }
 
     /// <summary>
@@ -104,7 +113,13 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
                 running = false;
                 continue;
             }
-            promise.Fail(ex => ShowError(ex)).Always(() =>
+            promise.Fail(ex =>
+            {
+                // A command that fails (an answer the rules refuse) did not happen: it leaves the log.
+                if (consoleMessages.Remove(command))
+                    ShowNewestLine();
+                ShowError(ex);
+            }).Always(() =>
             {
                 done = true;
                 if (queueGeneration != generation)
