@@ -61,11 +61,16 @@ public class MapGOManager : zfMonoBehaviourSingleton<MapGOManager>
     }
 
     /// <summary>
-    /// Lets the player click the two fields that a bridge joins.
+    /// Lets the player click the two fields that a bridge joins; a pair the rules refuse is chosen
+    /// again from the first field.
     /// </summary>
     public void ChooseBridge(Guid playerId, string text)
     {
-        Focus(text, null, first => Focus(text + " (second field)", null, second => MessageManager._.RequestCompleteChooseInteger2(first, second, playerId)));
+        Focus(text, null, first => Focus(text + " (second field)", null, second =>
+        {
+            ChooseBridge(playerId, text);
+            MessageManager._.RequestCompleteChooseInteger2(first, second, playerId);
+        }));
     }
 
     private void Focus(string text, Func<MapField, bool> selectable, Action<int> onclick)

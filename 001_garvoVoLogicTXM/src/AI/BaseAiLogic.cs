@@ -172,7 +172,7 @@ namespace garvoVo.Logic.TXM.AI
 					continue;
 				foreach (int other in field.BridgesIds)
 				{
-					if (field.Locked[other] && game.Map.Fields[other].Locked[field.Id] && MasterAction.bridgeIndexDict.ContainsKey(1000 * field.Id + other))
+					if (field.Locked[other] && game.Map.Fields[other].Locked[field.Id])
 						result.Add(new KeyValuePair<int, int>(field.Id, other));
 				}
 			}

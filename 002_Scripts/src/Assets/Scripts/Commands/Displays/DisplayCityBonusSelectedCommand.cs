@@ -1,5 +1,6 @@
 using System;
 using garvoVo.Logic.TXM.Model;
+using Promises;
 
 namespace Assets.Scripts.Commands.Displays
 {
@@ -16,6 +17,12 @@ namespace Assets.Scripts.Commands.Displays
         protected override string Message()
         {
             return Name(playerId) + " founded a city and took city bonus " + selectedCityBonus;
+        }
+
+        protected override void Show(Deferred<Exception> def)
+        {
+            CitiesManager._.Hide();
+            def.Resolve();
         }
     }
 }

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Commands.Displays
             return playerId.ToString();
         }
 
-        protected static string List(Dictionary<RessourceType, int> ressources)
+        public static string List(Dictionary<RessourceType, int> ressources)
         {
             return string.Join(", ", ressources.Where(r => r.Value != 0).Select(r => r.Key + " " + r.Value).ToArray());
         }
