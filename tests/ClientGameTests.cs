@@ -34,8 +34,11 @@ public class ClientGameTests
 
 	private static string Log => string.Join("\n", MessageManager._.consoleMessages.Select(m => m.MessageAsString()));
 
-	[Fact]
-	public void LocalGameAgainstTheAIPlayedOnTheBoard()
+	/// <summary>
+	/// A local game against the AI up to the first turn of the local player (Witches): faction, first
+	/// houses on free forest fields, a round scroll.
+	/// </summary>
+	private Guid StartLocalGame()
 	{
 		host.Execute("MenuManager StartLocalGame true 2");
 		var me = GameHolder._.GetCurrentGameData().LocalPlayers[0];
@@ -51,6 +54,13 @@ public class ClientGameTests
 		Assert.Equal(2, Game.Players[me].OwnedFields.Count);
 		host.Execute(ClickScroll(Game.RoundScrolls.First(r => r.CurrentOwner == Guid.Empty).Id));
 		host.Execute("RoundScrollsManager ConfirmClicked");
+		return me;
+	}
+
+	[Fact]
+	public void LocalGameAgainstTheAIPlayedOnTheBoard()
+	{
+		var me = StartLocalGame();
 		Assert.Equal(GamePhases.Action, Game.GamePhase);
 		Assert.Equal(me, Game.CurrentPlayer);
 		Assert.Contains("Player 1's turn", Log);
@@ -86,6 +96,63 @@ public class ClientGameTests
 		Assert.Equal(scroll, Game.Players[me].CurrentRoundScrollIndex);
 		Assert.Contains("Player 1 passes", Log);
 		Assert.Contains("AI 1", Log.Substring(Log.LastIndexOf("Player 1 passes")));
+	}
+
+	[Fact]
+	public void TerraformIsOfferedOnlyOnFieldsInReach()
+	{
+		var me = StartLocalGame();
+		var far = Game.Map.Fields.Values.First(f => f.Owner == Guid.Empty && f.Color != FieldColor.River && !Game.Players[me].OpenFieldsInRange.Contains(f.Id));
+		host.Execute("ActionViewManager TerraformClicked");
+		host.Execute("MapGOManager FieldClicked " + far.Id);
+		Assert.Equal(ReplyType.IntegerReply, Game.RoundDescription.ReplyType);
+		Assert.Equal("Choose a field to terraform", MapGOManager._.PromptText.text);
+	}
+
+	[Fact]
+	public void APriestGoesToACultWithOneConfirmAndARefusedAnswerIsNotLogged()
+	{
+		var me = StartLocalGame();
+		Game.Players[me].Ressources[(int)RessourceType.Priest] = 1;
+		host.Execute("CultsManager CultsManagerClicked");
+		host.Execute("click CultsManager/cultDataHolders1");
+		host.Execute("PlaceSpendPriestPanelManager PlaceClicked");
+		host.Execute("CultsManager ConfirmClicked");
+		Assert.Equal(me, Game.WaterPriestSlots[0].Owner);
+		Assert.False((bool)typeof(CultsManager).GetField("shown", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CultsManager._));
+		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.CultWater].ToString(), Text("CultsManager/ValueWater"));
+
+		// The confirm once more: the rules refuse it, and the log keeps only the answer they took.
+		host.Execute("CultsManager ConfirmClicked");
+		Assert.Single(Log.Split('\n'), "Player 1 chose CultWater");
+	}
+
+	[Fact]
+	public void TheCityBonusPromptShowsEachTileAndStaysUntilTheRulesTakeTheChoice()
+	{
+		var me = StartLocalGame();
+		// Four joined fields of power 6 (a house, a castle, two houses); a tradehouse makes them a city.
+		var a = Game.Map.Fields[Game.Players[me].OwnedFields[0]];
+		var b = Game.Map.Fields[a.NeighborIds.First(n => Game.Map.Fields[n].Color != FieldColor.River)];
+		var c = b.NeighborIds.Where(n => n != a.Id && Game.Map.Fields[n].Color != FieldColor.River).Take(2).Select(n => Game.Map.Fields[n]).ToList();
+		foreach (var field in c.Append(b))
+		{
+			field.Owner = me;
+			field.Building = field == b ? BuildingType.Castle : BuildingType.House;
+			Game.Players[me].OwnedFields.Add(field.Id);
+		}
+		Game.AllCityBoni[0].BonusLeft = 0;
+		MapGOManager._.Init(Game);
+		host.Execute("ActionViewManager UpgradeBuildingClicked Tradehouse");
+		host.Execute("MapGOManager FieldClicked " + c[0].Id);
+		Assert.Contains("0: 5 points, Key 1, Coin 6 (0 left)", CitiesManager._.CitiesText.text);
+		Assert.Contains("1: 7 points, Key 1, Worker 2 (2 left)", CitiesManager._.CitiesText.text);
+
+		host.Execute("CitiesManager CityBonusClicked 0");
+		Assert.True(CitiesManager._.Panel.activeSelf);
+		host.Execute("CitiesManager CityBonusClicked 1");
+		Assert.False(CitiesManager._.Panel.activeSelf);
+		Assert.Contains("Player 1 founded a city and took city bonus 1", Log.Split('\n'));
 	}
 
 	[Fact]

@@ -225,6 +225,8 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                     // panel last set.
                     Action confimEvent = () =>
                     {
+                        CultsManager._.Hide();
+
                         if (place)
                         {
                             MessageManager._.RequestPlacePriest(game.Data.CurrentPlayer);
@@ -234,10 +236,8 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                             MessageManager._.RequestSpendPriest(game.Data.CurrentPlayer);
                         }
 
-                        // The place or spend request is sent before the chosen cult, which answers the rules'
-                        // cult prompt; the panel that prompt opened closes with it.
+                        // The place or spend request is sent before the chosen cult.
                         MessageManager._.RequestCompleteChooseRessource(selectedCult, game.Data.CurrentPlayer);
-                        CultsManager._.Hide();
                     };
 
                     CultsManager._.EnableAction(confimEvent);

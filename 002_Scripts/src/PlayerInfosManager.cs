@@ -42,6 +42,7 @@ public class PlayerInfosManager : zfMonoBehaviourSingleton<PlayerInfosManager> {
 	public Promises.Promise UpdateData(Guid playerId, Dictionary<RessourceType, int> earnedRessources, bool inverted) {
 		Game data = GameHolder.Instance.GetCurrentGameData().Data;
 		var playerIndex = data.PlayerOrder.IndexOf (playerId);
+		CultsManager._.UpdateValues();
 		return playerInfos [playerIndex].AddData (earnedRessources, inverted);
 	}
 	public Promises.Promise UpdateScore(Guid playerId, int amount, bool inverted) {

@@ -23,6 +23,8 @@ namespace Assets.Scripts.Commands.Displays
         protected override void Show(Deferred<Exception> def)
         {
             GameLogicController.RequestCompleteChooseRessource(Game, chosenRessource, playerId, MessageManager._);
+            // The cult panel that the rules' prompt opened closes once they take the answer.
+            CultsManager._.Hide();
             def.Resolve();
         }
     }
