@@ -98,6 +98,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
         {
             cult.Init(game.Data, onclickAction, Guid.Empty, minamount);
         }
+        UpdateValues();
 
         gameObject.GetComponent<zfUGUITweener>().StartTransition("Enter", () =>
         {
