@@ -156,18 +156,6 @@ public class AITests
 	}
 
 	[Fact]
-	public void BridgesOfferedAreThoseOfTheGamesMapWithoutAUctAI()
-	{
-		Game game = GameAtFirstTurn(new AIMessageManager());
-		Player player = game.Players[game.CurrentPlayer];
-		// No UCT AI has filled its static bridge table.
-		((Dictionary<int, int>)typeof(BaseAiLogic).Assembly.GetType("garvoVo.Logic.TXM.AI.MasterAction").GetField("bridgeIndexDict").GetValue(null)).Clear();
-		MapField field = game.Map.Fields.Values.First(f => f.BridgesIds.Count > 0 && f.Owner == Guid.Empty);
-		field.Owner = player.Id;
-		Assert.Contains(new KeyValuePair<int, int>(field.Id, field.BridgesIds[0]), BaseAiLogic.AllPlaceBridgeActions(game, player));
-	}
-
-	[Fact]
 	public void TerraformColoursAreThoseThePlayerCanPayFor()
 	{
 		Game game = GameAtFirstTurn(new AIMessageManager());

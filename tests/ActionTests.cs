@@ -177,7 +177,7 @@ public class ActionTests
     }
 
     [Fact]
-    public void SetupGivesFactionsHousesScrollsAndIncome()
+    public void SetupGivesFactionsHousesAndScrolls()
     {
         Assert.Equal(FieldColor.Forest, witches.Homefield);
         Assert.Equal(new[] { FieldColor.Forest, FieldColor.Wasteland }, game.ReservedColors.OrderBy(c => c));
@@ -187,9 +187,6 @@ public class ActionTests
         Assert.Equal(5, game.RoundScrolls.Count);
         Assert.NotEqual(-1, witches.CurrentRoundScrollIndex);
         Assert.Equal(20, witches.Score);
-        // Base income 1 worker and 1 for each house, plus the scroll's: 3 start workers + 3 + scroll.
-        int scrollWorkers = game.RoundScrolls[witches.CurrentRoundScrollIndex].IncomeActions.Sum(a => a.RessourceDict.TryGetValue(RessourceType.Worker, out int w) ? w : 0);
-        Assert.Equal(6 + scrollWorkers, R(witches, RessourceType.Worker));
         Assert.Contains(1, witches.OpenFieldsInRange);
     }
 

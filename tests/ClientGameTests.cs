@@ -71,6 +71,9 @@ public class ClientGameTests
 			&& f.NeighborIds.Any(n => Game.Map.Fields[n].Owner == me));
 		var color = target.Color;
 		host.Execute("ActionViewManager TerraformClicked");
+		// A field out of reach is not offered: the prompt stays.
+		host.Execute("MapGOManager FieldClicked " + Game.Map.Fields.Values.First(f => f.Owner == Guid.Empty && f.Color != FieldColor.River && !Game.Players[me].OpenFieldsInRange.Contains(f.Id)).Id);
+		Assert.Equal("Choose a field to terraform", MapGOManager._.PromptText.text);
 		host.Execute("MapGOManager FieldClicked " + target.Id);
 		host.Execute("TerraformViewManager TerraformSelected Forest");
 		host.Execute("YesNoActionPanelManager YesClicked");
@@ -96,17 +99,6 @@ public class ClientGameTests
 		Assert.Equal(scroll, Game.Players[me].CurrentRoundScrollIndex);
 		Assert.Contains("Player 1 passes", Log);
 		Assert.Contains("AI 1", Log.Substring(Log.LastIndexOf("Player 1 passes")));
-	}
-
-	[Fact]
-	public void TerraformIsOfferedOnlyOnFieldsInReach()
-	{
-		var me = StartLocalGame();
-		var far = Game.Map.Fields.Values.First(f => f.Owner == Guid.Empty && f.Color != FieldColor.River && !Game.Players[me].OpenFieldsInRange.Contains(f.Id));
-		host.Execute("ActionViewManager TerraformClicked");
-		host.Execute("MapGOManager FieldClicked " + far.Id);
-		Assert.Equal(ReplyType.IntegerReply, Game.RoundDescription.ReplyType);
-		Assert.Equal("Choose a field to terraform", MapGOManager._.PromptText.text);
 	}
 
 	[Fact]

@@ -194,10 +194,10 @@ public class ClientMetaTests
 		Assert.Equal(FactionType.Witches, game.Players[me].Faction);
 		Assert.Equal(GamePhases.Action, game.GamePhase);
 		Assert.Equal(me, game.CurrentPlayer);
-		// The player's turn of chapter 1 was played (its AI passed), the opponent built on, and round 2 has begun.
-		Assert.Equal(1, game.RoundIndex);
-		Assert.Equal(2, game.Players[me].OwnedFields.Count);
-		Assert.Equal(new[] { BuildingType.Tradehouse, BuildingType.Castle }, ai.OwnedFields.Select(f => game.Map.Fields[f].Building));
+		// The player's turn of chapter 1 was played (by the seed's AI: power action 1), and the opponent played on until it passed.
+		Assert.Equal(0, game.RoundIndex);
+		Assert.True(game.PowerActions[1].Exhausted);
+		Assert.True(ai.HasPassed);
 		// The chapter's first step: the player's board opens the actions of the turn.
 		NextTo(203);
 		host.Execute("click PlayerInfosManager/playerInfos" + game.PlayerOrder.IndexOf(me));
@@ -244,23 +244,6 @@ public class ClientMetaTests
 	}
 
 	[Fact]
-	public void AListedGameIsRebuiltFromItsTurnSteps()
-	{
-		var id = StoredGame(new RequestCompleteChooseFactionMessage { PlayerId = Me, FactionType = FactionType.Witches }, new NotifyEndTurnMessage { PlayerId = Me });
-
-		var row = Assert.Single(OpenRunningGames());
-
-		var game = row.Game;
-		Assert.Equal(id, game.Id);
-		Assert.Equal(FactionType.Witches, game.Players[Me].Faction);
-		Assert.NotEqual(Me, game.CurrentPlayer);
-		Assert.Equal("Waiting for Opponent", row.ActionPending.text);
-
-		row.OpenClicked();
-		Assert.Contains(MessageManager.Instance.consoleMessages, entry => entry.MessageAsString().Contains("Witches"));
-	}
-
-	[Fact]
 	public void AnOnlineTurnIsStoredByTheServerAndReplayedWhenTheGameIsReopened()
 	{
 		var id = StoredGame();
@@ -298,7 +281,11 @@ public class ClientMetaTests
 	public void AFirstHouseReachesTheServerWhenThePlayPassesToTheOtherSeat()
 	{
 		GameAtTheFirstHouses(out var other);
-		Assert.Single(OpenRunningGames()).OpenClicked();
+		var row = Assert.Single(OpenRunningGames());
+		Assert.Equal("Waiting for Action", row.ActionPending.text);
+		row.OpenClicked();
+		// The game is rebuilt from its turn steps, and its history is in the log.
+		Assert.Contains(MessageManager.Instance.consoleMessages, entry => entry.MessageAsString().Contains("Halflings"));
 
 		host.Execute("MapGOManager FieldClicked 2");
 

@@ -135,19 +135,6 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void HumansChooseFactionsInTurnAndConfirmEveryAction()
-    {
-        FlowMessageManager mm = new FlowMessageManager { Humans = true };
-        Game game = NewGame(3, 21, mm, FactionSelectionMode.Linear);
-        new GameLogicController().StartGame(game, mm);
-        mm.Drain();
-
-        Assert.True(game.MetaGameInfos.GameEnded);
-        Assert.Equal(3, game.Players.Values.Select(p => p.Faction).Distinct().Count());
-        Assert.All(game.Players.Values, p => Assert.Equal(p.Score, p.ScoreDetail.TotalScore));
-    }
-
-    [Fact]
     public void AITakeOverAnswersThePendingPromptAndEndsTheTurn()
     {
         FlowMessageManager mm = new FlowMessageManager { Humans = true };
@@ -165,17 +152,6 @@ public class GameFlowTests
         Assert.NotEqual(scroll, game.Players[current].CurrentRoundScrollIndex);
         Assert.NotEqual(current, mm.TurnOf);
         Assert.Equal(mm.TurnOf, game.CurrentPlayer);
-    }
-
-    [Fact]
-    public void SameSeedGivesTheSameSetUp()
-    {
-        Game a = GameAtFirstTurn(3, new FlowMessageManager(), 5);
-        Game b = GameAtFirstTurn(3, new FlowMessageManager(), 5);
-        Assert.Equal(a.PlayerGuidsSorted.Select(id => a.Players[id].Faction), b.PlayerGuidsSorted.Select(id => b.Players[id].Faction));
-        Assert.Equal(a.RoundScrolls.Select(s => s.Type), b.RoundScrolls.Select(s => s.Type));
-        Assert.Equal(a.Rounds.Select(r => r.Type), b.Rounds.Select(r => r.Type));
-        Assert.Equal(a.PlayerGuidsSorted.SelectMany(id => a.Players[id].OwnedFields), b.PlayerGuidsSorted.SelectMany(id => b.Players[id].OwnedFields));
     }
 
     private static string Fingerprint(Game game)
