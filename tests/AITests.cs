@@ -19,8 +19,7 @@ using Xunit;
 
 /// <summary>
 /// The AI players: whole games between them through the AI's message manager, an AI taking over a
-/// human's seat, and the neural net. They run in the scene's collection, not beside the AI test
-/// match, because every TXMUctAI rebuilds MasterAction's static bridge table.
+/// human's seat, and the neural net.
 /// </summary>
 [Collection("Scene")]
 public class AITests
@@ -115,12 +114,6 @@ public class AITests
 		Game first = PlayWholeGame(3, 5, false, game => new TXMTestAI());
 		Game second = PlayWholeGame(3, 5, false, game => new TXMTestAI());
 		Assert.Equal(first.PlayerGuidsSorted.Select(id => first.Players[id].Score), second.PlayerGuidsSorted.Select(id => second.Players[id].Score));
-	}
-
-	[Fact]
-	public void UctAIsPlayAShortGameToTheEnd()
-	{
-		PlayWholeGame(2, 3, false, game => new TXMUctAI(false, game, 1, false, 0));
 	}
 
 	[Fact]

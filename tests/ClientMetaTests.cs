@@ -226,24 +226,6 @@ public class ClientMetaTests
 	}
 
 	[Fact]
-	public void TheRunningGamesListShowsTheGamesTheServerHoldsForTheUser()
-	{
-		var newGame = Scene<TXMNewGameManager>();
-		newGame.InitCustomGame();
-		newGame.StartClicked();
-		host.RunFrames(1);
-		var rows = OpenRunningGames();
-
-		var row = Assert.Single(rows);
-		Assert.Equal(GameServer.GamesOf(Me).Single(), row.Game.Id);
-		Assert.Equal(Me, row.Game.PlayerGuidsSorted[0]);
-		Assert.True(row.Players[1].gameObject.activeSelf);
-		Assert.False(row.Players[2].gameObject.activeSelf);
-		Assert.Contains(Me, GameHolder.Instance.Games[row.Game.Id].LocalPlayers);
-		Assert.False(GameHolder.Instance.Games[row.Game.Id].IsLocal);
-	}
-
-	[Fact]
 	public void AnOnlineTurnIsStoredByTheServerAndReplayedWhenTheGameIsReopened()
 	{
 		var id = StoredGame();

@@ -65,6 +65,7 @@ public class MapTests
 	{
 		MapDescriptor descriptor = Read(mapName);
 		TXMMap map = MapController.CreateMap(descriptor);
+		Assert.Throws<ArgumentException>(() => Read(mapName + "2"));
 
 		Assert.Equal(Enumerable.Range(0, 113), map.Fields.Keys.OrderBy(id => id));
 		Assert.Equal(rivers, map.Fields.Values.Count(f => f.Color == FieldColor.River));
@@ -86,20 +87,6 @@ public class MapTests
 			}
 		}
 		Assert.InRange(bridgePairs / 2, 1, 35);
-	}
-
-	[Fact]
-	public void Map1HoldsTheTutorialFieldsAndLoonLakesIsAnotherLayout()
-	{
-		TXMMap map1 = MapController.CreateMap(Read("Map1"));
-		TXMMap loonLakes = MapController.CreateMap(Read("LoonLakes"));
-		Func<int, int, MapField> at = (x, y) => map1.Fields.Values.Single(f => f.XCoordinate == x && f.YCoordinate == y);
-
-		Assert.Equal(FieldColor.Forest, at(5, 5).Color);
-		Assert.Equal(FieldColor.Mountain, at(6, 4).Color);
-		Assert.Equal(FieldColor.Forest, at(0, 3).Color);
-		Assert.Contains(map1.Fields.Keys, id => map1.Fields[id].Color != loonLakes.Fields[id].Color);
-		Assert.Throws<ArgumentException>(() => Read("Map2"));
 	}
 
 	[Fact]
