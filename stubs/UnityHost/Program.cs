@@ -359,10 +359,10 @@ public class Host
 
 	string Path(Transform t) => t.parent == null || t.parent == root.transform ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 
-	/// <summary>Carries out one typed line, then runs frames.</summary>
+	/// <summary>Carries out one typed line (a '#' and what follows it is a comment), then runs frames.</summary>
 	public void Execute(string line)
 	{
-		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		try
 		{
 			if (words.Length == 0 || words[0] == "wait")
@@ -374,11 +374,13 @@ public class Host
 			}
 			if (words[0] == "help" || words[0] == "list")
 				List(words.Length > 1 ? words[1] : null);
-			else if (words[0] == "click" && words.Length == 2)
+			else if (words[0] == "click" && (words.Length == 2 || words.Length == 3))
 			{
+				// The n-th clickable object of the list, or of those at a path or below it (the rows of a list, the scrolls on offer).
 				PlayerLoop.ReleaseMouseButton(0);
 				var clickables = Clickables();
-				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1] : clickables.First(c => Path(c.target.transform) == words[1]);
+				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1]
+					: clickables.Where(c => (Path(c.target.transform) + "/").StartsWith(words[1] + "/")).ElementAt(words.Length == 3 ? int.Parse(words[2]) - 1 : 0);
 				handler.Invoke(target, handler.GetParameters().Length == 0 ? null : new object[] { new PointerEventData() });
 			}
 			else if (words[0] == "toggle" && words.Length >= 2)
@@ -398,8 +400,12 @@ public class Host
 				field.SetValue(target, Convert(words[2], field.FieldType));
 			}
 			else if (words[0] == "push" && words.Length <= 2)
+			{
+				// For no game, for a game's id, or for the held game of a number's place in help's list.
+				var id = words.Length == 1 ? Guid.Empty.ToString() : int.TryParse(words[1], out int held) ? GameHolder._.Games.Keys.ElementAt(held - 1).ToString() : words[1];
 				OneSignal.builder.notificationOpenedDelegate(new OSNotificationOpenedResult { notification = new OSNotification { payload = new OSNotificationPayload
-					{ additionalData = new Dictionary<string, object> { ["Id"] = words.Length == 2 ? words[1] : Guid.Empty.ToString() } } } });
+					{ additionalData = new Dictionary<string, object> { ["Id"] = id } } } });
+			}
 			else if (Scene.TryGetValue(words[0], out var component) && words.Length >= 2)
 				Call(component, words[1], words.Skip(2).ToArray());
 			else
@@ -466,7 +472,7 @@ public class Host
 				Console.WriteLine("  " + component.GetType().Name + ": " + string.Join(", ", names.Take(12)) + (names.Count > 12 ? ", ... (" + (names.Count - 12) + " more)" : ""));
 		}
 		var clickables = Clickables();
-		Console.WriteLine("click <n> (or click <path>)   click an object:");
+		Console.WriteLine("click <n> (or click <path> [<n>])   click an object (or the n-th at or below that path):");
 		for (int i = 0; i < clickables.Count; i++)
 			Console.WriteLine("  " + (i + 1) + " " + Path(clickables[i].target.transform));
 		Console.WriteLine("toggle <Component>.<Field> [<Method>]   switch a toggle (and call its handler with the new value):");
@@ -476,7 +482,7 @@ public class Host
 					Console.WriteLine("  " + component.GetType().Name + "." + field.Name + (toggle.isOn ? " (on)" : " (off)"));
 		Console.WriteLine("set <Component>.<Field> <value>   set a scene component's inspector field, e.g. set AIHolder.SelectedAI 2 (the AI objects: "
 			+ string.Join(", ", AIHolder._.AIObjects().Select((ai, i) => i + " " + ai.GetType().Name)) + ")");
-		Console.WriteLine("push [<gameId>]   open a push notification for that game (held: " + string.Join(", ", GameHolder._.Games.Keys) + ") or for none");
+		Console.WriteLine("push [<gameId> | <n>]   open a push notification for that game, or the n-th held game (held: " + string.Join(", ", GameHolder._.Games.Keys) + ") or for none");
 		Console.WriteLine("wait [seconds]   let time pass; quit   end");
 	}
 }
