@@ -112,6 +112,7 @@ public class ClientGameTests
 		host.Execute("CultsManager ConfirmClicked");
 		Assert.Equal(me, Game.WaterPriestSlots[0].Owner);
 		Assert.False((bool)typeof(CultsManager).GetField("shown", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CultsManager._));
+		Assert.False(TutorialScreenManager._.Overlay.activeSelf); // no cult tab hint
 		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.CultWater].ToString(), Text("CultsManager/ValueWater"));
 
 		// The confirm once more: the rules refuse it, and the log keeps only the answer they took.

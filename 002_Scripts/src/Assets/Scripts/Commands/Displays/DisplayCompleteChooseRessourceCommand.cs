@@ -23,7 +23,8 @@ namespace Assets.Scripts.Commands.Displays
         protected override void Show(Deferred<Exception> def)
         {
             GameLogicController.RequestCompleteChooseRessource(Game, chosenRessource, playerId, MessageManager._);
-            // The cult panel that the rules' prompt opened closes once they take the answer.
+            // The cult panel that the rules' prompt opened closes once they take the answer, as after a confirm: no cult tab hint.
+            CultsManager._.hideanim = true;
             CultsManager._.Hide();
             def.Resolve();
         }
