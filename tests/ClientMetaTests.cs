@@ -159,9 +159,10 @@ public class ClientMetaTests
 		Assert.Equal(me, game.CurrentPlayer);
 		Assert.All(new[] { (6, 4), (0, 3) }, xy => Assert.Equal(Guid.Empty, game.Map.Fields.Values.Single(f => f.XCoordinate == xy.Item1 && f.YCoordinate == xy.Item2).Owner));
 
-		// Step 116 waits for the second house.
+		// Step 116 waits for the second house, on a field that takes it.
 		NextTo(116);
 		Scene<TutorialScreenManager>().NextClicked();
+		host.Execute("MapGOManager FieldClicked 0");
 		Assert.Equal(116, MainGameScreenManager.Instance.TutorialStep);
 		host.Execute("MapGOManager FieldClicked 2");
 		host.RunFrames(1);

@@ -1,4 +1,5 @@
 using System;
+using garvoVo.Logic.TXM.AI;
 using garvoVo.Logic.TXM.Model;
 using Promises;
 
@@ -18,7 +19,11 @@ namespace Assets.Scripts.Commands.Displays
 
         protected override void Show(Deferred<Exception> def)
         {
-            Ask((ai, game, player) => ai.PlaceHouseFreely(game, player, MessageManager._), () => MapGOManager._.ChooseField(playerId, "Must place a house anywhere", null));
+            Ask((ai, game, player) => ai.PlaceHouseFreely(game, player, MessageManager._), () =>
+            {
+                var fields = BaseAiLogic.AllPlaceHouseFreelyActions(Game, Game.Players[playerId], false);
+                MapGOManager._.ChooseField(playerId, "Must place a house anywhere", f => fields.Contains(f.Id));
+            });
             def.Resolve();
         }
     }
