@@ -33,8 +33,7 @@ public class ClientMetaTests
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
 			UnityEngine.Object.Destroy(root.gameObject);
 		PlayerPrefs.SetString("DeviceId", Guid.NewGuid().ToString());
-		host = new Host(Host.SceneTypes(typeof(MessageManager).Assembly));
-		host.Load();
+		host = Host.LoadScene();
 		garvoVoIdentityManager.Instance.RegisterOrLogin();
 	}
 
@@ -128,8 +127,34 @@ public class ClientMetaTests
 		}
 	}
 
+	/// <summary>Moves the tutorial on: a number is the step that Next moves on to, any other line is typed as at the start.</summary>
+	private void Walk(params string[] lines)
+	{
+		foreach (var line in lines)
+			if (int.TryParse(line, out int step))
+				NextTo(step);
+			else
+				host.Execute(line);
+	}
+
+	/// <summary>What a checkpoint opens with: the round, whether the turn's action is taken, and each player's score, resources (power
+	/// too), ship, scroll and buildings.</summary>
+	private static string Board(Game game) => game.RoundIndex + ":" + game.TurnActionTaken + string.Concat(game.PlayerOrder.Select(id => game.Players[id]).Select(p =>
+		$"|{p.Score}:{string.Join(",", p.Ressources)}:{p.CurrentBoat}:{p.CurrentRoundScrollIndex}:{string.Join(",", p.OwnedFields.Select(f => f + "" + game.Map.Fields[f].Building))}"));
+
+	/// <summary>A click on the local player's board.</summary>
+	private static string OwnBoard() => "click PlayerInfosManager/" + UnityEngine.Object.FindObjectsOfType<PlayerInfo>()
+		.Single(i => i.player != null && GameHolder.Instance.GetCurrentGameData().LocalPlayers.Contains(i.player.Id)).name;
+
+	private string OpenCheckpoint(Action start)
+	{
+		start();
+		host.RunFrames(1);
+		return Board(GameHolder.Instance.GetCurrentGameData().Data);
+	}
+
 	[Fact]
-	public void TheTutorialGoesFromTheFactionChoiceToTheFirstHouseOnItsField()
+	public void TheTutorialGoesFromTheFactionChoiceToWhereCheckpoint2Opens()
 	{
 		Scene<TutorialMenuManager>().StartTutorial();
 		host.RunFrames(1);
@@ -164,46 +189,47 @@ public class ClientMetaTests
 		Scene<TutorialScreenManager>().NextClicked();
 		host.Execute("MapGOManager FieldClicked 0");
 		Assert.Equal(116, MainGameScreenManager.Instance.TutorialStep);
-		host.Execute("MapGOManager FieldClicked 2");
-		host.RunFrames(1);
-		Assert.Equal(me, game.Map.Fields[2].Owner);
+		host.Execute("MapGOManager FieldClicked 64");
+		Assert.Equal(me, game.Map.Fields[64].Owner);
 		Assert.Equal(117, MainGameScreenManager.Instance.TutorialStep);
+
+		// The priest scroll, then the turn of chapter 1: a house on the field of step 137.
+		Walk("click RoundScrollsManager/scrollsContainer/RoundScroll_2(Clone)", "RoundScrollsManager ConfirmClicked", "127", "click PlayerInfosManager/playerInfos1", "131",
+			"RaceViewManager HideClicked", "133", OwnBoard(), "137", "ActionViewManager TerraformClicked",
+			"MapGOManager FieldClicked " + game.Map.Fields.Values.Single(f => f.XCoordinate == 6 && f.YCoordinate == 4).Id, "TerraformViewManager TerraformSelected Forest",
+			"YesNoActionPanelManager YesClicked", "200");
+		Assert.Equal(Board(game), OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint2));
 	}
 
 	[Fact]
-	public void ACheckpointStartsTheTutorialGameAtItsChapterWithTheEarlierChaptersPlayed()
+	public void EachCheckpointOpensWhereItsChapterIsWhenTheChapterBeforeIsPlayedFromItsCheckpoint()
 	{
-		string Board(Game game) => game.RoundIndex + string.Concat(game.PlayerOrder.Select(id => game.Players[id]).Select(p =>
-			$"|{p.Score}:{string.Join(",", p.Ressources)}:{string.Join(",", p.OwnedFields.Select(f => f + "" + game.Map.Fields[f].Building))}"));
-		Scene<TutorialMenuManager>().StartCheckpoint2();
-		host.RunFrames(1);
-		var first = Board(GameHolder.Instance.GetCurrentGameData().Data);
-		// A local game in which the AI chooses its faction, then the checkpoint again.
-		foreach (var line in new[] { "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked", "MenuManager StartLocalGame true 2", "PlayersManager FactionClicked Witches",
-			"PlayersManager SelectedFaction", "LeftSideConsoleManager EndTurn", "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked" })
-			host.Execute(line);
-		Scene<TutorialMenuManager>().StartCheckpoint2();
-		host.RunFrames(1);
-
-		Assert.True(MainGameScreenManager.Instance.InTutorial);
+		OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint2);
+		var game = GameHolder.Instance.GetCurrentGameData().Data;
 		Assert.Equal(200, MainGameScreenManager.Instance.TutorialStep);
-		var data = GameHolder.Instance.GetCurrentGameData();
-		var game = data.Data;
-		var me = data.LocalPlayers.Single();
-		var ai = game.Players[game.PlayerOrder.Single(id => id != me)];
-		Assert.Equal(first, Board(game));
-		Assert.Equal(FactionType.Witches, game.Players[me].Faction);
-		Assert.Equal(GamePhases.Action, game.GamePhase);
-		Assert.Equal(me, game.CurrentPlayer);
-		// The player's turn of chapter 1 was played (by the seed's AI: power action 1), and the opponent played on until it passed.
-		Assert.Equal(0, game.RoundIndex);
-		Assert.True(game.PowerActions[1].Exhausted);
-		Assert.True(ai.HasPassed);
-		// The chapter's first step: the player's board opens the actions of the turn.
-		NextTo(203);
-		host.Execute("click PlayerInfosManager/playerInfos" + game.PlayerOrder.IndexOf(me));
-		Assert.Contains("EnterPlayerScreenAction", zfTransitionQueueManager.Instance.Played);
-		Assert.Contains("ToLoadingScreen", zfTransitionQueueManager.Instance.Played);
+		// Chapter 2: the ship at 203, power action 2 at 211, the pass with a scroll at 221.
+		Walk("203", "LeftSideConsoleManager EndTurn", OwnBoard(), "ActionViewManager UpgradeShipClicked", "205", "LeftSideConsoleManager EndTurn",
+			"209", "PowerActionsManager PowerActionsClicked", "211", "click PowerActionsManager/powerActionDatas2", "PowerActionsManager ConfirmClicked");
+		Assert.True(game.PowerActions[2].Exhausted);
+		Walk("212", "MapGOManager FieldClicked " + game.Map.Fields.Values.Single(f => f.XCoordinate == 0 && f.YCoordinate == 3).Id, "215", "LeftSideConsoleManager EndTurn",
+			"216", "CultsManager CultsManagerClicked", "218", "CultsManager Hide", "221", OwnBoard(), "ActionViewManager PassClicked",
+			"click RoundScrollsManager/scrollsContainer/RoundScroll_8(Clone)", "RoundScrollsManager ConfirmClicked", "LeftSideConsoleManager EndTurn", "300");
+		var chapter2 = Board(game);
+		// A local game in which the AI chooses its faction, then the checkpoint.
+		Walk("TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked", "MenuManager StartLocalGame true 2", "PlayersManager FactionClicked Witches",
+			"PlayersManager SelectedFaction", "LeftSideConsoleManager EndTurn", "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked");
+		Assert.Equal(chapter2, OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint3));
+		Assert.Equal(1, GameHolder.Instance.GetCurrentGameData().Data.RoundIndex);
+
+		// Chapter 3 up to its house at 319 (the walk has no priest at 303, nor the power for the exchange at 313), then chapter 4 to the end.
+		game = GameHolder.Instance.GetCurrentGameData().Data;
+		Walk("310", "ExchangesManager ExchangesClicked", "313", "click ExchangesManager/exchangeActionDatas2", "ExchangesManager ConfirmClicked", "ExchangesManager ExchangesClicked",
+			"316", OwnBoard(), "319", "ActionViewManager TerraformClicked", "MapGOManager FieldClicked 44", "TerraformViewManager TerraformSelected Forest",
+			"YesNoActionPanelManager YesClicked", "400");
+		Assert.Equal(Board(game), OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint4));
+		Walk("406", "LeftSideConsoleManager ShowSacrifice");
+		Scene<TutorialScreenManager>().NextClicked();
+		Assert.False(MainGameScreenManager.Instance.InTutorial);
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Map;
 using Assets._GarvoVoLibs.Net;
 using Assets.Scripts.AIBehaveRuntime;
 using garvoVo.Logic.TXM.AI;
@@ -139,8 +140,8 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
     /// <summary>
     /// The tutorial's own game: the player (first in turn order, Witches) against the AI (Engineers) on
     /// Map1 with a fixed seed. The whole tutorial (0) and checkpoint 1 begin with the faction choice at
-    /// step 100; checkpoint 2-4 begin at the chapter's step once the moves of the earlier chapters are
-    /// played, the player's seat by the same AI, up to the player's turn that opens the chapter.
+    /// step 100; checkpoint 2-4 begin at the chapter's step once the player's moves of the earlier chapters
+    /// are played as their steps ask for them, and the AI's as in the tutorial.
     /// </summary>
     public void StartTutorial(int chapter)
     {
@@ -161,7 +162,7 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
         {
             var earlier = new TutorialChaptersPlayer(game, players[0].Id, chapter - 1);
             AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.ResetAIs();
-            earlier.Ai = AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.GetAI(0, game) ?? new TXMTestAI();
+            earlier.Ai = AIHolderBase<IAIObject<ItxmAI, Game>, ItxmAI, Game>._.GetAI(1, game) ?? new TXMTestAI();
             new GameLogicController().StartGame(game, earlier);
             while (earlier.QueuedCommands.Count > 0)
                 earlier.RunNextQueuedCommand();
@@ -169,6 +170,8 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
         MessageManager._.RequestChangeGame(game.Id);
         if (chapter < 2)
             new GameLogicController().StartGame(game, MessageManager._);
+        else if (game.TurnActionTaken)
+            MessageManager._.DisplayActionEnded(game.CurrentPlayer);
         TutorialScreenManager._.ShowStep(TutorialStep);
     }
 
@@ -180,18 +183,68 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
 
     /// <summary>
     /// Plays the chapters before a checkpoint without showing them: the factions as the tutorial gives them,
-    /// every other choice by the AI, until the player's turn that opens the checkpoint's chapter.
+    /// the AI's choices by the AI, and the player's moves that the chapters' steps ask for, each the answer to
+    /// the player's next prompt or the end of its turn. The player's moves of the earlier chapters once
+    /// played, the game stays where the checkpoint's chapter begins.
     /// </summary>
     private class TutorialChaptersPlayer : AIMessageManager
     {
         private readonly Guid player;
-        private int turnsLeft;
+        private readonly Queue<Action> moves;
 
-        public TutorialChaptersPlayer(Game game, Guid player, int turns)
+        public TutorialChaptersPlayer(Game game, Guid player, int chapters)
         {
             Game = game;
             this.player = player;
-            turnsLeft = turns;
+            // Chapter 1's moves, then chapter 2's from the end of the turn at 203, then chapter 3's (the walk has no
+            // priest for 303 nor the power for the exchange at 313). Where a step takes any field or scroll, the one
+            // with which the later steps can be done: the second house next to the AI's (its power pays power
+            // action 2 at step 211), the scroll with the priest that the ship at 203 costs, and at 319 the lake
+            // next to field 56, one spade from forest.
+            var walk = new Action[]
+            {
+                () => RequestCompleteChooseInteger(FieldAt(5, 5), player),                              // 112
+                () => RequestCompleteChooseInteger(64, player),                                         // 116
+                () => RequestCompleteChooseInteger(Game.RoundScrolls.FindIndex(s => s.Type == 2), player),
+                () => RequestTerraform(player),                                                         // 133-137
+                () => RequestCompleteChooseInteger(FieldAt(6, 4), player),
+                () => RequestCompleteChooseColor(FieldColor.Forest, player),
+                () => RequestCompleteChooseBoolean(true, player),
+                EndTurn,                                                                                // 203
+                () => RequestUpgradeShip(player),
+                EndTurn,                                                                                // 205
+                () => RequestPowerAction(player, 2),                                                    // 211
+                EndTurn,                                                                                // 215
+                () => RequestPass(player),                                                              // 221
+                () => RequestCompleteChooseInteger(Game.RoundScrolls.FindIndex(s => s.Type == 8), player),
+                EndTurn,
+                () => RequestTerraform(player),                                                         // 316-319
+                () => RequestCompleteChooseInteger(44, player),
+                () => RequestCompleteChooseColor(FieldColor.Forest, player),
+                () => RequestCompleteChooseBoolean(true, player),
+            };
+            moves = new Queue<Action>(walk.Take(new[] { 0, 7, 15, 19 }[chapters]));
+        }
+
+        private int FieldAt(int x, int y)
+        {
+            return Game.Map.Fields.Values.Single(f => f.XCoordinate == x && f.YCoordinate == y).Id;
+        }
+
+        private void EndTurn()
+        {
+            GameLogicController.RequestEndTurn(Game, Game.CurrentPlayer, this);
+        }
+
+        /// <summary>
+        /// The player's next move answers; once the moves are played, nothing does and the game waits.
+        /// </summary>
+        private void Play(Guid playerId, Action byAI)
+        {
+            if (playerId != player)
+                byAI();
+            else if (moves.Count > 0)
+                QueuedCommands.Enqueue(moves.Dequeue());
         }
 
         public override void InteractionChooseFaction(Guid playerId)
@@ -199,19 +252,39 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
             QueuedCommands.Enqueue(() => RequestCompleteChooseFaction(playerId == player ? FactionType.Witches : FactionType.Engineers, playerId));
         }
 
+        public override void InteractionPlaceHouseFreely(Guid playerId)
+        {
+            Play(playerId, () => base.InteractionPlaceHouseFreely(playerId));
+        }
+
+        public override void InteractionExchangeScroll(Guid playerId)
+        {
+            Play(playerId, () => base.InteractionExchangeScroll(playerId));
+        }
+
         public override void InteractionPlayerTurn(Guid playerId, bool noanimation, bool delay)
         {
-            if (playerId == player && Game.GamePhase == GamePhases.Action && !Game.TurnActionTaken && turnsLeft == 0)
-                return;
-            base.InteractionPlayerTurn(playerId, noanimation, delay);
+            Play(playerId, () => base.InteractionPlayerTurn(playerId, noanimation, delay));
+        }
+
+        public override void InteractionChooseTerraformField(Guid playerId, bool endOfRound)
+        {
+            Play(playerId, () => base.InteractionChooseTerraformField(playerId, endOfRound));
+        }
+
+        public override void InteractionChooseTerraformColor(Guid playerId, int fieldid, int freeshovels, bool endOfRound)
+        {
+            Play(playerId, () => base.InteractionChooseTerraformColor(playerId, fieldid, freeshovels, endOfRound));
+        }
+
+        public override void InteractionOptional(Guid playerId, string locaString, int locaValue)
+        {
+            Play(playerId, () => base.InteractionOptional(playerId, locaString, locaValue));
         }
 
         public override void DisplayActionEnded(Guid activeplayerId)
         {
-            // A turn of the player counts when it ends, with nothing queued after it; a free action asks for the same turn again.
-            if (activeplayerId == player && Game.GamePhase == GamePhases.Action && Game.RoundDescription.EnqueuedActions.Count == 0)
-                turnsLeft--;
-            QueuedCommands.Enqueue(() => GameLogicController.RequestEndTurn(Game, activeplayerId, this));
+            Play(activeplayerId, () => QueuedCommands.Enqueue(EndTurn));
         }
     }
 }
