@@ -202,6 +202,29 @@ public class ClientMetaTests
 	}
 
 	[Fact]
+	public void AtSteps303To307APriestGoesFromTheActionViewToTheCultChosenOnTheCultBoard()
+	{
+		Scene<TutorialMenuManager>().StartCheckpoint3();
+		host.RunFrames(1);
+		var game = GameHolder.Instance.GetCurrentGameData().Data;
+		var me = GameHolder.Instance.GetCurrentGameData().LocalPlayers.Single();
+		// The walk has paid its priest for the ship; this one is the test's.
+		game.Players[me].Ressources[(int)RessourceType.Priest] = 1;
+		NextTo(303);
+		host.Execute(OwnBoard());
+		Assert.True(Scene<ActionViewManager>().Panel.activeSelf);
+		host.Execute("ActionViewManager PlacePriestClicked");
+		NextTo(307);
+		host.Execute("click CultsManager/cultDataHolders0");
+		host.Execute("CultsManager ConfirmClicked");
+
+		Assert.Equal(me, game.FirePriestSlots[0].Owner);
+		Assert.Equal(3, game.Players[me].Ressources[(int)RessourceType.CultFire]);
+		host.Execute("LeftSideConsoleManager EndTurn");
+		Assert.False(game.TurnActionTaken);
+	}
+
+	[Fact]
 	public void EachCheckpointOpensWhereItsChapterIsWhenTheChapterBeforeIsPlayedFromItsCheckpoint()
 	{
 		OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint2);

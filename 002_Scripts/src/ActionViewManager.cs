@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
 using UnityEngine;
@@ -8,7 +9,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The player action screen: the main actions of a turn with their costs, each started by its button
-/// through the MessageManager. Power actions, exchanges and priests have their own panels.
+/// through the MessageManager. Power actions and exchanges have their own panels; a priest goes from here
+/// or from the cult board.
 /// </summary>
 public class ActionViewManager : zfMonoBehaviourSingleton<ActionViewManager>
 {
@@ -56,6 +58,7 @@ public class ActionViewManager : zfMonoBehaviourSingleton<ActionViewManager>
         for (int i = 0; i < player.FactionActions.Count; i++)
             if (!player.FactionActions[i].Exhausted)
                 lines.Add(Line("Faction action " + i + ": " + player.FactionActions[i].Type, player.FactionActions[i]));
+        lines.Add(Line("Send a priest to a cult", GameLogicController.GetSendPriestAction(player, true)));
         lines.Add("Pass");
         return string.Join("\n", lines.Where(l => l != null).ToArray());
     }
@@ -105,6 +108,14 @@ public class ActionViewManager : zfMonoBehaviourSingleton<ActionViewManager>
     public void FactionActionClicked(int actionIndex)
     {
         Request(id => MessageManager._.RequestFactionAction(id, actionIndex));
+    }
+
+    /// <summary>
+    /// The rules then ask for the cult, on the cult board.
+    /// </summary>
+    public void PlacePriestClicked()
+    {
+        Request(id => MessageManager._.RequestPlacePriest(id));
     }
 
     public void PassClicked()
