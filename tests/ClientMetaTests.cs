@@ -146,20 +146,21 @@ public class ClientMetaTests
 	private static string OwnBoard() => "click PlayerInfosManager/" + UnityEngine.Object.FindObjectsOfType<PlayerInfo>()
 		.Single(i => i.player != null && GameHolder.Instance.GetCurrentGameData().LocalPlayers.Contains(i.player.Id)).name;
 
-	private string OpenCheckpoint(Action start)
+	/// <summary>Starts the tutorial or a checkpoint from the tutorial menu; its game.</summary>
+	private Game Open(Action start)
 	{
 		start();
 		host.RunFrames(1);
-		return Board(GameHolder.Instance.GetCurrentGameData().Data);
+		return GameHolder.Instance.GetCurrentGameData().Data;
 	}
+
+	private static Guid Player => GameHolder.Instance.GetCurrentGameData().LocalPlayers.Single();
 
 	[Fact]
 	public void TheTutorialGoesFromTheFactionChoiceToWhereCheckpoint2Opens()
 	{
-		Scene<TutorialMenuManager>().StartTutorial();
-		host.RunFrames(1);
-		var game = GameHolder.Instance.GetCurrentGameData().Data;
-		var me = GameHolder.Instance.GetCurrentGameData().LocalPlayers.Single();
+		var game = Open(Scene<TutorialMenuManager>().StartTutorial);
+		var me = Player;
 		Assert.Equal("Tutorial100", Scene<TutorialScreenManager>().StepText.text);
 
 		NextTo(104);
@@ -198,16 +199,14 @@ public class ClientMetaTests
 			"RaceViewManager HideClicked", "133", OwnBoard(), "137", "ActionViewManager TerraformClicked",
 			"MapGOManager FieldClicked " + game.Map.Fields.Values.Single(f => f.XCoordinate == 6 && f.YCoordinate == 4).Id, "TerraformViewManager TerraformSelected Forest",
 			"YesNoActionPanelManager YesClicked", "200");
-		Assert.Equal(Board(game), OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint2));
+		Assert.Equal(Board(game), Board(Open(Scene<TutorialMenuManager>().StartCheckpoint2)));
 	}
 
 	[Fact]
 	public void AtSteps303To307APriestGoesFromTheActionViewToTheCultChosenOnTheCultBoard()
 	{
-		Scene<TutorialMenuManager>().StartCheckpoint3();
-		host.RunFrames(1);
-		var game = GameHolder.Instance.GetCurrentGameData().Data;
-		var me = GameHolder.Instance.GetCurrentGameData().LocalPlayers.Single();
+		var game = Open(Scene<TutorialMenuManager>().StartCheckpoint3);
+		var me = Player;
 		// The walk has paid its priest for the ship; this one is the test's.
 		game.Players[me].Ressources[(int)RessourceType.Priest] = 1;
 		NextTo(303);
@@ -227,8 +226,7 @@ public class ClientMetaTests
 	[Fact]
 	public void EachCheckpointOpensWhereItsChapterIsWhenTheChapterBeforeIsPlayedFromItsCheckpoint()
 	{
-		OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint2);
-		var game = GameHolder.Instance.GetCurrentGameData().Data;
+		var game = Open(Scene<TutorialMenuManager>().StartCheckpoint2);
 		Assert.Equal(200, MainGameScreenManager.Instance.TutorialStep);
 		// Chapter 2: the ship at 203, power action 2 at 211, the pass with a scroll at 221.
 		Walk("203", "LeftSideConsoleManager EndTurn", OwnBoard(), "ActionViewManager UpgradeShipClicked", "205", "LeftSideConsoleManager EndTurn",
@@ -241,15 +239,15 @@ public class ClientMetaTests
 		// A local game in which the AI chooses its faction, then the checkpoint.
 		Walk("TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked", "MenuManager StartLocalGame true 2", "PlayersManager FactionClicked Witches",
 			"PlayersManager SelectedFaction", "LeftSideConsoleManager EndTurn", "TXMTopPanelManager BackClicked", "YesNoActionPanelManager YesClicked");
-		Assert.Equal(chapter2, OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint3));
-		Assert.Equal(1, GameHolder.Instance.GetCurrentGameData().Data.RoundIndex);
+		game = Open(Scene<TutorialMenuManager>().StartCheckpoint3);
+		Assert.Equal(chapter2, Board(game));
+		Assert.Equal(1, game.RoundIndex);
 
 		// Chapter 3 up to its house at 319 (the walk has no priest at 303, nor the power for the exchange at 313), then chapter 4 to the end.
-		game = GameHolder.Instance.GetCurrentGameData().Data;
 		Walk("310", "ExchangesManager ExchangesClicked", "313", "click ExchangesManager/exchangeActionDatas2", "ExchangesManager ConfirmClicked", "ExchangesManager ExchangesClicked",
 			"316", OwnBoard(), "319", "ActionViewManager TerraformClicked", "MapGOManager FieldClicked 44", "TerraformViewManager TerraformSelected Forest",
 			"YesNoActionPanelManager YesClicked", "400");
-		Assert.Equal(Board(game), OpenCheckpoint(Scene<TutorialMenuManager>().StartCheckpoint4));
+		Assert.Equal(Board(game), Board(Open(Scene<TutorialMenuManager>().StartCheckpoint4)));
 		Walk("406", "LeftSideConsoleManager ShowSacrifice");
 		Scene<TutorialScreenManager>().NextClicked();
 		Assert.False(MainGameScreenManager.Instance.InTutorial);
