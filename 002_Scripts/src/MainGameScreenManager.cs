@@ -170,8 +170,13 @@ public class MainGameScreenManager : zfMonoBehaviourSingleton<MainGameScreenMana
         MessageManager._.RequestChangeGame(game.Id);
         if (chapter < 2)
             new GameLogicController().StartGame(game, MessageManager._);
-        else if (game.TurnActionTaken)
-            MessageManager._.DisplayActionEnded(game.CurrentPlayer);
+        else
+        {
+            // The screen as the walk leaves it there: the rounds, and the end of a turn whose action is taken.
+            RightSideRoundOverviewManager.Instance.Init();
+            if (game.TurnActionTaken)
+                MessageManager._.DisplayActionEnded(game.CurrentPlayer);
+        }
         TutorialScreenManager._.ShowStep(TutorialStep);
     }
 
