@@ -1,7 +1,8 @@
 // Stand-ins for the sign-in service (garvoVoIdentityManager), the profile-picture download (ProfilePicsRepo) and
 // the app store (StoreService) that this product uses and that are not rebuilt. Sign-in registers this device
-// with the in-process GameServer; pictures are blank; the store has no payment, so nothing is ever bought
-// through it: only a test's own call to SetBought marks a product as bought.
+// (its id: PlayerPrefs "DeviceId", which the start's --device setting names) with the in-process GameServer;
+// pictures are blank; the store has no payment, so nothing is ever bought through it: only a test's own call to
+// SetBought marks a product as bought.
 using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.Social;
@@ -27,7 +28,7 @@ public class garvoVoIdentityManager : zfMonoBehaviourSingleton<garvoVoIdentityMa
 			deviceId = Guid.NewGuid().ToString();
 			PlayerPrefs.SetString("DeviceId", deviceId);
 		}
-		Me = GameServer.RegisterOrLogin(deviceId);
+		Me = GameServer.Call(() => GameServer.RegisterOrLogin(deviceId));
 		garvoVoId = Me.Id;
 		LoggedIn = true;
 		MessageManager.GameHub.UserId = Me.Id;

@@ -1,7 +1,10 @@
 // Stand-in for the client's connection to the game server (the hub behind MessageManager.GameHub): every call
-// goes to the in-process GameServer as the logged-in user, and the answer comes back as a settled promise.
+// goes to the in-process GameServer as the logged-in user, and the answer comes back as a settled promise. When
+// another device (another start on the same store file) changed a game that this client has fetched, the hub
+// tells the client (GameChanged), as the server's word would come.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.TXMSpecific;
 using garvoVo.BaseLogic.garvoVoMessaging;
@@ -40,6 +43,37 @@ namespace Assets.Scripts.TXMHubs
 		/// <summary>The client's handler for the hub's word that a game of the user's changed.</summary>
 		public Action<Guid> GameChanged { get; set; }
 
+		/// <summary>The number of turn steps and the timeout winner of each game as the client last fetched or sent it.</summary>
+		private readonly Dictionary<Guid, (int, Guid)> known = new Dictionary<Guid, (int, Guid)>();
+		private DateTime storeWritten;
+
+		/// <summary>
+		/// Run each frame: when the store file was written since the last look, the client is told of each game
+		/// that it has fetched and whose turn steps another device changed since.
+		/// </summary>
+		public void Poll()
+		{
+			if (GameServer.StoreFile == null || File.GetLastWriteTimeUtc(GameServer.StoreFile) == storeWritten)
+			{
+				return;
+			}
+			storeWritten = File.GetLastWriteTimeUtc(GameServer.StoreFile);
+			var changed = GameServer.Call(() => known.Keys.Where(id => Version(id) != known[id]).ToList());
+			foreach (var gameId in changed)
+			{
+				GameChanged?.Invoke(gameId);
+			}
+		}
+
+		private static (int, Guid) Version(Guid gameId) => (GameServer.Games[gameId].TurnSteps.Count, GameServer.Games[gameId].TimeoutWinner);
+
+		/// <summary>Notes the stored game as the client knows it now.</summary>
+		private Guid Known(Guid gameId)
+		{
+			known[gameId] = Version(gameId);
+			return gameId;
+		}
+
 		/// <summary>
 		/// The user's stored games: ended ones that the user has not archived, and running ones. No seat is ever
 		/// handed to an AI here, so GamesWithPlayerIsAi stays empty.
@@ -54,11 +88,11 @@ namespace Assets.Scripts.TXMHubs
 					var game = GameServer.Rebuild(gameId);
 					if (!game.MetaGameInfos.GameEnded)
 					{
-						reply.Games.Add(GameServer.AsTurnSteps(gameId));
+						reply.Games.Add(GameServer.AsTurnSteps(Known(gameId)));
 					}
 					else if (!GameServer.Games[gameId].ArchivedBy.Contains(UserId))
 					{
-						reply.UnarchivedEndedGames.Add(GameServer.AsTurnSteps(gameId));
+						reply.UnarchivedEndedGames.Add(GameServer.AsTurnSteps(Known(gameId)));
 					}
 				}
 				return reply;
@@ -67,7 +101,7 @@ namespace Assets.Scripts.TXMHubs
 
 		public Promise<GameReply> Game(GameSignal signal)
 		{
-			return Answer(() => new GameReply { Game = GameServer.Rebuild(signal.GameId) });
+			return Answer(() => new GameReply { Game = GameServer.Rebuild(Known(signal.GameId)) });
 		}
 
 		/// <summary>
@@ -117,6 +151,7 @@ namespace Assets.Scripts.TXMHubs
 				}
 				GameServer.Games[signal.GameId].TurnSteps.AddRange(steps);
 				GameServer.Games[signal.GameId].TurnEnded = GameServer.Now;
+				Known(signal.GameId);
 				return true;
 			});
 		}
@@ -132,6 +167,7 @@ namespace Assets.Scripts.TXMHubs
 					return false;
 				}
 				GameServer.Games[signal.Id].TimeoutWinner = UserId;
+				Known(signal.Id);
 				GameChanged?.Invoke(signal.Id);
 				return true;
 			});
@@ -171,7 +207,7 @@ namespace Assets.Scripts.TXMHubs
 			T answer;
 			try
 			{
-				answer = call();
+				answer = GameServer.Call(call);
 			}
 			catch (Exception e)
 			{

@@ -1,10 +1,14 @@
 // Stand-in for the game server (accounts, stored games, notifications, statistics, achievement records) that
 // this product talks to and that is not rebuilt: a plain in-process store that keeps what the client sends and
 // answers from that. It holds each game as its settings and the messages of its turn steps, and rebuilds a game
-// by replaying them, the way the client does.
+// by replaying them, the way the client does. The store stays in memory, or sits in the file that StoreFile
+// names (the start's --server setting), so that starts on this machine that name the same file, each signed in
+// as its own device, share the server: at once or one after the other. It plays no seat itself.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Assets._GarvoVoLibs.Net;
 using Assets.Scripts.TXMSpecific;
 using garvoVo.BaseLogic.BaseModel;
@@ -14,6 +18,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
+using Newtonsoft.Json;
 
 public static class GameServer
 {
@@ -28,13 +33,86 @@ public static class GameServer
 		public DateTime TurnEnded = Now;
 	}
 
-	public static readonly Dictionary<string, PlayerIdNamePic> AccountsByDevice = new Dictionary<string, PlayerIdNamePic>();
-	public static readonly Dictionary<Guid, StoredGame> Games = new Dictionary<Guid, StoredGame>();
-	public static readonly Dictionary<Guid, List<Notification>> Notifications = new Dictionary<Guid, List<Notification>>();
-	public static readonly Dictionary<Guid, AchievementInfo> Achievements = new Dictionary<Guid, AchievementInfo>();
+	public static Dictionary<string, PlayerIdNamePic> AccountsByDevice = new Dictionary<string, PlayerIdNamePic>();
+	public static Dictionary<Guid, StoredGame> Games = new Dictionary<Guid, StoredGame>();
+	public static Dictionary<Guid, List<Notification>> Notifications = new Dictionary<Guid, List<Notification>>();
+	public static Dictionary<Guid, AchievementInfo> Achievements = new Dictionary<Guid, AchievementInfo>();
 
 	/// <summary>How far the server's clock is ahead of this machine's; a test moves it to let turns run out.</summary>
 	public static TimeSpan ClockAdvance = TimeSpan.Zero;
+
+	/// <summary>The file that holds the store, or null: the store stays in memory.</summary>
+	public static string StoreFile;
+
+	/// <summary>The store as its file holds it.</summary>
+	private class Store
+	{
+		public Dictionary<string, PlayerIdNamePic> AccountsByDevice;
+		public Dictionary<Guid, StoredGame> Games;
+		public Dictionary<Guid, List<Notification>> Notifications;
+		public Dictionary<Guid, AchievementInfo> Achievements;
+		public TimeSpan ClockAdvance;
+	}
+
+	private static readonly JsonSerializerSettings json = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+	private static int calls;
+
+	/// <summary>
+	/// Runs a server call. With a store file, the call holds the file alone (another start waits), first reads
+	/// the store from it and writes the store back when the call changed it; a call made within a call uses the store as read.
+	/// </summary>
+	public static T Call<T>(Func<T> call)
+	{
+		if (StoreFile == null || calls > 0)
+		{
+			return call();
+		}
+		using (var file = Open())
+		{
+			var text = new StreamReader(file).ReadToEnd();
+			var store = text == string.Empty ? new Store() : JsonConvert.DeserializeObject<Store>(text, json);
+			AccountsByDevice = store.AccountsByDevice ?? new Dictionary<string, PlayerIdNamePic>();
+			Games = store.Games ?? new Dictionary<Guid, StoredGame>();
+			Notifications = store.Notifications ?? new Dictionary<Guid, List<Notification>>();
+			Achievements = store.Achievements ?? new Dictionary<Guid, AchievementInfo>();
+			ClockAdvance = store.ClockAdvance;
+			calls++;
+			try
+			{
+				var answer = call();
+				var changed = JsonConvert.SerializeObject(new Store { AccountsByDevice = AccountsByDevice, Games = Games, Notifications = Notifications,
+					Achievements = Achievements, ClockAdvance = ClockAdvance }, Formatting.Indented, json);
+				if (changed != text)
+				{
+					file.SetLength(0);
+					var writer = new StreamWriter(file);
+					writer.Write(changed);
+					writer.Flush();
+				}
+				return answer;
+			}
+			finally
+			{
+				calls--;
+			}
+		}
+	}
+
+	/// <summary>Opens the store file for this start alone, waiting while another start holds it.</summary>
+	private static FileStream Open()
+	{
+		for (var tries = 0; ; tries++)
+		{
+			try
+			{
+				return new FileStream(StoreFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+			}
+			catch (IOException) when (tries < 500)
+			{
+				Thread.Sleep(20);
+			}
+		}
+	}
 
 	/// <summary>The server's clock.</summary>
 	public static DateTime Now => DateTime.UtcNow + ClockAdvance;
@@ -70,13 +148,18 @@ public static class GameServer
 		return settings.GameId;
 	}
 
+	private const string Opponent = "matchmaking opponent";
+
 	/// <summary>
-	/// Matchmaking: the stand-in has no other users of its own, so the user's request is paired with the
-	/// stand-in's opponent account, which never plays: its turns run out, and the user may claim the victory.
+	/// Matchmaking: the user's request is paired with the account of another device that has signed in. When
+	/// there is none, the stand-in's own opponent account is seated, which never plays: its turns run out, and
+	/// the user may claim the victory.
 	/// </summary>
 	public static Guid Matchmake(TXMAdditionalGameData settings, string gamePrefix)
 	{
-		settings.SortedPlayerNamePairs.Add(RegisterOrLogin("matchmaking opponent"));
+		var user = settings.SortedPlayerNamePairs[0].Id;
+		var other = AccountsByDevice.Where(a => a.Key != Opponent && a.Value.Id != user).Select(a => a.Value).FirstOrDefault();
+		settings.SortedPlayerNamePairs.Add(other ?? RegisterOrLogin(Opponent));
 		return CreateGame(settings, gamePrefix);
 	}
 

@@ -1,7 +1,8 @@
 // The start: does the Unity player's part for the client scripts, headless. It builds the scene's objects, fills
 // their inspector fields with blank objects, runs frames, prints what the screen would show (each scene object
 // shown or hidden, each Text that changes or is shown again, and Debug.Log), and turns typed lines into clicks,
-// toggles, [ContextMenu] calls, inspector values and opened push notifications.
+// toggles, [ContextMenu] calls, inspector values and opened push notifications. Its settings (--server, --device)
+// make it one of two devices that share the stand-in game server's store file.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,8 +15,17 @@ using UnityEngine.UI;
 
 public static class Program
 {
+	/// <summary>
+	/// Settings: <c>--server &lt;file&gt;</c>, the file that holds the stand-in game server's store (else it stays in memory);
+	/// <c>--device &lt;name&gt;</c>, this device's id, which sign-in reads (else a new one).
+	/// </summary>
 	public static void Main(string[] args)
 	{
+		for (int i = 0; i + 1 < args.Length; i += 2)
+			if (args[i] == "--server")
+				GameServer.StoreFile = System.IO.Path.GetFullPath(args[i + 1]);
+			else if (args[i] == "--device")
+				PlayerPrefs.SetString("DeviceId", args[i + 1]);
 		var host = Host.LoadScene();
 		Console.WriteLine("Type 'help' for what can be clicked now.");
 		for (string line; !PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit";)
@@ -368,7 +378,7 @@ public class Host
 			if (words.Length == 0 || words[0] == "wait")
 			{
 				var seconds = words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : MaxWait;
-				GameServer.ClockAdvance += TimeSpan.FromSeconds(seconds); // the time passes on the stand-in server's clock too
+				GameServer.Call(() => GameServer.ClockAdvance += TimeSpan.FromSeconds(seconds)); // the time passes on the stand-in server's clock too
 				RunFrames(seconds);
 				return;
 			}
@@ -378,7 +388,9 @@ public class Host
 			{
 				PlayerLoop.ReleaseMouseButton(0);
 				var clickables = Clickables();
-				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1] : clickables.First(c => Path(c.target.transform) == words[1]);
+				// A path, or its parent's path and the object's place among the parent's children (from 0), which holds whatever the game drew there.
+				bool named(Transform t) => Path(t) == words[1] || t.parent != null && Path(t.parent) + "/" + Enumerable.Range(0, t.parent.childCount).First(i => t.parent.GetChild(i) == t) == words[1];
+				var (target, handler) = int.TryParse(words[1], out int n) ? clickables[n - 1] : clickables.First(c => named(c.target.transform));
 				handler.Invoke(target, handler.GetParameters().Length == 0 ? null : new object[] { new PointerEventData() });
 			}
 			else if (words[0] == "toggle" && words.Length >= 2)

@@ -42,11 +42,24 @@ public abstract class OnlinePlayManagerBase<TG, TP, TS> : zfMonoBehaviourSinglet
 		MessageManager.GameHub.GameChanged = UpdateGame;
 	}
 
-	/// <summary>Shows the held game's fresh data in its row.</summary>
+	/// <summary>The hub's word of a change is taken on the main thread, in a frame.</summary>
+	private void Update()
+	{
+		MessageManager.GameHub.Poll();
+	}
+
+	/// <summary>Shows the held game's fresh data in its row; its history in the log is fetched again too.</summary>
 	public virtual void UpdateGame(Guid gameid)
 	{
 		var game = (TG)GameHolderBase<Game, Player, Statistics>.Instance.Games[gameid].Data;
 		allgames[gameid] = game;
+		MessageManager.GameHub.MyGamesAsTurnSteps(new garvoVo.BaseLogic.garvoVoMessaging.Signals.EmptySignal()).Done(reply =>
+		{
+			foreach (var fresh in reply.Games.Concat(reply.UnarchivedEndedGames).Where(t => ((TXMAdditionalGameData)t.AdditionalGameData).GameId == gameid && turnsteps.ContainsKey(gameid)))
+			{
+				turnsteps[gameid].TurnSteps = fresh.TurnSteps;
+			}
+		});
 		foreach (var row in Rows.Where(r => r.Game != null && r.Game.Id == gameid))
 		{
 			row.Init(game, row.Focus != null && row.Focus.activeSelf);
