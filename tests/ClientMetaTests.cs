@@ -266,8 +266,9 @@ public class ClientMetaTests
 		var row = Assert.Single(OpenRunningGames());
 		Assert.Equal("Waiting for Action", row.ActionPending.text);
 		row.OpenClicked();
-		// The game is rebuilt from its turn steps, and its history is in the log.
+		// The game is rebuilt from its turn steps, and its history is in the log, with the prompt that waits once.
 		Assert.Contains(MessageManager.Instance.consoleMessages, entry => entry.MessageAsString().Contains("Halflings"));
+		Assert.Single(MessageManager.Instance.consoleMessages, entry => entry.MessageAsString().EndsWith("must place a house anywhere"));
 
 		host.Execute("MapGOManager FieldClicked 2");
 

@@ -240,12 +240,17 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         var gameData = CurrentGameData;
         var game = gameData.Data;
         var rd = game.RoundDescription;
-        if (!game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && rd.ActionToComplete == null
-            && !game.TurnActionTaken && (gameData.LocalPlayers.Contains(game.CurrentPlayer) || GetAI(game.CurrentPlayer) != null))
+        bool turn = !game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && rd.ActionToComplete == null
+            && !game.TurnActionTaken && (gameData.LocalPlayers.Contains(game.CurrentPlayer) || GetAI(game.CurrentPlayer) != null);
+        bool answer = !turn && rd.ActionToComplete != null && rd.ReplyType != ReplyType.None && gameData.LocalPlayers.Contains(rd.CurrentPlayerID);
+        // The history ends with the prompt that waits; asked again below, it is logged again, so it stays in the log once.
+        if ((turn || answer) && consoleMessages.Count > 0)
+            consoleMessages.RemoveAt(consoleMessages.Count - 1);
+        if (turn)
         {
             InteractionPlayerTurn(game.CurrentPlayer, false, false);
         }
-        else if (rd.ActionToComplete != null && rd.ReplyType != ReplyType.None && gameData.LocalPlayers.Contains(rd.CurrentPlayerID))
+        else if (answer)
         {
             GameLogicController.AskAgain(game, rd.CurrentPlayerID, rd.ActionToComplete, this);
         }
