@@ -233,4 +233,27 @@ public class AITests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void AFlatTanhHiddenCellPassesBackTheSlopeAtItsOutput()
+	{
+		NNNeuron.SQUASHING[] squash = { NNNeuron.SQUASHING.LINEAR, NNNeuron.SQUASHING.FLAT_TANH, NNNeuron.SQUASHING.LINEAR };
+		NeuralNet net = new NeuralNet(true, 1, new[] { 2, 2, 1 }, new[] { 0.05f, 0.05f }, squash, null, new CoreClrRandom(3));
+		NNWeight weight = net.outputs[0].inputWeights[1];
+		float before = weight.value;
+		net.train(new[] { 1.5f }, new[] { 2f });
+		// f(x) = x/(1+|x|) has the slope (1-|y|)^2 at its output y.
+		float y = weight.father.output;
+		Assert.Equal(before * net.outputs[0].error * (1 - Math.Abs(y)) * (1 - Math.Abs(y)), weight.father.error, 5);
+	}
+
+	[Fact]
+	public void ATimedSearchStopsOnceItsTimeIsSpentEvenAcrossMidnight()
+	{
+		UctTree tree = new UctTree(40, 30, true, GameAtFirstTurn(new AIMessageManager()));
+		tree.root.timesVisited = 100;
+		int nextCheck = 0;
+		DateTime start = DateTime.UtcNow.Date.AddSeconds(-5);
+		Assert.True(tree.endEarly(1000, ref nextCheck, true, 0, start, start.AddSeconds(2)));
+	}
 }

@@ -96,8 +96,8 @@ namespace garvoVo.Logic.TXM.AI
                     if ((y * y) > 0.95) return 0.05f;
                     else return (1 - y * y);
                 case SQUASHING.FLAT_TANH:
-                    if (y > 0) y = 1 / ((1 + y)*(1+y));
-                    else y = 1 / ((1 - y)*(1 - y));
+                    if (y > 0) y = (1 - y)*(1 - y);
+                    else y = (1 + y)*(1 + y);
                     if (y < 0.05) return 0.05f;
                     else return y;
                 

@@ -45,7 +45,7 @@ namespace garvoVo.Logic.TXM.AI
 
 		public void printAllRaveStatistics()
 		{
-		    for (int i = 0; i < 3; i++)
+		    for (int i = 0; i < raveActionCount.GetLength(0); i++)
 			{
 				for(int j = 0; j< (int)MasterAction.MasterActionNum.NUM_MASTER_ACTIONS; j++)
 				{

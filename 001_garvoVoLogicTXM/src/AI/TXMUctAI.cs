@@ -51,7 +51,7 @@ namespace garvoVo.Logic.TXM.AI
         private bool useNN;
         public bool trainNet;
         private bool useTime;
-        private static double secondsThinkingTime;
+        private double secondsThinkingTime;
         private TimeSpan thinkingTime;
         private DateTime endTime;
         private DateTime startTime;
@@ -3183,13 +3183,10 @@ namespace garvoVo.Logic.TXM.AI
                 {
                     if (tree != null)
                     {
-                        // In this branch the branch kept is the one for frequentColor, while
-                        // legalActions[0] decides only whether to keep one at all.
-                        FieldColor frequentColor = tree.pickFrequentChildColorMove();
                         int action = MasterAction.MasterChooseNewHomeColor(legalActions[0]);
                         if (tree.root.sons[tree.root.whichSonHadMasterMove(action)].toPlay == tree.originalPlayerIndex[evaluationPlayer])
                         {
-                            tree.saveOneBranch(MasterAction.MasterChooseNewHomeColor(frequentColor));
+                            tree.saveOneBranch(action);
                             currNode = tree.root;
                         }
                         else { tree.saveOneBranch(-1); }
@@ -4816,8 +4813,9 @@ namespace garvoVo.Logic.TXM.AI
             input[start++] = 0.66667f * (player.CurrentBoat - 1.5f);
             if (player.ShovelWorkerCost > 0)
             {
-                input[start++] = 2 - player.ShovelWorkerCost;
+                input[start] = 2 - player.ShovelWorkerCost;
             }
+            start++;
             int cultTrackActiveSpaces = player.Ressources[7] + player.Ressources[8] + player.Ressources[9];
             // The cult total is capped at 8, so the value stays within [-1, 1].
             input[start++] = 0.25f * (Math.Min(8, cultTrackActiveSpaces) - 4);

@@ -290,7 +290,7 @@ namespace garvoVo.Logic.TXM.AI
         {
             if (useTime) //use time instead of simulations
             {
-                var currentTime = DateTime.UtcNow.TimeOfDay - startTime.TimeOfDay;
+                var currentTime = DateTime.UtcNow - startTime;
                 // The floor of 0.1 keeps the projection from dividing by a tiny fraction right
                 // after the start. The projected budget is the simulations done so far, scaled up
                 // to the full time window.

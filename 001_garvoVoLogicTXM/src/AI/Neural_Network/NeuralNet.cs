@@ -307,11 +307,20 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
         {
             float denom = 0;
             float[] returnVal = new float[this.outputs.Length];
+            // The largest legal output is taken off every exponent, so none overflows.
+            float max = float.MinValue;
             for (int i = 0; i < this.outputs.Length; i++)
             {
                 if (legal[i])
                 {
-                    returnVal[i] = (float)Math.Exp(outputs[i].output / temp);
+                    max = Math.Max(max, outputs[i].output);
+                }
+            }
+            for (int i = 0; i < this.outputs.Length; i++)
+            {
+                if (legal[i])
+                {
+                    returnVal[i] = (float)Math.Exp((outputs[i].output - max) / temp);
                 }
                 denom += returnVal[i];
             }
