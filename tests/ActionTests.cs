@@ -10,6 +10,7 @@ using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
 using garvoVo.Logic.TXM.Model.Actions;
 using garvoVo.Logic.TXM.Model.Map;
+using garvoVo.Logic.TXM.Model.Preconditions;
 using Xunit;
 
 /// <summary>
@@ -265,6 +266,11 @@ public class ActionTests
         // Miracle 11 scores 2 for each house from now on.
         Assert.Single(witches.ActionTypeTriggers[ActionType.PlaceHouse], a => !a.RoundAction);
         EndTurn(giants);
+        // A miracle is available while one not yet claimed has copies left.
+        Assert.True(PreconditionController.EvaluatePrecondition(new AvailableMiraclePrecondition(), game, witches, true));
+        foreach (Miracle miracle in game.AllMiracles.Values)
+            miracle.UsageAmount = 0;
+        Assert.False(PreconditionController.EvaluatePrecondition(new AvailableMiraclePrecondition(), game, witches, true));
     }
 
     [Fact]

@@ -185,8 +185,10 @@ public class MapTests
 		Player witches = NewGame(FactionType.Witches, out game);
 		Own(game, witches, BuildingType.House, 68, 55);
 		Own(game, witches, BuildingType.House, 82, 94, 95);
+		Own(game, witches, BuildingType.House, 0);
 
 		Assert.Equal(3, MapController.GetLargestCombinedFields(game.Map, witches));
+		Assert.Equal(3, MapController.GetSettlements(game.Map, witches));
 
 		witches.CurrentBoat = 1;
 		Assert.Equal(5, MapController.GetLargestCombinedFields(game.Map, witches));
@@ -194,5 +196,28 @@ public class MapTests
 		witches.CurrentBoat = 0;
 		Unlock(game, 68, 82);
 		Assert.Equal(5, MapController.GetLargestCombinedFields(game.Map, witches));
+	}
+
+	/// <summary>
+	/// Castle and trading house on 1 and 2 by the river field 14, a temple on 27 across it: three
+	/// fields of power 7, which make a city only with a sanctuary among them.
+	/// </summary>
+	[Fact]
+	public void ARiverConnectionMakesACityOfThreeFieldsOnlyWithASanctuary()
+	{
+		Game game;
+		Player witches = NewGame(FactionType.Witches, out game);
+		Own(game, witches, BuildingType.Sanctuary, 1);
+		Own(game, witches, BuildingType.Tradehouse, 2);
+		Own(game, witches, BuildingType.Temple, 27);
+		Assert.Equal(new[] { 14, 15 }, MapController.GetMermaidRiverConnectionFields(game, witches, false));
+
+		// A sanctuary in another area does not lower the count for this one.
+		witches = NewGame(FactionType.Witches, out game);
+		Own(game, witches, BuildingType.Sanctuary, 8);
+		Own(game, witches, BuildingType.Castle, 1);
+		Own(game, witches, BuildingType.Tradehouse, 2);
+		Own(game, witches, BuildingType.Temple, 27);
+		Assert.Empty(MapController.GetMermaidRiverConnectionFields(game, witches, false));
 	}
 }

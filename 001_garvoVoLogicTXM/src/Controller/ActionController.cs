@@ -2129,10 +2129,8 @@ namespace garvoVo.Logic.TXM.Controller
                         int moneymana = manaToPay;
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
-                        payedDict = new Dictionary<RessourceType, int>()
-                        {
-                            { RessourceType.Coin, workersuspended }, { RessourceType.ManaPool3, moneymana }
-                        };
+                        payedDict[RessourceType.Coin] = workersuspended;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                     else
                     {
@@ -2142,10 +2140,8 @@ namespace garvoVo.Logic.TXM.Controller
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
-                        payedDict = new Dictionary<RessourceType, int>()
-                        {
-                            { RessourceType.Coin, workersuspended }, { RessourceType.ManaPool3, moneymana }
-                        };
+                        payedDict[RessourceType.Coin] = workersuspended;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                 }
                 else
@@ -2174,10 +2170,8 @@ namespace garvoVo.Logic.TXM.Controller
                         int moneymana = manaToPay;
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
-                        payedDict = new Dictionary<RessourceType, int>()
-                        {
-                            { RessourceType.Priest, workersused }, { RessourceType.ManaPool3, moneymana }
-                        };
+                        payedDict[RessourceType.Priest] = workersused;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                     else
                     {
@@ -2187,10 +2181,8 @@ namespace garvoVo.Logic.TXM.Controller
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
-                        payedDict = new Dictionary<RessourceType, int>()
-                        {
-                            { RessourceType.Priest, workersused }, { RessourceType.ManaPool3, moneymana }
-                        };
+                        payedDict[RessourceType.Priest] = workersused;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                 }
                 else

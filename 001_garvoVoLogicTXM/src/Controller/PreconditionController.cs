@@ -622,7 +622,7 @@ namespace garvoVo.Logic.TXM.Controller
 
             foreach (KeyValuePair<int, Miracle> pair in game.AllMiracles)
             {
-                if (!activePlayer.ClaimedMiracles.Contains(pair.Key) == pair.Value.UsageAmount > 0)
+                if (!activePlayer.ClaimedMiracles.Contains(pair.Key) && pair.Value.UsageAmount > 0)
                     return true;
             }
             return false;

@@ -1451,8 +1451,6 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 			Dictionary<int, MapField> fields = game.Map.Fields;
 			List<int> result = new List<int>();
 
-			int minCityFieldCount = 4;
-
 			if (player.OwnedFields.Count < 3)
 				return result;
 
@@ -1488,6 +1486,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				List<int> currentFieldsToEvaluate = new List<int>();
 				int buildingPower = 0;
 				int cityFieldCount = 0;
+				int minCityFieldCount = 4;
 				Queue<int> cityRiverFields = new Queue<int>();
 
 				todo.Enqueue(startingField);
@@ -1583,6 +1582,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 						// evaluated independently.
 						int extendedBuildingPower = buildingPower;
 						int extendedCityFieldCount = cityFieldCount;
+						int extendedMinCityFieldCount = minCityFieldCount;
 
 						while (todo.Count > 0)
 						{
@@ -1608,7 +1608,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 									case BuildingType.Sanctuary:
 										extendedBuildingPower += 3;
 										if (field.Building == BuildingType.Sanctuary)
-											minCityFieldCount = 3;
+											extendedMinCityFieldCount = 3;
 										break;
 								}
 
@@ -1630,7 +1630,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 							}
 						}
 
-						if (extendedBuildingPower >= player.CityPowerCost && extendedCityFieldCount >= minCityFieldCount && currentFieldsToEvaluate.Count > 0)
+						if (extendedBuildingPower >= player.CityPowerCost && extendedCityFieldCount >= extendedMinCityFieldCount && currentFieldsToEvaluate.Count > 0)
 						{
 							result.AddRange(currentFieldsToEvaluate);
 							if (stopatfirst)
@@ -1792,13 +1792,14 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				}
 				else
 				{
-					// Members of this group are removed from the list so they do not add
-					// settlements again.
+					// Members of this group that are still ahead in the list are removed so they
+					// do not add settlements again.
 					var ownedneighbors = GetAllOwnedDirectNeighbors(map, field, player.Id);
 					for (int neighborid = 0; neighborid < ownedneighbors.Count; neighborid++)
 					{
 						int neighborId = ownedneighbors[neighborid].Id;
-						fieldsToCheck.Remove(neighborId);
+						if (fieldsToCheck.IndexOf(neighborId) > ownedStartSequence)
+							fieldsToCheck.Remove(neighborId);
 					}
 					settlements++;
 				}
