@@ -298,6 +298,28 @@ public class ClientMetaTests
 		Assert.NotEqual(Me, reopened.CurrentPlayer);
 	}
 
+	[Fact]
+	public void ATurnWhoseEndTheServerFailsToTakeIsKeptAndSentAgain()
+	{
+		var id = StoredGame();
+		Assert.Single(OpenRunningGames()).OpenClicked();
+		host.RunFrames(1);
+		MessageManager.Instance.RequestCompleteChooseFaction(FactionType.Halflings, Me);
+		host.RunFrames(1);
+
+		// The server does not have the game for the moment that the turn ends...
+		var stored = GameServer.Games[id];
+		GameServer.Games.Remove(id);
+		MessageManager.Instance.RequestEndTurn(Me);
+		Assert.Single(MessageManager.Instance.QueuedServerMessages);
+		// ...and has it again for the next frame, which sends the turn once more.
+		GameServer.Games[id] = stored;
+		host.RunFrames(1);
+
+		Assert.Empty(MessageManager.Instance.QueuedServerMessages);
+		Assert.Equal(FactionType.Halflings, Assert.Single(OpenRunningGames()).Game.Players[Me].Faction);
+	}
+
 	/// <summary>A stored game of this user (the Witches) and a second account (the Halflings), at its first houses.</summary>
 	private Guid GameAtTheFirstHouses(out Guid other)
 	{

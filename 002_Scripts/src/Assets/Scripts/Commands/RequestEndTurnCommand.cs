@@ -38,9 +38,10 @@ namespace Assets.Scripts.Commands
                         GameId = GameHolderBase<Game, Player, Statistics>.Instance.CurrentGameGuid,
 						Signals = new List<IddNetSignal>(MessageManager._.QueuedServerMessages)
                     };
-                    // Clearing here means later actions start a fresh batch, and a failed send
-                    // does not put these signals back.
+                    // Clearing here means later actions start a fresh batch; a send that fails or
+                    // throws puts these signals back in front of them.
                     MessageManager._.QueuedServerMessages.Clear();
+                    def.Fail(() => MessageManager._.QueuedServerMessages.InsertRange(0, this.signal.Signals));
                     MessageManager.GameHub.EndTurn(this.signal)
                         .Done(() =>
                         {
