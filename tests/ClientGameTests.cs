@@ -102,6 +102,22 @@ public class ClientGameTests
 	}
 
 	[Fact]
+	public void AnExchangePanelClosedRightAfterItsConfirmStaysClosed()
+	{
+		var me = StartLocalGame();
+		var coins = Game.Players[me].Ressources[(int)RessourceType.Coin];
+		host.Execute("ExchangesManager ExchangesClicked");
+		host.Execute("click ExchangesManager/exchangeActionDatas5");
+		ExchangesManager._.ConfirmClicked();
+		host.RunFrames(1);
+		host.Execute("ExchangesManager ExchangesClicked");
+
+		Assert.Equal(coins + 1, Game.Players[me].Ressources[(int)RessourceType.Coin]);
+		Assert.False(ExchangesManager._.shown);
+		Assert.True(Camera.main.GetComponent<BitBenderGames.MobileTouchCamera>().enabled);
+	}
+
+	[Fact]
 	public void APriestGoesToACultWithOneConfirmAndARefusedAnswerIsNotLogged()
 	{
 		var me = StartLocalGame();
