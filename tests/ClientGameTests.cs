@@ -9,6 +9,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
 using garvoVo.Logic.TXM.Model.Map;
 using UnityEngine;
 using UnityEngine.UI;
@@ -162,6 +163,26 @@ public class ClientGameTests
 		host.Execute("CitiesManager CityBonusClicked 1");
 		Assert.False(CitiesManager._.Panel.activeSelf);
 		Assert.Contains("Player 1 founded a city and took city bonus 1", Log.Split('\n'));
+	}
+
+	[Fact]
+	public void AConfirmedMiracleClosesThePanelWithoutTheMiracleTabHint()
+	{
+		var me = StartLocalGame();
+		var field = Game.Map.Fields[Game.Players[me].OwnedFields[0]];
+		field.Building = BuildingType.Tradehouse;
+		Game.Players[me].Ressources[(int)RessourceType.Houses]--;
+		Game.Players[me].Ressources[(int)RessourceType.Tradehouses]++;
+		MapGOManager._.Init(Game);
+		host.Execute("ActionViewManager UpgradeBuildingClicked Temple");
+		host.Execute("MapGOManager FieldClicked " + field.Id);
+		Assert.Equal(ActionType.ChoseMiracle, Game.RoundDescription.ActionToComplete.Type);
+
+		host.Execute("click MiraclesManager/miracleDataHolders1");
+		host.Execute("MiraclesManager ConfirmClicked");
+
+		Assert.Contains(me, Game.AllMiracles[1].Owners);
+		Assert.False(TutorialScreenManager._.Overlay.activeSelf);
 	}
 
 	[Fact]

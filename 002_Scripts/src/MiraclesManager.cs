@@ -235,11 +235,12 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
             return;
         }
 
-        this.confirmAction();
-        // This is set after confirmAction has already started Hide. Hide's exit callback clears
-        // confirmAction only when the transition ends, so a second click before then would send
-        // the request again.
+        // Set before the action runs, because the action calls Hide and Hide reads this flag; the
+        // action is taken first, so a second click before Hide's exit transition ends sends nothing.
         dontshotanim = true;
+        var action = this.confirmAction;
+        this.confirmAction = null;
+        action();
     }
 
     /// <summary>
