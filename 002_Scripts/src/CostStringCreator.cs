@@ -67,7 +67,7 @@ public class CostStringCreator
 				case RessourceType.Temples:
 					break;
 				case RessourceType.Bridge:
-					text = text + keyValuePair.Value + "[b]";
+					text = text + keyValuePair.Value + "[b] ";
 					break;
 				default:
 					// Any kind without a case here throws, so each new RessourceType needs a case
