@@ -153,7 +153,10 @@ public class PowerActionsManager : zfMonoBehaviourSingleton<PowerActionsManager>
     }
 
     zfMonoBehaviourSingleton<TutorialScreenManager>._.Hide();
-    confirmAction.Invoke();
+    // Taken before it runs, so a second click during the exit transition sends nothing.
+    var action = confirmAction;
+    confirmAction = null;
+    action.Invoke();
   }
 
   /// <summary>
