@@ -132,8 +132,9 @@ public class ClientGameTests
 		Assert.False(TutorialScreenManager._.Overlay.activeSelf); // no cult tab hint
 		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.CultWater].ToString(), Text("CultsManager/ValueWater"));
 
-		// The confirm once more: the rules refuse it, and the log keeps only the answer they took.
+		// The confirm once more sends nothing; an answer that the rules refuse stays out of the log.
 		host.Execute("CultsManager ConfirmClicked");
+		MessageManager._.RequestCompleteChooseRessource(RessourceType.CultWater, me);
 		Assert.Single(Log.Split('\n'), "Player 1 chose CultWater");
 	}
 

@@ -332,9 +332,12 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
             return;
         }
 
-        // Set before the action runs, because the action calls Hide and Hide reads this flag.
+        // Set before the action runs, because the action calls Hide and Hide reads this flag; the
+        // action is taken first, so a second click during the exit transition sends nothing.
         hideanim = true;
-        confirmAction();
+        var action = confirmAction;
+        confirmAction = null;
+        action();
     }
 
     public Promise DisplayCultEarned(Guid playerId, KeyValuePair<RessourceType, int> earnedRessources)
