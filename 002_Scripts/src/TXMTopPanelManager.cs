@@ -131,7 +131,8 @@ public class TXMTopPanelManager : TopPanelManager
 
     public void PlayersClicked()
     {
-        if (State == GameState.InMenu)
+        // As in UpdateData, an in-game state without a current game is stale: there is no one to show.
+        if (State == GameState.InMenu || GameHolderSingleton.Instance.GetCurrentGameData() == null)
         {
             return;
         }
