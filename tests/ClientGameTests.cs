@@ -9,6 +9,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.TXM.Controller;
 using garvoVo.Logic.TXM.EmbeddedMaps;
 using garvoVo.Logic.TXM.Model;
+using garvoVo.Logic.TXM.Model.Actions;
 using garvoVo.Logic.TXM.Model.Map;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,6 +103,22 @@ public class ClientGameTests
 	}
 
 	[Fact]
+	public void AnExchangePanelClosedRightAfterItsConfirmStaysClosed()
+	{
+		var me = StartLocalGame();
+		var coins = Game.Players[me].Ressources[(int)RessourceType.Coin];
+		host.Execute("ExchangesManager ExchangesClicked");
+		host.Execute("click ExchangesManager/exchangeActionDatas5");
+		ExchangesManager._.ConfirmClicked();
+		host.RunFrames(1);
+		host.Execute("ExchangesManager ExchangesClicked");
+
+		Assert.Equal(coins + 1, Game.Players[me].Ressources[(int)RessourceType.Coin]);
+		Assert.False(ExchangesManager._.shown);
+		Assert.True(Camera.main.GetComponent<BitBenderGames.MobileTouchCamera>().enabled);
+	}
+
+	[Fact]
 	public void APriestGoesToACultWithOneConfirmAndARefusedAnswerIsNotLogged()
 	{
 		var me = StartLocalGame();
@@ -115,8 +132,9 @@ public class ClientGameTests
 		Assert.False(TutorialScreenManager._.Overlay.activeSelf); // no cult tab hint
 		Assert.Equal(Game.Players[me].Ressources[(int)RessourceType.CultWater].ToString(), Text("CultsManager/ValueWater"));
 
-		// The confirm once more: the rules refuse it, and the log keeps only the answer they took.
+		// The confirm once more sends nothing; an answer that the rules refuse stays out of the log.
 		host.Execute("CultsManager ConfirmClicked");
+		MessageManager._.RequestCompleteChooseRessource(RessourceType.CultWater, me);
 		Assert.Single(Log.Split('\n'), "Player 1 chose CultWater");
 	}
 
@@ -146,6 +164,26 @@ public class ClientGameTests
 		host.Execute("CitiesManager CityBonusClicked 1");
 		Assert.False(CitiesManager._.Panel.activeSelf);
 		Assert.Contains("Player 1 founded a city and took city bonus 1", Log.Split('\n'));
+	}
+
+	[Fact]
+	public void AConfirmedMiracleClosesThePanelWithoutTheMiracleTabHint()
+	{
+		var me = StartLocalGame();
+		var field = Game.Map.Fields[Game.Players[me].OwnedFields[0]];
+		field.Building = BuildingType.Tradehouse;
+		Game.Players[me].Ressources[(int)RessourceType.Houses]--;
+		Game.Players[me].Ressources[(int)RessourceType.Tradehouses]++;
+		MapGOManager._.Init(Game);
+		host.Execute("ActionViewManager UpgradeBuildingClicked Temple");
+		host.Execute("MapGOManager FieldClicked " + field.Id);
+		Assert.Equal(ActionType.ChoseMiracle, Game.RoundDescription.ActionToComplete.Type);
+
+		host.Execute("click MiraclesManager/miracleDataHolders1");
+		host.Execute("MiraclesManager ConfirmClicked");
+
+		Assert.Contains(me, Game.AllMiracles[1].Owners);
+		Assert.False(TutorialScreenManager._.Overlay.activeSelf);
 	}
 
 	[Fact]
