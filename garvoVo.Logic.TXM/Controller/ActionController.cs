@@ -1066,20 +1066,20 @@ namespace garvoVo.Logic.TXM.Controller
             // resource. For example, 1 bridge left at 2 points gives 4 points.
             if (earnaction.RessourceType == RessourceType.Bridge)
             {
-                int val = (3 - activeplayer.Ressources[(int)RessourceType.Bridge]) * earnaction.Amount;
-                if (val > 0)
+                int score = (3 - activeplayer.Ressources[(int)RessourceType.Bridge]) * earnaction.Amount;
+                if (score > 0)
                 {
-                    activeplayer.Score += val;
-                    messageManager.DisplayEarnScore(activeplayer.Id, val, earnaction.IncomeSource);
+                    activeplayer.Score += score;
+                    messageManager.DisplayEarnScore(activeplayer.Id, score, earnaction.IncomeSource);
                 }
             }
             else
             {
-                int val = activeplayer.Ressources[(int)earnaction.RessourceType] * earnaction.Amount;
-                if (val > 0)
+                int score = activeplayer.Ressources[(int)earnaction.RessourceType] * earnaction.Amount;
+                if (score > 0)
                 {
-                    activeplayer.Score += val;
-                    messageManager.DisplayEarnScore(activeplayer.Id, val, earnaction.IncomeSource);
+                    activeplayer.Score += score;
+                    messageManager.DisplayEarnScore(activeplayer.Id, score, earnaction.IncomeSource);
                 }
             }
             ActionController.DoFollowupAction(action, game, activeplayer, messageManager);
@@ -1288,7 +1288,7 @@ namespace garvoVo.Logic.TXM.Controller
         private static void ExecuteEarnNeighboringManaAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
             EarnNeighboringManaAction earnNeighborAction = (EarnNeighboringManaAction)action;
-            int gainedmana = Model.Controllers.MapController.GetGetManaGain(game.Map, earnNeighborAction.TargetField, activeplayer, false);
+            int gainedmana = Model.Controllers.MapController.GetManaGain(game.Map, earnNeighborAction.TargetField, activeplayer, false);
             // A zero gain, for example when the bowls are full, skips everything.
             if (gainedmana == 0)
             {
@@ -2066,7 +2066,6 @@ namespace garvoVo.Logic.TXM.Controller
                 teleportCosts[RessourceType.Coin] = 0;
             }
             teleportCosts[RessourceType.Coin] += 2;
-            Dictionary<RessourceType, int> rd = new Dictionary<RessourceType, int>(teleportCosts);
             Dictionary<RessourceType, int> payedDict = new Dictionary<RessourceType, int>();
             // Workers used are zeroed, and the rest is paid from bowl 3, then bowl-2 pairs. For
             // example, 2 workers short needs 6 power: with bowl 3 = 4, 4 come from bowl 3 and 2
@@ -2118,7 +2117,7 @@ namespace garvoVo.Logic.TXM.Controller
 
             if (teleportCosts[RessourceType.Coin] > activeplayer.Ressources[(int)RessourceType.Coin])
             {
-                int workersuspended = activeplayer.Ressources[(int)RessourceType.Coin];
+                int coinsused = activeplayer.Ressources[(int)RessourceType.Coin];
                 teleportCosts[RessourceType.Coin] -= activeplayer.Ressources[(int)RessourceType.Coin];
                 activeplayer.Ressources[(int)RessourceType.Coin] = 0;
                 int manaToPay = teleportCosts[RessourceType.Coin];
@@ -2129,7 +2128,7 @@ namespace garvoVo.Logic.TXM.Controller
                         int moneymana = manaToPay;
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
-                        payedDict[RessourceType.Coin] = workersuspended;
+                        payedDict[RessourceType.Coin] = coinsused;
                         payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                     else
@@ -2140,7 +2139,7 @@ namespace garvoVo.Logic.TXM.Controller
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
-                        payedDict[RessourceType.Coin] = workersuspended;
+                        payedDict[RessourceType.Coin] = coinsused;
                         payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                 }
@@ -2157,11 +2156,11 @@ namespace garvoVo.Logic.TXM.Controller
 
             if (teleportCosts.ContainsKey(RessourceType.Priest) && teleportCosts[RessourceType.Priest] > activeplayer.Ressources[(int)RessourceType.Priest])
             {
-                int workersused = activeplayer.Ressources[(int)RessourceType.Priest];
+                int priestsused = activeplayer.Ressources[(int)RessourceType.Priest];
                 teleportCosts[RessourceType.Priest] -= activeplayer.Ressources[(int)RessourceType.Priest];
                 activeplayer.Ressources[(int)RessourceType.Priest] = 0;
                 // Priests given up return to the supply.
-                activeplayer.Ressources[(int)RessourceType.PriestsLeft] += workersused;
+                activeplayer.Ressources[(int)RessourceType.PriestsLeft] += priestsused;
                 int manaToPay = teleportCosts[RessourceType.Priest] * 5;
                 if (activeplayer.Ressources[(int)RessourceType.ManaPool3] + (activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2) >= manaToPay)
                 {
@@ -2170,7 +2169,7 @@ namespace garvoVo.Logic.TXM.Controller
                         int moneymana = manaToPay;
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
-                        payedDict[RessourceType.Priest] = workersused;
+                        payedDict[RessourceType.Priest] = priestsused;
                         payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                     else
@@ -2181,7 +2180,7 @@ namespace garvoVo.Logic.TXM.Controller
                         activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                         activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
-                        payedDict[RessourceType.Priest] = workersused;
+                        payedDict[RessourceType.Priest] = priestsused;
                         payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
                     }
                 }
@@ -2435,11 +2434,11 @@ namespace garvoVo.Logic.TXM.Controller
                     }
                     else if (((activeplayer.Ressources[(int)RessourceType.ManaPool3] + activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2)) / 3 + activeplayer.Ressources[(int)RessourceType.Priest] >= workerMove)
                     {
-                        int mana = ((activeplayer.Ressources[(int)RessourceType.ManaPool3] + activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2)) / 3;
-                        int priest = workerMove - mana; ;
+                        int powerWorkers = ((activeplayer.Ressources[(int)RessourceType.ManaPool3] + activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2)) / 3;
+                        int priest = workerMove - powerWorkers; ;
                         int priestmana = 0;
                         int twomana = 0;
-                        manaToPay = mana * 3;
+                        manaToPay = powerWorkers * 3;
                         if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                         {
                             priestmana = manaToPay;
@@ -2704,8 +2703,8 @@ namespace garvoVo.Logic.TXM.Controller
                     // The steps between the colours. For example, 3 steps with FreeAmount 1 costs
                     // 2 paid shovels.
                     int shouldpay = Model.Controllers.MapController.GetTerraformSteps(target, field.Color, game);
-                    int free = shouldpay;
-                    game.RoundDescription.ShovelUsed = free;
+                    int shovelsused = shouldpay;
+                    game.RoundDescription.ShovelUsed = shovelsused;
                     shouldpay -= action.FreeAmount;
                     if (shouldpay < 0)
                     {
@@ -2767,11 +2766,11 @@ namespace garvoVo.Logic.TXM.Controller
                     }
                     else
                     {
-                        int moveWorker = shouldpay;
-                        if (activeplayer.Ressources[(int)RessourceType.Priest] < moveWorker)
+                        int movePriest = shouldpay;
+                        if (activeplayer.Ressources[(int)RessourceType.Priest] < movePriest)
                         {
-                            moveWorker -= activeplayer.Ressources[(int)RessourceType.Priest];
-                            int manaToPay = moveWorker * 5;
+                            movePriest -= activeplayer.Ressources[(int)RessourceType.Priest];
+                            int manaToPay = movePriest * 5;
                             if (activeplayer.Ressources[(int)RessourceType.ManaPool3] + (activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2) >= manaToPay)
                             {
                                 if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
@@ -2781,7 +2780,7 @@ namespace garvoVo.Logic.TXM.Controller
                                     activeplayer.Ressources[(int)RessourceType.Priest] = 0;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool3] -= mana;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool1] += mana;
-                                    messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Priest, moveWorker }, { RessourceType.ManaPool3, mana } });
+                                    messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Priest, movePriest }, { RessourceType.ManaPool3, mana } });
                                 }
                                 else
                                 {
@@ -2793,7 +2792,7 @@ namespace garvoVo.Logic.TXM.Controller
                                     activeplayer.Ressources[(int)RessourceType.ManaPool3] -= mana;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                                     activeplayer.Ressources[(int)RessourceType.ManaPool1] += mana + manaToPay;
-                                    messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Priest, moveWorker }, { RessourceType.ManaPool3, mana }, { RessourceType.ManaPool2, twomana } });
+                                    messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Priest, movePriest }, { RessourceType.ManaPool3, mana }, { RessourceType.ManaPool2, twomana } });
                                 }
                             }
                             else
@@ -2803,11 +2802,11 @@ namespace garvoVo.Logic.TXM.Controller
                         }
                         else
                         {
-                            activeplayer.Ressources[(int)RessourceType.PriestsLeft] += moveWorker;
-                            activeplayer.Ressources[(int)RessourceType.Priest] -= moveWorker;
-                            if (moveWorker > 0)
+                            activeplayer.Ressources[(int)RessourceType.PriestsLeft] += movePriest;
+                            activeplayer.Ressources[(int)RessourceType.Priest] -= movePriest;
+                            if (movePriest > 0)
                             {
-                                messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int>() { { RessourceType.Priest, moveWorker } });
+                                messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int>() { { RessourceType.Priest, movePriest } });
                             }
                         }
                     }
@@ -2817,12 +2816,12 @@ namespace garvoVo.Logic.TXM.Controller
                     messageManager.DisplayTerraformField(field.Id, field.Color);
                     // Leftover free shovels are offered for another end-of-round terraform while
                     // fields are in reach.
-                    if (free < action.FreeAmount)
+                    if (shovelsused < action.FreeAmount)
                     {
                         TerraformAction newaction = new TerraformAction()
                         {
                             EndOfRound = true,
-                            FreeAmount = action.FreeAmount - free
+                            FreeAmount = action.FreeAmount - shovelsused
                         };
                         if (Model.Controllers.MapController.AnyOpenFieldsInRange(game, activeplayer, true))
                         {
@@ -3227,7 +3226,7 @@ namespace garvoVo.Logic.TXM.Controller
         /// </summary>
         private static void CompleteExchangeRoundScrollAction(Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
-            bool flag = false;
+            bool boatBonusChanged = false;
             if (activeplayer.CurrentRoundScrollIndex != -1)
             {
                 messageManager.DisplayScrollReturned(activeplayer.Id, activeplayer.CurrentRoundScrollIndex);
@@ -3250,7 +3249,7 @@ namespace garvoVo.Logic.TXM.Controller
                 }
                 if (game.RoundScrolls[activeplayer.CurrentRoundScrollIndex].BoatBonus > 0)
                 {
-                    flag = true;
+                    boatBonusChanged = true;
                 }
             }
             foreach (TXMActionBase acticeaction in activeplayer.AdditionalActions)
@@ -3279,10 +3278,10 @@ namespace garvoVo.Logic.TXM.Controller
             }
             if (game.RoundScrolls[game.RoundDescription.SelectedInteger].BoatBonus > 0)
             {
-                flag = true;
+                boatBonusChanged = true;
             }
             // A boat bonus on either scroll changes the reach.
-            if (flag)
+            if (boatBonusChanged)
             {
                 Model.Controllers.MapController.SetOpenFieldsInRange(game, activeplayer);
             }
