@@ -356,7 +356,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		/// Mana gain comes from the active player's buildings on direct neighbours only. Bridges do
 		/// not count.
 		/// </summary>
-		public static int GetGetManaGain(TXMMap map, int fieldId, Player activeplayer, bool dontLimit)
+		public static int GetManaGain(TXMMap map, int fieldId, Player activeplayer, bool dontLimit)
 		{
 			var fieldToConvert = map.Fields[fieldId];
 
@@ -391,10 +391,10 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 			if (dontLimit)
 				return tileCount;
 
-			// Capped by Ressources[8] + 2 * Ressources[7]. For example, 3 and 1 allow 3 + 2 = 5.
-			int boatBasedLimit = activeplayer.Ressources[8] + 2 * activeplayer.Ressources[7];
+			// Capped by Ressources[(int)RessourceType.ManaPool2] + 2 * Ressources[(int)RessourceType.ManaPool1]. For example, 3 and 1 allow 3 + 2 = 5.
+			int powerBasedLimit = activeplayer.Ressources[(int)RessourceType.ManaPool2] + 2 * activeplayer.Ressources[(int)RessourceType.ManaPool1];
 
-			return Math.Min(tileCount, boatBasedLimit);
+			return Math.Min(tileCount, powerBasedLimit);
 		}
 
 		/// <summary>
@@ -422,22 +422,22 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 			if (targetcolor == fromcolor)
 				return 0;
 
-			FieldColor targetColor = targetcolor;
+			FieldColor mappedTargetColor = targetcolor;
 
 			// Changes the target color if the round scrolls state otherwise
 			if (targetcolor == FieldColor.Ice)
 			{
-				targetColor = game.ColorToIce;
+				mappedTargetColor = game.ColorToIce;
 			}
 
 			if (targetcolor == FieldColor.Colorless)
 			{
-				targetColor = game.ColorToColorless;
+				mappedTargetColor = game.ColorToColorless;
 			}
 
 			// Ice targets always cost at least 1 step, even when the mapped colour equals the
 			// source colour.
-			return Math.Max(colorDistance[(int)fromcolor, (int)targetColor], targetcolor == FieldColor.Ice ? 1 : 0);
+			return Math.Max(colorDistance[(int)fromcolor, (int)mappedTargetColor], targetcolor == FieldColor.Ice ? 1 : 0);
 		}
 
 		/// <summary>
@@ -1684,7 +1684,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		{
 			int biggestDistance = 0;
 
-			var openFieldIds = new List<int>(player.OwnedFields);
+			var otherFieldIds = new List<int>(player.OwnedFields);
 
 			// We check every field
 			for (int ownedStartSequence = 0; ownedStartSequence < player.OwnedFields.Count; ownedStartSequence++)
@@ -1692,34 +1692,34 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				int startfieldId = player.OwnedFields[ownedStartSequence];
 				MapField startfield = map.Fields[startfieldId];
 
-				// and we check their distance to every opne field
-				for (int openFieldSequence = 0; openFieldSequence < openFieldIds.Count; openFieldSequence++)
+				// and we check their distance to every other field
+				for (int otherFieldSequence = 0; otherFieldSequence < otherFieldIds.Count; otherFieldSequence++)
 				{
-					int openfieldId = openFieldIds[openFieldSequence];
-					MapField openfield = map.Fields[openfieldId];
+					int otherfieldId = otherFieldIds[otherFieldSequence];
+					MapField otherfield = map.Fields[otherfieldId];
 
 					// The distance calculation is based on the idea of cube coordinates (https://math.stackexchange.com/a/281793)
-					double distance = Math.Max(Math.Abs(openfield.YCoordinate - startfield.YCoordinate), Math.Max(
-						Math.Abs(Math.Ceiling((double)(openfield.YCoordinate / (-2.0f))) + openfield.XCoordinate - Math.Ceiling((double)(startfield.YCoordinate / (-2.0f))) - startfield.XCoordinate),
-						Math.Abs(-openfield.YCoordinate - Math.Ceiling((double)(openfield.YCoordinate / (-2.0f))) - openfield.XCoordinate + startfield.YCoordinate + Math.Ceiling((double)(startfield.YCoordinate / (-2.0f))) + startfield.XCoordinate)));
+					double distance = Math.Max(Math.Abs(otherfield.YCoordinate - startfield.YCoordinate), Math.Max(
+						Math.Abs(Math.Ceiling((double)(otherfield.YCoordinate / (-2.0f))) + otherfield.XCoordinate - Math.Ceiling((double)(startfield.YCoordinate / (-2.0f))) - startfield.XCoordinate),
+						Math.Abs(-otherfield.YCoordinate - Math.Ceiling((double)(otherfield.YCoordinate / (-2.0f))) - otherfield.XCoordinate + startfield.YCoordinate + Math.Ceiling((double)(startfield.YCoordinate / (-2.0f))) + startfield.XCoordinate)));
 					if (distance > biggestDistance)
 						biggestDistance = (int)distance;
 				}
 
 				// We remove startfield because it's distance is no long of interest
-				openFieldIds.Remove(startfieldId);
+				otherFieldIds.Remove(startfieldId);
 			}
 
 			return biggestDistance;
 		}
 
 		/// <summary>
-		/// Returns 0 unless Ressources[13] and Ressources[15] are both at least 1. After that, a
+		/// Returns 0 unless Ressources[(int)RessourceType.Castles] and Ressources[(int)RessourceType.Sanctuaries] are both at least 1. After that, a
 		/// castle and a sanctuary must both be on owned fields, otherwise it throws.
 		/// </summary>
 		public static int GetSanctuaryCastleDistance(TXMMap map, Player player)
 		{
-			if (player.Ressources[13] < 1 || player.Ressources[15] < 1)
+			if (player.Ressources[(int)RessourceType.Castles] < 1 || player.Ressources[(int)RessourceType.Sanctuaries] < 1)
 			{
 				return 0;
 			}
@@ -1795,9 +1795,9 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 					// Members of this group that are still ahead in the list are removed so they
 					// do not add settlements again.
 					var ownedneighbors = GetAllOwnedDirectNeighbors(map, field, player.Id);
-					for (int neighborid = 0; neighborid < ownedneighbors.Count; neighborid++)
+					for (int neighborseq = 0; neighborseq < ownedneighbors.Count; neighborseq++)
 					{
-						int neighborId = ownedneighbors[neighborid].Id;
+						int neighborId = ownedneighbors[neighborseq].Id;
 						if (fieldsToCheck.IndexOf(neighborId) > ownedStartSequence)
 							fieldsToCheck.Remove(neighborId);
 					}
