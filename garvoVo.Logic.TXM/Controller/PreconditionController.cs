@@ -270,7 +270,7 @@ namespace garvoVo.Logic.TXM.Controller
             // Power the player can spend, counted in bowl-3 units. A token in bowl 2 counts as
             // half a unit. Example: bowl 3 = 2 and bowl 2 = 5 gives 2 + 5/2 = 4, because integer
             // division drops the odd token.
-            int powerInPool31 = activePlayer.Ressources[(int)RessourceType.ManaPool3] + activePlayer.Ressources[(int)RessourceType.ManaPool2] / 2;
+            int spendablePower = activePlayer.Ressources[(int)RessourceType.ManaPool3] + activePlayer.Ressources[(int)RessourceType.ManaPool2] / 2;
             foreach (var cost in costs)
             {
                 // An AnyCult cost passes if at least one of the four cult tracks reaches the
@@ -305,7 +305,7 @@ namespace garvoVo.Logic.TXM.Controller
                         // The check compares the power promised so far plus this conversion
                         // against the whole spendable power, so each conversion narrows what later
                         // costs may use.
-                        if (neededPowerPriest + pool3 > powerInPool31)
+                        if (neededPowerPriest + pool3 > spendablePower)
                             return false;
 
                         // A priest bought with power comes from the supply, so none can be bought once it is empty.
@@ -319,7 +319,7 @@ namespace garvoVo.Logic.TXM.Controller
                         // Each missing worker costs 3 power. Example: needing 4 workers while
                         // holding 1 takes 9 power units.
                         int neededPowerWorker = neededValue * 3;
-                        if (neededPowerWorker + pool3 > powerInPool31)
+                        if (neededPowerWorker + pool3 > spendablePower)
                             return false;
 
                         pool3 += neededPowerWorker;
@@ -328,7 +328,7 @@ namespace garvoVo.Logic.TXM.Controller
                     {
                         // Each missing coin costs 1 power.
                         int neededPowerCoin = neededValue;
-                        if (neededPowerCoin + pool3 > powerInPool31)
+                        if (neededPowerCoin + pool3 > spendablePower)
                             return false;
 
                         pool3 += neededPowerCoin;
@@ -337,7 +337,7 @@ namespace garvoVo.Logic.TXM.Controller
                     {
                         // A shortfall in bowl-3 power is paid in full from the combined budget, so
                         // bowl-2 tokens can cover it at two tokens per unit.
-                        if (cost.Value + pool3 > powerInPool31)
+                        if (cost.Value + pool3 > spendablePower)
                             return false;
 
                         pool3 += cost.Value;
