@@ -660,7 +660,6 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 			List<int> result = new List<int>();
 
-			Queue<int> todo = new Queue<int>();
 			Dictionary<int, int> distances = new Dictionary<int, int>();
 			List<int> done = new List<int>();
 
