@@ -137,7 +137,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 			var field = map.Fields[fieldId];
 			// This area includes the field being checked, whether or not it is already owned.
-			var connectedOwnedFields = GetAllOwnedDirectNeighbors(map, field, player.Id);
+			var connectedOwnedFields = GetConnectedOwnedFields(map, field, player.Id);
 
 			int cityIndex = -1;
 			int buildingPower = 0;
@@ -218,7 +218,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		/// Flood fill over the player's fields, through neighbours and unlocked bridges. The start
 		/// field is always included and expanded, even if it is not owned.
 		/// </summary>
-		static List<MapField> GetAllOwnedDirectNeighbors(TXMMap map, MapField startfield, Guid id)
+		static List<MapField> GetConnectedOwnedFields(TXMMap map, MapField startfield, Guid id)
 		{
 			var fields = map.Fields;
 			List<MapField> owned = new List<MapField>();
@@ -1793,7 +1793,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				{
 					// Members of this group that are still ahead in the list are removed so they
 					// do not add settlements again.
-					var ownedneighbors = GetAllOwnedDirectNeighbors(map, field, player.Id);
+					var ownedneighbors = GetConnectedOwnedFields(map, field, player.Id);
 					for (int neighborseq = 0; neighborseq < ownedneighbors.Count; neighborseq++)
 					{
 						int neighborId = ownedneighbors[neighborseq].Id;
