@@ -60,14 +60,14 @@ public class PlayerInfosManager : zfMonoBehaviourSingleton<PlayerInfosManager> {
 		for (int i = 0; i < data.PlayerOrder.Count; i++) {
 			var id = data.PlayerOrder[i];
 			for (int j = 0; j < playerInfos.Length; j++) {
-				var playerinfo = playerInfos[j] as PlayerInfo;
+				var playerinfo = playerInfos[j];
 				if (playerinfo.player.Id == id)
 				{
 					playerinfo.transform.SetSiblingIndex(i);
 					// Swapping rather than overwriting keeps every panel in the array exactly
 					// once.
 					var oldInstance = playerInfos[i];
-					playerInfos[i] = playerinfo as PlayerInfo;
+					playerInfos[i] = playerinfo;
 					playerInfos[j] = oldInstance;
 					break;
 				}

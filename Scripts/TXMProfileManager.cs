@@ -39,8 +39,7 @@ public class TXMProfileManager : ProfileManagerBase
             {
                 // On failure the Ok button hides the blocker and reopens the profile, which
                 // retries the load.
-                var stringservercoonectivity = "An error occured";
-                LoadingBlockerManager.Instance.ShowBlock(stringservercoonectivity, "Ok", () =>
+                LoadingBlockerManager.Instance.ShowBlock("An error occured", "Ok", () =>
                 {
                     LoadingBlockerManager.Instance.HideBlock();
                     ProfileClicked();

@@ -27,8 +27,7 @@ public class TXMSmallProfile : SmallProfileManager
                 }
             })).Fail((signal =>
               {
-                  var showmessage = "An error occured";
-                  LoadingBlockerManager.Instance.ShowBlock(showmessage, "Ok", () => { LoadingBlockerManager.Instance.HideBlock(); });
+                  LoadingBlockerManager.Instance.ShowBlock("An error occured", "Ok", () => { LoadingBlockerManager.Instance.HideBlock(); });
               }));
   }
 
@@ -45,8 +44,7 @@ public class TXMSmallProfile : SmallProfileManager
       GamesPlayedText.text = signal.GameStatistics.PlayedMatches.ToString();
     })).Fail((reply =>
       {
-        var showmessage = "An error occured";
-        LoadingBlockerManager.Instance.ShowBlock(showmessage, "Ok", () => { LoadingBlockerManager.Instance.HideBlock(); });
+        LoadingBlockerManager.Instance.ShowBlock("An error occured", "Ok", () => { LoadingBlockerManager.Instance.HideBlock(); });
       }));
   }
 }
