@@ -22,8 +22,8 @@ public class AITestingMain : MonoBehaviour
     public void Go()
     {
         Display.text = "Running";
-        double[] w = new double[2];
-        int[] d = new int[2];
+        double[] groupScores = new double[2];
+        int[] groupCounts = new int[2];
         GameLogicController controller = new GameLogicController();
         var mapSeedDifferent = true;
         var map = MapReader.ReadMap(zfMonoBehaviourSingleton<MessageManager>._.GameAssembly, new Func<string, Dictionary<FactionType, int>>(JsonHelper.Deserialize<Dictionary<FactionType, int>>), "Map1");
@@ -88,20 +88,20 @@ public class AITestingMain : MonoBehaviour
             for (int p = 0; p < 3; p++)
             {
                 // Index 1 collects the highlighted player, whose AI got true as its first
-                // argument; index 0 collects the other two, so d counts 2 and 1 per run.
-                int pw = i % 3 == p ? 1 : 0;
+                // argument; index 0 collects the other two, so groupCounts counts 2 and 1 per run.
+                int group = i % 3 == p ? 1 : 0;
                 var score = zfMonoBehaviourSingleton<DataHolder>.Instance.Game.Players[zfMonoBehaviourSingleton<DataHolder>.Instance.Game.PlayerGuidsSorted[p]].ScoreDetail.TotalScore;
-                w[pw] += score;
+                groupScores[group] += score;
                 avg += score;
-                ++d[pw];
+                ++groupCounts[group];
             }
 
             avg /= 3;
-            // Each score adds once to avg and twice to w[0] or once to w[1], so w[0] minus 2 * avg
+            // Each score adds once to avg and twice to groupScores[0] or once to groupScores[1], so groupScores[0] minus 2 * avg
             // is the two others' total minus twice the mean. Example: scores 10, 20, 30 with
-            // player 1 highlighted give avg 20, w[0] = 40 - 40 = 0, w[1] = 20 - 20 = 0.
-            w[0] -= 2 * avg;
-            w[1] -= avg;
+            // player 1 highlighted give avg 20, groupScores[0] = 40 - 40 = 0, groupScores[1] = 20 - 20 = 0.
+            groupScores[0] -= 2 * avg;
+            groupScores[1] -= avg;
         }
         sw.Stop();
         Display.text = "End: " + sw.Elapsed;

@@ -67,18 +67,18 @@ public class AchievementsManager : zfMonoBehaviourSingleton<AchievementsManager>
         Deferred<bool> def = new Deferred<bool>();
         if (checkgame)
         {
-            GameData<Game, Player, Statistics> g = GameHolder.Instance.GetCurrentGameData();
+            GameData<Game, Player, Statistics> gameData = GameHolder.Instance.GetCurrentGameData();
             // achievements are not unlocked in local games
-            if (g.IsLocal)
+            if (gameData.IsLocal)
             {
                 def.Resolve(false);
                 return def.Promise();
             }
 
             // This assumes Players returns null for an unknown id instead of throwing.
-            Player p = g.Data.Players[userid];
+            Player player = gameData.Data.Players[userid];
             // achievements are only handeled for players that are local and active
-            if (p == null || !g.LocalPlayers.Contains(p.Id))
+            if (player == null || !gameData.LocalPlayers.Contains(player.Id))
             {
                 def.Resolve(false);
                 return def.Promise();

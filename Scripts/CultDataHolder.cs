@@ -60,36 +60,36 @@ public class CultDataHolder : MonoBehaviour
             action = null;
         }
 
-        // PlacedPriests must not be longer than the cult's slot list, or slts[i] throws.
+        // PlacedPriests must not be longer than the cult's slot list, or slots[i] throws.
         for (int i = 0; i < PlacedPriests.Length; i++)
         {
-            List<PriestSlot> slts = null;
+            List<PriestSlot> slots = null;
             switch (CultType)
             {
                 case RessourceType.CultFire:
-                    slts = game.FirePriestSlots;
+                    slots = game.FirePriestSlots;
                     break;
                 case RessourceType.CultWater:
-                    slts = game.WaterPriestSlots;
+                    slots = game.WaterPriestSlots;
                     break;
                 case RessourceType.CultEarth:
-                    slts = game.EarthPriestSlots;
+                    slots = game.EarthPriestSlots;
                     break;
                 case RessourceType.CultAir:
-                    slts = game.AirPriestSlots;
+                    slots = game.AirPriestSlots;
                     break;
                 default:
                     throw new Exception("Dont know the cult: " + CultType);
             }
 
-            if (slts[i].Owner == Guid.Empty)
+            if (slots[i].Owner == Guid.Empty)
             {
                 PlacedPriests[i].gameObject.SetActive(false);
             }
             else
             {
                 PlacedPriests[i].gameObject.SetActive(true);
-                PlacedPriests[i].sprite = PrefabHolder._.GetPriestColor(game.Players[slts[i].Owner].Homefield);
+                PlacedPriests[i].sprite = PrefabHolder._.GetPriestColor(game.Players[slots[i].Owner].Homefield);
             }
         }
 

@@ -186,21 +186,21 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                 Action<RessourceType> onclickaction = (culttype) =>
                 {
                     RessourceType selectedCult = culttype;
-                    List<PriestSlot> slts = null;
+                    List<PriestSlot> slots = null;
 
                     switch (culttype)
                     {
                         case RessourceType.CultFire:
-                            slts = game.Data.FirePriestSlots;
+                            slots = game.Data.FirePriestSlots;
                             break;
                         case RessourceType.CultWater:
-                            slts = game.Data.WaterPriestSlots;
+                            slots = game.Data.WaterPriestSlots;
                             break;
                         case RessourceType.CultEarth:
-                            slts = game.Data.EarthPriestSlots;
+                            slots = game.Data.EarthPriestSlots;
                             break;
                         case RessourceType.CultAir:
-                            slts = game.Data.AirPriestSlots;
+                            slots = game.Data.AirPriestSlots;
                             break;
                         default:
                             throw new Exception("Dont know cult " + culttype);
@@ -211,7 +211,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
 
                     // Asks whether to place or spend only when the track has a free priest slot.
                     // Otherwise place stays false and the priest is spent.
-                    foreach (var slot in slts)
+                    foreach (var slot in slots)
                     {
                         if (slot.Owner == Guid.Empty)
                         {

@@ -54,26 +54,26 @@ public class MenuManager : MenuScreenManagerBase<Game, Player,Statistics >
     /// </summary>
     protected override IAdditionalGameData CreateAdditionalGameData(bool stripped)
     {
-        var t = new TXMAdditionalGameData();
-        t.FireAndIceExpansion = false;
-        t.SelectionMode = FactionSelectionMode.Linear;
+        var additionalGameData = new TXMAdditionalGameData();
+        additionalGameData.FireAndIceExpansion = false;
+        additionalGameData.SelectionMode = FactionSelectionMode.Linear;
         if (!stripped)
         {
             // Loads the map named by the saved "Map" preference, defaulting to "Map1", from the
             // game assembly.
-            t.MapDescriptor = MapReader.ReadMap(MessageManager.Instance.GameAssembly,
+            additionalGameData.MapDescriptor = MapReader.ReadMap(MessageManager.Instance.GameAssembly,
                                         (source) => JsonHelper.Deserialize<Dictionary<FactionType, int>>(source),
                                         PlayerPrefs.GetString("Map", "Map1"));
         }
-        t.MapName = PlayerPrefs.GetString("Map", "Map1");
+        additionalGameData.MapName = PlayerPrefs.GetString("Map", "Map1");
         // Integer Random.Range excludes its upper bound, so the seed falls between 0 and
         // Int32.MaxValue - 1.
-        t.RandomSeed = Random.Range(0,Int32.MaxValue);
+        additionalGameData.RandomSeed = Random.Range(0,Int32.MaxValue);
         // Both flags default to on when the preference has never been saved.
-        t.KeepPassOrder = PlayerPrefs.GetInt("Expansion", 1) == 1;
-        t.UseMapScores = PlayerPrefs.GetInt("MapScore", 1) == 1;
+        additionalGameData.KeepPassOrder = PlayerPrefs.GetInt("Expansion", 1) == 1;
+        additionalGameData.UseMapScores = PlayerPrefs.GetInt("MapScore", 1) == 1;
         
-        return t;
+        return additionalGameData;
     }
 
     /// <summary>

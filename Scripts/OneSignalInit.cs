@@ -10,7 +10,7 @@ using Promises;
 
 public class OneSignalInit : MonoBehaviour
 {
-    static OneSignal.NotificationOpened uu;
+    static OneSignal.NotificationOpened notificationOpened;
 
     static bool cancel = false;
 
@@ -25,12 +25,12 @@ public class OneSignalInit : MonoBehaviour
 	// Gets called when the player opens the notification.
 	private static void HandleNotificationOpened(OSNotificationOpenedResult result) {
         OSNotificationPayload payload = result.notification.payload;
-		Dictionary<string, object> rd = payload.additionalData;
+		Dictionary<string, object> additionalData = payload.additionalData;
 
         cancel = false;
         // This assumes the payload always has an "Id" string in Guid format. A missing key or a
         // bad format throws.
-        var gameid = new Guid((string)rd["Id"]);
+        var gameid = new Guid((string)additionalData["Id"]);
         // An empty id means the notification points to no particular game, so the app goes to the
         // menu or to the running-games list.
         if (gameid == Guid.Empty)

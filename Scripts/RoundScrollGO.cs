@@ -75,11 +75,11 @@ public class RoundScrollGO : MonoBehaviour, IPointerClickHandler {
 	/// </summary>
 	public Promises.Promise Highlight() {
 		Promises.Deferred def = new Promises.Deferred ();
-		var t1 = new GoTween (AnimationTransform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1.5f, 1.5f, 1.5f)));
-		var t2 = new GoTween (AnimationTransform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1f, 1f, 1f)));
+		var scaleUp = new GoTween (AnimationTransform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1.5f, 1.5f, 1.5f)));
+		var scaleDown = new GoTween (AnimationTransform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1f, 1f, 1f)));
 		GoTweenChain chain = new GoTweenChain();
 		chain.autoRemoveOnComplete = true;
-		chain.append(t1).append(t2).append(t1).append(t2).setOnCompleteHandler(tween =>
+		chain.append(scaleUp).append(scaleDown).append(scaleUp).append(scaleDown).setOnCompleteHandler(tween =>
 		   {
 			def.Resolve();
 		});
@@ -92,11 +92,11 @@ public class RoundScrollGO : MonoBehaviour, IPointerClickHandler {
 	/// </summary>
 	public Promises.Promise HighlightCoin() {
 		Promises.Deferred def = new Promises.Deferred ();
-		var t1 = new GoTween (CoinImage.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1.5f, 1.5f, 1.5f)));
-		var t2 = new GoTween (CoinImage.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1f, 1f, 1f)));
+		var scaleUp = new GoTween (CoinImage.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1.5f, 1.5f, 1.5f)));
+		var scaleDown = new GoTween (CoinImage.transform, ParameterHolder.Instance.GUIMovementDuration / 2f, new GoTweenConfig ().scale (new Vector3 (1f, 1f, 1f)));
 		GoTweenChain chain = new GoTweenChain();
 		chain.autoRemoveOnComplete = true;
-		chain.append(t1).append(t2).append(t1).append(t2).setOnCompleteHandler(tween => {
+		chain.append(scaleUp).append(scaleDown).append(scaleUp).append(scaleDown).setOnCompleteHandler(tween => {
 			def.Resolve();
 		});
 		chain.play();
