@@ -114,32 +114,32 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
 
         this.priestImage.sprite = zfMonoBehaviourSingleton<PrefabHolder>._.GetPriestColor(player.Homefield);
 
-        this.magicValue1.text = player.Ressources[7].ToString();
-        this.magicValue2.text = player.Ressources[8].ToString();
-        this.magicValue3.text = player.Ressources[9].ToString();
+        this.magicValue1.text = player.Ressources[(int)RessourceType.ManaPool1].ToString();
+        this.magicValue2.text = player.Ressources[(int)RessourceType.ManaPool2].ToString();
+        this.magicValue3.text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
 
         // Each value in this pair and those below is written to two text fields, one per layout
         // that shows it.
-        this.magicValue3a[0].text = player.Ressources[9].ToString();
-        this.magicValue3a[1].text = player.Ressources[9].ToString();
+        this.magicValue3a[0].text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
+        this.magicValue3a[1].text = player.Ressources[(int)RessourceType.ManaPool3].ToString();
 
-        this.priestValue[0].text = player.Ressources[2].ToString();
-        this.priestValue[1].text = player.Ressources[2].ToString();
+        this.priestValue[0].text = player.Ressources[(int)RessourceType.Priest].ToString();
+        this.priestValue[1].text = player.Ressources[(int)RessourceType.Priest].ToString();
 
-        this.workerValue[0].text = player.Ressources[1].ToString();
-        this.workerValue[1].text = player.Ressources[1].ToString();
+        this.workerValue[0].text = player.Ressources[(int)RessourceType.Worker].ToString();
+        this.workerValue[1].text = player.Ressources[(int)RessourceType.Worker].ToString();
 
-        this.goldValue[0].text = player.Ressources[0].ToString();
-        this.goldValue[1].text = player.Ressources[0].ToString();
+        this.goldValue[0].text = player.Ressources[(int)RessourceType.Coin].ToString();
+        this.goldValue[1].text = player.Ressources[(int)RessourceType.Coin].ToString();
 
         // Building income is looked up by how many of each building are built, so each income
         // table needs an entry for every count from zero to the maximum.
         List<EarnRessourceAction> incomeActions = new List<EarnRessourceAction>();
-        incomeActions.Add(player.HouseIncomeActions[player.Ressources[11]]);
-        incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[12]]);
-        incomeActions.Add(player.TempleIncomeActions[player.Ressources[14]]);
-        incomeActions.Add(player.CastleIncomeActions[player.Ressources[13]]);
-        incomeActions.Add(player.SanctuaryIncomeActions[player.Ressources[15]]);
+        incomeActions.Add(player.HouseIncomeActions[player.Ressources[(int)RessourceType.Houses]]);
+        incomeActions.Add(player.TradeHouseIncomeActions[player.Ressources[(int)RessourceType.Tradehouses]]);
+        incomeActions.Add(player.TempleIncomeActions[player.Ressources[(int)RessourceType.Temples]]);
+        incomeActions.Add(player.CastleIncomeActions[player.Ressources[(int)RessourceType.Castles]]);
+        incomeActions.Add(player.SanctuaryIncomeActions[player.Ressources[(int)RessourceType.Sanctuaries]]);
         incomeActions.AddRange(player.AdditionalIncomeActions);
 
         // The round scroll's income is counted only after the player has passed and holds a
@@ -252,21 +252,21 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
         this.sanctuaryDataHolder = sanctuaryHolderObj.GetComponent<RaceScreenUpgradeDataHolder>();
         // Building counts are turned into track levels by subtracting one, so a count of 0 gives
         // -1 and covers every slot.
-        this.sanctuaryDataHolder.Init(player.Ressources[15] - 1, false);
+        this.sanctuaryDataHolder.Init(player.Ressources[(int)RessourceType.Sanctuaries] - 1, false);
 
         GameObject templeHolderObj = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetTemplePrefab(player.Faction));
         templeHolderObj.transform.SetParent(this.templeHolder);
         templeHolderObj.transform.localPosition = new Vector3();
         templeHolderObj.transform.localScale = Vector3.one;
         this.templeDataHolder = templeHolderObj.GetComponent<RaceScreenUpgradeDataHolder>();
-        this.templeDataHolder.Init(player.Ressources[14] - 1, false);
+        this.templeDataHolder.Init(player.Ressources[(int)RessourceType.Temples] - 1, false);
 
-        // The castle's blocked marker shows whether the Ai-marked additional action is exhausted;
+        // The castle's blocked marker shows whether the FactionAction-marked additional action is exhausted;
         // only the first one found counts, and without one it stays unblocked.
-        bool ai = false;
+        bool factionActionExhausted = false;
         foreach(TXMActionBase action in player.AdditionalActions) {
             if(action.Marker == MarkerType.FactionAction) {
-                ai = action.Exhausted;
+                factionActionExhausted = action.Exhausted;
                 break;
             }
         }
@@ -276,21 +276,21 @@ public class RaceViewManager : zfMonoBehaviourSingleton<RaceViewManager> {
         castleHolderObj.transform.localPosition = new Vector3();
         castleHolderObj.transform.localScale = Vector3.one;
         this.castleDataHolder = castleHolderObj.GetComponent<RaceScreenUpgradeDataHolder>();
-        this.castleDataHolder.Init(player.Ressources[13] - 1, ai);
+        this.castleDataHolder.Init(player.Ressources[(int)RessourceType.Castles] - 1, factionActionExhausted);
 
         GameObject tradehouseHolderObj = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetTradehousePrefab(player.Faction));
         tradehouseHolderObj.transform.SetParent(this.tradehouseHolder);
         tradehouseHolderObj.transform.localPosition = new Vector3();
         tradehouseHolderObj.transform.localScale = Vector3.one;
         this.tradehouseDataHolder = tradehouseHolderObj.GetComponent<RaceScreenUpgradeDataHolder>();
-        this.tradehouseDataHolder.Init(player.Ressources[12] - 1, false);
+        this.tradehouseDataHolder.Init(player.Ressources[(int)RessourceType.Tradehouses] - 1, false);
 
         GameObject houseAHolderObj = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetHouseAPrefab(player.Faction));
         houseAHolderObj.transform.SetParent(this.houseAHolder);
         houseAHolderObj.transform.localPosition = new Vector3();
         houseAHolderObj.transform.localScale = Vector3.one;
         this.houseADataHolder = houseAHolderObj.GetComponent<RaceScreenUpgradeDataHolder>();
-        this.houseADataHolder.Init(player.Ressources[11] - 1, false);
+        this.houseADataHolder.Init(player.Ressources[(int)RessourceType.Houses] - 1, false);
 
         // Ice, Volcano and Colorless factions have no fixed home color, so the color this game
         // assigned to them is used before sorting.
