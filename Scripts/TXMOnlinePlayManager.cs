@@ -92,14 +92,14 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
                          Net.Social.RequestNotificationsThreadForUser(new StringSignal(zfMonoBehaviourSingleton<garvoVoIdentityManager>._.GamePrefix))
                              .Done((chatThreadSignal) =>
                              {
-                                 var finishedstuff = new List<garvoVo.Logic.TXM.Model.Game>();
-                                 var currenttingamestuff = new List<garvoVo.Logic.TXM.Model.Game>();
-                                 var newstuff = new List<garvoVo.Logic.TXM.Model.Game>();
+                                 var endedGames = new List<garvoVo.Logic.TXM.Model.Game>();
+                                 var runningGames = new List<garvoVo.Logic.TXM.Model.Game>();
+                                 var aiGames = new List<garvoVo.Logic.TXM.Model.Game>();
 
                                  // A single dummy message manager and a single controller are
                                  // shared when replaying every ended and running game.
-                                 var mgctsdummy = new TXMDummyMessageManager();
-                                 var mockmanager = new GameLogicController();
+                                 var dummyMessageManager = new TXMDummyMessageManager();
+                                 var controller = new GameLogicController();
                                  // Ended games are rebuilt by replaying their turn steps. A game
                                  // that throws is logged and left out so the others still load.
                                  foreach (var turnStepAdditionalDataTuple in mygamessignal.UnarchivedEndedGames)
@@ -120,9 +120,9 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
                                          // Replaying through a ReloadMessageManager brings the
                                          // fresh game up to its server state without sending
                                          // anything.
-                                         RepopulateGameByTurnsteps(mockmanager, missingGame, mgctsdummy, turnStepAdditionalDataTuple, txmManager);                                      
+                                         RepopulateGameByTurnsteps(controller, missingGame, dummyMessageManager, turnStepAdditionalDataTuple, txmManager);                                      
 
-                                         finishedstuff.Add(missingGame);
+                                         endedGames.Add(missingGame);
                                      }
                                      catch (Exception e)
                                      {
@@ -147,9 +147,9 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
                                              );
 
                                          var txmManager = new ReloadMessageManager(false) { Game = missingGame };
-                                         RepopulateGameByTurnsteps(mockmanager, missingGame, mgctsdummy, turnStepAdditionalDataTuple, txmManager);
+                                         RepopulateGameByTurnsteps(controller, missingGame, dummyMessageManager, turnStepAdditionalDataTuple, txmManager);
 
-                                         currenttingamestuff.Add(missingGame);
+                                         runningGames.Add(missingGame);
                                      }
                                      catch (Exception e)
                                      {
@@ -175,17 +175,17 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
 
                                      missingGame.MetaGameInfos.GameType = GameType.VersusAI;
 
-                                     newstuff.Add(missingGame);
+                                     aiGames.Add(missingGame);
                                  }
 
                                  zfMonoBehaviourSingleton<ServerTimeHolder>.Instance.Time = mygamessignal.ServerTime.ToUniversalTime();
                                  zfMonoBehaviourSingleton<AccountInformationHolder>.Instance.Id = mygamessignal.UserId;
 
-                                 var lguid = zfMonoBehaviourSingleton<garvoVoIdentityManager>._.garvoVoId;
+                                 var myId = zfMonoBehaviourSingleton<garvoVoIdentityManager>._.garvoVoId;
                                  // Running games that have already ended are dropped. Games where
                                  // it is the local player's turn sort first: OrderByDescending
                                  // puts true before false.
-                                 currenttingamestuff = currenttingamestuff.Where(game => !game.MetaGameInfos.GameEnded).OrderByDescending(game => game.CurrentPlayer == lguid).ToList();
+                                 runningGames = runningGames.Where(game => !game.MetaGameInfos.GameEnded).OrderByDescending(game => game.CurrentPlayer == myId).ToList();
 
                                  List<Game> subscribedgames = new List<Game>();
                                  // Friend-invite games already held are collected before allgames
@@ -198,7 +198,7 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
                                      }
                                  }
 
-                                 List<Game> newgames = new List<Game>(finishedstuff.Concat(currenttingamestuff));
+                                 List<Game> newgames = new List<Game>(endedGames.Concat(runningGames));
 
                                  //RefitFull Games
                                  foreach (var game in newgames)
@@ -231,7 +231,7 @@ public class TXMOnlinePlayManager : OnlinePlayManagerBase<garvoVo.Logic.TXM.Mode
 
                                  // Filling runs as a coroutine so the list can build over several
                                  // frames.
-                                 StartCoroutine(Fill(newgames,subscribedgames, newstuff, customgames, focusid));
+                                 StartCoroutine(Fill(newgames,subscribedgames, aiGames, customgames, focusid));
                              });
                      }).Always(() =>
                      {
