@@ -72,9 +72,7 @@ public class LeftSideConsoleManager : zfMonoBehaviourSingleton<LeftSideConsoleMa
 
         for (int i = start; i < MessageManager._.consoleMessages.Count; i++ )
         {
-            ICommand m = MessageManager._.consoleMessages[i];
-
-            output.Add(m.MessageAsString());
+            output.Add(MessageManager._.consoleMessages[i].MessageAsString());
         }
 		TextField.text = string.Join("\n", output.ToArray());
 

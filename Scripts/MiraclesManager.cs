@@ -30,7 +30,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
 
     private int selectedMiracleId;
 
-    private bool dontshotanim = false;
+    private bool dontshowanim = false;
 
     /// <summary>
     /// Shows the corresponding information
@@ -41,7 +41,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
     {
         // This is reset on every open, so that Hide can replay the tab animation unless a choice
         // has just been confirmed.
-        this.dontshotanim = false;
+        this.dontshowanim = false;
         TutorialScreenManager._.DisableAnims();
         // The other panels are closed first so that only this panel is on screen.
         RoundScrollsManager._.Hide(false);
@@ -83,8 +83,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
     public void MiraclesClicked()
     {
         // Clicks are ignored while server messages are still queued.
-        var loadingBlocked = MessageManager._.AreQueuesEmpty() == false;
-        if (loadingBlocked)
+        if (MessageManager._.AreQueuesEmpty() == false)
         {
             return;
         }
@@ -129,7 +128,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
         var currentGame = GameHolder._.GetCurrentGameData();
         // If the choice is still pending and was not confirmed, closing the panel plays the tab
         // hint animation. In the tutorial, the panel stays open instead.
-        if (!dontshotanim && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.ChoseMiracle && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer))
+        if (!dontshowanim && currentGame.Data.RoundDescription.ActionToComplete != null && currentGame.Data.RoundDescription.ActionToComplete.Type == ActionType.ChoseMiracle && currentGame.LocalPlayers.Contains(currentGame.Data.CurrentPlayer))
         {
             if (MainGameScreenManager._.InTutorial)
             {
@@ -237,7 +236,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
 
         // Set before the action runs, because the action calls Hide and Hide reads this flag; the
         // action is taken first, so a second click before Hide's exit transition ends sends nothing.
-        dontshotanim = true;
+        dontshowanim = true;
         var action = this.confirmAction;
         this.confirmAction = null;
         action();
