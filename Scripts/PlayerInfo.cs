@@ -384,10 +384,10 @@ public class PlayerInfo : MonoBehaviour
     Deferred def = new Deferred();
     foreach (var kvp in earnedRessources)
     {
-      int val = kvp.Value;
-      // val is a per-iteration copy, so each tween callback keeps its own amount.
+      int amount = kvp.Value;
+      // amount is a per-iteration copy, so each tween callback keeps its own amount.
       if (inverted)
-        val *= -1;
+        amount *= -1;
       switch (kvp.Key)
       {
         case RessourceType.Coin:
@@ -395,21 +395,21 @@ public class PlayerInfo : MonoBehaviour
             {
               // The new value is computed from the text on screen. The text must therefore hold a
               // plain integer, and overlapping tweens add onto each other's results.
-              CoinText.text = (Convert.ToInt32(CoinText.text) + val).ToString();
+              CoinText.text = (Convert.ToInt32(CoinText.text) + amount).ToString();
               Go.to(CoinText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
             }));
           break;
         case RessourceType.Worker:
           Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
-              WorkerText.text = (Convert.ToInt32(WorkerText.text) + val).ToString();
+              WorkerText.text = (Convert.ToInt32(WorkerText.text) + amount).ToString();
               Go.to(WorkerText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
             }));
           break;
         case RessourceType.Priest:
           Go.to(PriesterText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(tween =>
             {
-              PriesterText.text = (Convert.ToInt32(PriesterText.text) + val).ToString();
+              PriesterText.text = (Convert.ToInt32(PriesterText.text) + amount).ToString();
               Go.to(PriesterText.transform, zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 6f, new GoTweenConfig().scale(Vector3.one));
             }));
           break;
@@ -486,8 +486,7 @@ public class PlayerInfo : MonoBehaviour
               // The player's current round scroll is shown at a fixed 82 by 240 size with its coin
               // image hidden.
               sourceprefab = TrashMan.spawn(zfMonoBehaviourSingleton<PrefabHolder>._.GetRoundScroll(game.RoundScrolls[player.CurrentRoundScrollIndex].Type));
-              var rect = sourceprefab.GetComponent<RectTransform>();
-              rect.sizeDelta = new Vector2(82, 240);
+              sourceprefab.GetComponent<RectTransform>().sizeDelta = new Vector2(82, 240);
               sourceprefab.GetComponent<RoundScrollGO>().CoinImage.gameObject.SetActive(false);
               break;
             case IncomeSource.Exchange0:
