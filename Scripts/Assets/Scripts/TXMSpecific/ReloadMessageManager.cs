@@ -32,7 +32,7 @@ namespace Assets.Scripts.TXMSpecific
         /// Built once in the constructor and reused for every message, so the set of handled
         /// message types is fixed for the lifetime of the manager.
         /// </summary>
-        TypeSwitch ts;
+        TypeSwitch typeSwitch;
         /// <summary>
         /// Set only by the constructor. When false, every Display/Interaction callback creates
         /// nothing and the replay runs without any log output.
@@ -44,7 +44,7 @@ namespace Assets.Scripts.TXMSpecific
             // Maps each message type to its request method. A message type that has no Case here
             // has no entry in this table, so it reaches no request method and the game logic never
             // sees it. A new message type has to be added here to take effect during replay.
-            ts = new TypeSwitch()
+            typeSwitch = new TypeSwitch()
                 .Case<RequestFactionActionMessage>(step => { RequestFactionAction(step.PlayerId, step.ActionIndex); })
                 .Case<RequestExchangeActionMessage>(step => { RequestExchangeAction(step.PlayerId, step.ActionIndex, false);})
                 .Case<RequestCompleteChooseFactionMessage>(step => { RequestCompleteChooseFaction(step.FactionType, step.PlayerId);})
@@ -929,7 +929,7 @@ namespace Assets.Scripts.TXMSpecific
         /// </summary>
         public override void HandleMessage(object concreteStreamMessage)
         {
-            ts.Switch(concreteStreamMessage);
+            typeSwitch.Switch(concreteStreamMessage);
         }
 
         public void DisplayAITakeover(Guid playerId)
