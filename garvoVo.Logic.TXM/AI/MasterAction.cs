@@ -276,7 +276,7 @@ namespace garvoVo.Logic.TXM.AI
                     case EnumerableActions.ScoreForCoin:
                         // Subtracting 13 brings CoinForScore and ScoreForCoin into the 2-slot
                         // AlchemistAction block.
-                        return (int)MasterActionNum.AlchemistAction+(int)action.enumerableNumber - (int)13;
+                        return (int)MasterActionNum.AlchemistAction+(int)action.enumerableNumber - (int)EnumerableActions.CoinForScore;
                     case EnumerableActions.PowerForPriest:
                     case EnumerableActions.PowerForWorker:
                     case EnumerableActions.PowerForCoin:
@@ -284,7 +284,7 @@ namespace garvoVo.Logic.TXM.AI
                     case EnumerableActions.WorkerForCoin:
                         // Subtracting 8 brings the five exchange kinds into the 5-slot
                         // ExchangeAction block.
-                        return (int)MasterActionNum.ExchangeAction + (int)action.enumerableNumber - 8;
+                        return (int)MasterActionNum.ExchangeAction + (int)action.enumerableNumber - (int)EnumerableActions.PowerForPriest;
                     default:
                         throw new Exception("Unknown exchange action");
                 }
@@ -306,7 +306,7 @@ namespace garvoVo.Logic.TXM.AI
         }
 
 
-        public static int MasterOptional(string locaString, int locaValue, Game game, Player player, bool b)
+        public static int MasterOptional(string locaString, int locaValue, Game game, Player player, bool acceptOffer)
         {
             if (locaString == "Optional_EarnNeighboringMana")
             {
@@ -325,7 +325,7 @@ namespace garvoVo.Logic.TXM.AI
                 {
                     index = Math.Min(5, manaAmount) - 1 + 4;
                 }
-                if (b)
+                if (acceptOffer)
                 {
                     index += 9;
                 }
@@ -333,7 +333,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             if (locaString == "OptionalPlaceHouse")
             {
-                return (int)MasterActionNum.BuildAfterTerra + (b?1:0);
+                return (int)MasterActionNum.BuildAfterTerra + (acceptOffer?1:0);
             }
             if (locaString == "Optional_DarklingCastle")
             {
@@ -341,15 +341,15 @@ namespace garvoVo.Logic.TXM.AI
             }
             if (locaString == "Optional_AddPlacementSpecialAbility")
             {
-                return (int)MasterActionNum.RiverwalkerSpecialPlacement + (b ? 1 : 0);
+                return (int)MasterActionNum.RiverwalkerSpecialPlacement + (acceptOffer ? 1 : 0);
             }
             if (locaString == "OptionalAdditionalTerraform")
             {
-                return (int)MasterActionNum.OptionalAdditionalTerra + (b ? 1 : 0);
+                return (int)MasterActionNum.OptionalAdditionalTerra + (acceptOffer ? 1 : 0);
             }
             if (locaString == "Optional_SpendOrBurnPower")
             {
-                return (int)MasterActionNum.ShapeshiftSpendOrBurn + (b ? 1 : 0);
+                return (int)MasterActionNum.ShapeshiftSpendOrBurn + (acceptOffer ? 1 : 0);
             }
             throw new Exception("Unknown string");
         }
@@ -358,13 +358,13 @@ namespace garvoVo.Logic.TXM.AI
         {
             // Cult resources are shifted down by 3 so the four cults map to offsets 0..3. Placing
             // and spending a priest share the same PlaceSpendPriestCult slots.
-            int i = (int)cult - 3;
+            int i = (int)cult - (int)RessourceType.CultFire;
             return (int)(MasterActionNum.PlaceSpendPriestCult + i);
         }
 
         public static int MasterSpendPriestForCult(RessourceType cult)
         {
-            int i = (int)cult - 3;
+            int i = (int)cult - (int)RessourceType.CultFire;
             return (int)MasterActionNum.PlaceSpendPriestCult + i;
         }
 
@@ -393,7 +393,7 @@ namespace garvoVo.Logic.TXM.AI
 
         public static int MasterEarnChosenCult(RessourceType cult)
         {
-            int i = (int)cult - 3;
+            int i = (int)cult - (int)RessourceType.CultFire;
             return (int)(MasterActionNum.AdvanceCult + i);
         }
 
@@ -429,7 +429,7 @@ namespace garvoVo.Logic.TXM.AI
 
         public static int MasterPayChosenCult(RessourceType cult)
         {
-            int i = (int)cult - 3;
+            int i = (int)cult - (int)RessourceType.CultFire;
             return (int)(MasterActionNum.AcolytePayCult + i);
         }
 
