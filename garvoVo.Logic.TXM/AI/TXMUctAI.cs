@@ -331,8 +331,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseVulcanColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 // The closure reads whoMoved.Last() and masterMoveChain.Last() when it runs, not
@@ -346,7 +346,7 @@ namespace garvoVo.Logic.TXM.AI
                     whoMoved.RemoveAt(whoMoved.Count - 1);
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1); });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -375,20 +375,20 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
-            // nodecopy pins the node chosen for this step. currNode keeps moving while the
+            UctNode pickedNode = currNode;
+            // pickedNode pins the node chosen for this step. currNode keeps moving while the
             // simulation goes on and is reassigned again during backup, so it cannot be used
             // inside the closure.
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
                     // raveActionUpdated makes sure each (player, move) pair feeds RAVE at most
                     // once per simulation. The flags are reset by rave.clearUpdated() after every
                     // iteration.
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -549,8 +549,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlaceHouseFreely( activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -563,7 +563,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -590,14 +590,14 @@ namespace garvoVo.Logic.TXM.AI
                 int fieldneighbors = game.Map.Fields[activeField].NeighborIds.Count;
                 currNode.avgValue += 30 * fieldneighbors - 170;
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -755,8 +755,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 // The id is computed from the simulated game, which matches the state the random
                 // move was made in.
                 masterMoveChain.Add(MasterAction.MasterExchangeScroll(game, activeColor));
@@ -771,7 +771,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -792,14 +792,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -995,8 +995,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCultId = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCultId = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChoseMiracle(activeCultId));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -1009,7 +1009,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1033,14 +1033,14 @@ namespace garvoVo.Logic.TXM.AI
                 if (activeCultId == 9) { currNode.timesVisited += 30; currNode.avgValue += 20; }
                 else if (activeCultId == 11) { currNode.timesVisited += 30; currNode.avgValue += 30; }
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1250,12 +1250,12 @@ namespace garvoVo.Logic.TXM.AI
                 else
                 {
                     //in simulation phase, do a mostly random move from all legal actions for the given state
-                    int toDo = -1;
+                    int moveIndex = -1;
                     #region NEW STUFF
                     //choose the move usually chosen
-                    toDo = customizedRandomPlayerTurn(allActs, game, player);
+                    moveIndex = customizedRandomPlayerTurn(allActs, game, player);
                     #endregion
-                    activeMove = allActs[toDo];
+                    activeMove = allActs[moveIndex];
                     masterMoveChain.Add(MasterAction.MasterPlayerTurn(game, player, activeMove));
                     whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                     evaluationActions.Push(() =>
@@ -1295,14 +1295,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1460,8 +1460,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChoseBuildingToUpgrade(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -1474,7 +1474,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1498,14 +1498,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1730,14 +1730,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1890,8 +1890,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlacePriestForCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -1904,7 +1904,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1928,14 +1928,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2090,8 +2090,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterSpendPriestForCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2104,7 +2104,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2128,14 +2128,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2289,9 +2289,9 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
+                int moveIndex = rand.Next(allActs.Count);
                 // A bridge is a pair of field ids, and both are folded into one master id.
-                activeInt2 = allActs[toDo];
+                activeInt2 = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlaceBridge( activeInt2.Key, activeInt2.Value));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2304,7 +2304,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger2(allActs[toDo].Key,allActs[toDo].Value, player.Id);
+                messageManager.RequestCompleteChooseInteger2(allActs[moveIndex].Key,allActs[moveIndex].Value, player.Id);
                 return;
 
             }
@@ -2328,14 +2328,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2491,8 +2491,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseTerraformField(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2505,7 +2505,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2529,14 +2529,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2691,8 +2691,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseTerraformColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2705,7 +2705,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2729,14 +2729,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2890,8 +2890,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterEarnChosenCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2904,7 +2904,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2928,14 +2928,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3091,8 +3091,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseNewPlacementSpecialAbility(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3105,7 +3105,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3129,14 +3129,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3291,8 +3291,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseNewHomeColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3305,7 +3305,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3329,14 +3329,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3490,8 +3490,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeBonus = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeBonus = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChoseCityBonus(activeBonus));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3504,7 +3504,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3528,14 +3528,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3715,8 +3715,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeFaction = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeFaction = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseFaction(activeFaction));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3729,7 +3729,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseFaction(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseFaction(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3753,14 +3753,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3917,8 +3917,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterTeleport(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3931,7 +3931,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3955,14 +3955,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4120,8 +4120,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterMermaidCityConnection((activeField)));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4134,7 +4134,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4158,14 +4158,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4323,8 +4323,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPayChosenCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4337,7 +4337,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4361,14 +4361,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4523,8 +4523,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterRiverwalkerPlaceHouse((activeField)));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4537,7 +4537,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4561,14 +4561,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
