@@ -616,7 +616,7 @@ namespace garvoVo.Logic.TXM.AI
         #region ExchangeScroll
         public void ExchangeScroll(Game game, Player player, ITXMMessageManager messageManager)
         {
-            int activeColor = -1;
+            int activeScroll = -1;
             // Same search driver pattern. Master action ids for this decision also depend on the
             // game passed in.
             if (startNewSearch)
@@ -693,8 +693,8 @@ namespace garvoVo.Logic.TXM.AI
                 game = gameOriginal;
                 player = game.Players[evaluationPlayer];
                 // The chosen scroll index comes from the most frequently chosen root child.
-                activeColor = tree.pickFrequentChildIntMove();
-                int masterActionToDo = MasterAction.MasterExchangeScroll(game, activeColor);
+                activeScroll = tree.pickFrequentChildIntMove();
+                int masterActionToDo = MasterAction.MasterExchangeScroll(game, activeScroll);
                 if (tree.root.sons[tree.root.whichSonHadMasterMove(masterActionToDo)].toPlay == tree.originalPlayerIndex[evaluationPlayer])
                 {
                     tree.saveOneBranch(masterActionToDo);
@@ -707,7 +707,7 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 if (tree.root == null)
                 { tree = null; }
-                normalMessageManager.RequestCompleteChooseInteger(activeColor, player.Id);
+                normalMessageManager.RequestCompleteChooseInteger(activeScroll, player.Id);
 
                 return;
             }
@@ -756,10 +756,10 @@ namespace garvoVo.Logic.TXM.AI
                 }
 
                 int moveIndex = rand.Next(allActs.Count);
-                activeColor = allActs[moveIndex];
+                activeScroll = allActs[moveIndex];
                 // The id is computed from the simulated game, which matches the state the random
                 // move was made in.
-                masterMoveChain.Add(MasterAction.MasterExchangeScroll(game, activeColor));
+                masterMoveChain.Add(MasterAction.MasterExchangeScroll(game, activeScroll));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
                 {
@@ -785,7 +785,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            activeColor = currNode.intFromFather;
+            activeScroll = currNode.intFromFather;
             if (newStart)
             {
                 simulationPhase = true;
@@ -808,7 +808,7 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
                 );
-            messageManager.RequestCompleteChooseInteger(activeColor, player.Id);
+            messageManager.RequestCompleteChooseInteger(activeScroll, player.Id);
 
 
         }
@@ -819,7 +819,7 @@ namespace garvoVo.Logic.TXM.AI
 
         public void ChoseMiracle(Game game, Player player, ITXMMessageManager messageManager)
         {
-            int activeCultId = -1;
+            int activeMiracle = -1;
             if (startNewSearch)
             {
                 startTime = DateTime.UtcNow;
@@ -860,29 +860,29 @@ namespace garvoVo.Logic.TXM.AI
 
 
                 //take a preferred miracle without searching if one is available
-                int fivePlace = -1;
+                int preferredMiracle = -1;
                 if (player.Faction == FactionType.ChaosMagicians)
                 {
-                    if (legalActions.Contains(8)) { fivePlace = 8; }
-                    else if (legalActions.Contains(7)) { fivePlace = 7; }
-                    else if (legalActions.Contains(6)) { fivePlace = 6; }
-                    else if (legalActions.Contains(11)) { fivePlace = 11; }
-                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                    if (legalActions.Contains(8)) { preferredMiracle = 8; }
+                    else if (legalActions.Contains(7)) { preferredMiracle = 7; }
+                    else if (legalActions.Contains(6)) { preferredMiracle = 6; }
+                    else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
                 }
                 else if (player.Faction == FactionType.Yetis)
                 {
-                    if (legalActions.Contains(6)) { fivePlace = 6; }
-                    else if (legalActions.Contains(11)) { fivePlace = 11; }
-                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                    if (legalActions.Contains(6)) { preferredMiracle = 6; }
+                    else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
                 }
-                else if (legalActions.Contains(11)) { fivePlace = 11; }
-                else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
 
-                if (fivePlace != -1)
+                if (preferredMiracle != -1)
                 {
                     if (tree != null)
                     {
-                        int action = MasterAction.MasterChoseMiracle(fivePlace);
+                        int action = MasterAction.MasterChoseMiracle(preferredMiracle);
                         // A preset pick may not be among the root's sons of a reused tree, so the
                         // son index is checked for -1 before it is used.
                         if ((tree.root.whichSonHadMasterMove(action) != -1) && (tree.root.sons[tree.root.whichSonHadMasterMove(action)].toPlay == tree.originalPlayerIndex[evaluationPlayer]))
@@ -894,7 +894,7 @@ namespace garvoVo.Logic.TXM.AI
                         if (tree.root == null)
                         { tree = null; }
                     }
-                    normalMessageManager.RequestCompleteChooseInteger(fivePlace, player.Id);
+                    normalMessageManager.RequestCompleteChooseInteger(preferredMiracle, player.Id);
                     return;
                 }
 
@@ -933,8 +933,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 game = gameOriginal;
                 player = game.Players[evaluationPlayer];
-                activeCultId = tree.pickFrequentChildIntMove();
-                int masterActionToDo = MasterAction.MasterChoseMiracle(activeCultId);
+                activeMiracle = tree.pickFrequentChildIntMove();
+                int masterActionToDo = MasterAction.MasterChoseMiracle(activeMiracle);
                 if (tree.root.sons[tree.root.whichSonHadMasterMove(masterActionToDo)].toPlay == tree.originalPlayerIndex[evaluationPlayer])
                 {
                     tree.saveOneBranch(masterActionToDo);
@@ -947,7 +947,7 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 if (tree.root == null)
                 { tree = null; }
-                normalMessageManager.RequestCompleteChooseInteger(activeCultId, player.Id);
+                normalMessageManager.RequestCompleteChooseInteger(activeMiracle, player.Id);
 
                 return;
             }
@@ -996,8 +996,8 @@ namespace garvoVo.Logic.TXM.AI
                 }
 
                 int moveIndex = rand.Next(allActs.Count);
-                activeCultId = allActs[moveIndex];
-                masterMoveChain.Add(MasterAction.MasterChoseMiracle(activeCultId));
+                activeMiracle = allActs[moveIndex];
+                masterMoveChain.Add(MasterAction.MasterChoseMiracle(activeMiracle));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
                 {
@@ -1023,15 +1023,15 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            activeCultId = currNode.intFromFather;
+            activeMiracle = currNode.intFromFather;
             if (newStart)
             {
                 simulationPhase = true;
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
                 //bias towards miracles 9 and 11
-                if (activeCultId == 9) { currNode.timesVisited += 30; currNode.avgValue += 20; }
-                else if (activeCultId == 11) { currNode.timesVisited += 30; currNode.avgValue += 30; }
+                if (activeMiracle == 9) { currNode.timesVisited += 30; currNode.avgValue += 20; }
+                else if (activeMiracle == 11) { currNode.timesVisited += 30; currNode.avgValue += 30; }
             }
             UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
@@ -1049,7 +1049,7 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
                 );
-            messageManager.RequestCompleteChooseInteger(activeCultId, player.Id);
+            messageManager.RequestCompleteChooseInteger(activeMiracle, player.Id);
 
 
         }
