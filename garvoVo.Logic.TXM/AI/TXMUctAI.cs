@@ -4641,21 +4641,21 @@ namespace garvoVo.Logic.TXM.AI
                 // with the round factor.
                 float temp = pk.Faction == FactionType.Darklings ? -58 : -68;
                 //resources
-                temp += 0.5f * (float)Math.Pow(pk.Ressources[0], 0.8);  //worker
-                temp += 1.6f * (float)Math.Pow(pk.Ressources[1], 0.8);  //priest
-                temp += 2.2f * pk.Ressources[2];            //power
-                temp += .38f * pk.Ressources[8];
-                temp += .76f * pk.Ressources[9];
-                temp += 15f * pk.Ressources[11];
-                temp += 20f * pk.Ressources[12];                              //trading house
-                temp += 30.4f * pk.Ressources[13];                              //castle
-                temp += 24.7f * pk.Ressources[14];                              //temple
-                temp += 28f * pk.Ressources[15];                              //sanctuary
+                temp += 0.5f * (float)Math.Pow(pk.Ressources[(int)RessourceType.Coin], 0.8);  //worker
+                temp += 1.6f * (float)Math.Pow(pk.Ressources[(int)RessourceType.Worker], 0.8);  //priest
+                temp += 2.2f * pk.Ressources[(int)RessourceType.Priest];            //power
+                temp += .38f * pk.Ressources[(int)RessourceType.ManaPool2];
+                temp += .76f * pk.Ressources[(int)RessourceType.ManaPool3];
+                temp += 15f * pk.Ressources[(int)RessourceType.Houses];
+                temp += 20f * pk.Ressources[(int)RessourceType.Tradehouses];                              //trading house
+                temp += 30.4f * pk.Ressources[(int)RessourceType.Castles];                              //castle
+                temp += 24.7f * pk.Ressources[(int)RessourceType.Temples];                              //temple
+                temp += 28f * pk.Ressources[(int)RessourceType.Sanctuaries];                              //sanctuary
 
                 temp += 0;
 
                 // Mana is counted once more, capped at 5 together with resource 18.
-                temp += 1.6f * Math.Min(5, pk.Ressources[2] + pk.Ressources[18]);
+                temp += 1.6f * Math.Min(5, pk.Ressources[(int)RessourceType.Priest] + pk.Ressources[(int)RessourceType.PriestsLeft]);
                 temp += 5f * pk.CurrentBoat;                              //boat level
 
 
@@ -4667,7 +4667,7 @@ namespace garvoVo.Logic.TXM.AI
                     temp += 3f * (3 - pk.ShovelWorkerCost);
                 }
 
-                int activeCultwere2 = pk.Ressources[7] + pk.Ressources[8] + pk.Ressources[9];
+                int activeCultwere2 = pk.Ressources[(int)RessourceType.ManaPool1] + pk.Ressources[(int)RessourceType.ManaPool2] + pk.Ressources[(int)RessourceType.ManaPool3];
                 // A penalty applies only below 6; a total of 4 subtracts 1.02.
                 if (activeCultwere2 < 6)
                 {
@@ -4798,25 +4798,25 @@ namespace garvoVo.Logic.TXM.AI
             int start = 20;
             // Most features are centred and scaled to roughly unit range. Ten workers give 0 and
             // twenty give 1.
-            input[start++] = 0.1f * (player.Ressources[0] - 10);
-            input[start++] = 0.16667f * (player.Ressources[1] - 6);
-            input[start++] = 0.5f * (player.Ressources[2] - 2);
-            input[start++] = 0.16667f * (player.Ressources[8] - 6);
-            input[start++] = 0.16667f * (player.Ressources[9] - 6);
-            input[start++] = 0.25f * (player.Ressources[11] - 4);
-            input[start++] = 0.5f * (player.Ressources[12] - 2);
-            input[start++] = 2 * player.Ressources[13] - 1;
-            input[start++] = 0.66667f * (player.Ressources[14] - 1.5f);
-            input[start++] = 2 * player.Ressources[15] - 1;
-            input[start++] = player.Ressources[16] - 1;
-            input[start++] = 0.28571f * (player.Ressources[18] - 3.5f);
+            input[start++] = 0.1f * (player.Ressources[(int)RessourceType.Coin] - 10);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.Worker] - 6);
+            input[start++] = 0.5f * (player.Ressources[(int)RessourceType.Priest] - 2);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.ManaPool2] - 6);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.ManaPool3] - 6);
+            input[start++] = 0.25f * (player.Ressources[(int)RessourceType.Houses] - 4);
+            input[start++] = 0.5f * (player.Ressources[(int)RessourceType.Tradehouses] - 2);
+            input[start++] = 2 * player.Ressources[(int)RessourceType.Castles] - 1;
+            input[start++] = 0.66667f * (player.Ressources[(int)RessourceType.Temples] - 1.5f);
+            input[start++] = 2 * player.Ressources[(int)RessourceType.Sanctuaries] - 1;
+            input[start++] = player.Ressources[(int)RessourceType.Key] - 1;
+            input[start++] = 0.28571f * (player.Ressources[(int)RessourceType.PriestsLeft] - 3.5f);
             input[start++] = 0.66667f * (player.CurrentBoat - 1.5f);
             if (player.ShovelWorkerCost > 0)
             {
                 input[start] = 2 - player.ShovelWorkerCost;
             }
             start++;
-            int cultTrackActiveSpaces = player.Ressources[7] + player.Ressources[8] + player.Ressources[9];
+            int cultTrackActiveSpaces = player.Ressources[(int)RessourceType.ManaPool1] + player.Ressources[(int)RessourceType.ManaPool2] + player.Ressources[(int)RessourceType.ManaPool3];
             // The cult total is capped at 8, so the value stays within [-1, 1].
             input[start++] = 0.25f * (Math.Min(8, cultTrackActiveSpaces) - 4);
             //cult positions have an actual value, rather than a bool
@@ -4893,7 +4893,7 @@ namespace garvoVo.Logic.TXM.AI
                     // using slots 68 and 69.
                     if (tempdist == 0)
                     {
-                        if (player.Ressources[15] > 0 && player.Ressources[13] > 0)
+                        if (player.Ressources[(int)RessourceType.Sanctuaries] > 0 && player.Ressources[(int)RessourceType.Castles] > 0)
                         {
                             input[68] = 1;
                         }
@@ -4922,11 +4922,11 @@ namespace garvoVo.Logic.TXM.AI
                     // Home colours 8 and 10 are replaced by the colour the game mapped them to,
                     // and any other value of 7 or more collapses to 7. Indices stay in 0..7.
                     int me = (int)player.Homefield;
-                    if (me == 8)
+                    if (me == (int)FieldColor.Ice)
                     {
                         me = (int)gameCopy.ColorToIce;
                     }
-                    else if (me == 10)
+                    else if (me == (int)FieldColor.Colorless)
                     {
                         me = (int)gameCopy.ColorToColorless;
                     }
@@ -4935,11 +4935,11 @@ namespace garvoVo.Logic.TXM.AI
                         me = 7;
                     }
                     int them = (int)gameCopy.Players[item.Key].Homefield;
-                    if (them == 8)
+                    if (them == (int)FieldColor.Ice)
                     {
                         them = (int)gameCopy.ColorToIce;
                     }
-                    else if (them == 10)
+                    else if (them == (int)FieldColor.Colorless)
                     {
                         them = (int)gameCopy.ColorToColorless;
                     }
@@ -5044,13 +5044,13 @@ namespace garvoVo.Logic.TXM.AI
             // if none exists yet.
             if (player.Faction == FactionType.Swarmlings || player.Faction == FactionType.Giants || player.Faction == FactionType.Alchemists || player.Faction == FactionType.Auren || player.Faction == FactionType.Yetis)
             {
-                if (player.Ressources[13] == 0)
+                if (player.Ressources[(int)RessourceType.Castles] == 0)
                 {
                     if (allMoves.Contains(player.BuildCastleAction))
                     {
                         return allMoves.IndexOf( player.BuildCastleAction);
                     }
-                    if (player.Ressources[12] == 0)
+                    if (player.Ressources[(int)RessourceType.Tradehouses] == 0)
                     {
                         if (allMoves.Contains(player.BuildTradeHouseAction))
                         {
@@ -5061,7 +5061,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             else if (player.Faction == FactionType.ChaosMagicians)
             {
-                if (player.Ressources[15] == 0)
+                if (player.Ressources[(int)RessourceType.Sanctuaries] == 0)
                 {
                     if (allMoves.Contains(player.BuildSanctuaryAction))
                     {
@@ -5072,13 +5072,13 @@ namespace garvoVo.Logic.TXM.AI
                             return allMoves.IndexOf(player.BuildSanctuaryAction);
                         }
                     }
-                    if (player.Ressources[14] == 0)
+                    if (player.Ressources[(int)RessourceType.Temples] == 0)
                     {
                         if (allMoves.Contains(player.BuildTempleAction))
                         {
                             return allMoves.IndexOf(player.BuildTempleAction);
                         }
-                        if (player.Ressources[12] == 0)
+                        if (player.Ressources[(int)RessourceType.Tradehouses] == 0)
                         {
                             if (allMoves.Contains(player.BuildTradeHouseAction))
                             {
@@ -5123,12 +5123,12 @@ namespace garvoVo.Logic.TXM.AI
                 // 10 while none exists.
                 if (p.Faction == FactionType.Swarmlings || p.Faction == FactionType.Giants || p.Faction == FactionType.Alchemists || p.Faction == FactionType.Auren || p.Faction == FactionType.Yetis)
                 {
-                    if (p.Ressources[13] == 0)
+                    if (p.Ressources[(int)RessourceType.Castles] == 0)
                     {
 
                         rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildCastleAction)] = 15;
                         rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildCastleAction)] = 50;
-                        if (p.Ressources[12] == 0)
+                        if (p.Ressources[(int)RessourceType.Tradehouses] == 0)
                         {
                             rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 10;
                             rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 50;
@@ -5140,20 +5140,20 @@ namespace garvoVo.Logic.TXM.AI
                 {
                     // Sanctuary at 15, then temple and trade house at 10, each only while none of
                     // that building exists.
-                    if (p.Ressources[15] == 0)
+                    if (p.Ressources[(int)RessourceType.Sanctuaries] == 0)
                     {
 
 
 
                         rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildSanctuaryAction)] = 15;
                         rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildSanctuaryAction)] = 50;
-                        if (p.Ressources[14] == 0)
+                        if (p.Ressources[(int)RessourceType.Temples] == 0)
                         {
                             rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTempleAction)] = 10;
                             rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTempleAction)] = 50;
 
 
-                            if (p.Ressources[12] == 0)
+                            if (p.Ressources[(int)RessourceType.Tradehouses] == 0)
                             {
                                 rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 10;
                                 rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 50;
