@@ -141,14 +141,14 @@ namespace garvoVo.Logic.TXM.AI
         private int iterationLimit(Game game)
         {
             // Example: maxIterations 500 and RoundIndex 4 give 500 * 6 / 2 = 1500.
-            int rest = maxIterations * 6 / (6 - Math.Max(game.RoundIndex, 0));
+            int iterationBudget = maxIterations * 6 / (6 - Math.Max(game.RoundIndex, 0));
             // In the last round the evaluation function is never used, so simulations run to the
             // real end and cost more. The budget is cut to a third to make up for that.
             if (useEvalFunction && game.RoundIndex == 5)
             {
-                rest /= 3;
+                iterationBudget /= 3;
             }
-            return rest;
+            return iterationBudget;
 
         }
 
@@ -4601,16 +4601,16 @@ namespace garvoVo.Logic.TXM.AI
             // Final scores are turned into deviations from the mean of all players. Scores 100, 80
             // and 60 become +20, 0 and -20. Every player's tree and RAVE updates therefore use the
             // same scale.
-            float relValue = 0;
+            float meanScore = 0;
             foreach (var item in tree.originalPlayerIndex)
             {
                 relativeScores[item.Value] = gameCopy.Players[item.Key].ScoreDetail.TotalScore;
-                relValue += relativeScores[item.Value];
+                meanScore += relativeScores[item.Value];
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
             // The stack is drained last-in-first-out. Random rollout moves are undone first, then
             // the tree nodes from leaf to root. Each tree closure steps currNode to its father, so
@@ -4633,45 +4633,45 @@ namespace garvoVo.Logic.TXM.AI
             // Heuristic end-of-game estimate used instead of a full rollout. Each player's value
             // is scaled up for remaining rounds, then the current score is added, and the results
             // are mean-centred like GameEnded.
-            float relValue = 0;
+            float meanScore = 0;
             foreach (var item in tree.originalPlayerIndex)
             {
-                Player pk = gameCopy.Players[item.Key];
+                Player scoredPlayer = gameCopy.Players[item.Key];
                 // The starting offset depends on faction and is offset by the later multiplication
                 // with the round factor.
-                float temp = pk.Faction == FactionType.Darklings ? -58 : -68;
+                float heuristicValue = scoredPlayer.Faction == FactionType.Darklings ? -58 : -68;
                 //resources
-                temp += 0.5f * (float)Math.Pow(pk.Ressources[(int)RessourceType.Coin], 0.8);  //worker
-                temp += 1.6f * (float)Math.Pow(pk.Ressources[(int)RessourceType.Worker], 0.8);  //priest
-                temp += 2.2f * pk.Ressources[(int)RessourceType.Priest];            //power
-                temp += .38f * pk.Ressources[(int)RessourceType.ManaPool2];
-                temp += .76f * pk.Ressources[(int)RessourceType.ManaPool3];
-                temp += 15f * pk.Ressources[(int)RessourceType.Houses];
-                temp += 20f * pk.Ressources[(int)RessourceType.Tradehouses];                              //trading house
-                temp += 30.4f * pk.Ressources[(int)RessourceType.Castles];                              //castle
-                temp += 24.7f * pk.Ressources[(int)RessourceType.Temples];                              //temple
-                temp += 28f * pk.Ressources[(int)RessourceType.Sanctuaries];                              //sanctuary
+                heuristicValue += 0.5f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Coin], 0.8);  //worker
+                heuristicValue += 1.6f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Worker], 0.8);  //priest
+                heuristicValue += 2.2f * scoredPlayer.Ressources[(int)RessourceType.Priest];            //power
+                heuristicValue += .38f * scoredPlayer.Ressources[(int)RessourceType.ManaPool2];
+                heuristicValue += .76f * scoredPlayer.Ressources[(int)RessourceType.ManaPool3];
+                heuristicValue += 15f * scoredPlayer.Ressources[(int)RessourceType.Houses];
+                heuristicValue += 20f * scoredPlayer.Ressources[(int)RessourceType.Tradehouses];                              //trading house
+                heuristicValue += 30.4f * scoredPlayer.Ressources[(int)RessourceType.Castles];                              //castle
+                heuristicValue += 24.7f * scoredPlayer.Ressources[(int)RessourceType.Temples];                              //temple
+                heuristicValue += 28f * scoredPlayer.Ressources[(int)RessourceType.Sanctuaries];                              //sanctuary
 
-                temp += 0;
+                heuristicValue += 0;
 
                 // Mana is counted once more, capped at 5 together with resource 18.
-                temp += 1.6f * Math.Min(5, pk.Ressources[(int)RessourceType.Priest] + pk.Ressources[(int)RessourceType.PriestsLeft]);
-                temp += 5f * pk.CurrentBoat;                              //boat level
+                heuristicValue += 1.6f * Math.Min(5, scoredPlayer.Ressources[(int)RessourceType.Priest] + scoredPlayer.Ressources[(int)RessourceType.PriestsLeft]);
+                heuristicValue += 5f * scoredPlayer.CurrentBoat;                              //boat level
 
 
                 //cheaper shovel worker cost belongs to a faction ability
-                if (pk.ShovelWorkerCost > 0)
+                if (scoredPlayer.ShovelWorkerCost > 0)
                 {
                     // A lower shovel cost adds 3 per worker saved below 3. A cost of 1 adds 6.
                     // Zero or negative costs are skipped.
-                    temp += 3f * (3 - pk.ShovelWorkerCost);
+                    heuristicValue += 3f * (3 - scoredPlayer.ShovelWorkerCost);
                 }
 
-                int activeCultwere2 = pk.Ressources[(int)RessourceType.ManaPool1] + pk.Ressources[(int)RessourceType.ManaPool2] + pk.Ressources[(int)RessourceType.ManaPool3];
+                int powerInBowls = scoredPlayer.Ressources[(int)RessourceType.ManaPool1] + scoredPlayer.Ressources[(int)RessourceType.ManaPool2] + scoredPlayer.Ressources[(int)RessourceType.ManaPool3];
                 // A penalty applies only below 6; a total of 4 subtracts 1.02.
-                if (activeCultwere2 < 6)
+                if (powerInBowls < 6)
                 {
-                    temp += 0.51f * (activeCultwere2 - 6);
+                    heuristicValue += 0.51f * (powerInBowls - 6);
                 }
 
                 //weight of cult tracks
@@ -4679,32 +4679,32 @@ namespace garvoVo.Logic.TXM.AI
                 {
 
 
-                    temp += .31f * pk.Ressources[(int)i];
+                    heuristicValue += .31f * scoredPlayer.Ressources[(int)i];
 
                 }
 
                 //value endround action higher
-                temp += .36f * pk.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex].EndRoundAction).RessourceType];            //endround action ressources
+                heuristicValue += .36f * scoredPlayer.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex].EndRoundAction).RessourceType];            //endround action ressources
 
                 //value endround2 also a bit more
-                temp += .24f * pk.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType];            //endround action ressources
+                heuristicValue += .24f * scoredPlayer.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType];            //endround action ressources
 
                 //unused additional actions
-                foreach (TXMActionBase item2 in pk.AdditionalActions)
+                foreach (TXMActionBase additionalAction in scoredPlayer.AdditionalActions)
                 {
-                    if (!item2.Exhausted)
+                    if (!additionalAction.Exhausted)
                     {
-                        if (item2.Type == ActionType.Terraform)
+                        if (additionalAction.Type == ActionType.Terraform)
                         {
-                            temp += 3.5f;
+                            heuristicValue += 3.5f;
                         }
-                        else if (item2.Type == ActionType.EarnChosenCult)
+                        else if (additionalAction.Type == ActionType.EarnChosenCult)
                         {
-                            temp += .6f;
+                            heuristicValue += .6f;
                         }
-                        else if (item2.Marker == MarkerType.FactionAction)
+                        else if (additionalAction.Marker == MarkerType.FactionAction)
                         {
-                            temp += .6f;
+                            heuristicValue += .6f;
                         }
                     }
                 }
@@ -4713,26 +4713,26 @@ namespace garvoVo.Logic.TXM.AI
                 float[] miracleValue = new float[] { 0, 0, 0, 0, 0.5f, 1f, 1.9f, 1.6f, 2.3f, 1.5f, 2.6f, 3 };
                 for (int i = 4; i < 12; i++)
                 {
-                    if (gameCopy.AllMiracles[i].Owners.Contains(pk.Id))
+                    if (gameCopy.AllMiracles[i].Owners.Contains(scoredPlayer.Id))
                     {
-                        temp += miracleValue[i];
+                        heuristicValue += miracleValue[i];
                     }
                 }
 
-                if (pk.HasPassed)
+                if (scoredPlayer.HasPassed)
                 {
-                    temp -= 1f;
+                    heuristicValue -= 1f;
                 }
                 //network
                 int closeOpenFields = 0;
                 int borderDistanceOpenFields = 0;
                 // Volcano homes count every reachable open field as one step away, since their
                 // terrain does not convert in the usual way.
-                if (pk.Homefield != FieldColor.Volcano)
+                if (scoredPlayer.Homefield != FieldColor.Volcano)
                 {
-                    foreach (int field in pk.OpenFieldsInRange)
+                    foreach (int field in scoredPlayer.OpenFieldsInRange)
                     {
-                        int terraformsteps = MapController.GetTerraformSteps(pk.Homefield, gameCopy.Map.Fields[field].Color, gameCopy);
+                        int terraformsteps = MapController.GetTerraformSteps(scoredPlayer.Homefield, gameCopy.Map.Fields[field].Color, gameCopy);
                         if (terraformsteps == 1)
                         {
                             borderDistanceOpenFields++;
@@ -4745,35 +4745,35 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 else
                 {
-                    borderDistanceOpenFields = pk.OpenFieldsInRange.Count;
+                    borderDistanceOpenFields = scoredPlayer.OpenFieldsInRange.Count;
                 }
-                temp += .5f * borderDistanceOpenFields;
-                temp += 4.75f * closeOpenFields;
-                temp += 1f * MapController.UpgradableNeighbors(gameCopy, pk);
+                heuristicValue += .5f * borderDistanceOpenFields;
+                heuristicValue += 4.75f * closeOpenFields;
+                heuristicValue += 1f * MapController.UpgradableNeighbors(gameCopy, scoredPlayer);
                 // Growth for remaining rounds: in round 3 the factor is 1.2^2 = 1.44, in round 4
-                // it is 1.2. Only the estimate is scaled; pk.Score is added afterwards unscaled.
+                // it is 1.2. Only the estimate is scaled; scoredPlayer.Score is added afterwards unscaled.
                 int remainingRounds = 5 - gameCopy.RoundIndex;
                 float factor = (float)Math.Pow(1.2, remainingRounds);
-                temp *= factor;
-                temp += pk.Score;
+                heuristicValue *= factor;
+                heuristicValue += scoredPlayer.Score;
                 //adding a round scroll value if available
-                if (!pk.HasPassed)
+                if (!scoredPlayer.HasPassed)
                 {
-                    foreach (EarnScorePerRessourceAction passAction in gameCopy.RoundScrolls[pk.CurrentRoundScrollIndex].PassActions)
+                    foreach (EarnScorePerRessourceAction passAction in gameCopy.RoundScrolls[scoredPlayer.CurrentRoundScrollIndex].PassActions)
                     {
-                        temp += passAction.Amount * pk.Ressources[(int)passAction.RessourceType];
+                        heuristicValue += passAction.Amount * scoredPlayer.Ressources[(int)passAction.RessourceType];
                     }
                 }
 
                 //setting up the heuristicscore, which is a rough estimation of the outcome for the player,
                 //but already relativ to the others scores
-                relativeScores[item.Value] = temp;
-                relValue += temp;
+                relativeScores[item.Value] = heuristicValue;
+                meanScore += heuristicValue;
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
             while (evaluationActions.Count > 0)
             {
@@ -4816,9 +4816,9 @@ namespace garvoVo.Logic.TXM.AI
                 input[start] = 2 - player.ShovelWorkerCost;
             }
             start++;
-            int cultTrackActiveSpaces = player.Ressources[(int)RessourceType.ManaPool1] + player.Ressources[(int)RessourceType.ManaPool2] + player.Ressources[(int)RessourceType.ManaPool3];
+            int powerInBowls = player.Ressources[(int)RessourceType.ManaPool1] + player.Ressources[(int)RessourceType.ManaPool2] + player.Ressources[(int)RessourceType.ManaPool3];
             // The cult total is capped at 8, so the value stays within [-1, 1].
-            input[start++] = 0.25f * (Math.Min(8, cultTrackActiveSpaces) - 4);
+            input[start++] = 0.25f * (Math.Min(8, powerInBowls) - 4);
             //cult positions have an actual value, rather than a bool
             for (RessourceType i = RessourceType.CultFire; i <= RessourceType.CultEarth; i++)
             {
@@ -4832,21 +4832,21 @@ namespace garvoVo.Logic.TXM.AI
             input[start++] = 0.2f * (player.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType] - 5);
 
             //additional actions
-            foreach (TXMActionBase item2 in player.AdditionalActions)
+            foreach (TXMActionBase additionalAction in player.AdditionalActions)
             {
-                if (!item2.Exhausted)
+                if (!additionalAction.Exhausted)
                 {
-                    if (item2.Type == ActionType.Terraform)
+                    if (additionalAction.Type == ActionType.Terraform)
                     {
                         // Fixed slots 41 to 43 count unused actions of each kind, so more than one
                         // action can push a slot above 1.
                         input[41]++;
                     }
-                    else if (item2.Type == ActionType.EarnChosenCult)
+                    else if (additionalAction.Type == ActionType.EarnChosenCult)
                     {
                         input[42]++;
                     }
-                    else if (item2.Marker == MarkerType.FactionAction)
+                    else if (additionalAction.Marker == MarkerType.FactionAction)
                     {
                         input[43]++;
                     }
@@ -4887,11 +4887,11 @@ namespace garvoVo.Logic.TXM.AI
                     input[67] = 0.2f * (MapController.GetBiggestDistance(gameCopy.Map, player) - 5);
                     break;
                 case AdditionalScoringType.SanctuaryCastleDistance:
-                    int tempdist = MapController.GetSanctuaryCastleDistance(gameCopy.Map, player);
-                    input[67] = 0.2f * (tempdist - 5);
+                    int castleDistance = MapController.GetSanctuaryCastleDistance(gameCopy.Map, player);
+                    input[67] = 0.2f * (castleDistance - 5);
                     // A distance of 0 is split by whether both a sanctuary and a castle exist,
                     // using slots 68 and 69.
-                    if (tempdist == 0)
+                    if (castleDistance == 0)
                     {
                         if (player.Ressources[(int)RessourceType.Sanctuaries] > 0 && player.Ressources[(int)RessourceType.Castles] > 0)
                         {
@@ -4981,17 +4981,17 @@ namespace garvoVo.Logic.TXM.AI
         //uses the net to estimate the outcome of a given state
         public void neuralEvalFunction()
         {
-            float relValue = 0;
+            float meanScore = 0;
 
             foreach (var item in tree.originalPlayerIndex)
             {
 
-                Player pk = gameCopy.Players[item.Key];
-                float[] _input_ = createInputs(pk);
+                Player scoredPlayer = gameCopy.Players[item.Key];
+                float[] netInput = createInputs(scoredPlayer);
 
                 // One network per round index from 0 to 4, loaded in the constructor. It is only
                 // called while RoundIndex < 5.
-                evalNet[gameCopy.RoundIndex].setInputs(_input_);
+                evalNet[gameCopy.RoundIndex].setInputs(netInput);
                 evalNet[gameCopy.RoundIndex].refreshAll();
 
                 //since we need vp in the end, i made the net to put out a vp value divided by 20(to make it easier)
@@ -4999,13 +4999,13 @@ namespace garvoVo.Logic.TXM.AI
                 // The net predicts the rest of the game divided by 20. A fixed 20 per remaining
                 // round and the current score are added back. Output 1.5, score 40 and round 2
                 // give 30 + 40 + 60 = 130 before centring.
-                relativeScores[item.Value] += pk.Score + 20 * (5 - gameCopy.RoundIndex);
-                relValue += relativeScores[item.Value];
+                relativeScores[item.Value] += scoredPlayer.Score + 20 * (5 - gameCopy.RoundIndex);
+                meanScore += relativeScores[item.Value];
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
 
             while (evaluationActions.Count > 0)
