@@ -1085,7 +1085,6 @@ namespace garvoVo.Logic.TXM.AI
                 aiMessageManager.Ai = this;
                 BaseAiLogic.PrintMap(game);
 
-                #region NEW STUFF
                 //some stuff for the useNN features (record new states for training)
                 if (trainNet && game.RoundIndex < 5)
                 {
@@ -1099,7 +1098,6 @@ namespace garvoVo.Logic.TXM.AI
                 }
 
 
-                #endregion
                 List<TXMActionBase> legalActions = BaseAiLogic.AllPlayerTurnActions(gameCopy, player, false);
                 if (legalActions.Count == 1)
                 {
@@ -1119,11 +1117,9 @@ namespace garvoVo.Logic.TXM.AI
                     BaseAiLogic.RequestAppropriatePlayerTurnAction(game, player, normalMessageManager, legalActions[0], this);
                     return;
                 }
-                #region NEW STUFF
                 // numSimulations counts only this search, so it is reset when a reused tree starts
                 // a new decision.
                 if (tree != null) { tree.numSimulations = 0;}
-                #endregion
                 startNewSearch = false;
                 int minIterationsBeforeTimeControl = (useTime) ? 100 : (int)(0.6 * iterationLimit(gameOriginal)) + 1;
                 bool endTheOptimalWay = false;
@@ -1144,9 +1140,7 @@ namespace garvoVo.Logic.TXM.AI
                         }
                     }
                     tree.root.timesVisited++;
-                    #region NEW STUFF
                     tree.numSimulations++;
-                    #endregion
                     GameEnded();
                     if (useRave)
                     {
@@ -1229,7 +1223,6 @@ namespace garvoVo.Logic.TXM.AI
                     currNode.createActionList(allActs, masterMoveList);
                     currNode.legalReturnType = UctNode.MoveReturnType.ACTION;
                 }
-                #region NEW STUFF
                 //when the evaluation Function should be used, get a value for the current state and end simulation
                 //via clever tricks in the eval function
                 if (useEvalFunction && game.RoundIndex < 5)
@@ -1246,15 +1239,12 @@ namespace garvoVo.Logic.TXM.AI
                     // simulation in the driver loop.
                     return;
                 }
-                #endregion
                 else
                 {
                     //in simulation phase, do a mostly random move from all legal actions for the given state
                     int moveIndex = -1;
-                    #region NEW STUFF
                     //choose the move usually chosen
                     moveIndex = customizedRandomPlayerTurn(allActs, game, player);
-                    #endregion
                     activeMove = allActs[moveIndex];
                     masterMoveChain.Add(MasterAction.MasterPlayerTurn(game, player, activeMove));
                     whoMoved.Add(tree.originalPlayerIndex[player.Id]);
@@ -1285,9 +1275,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeMove = currNode.actionFromFather;
             if (newStart)
             {
@@ -1488,9 +1476,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -1545,7 +1531,6 @@ namespace garvoVo.Logic.TXM.AI
                 gameOriginal.ValueCopy(gameCopy);
                 aiMessageManager.Ai = this;
 
-                #region NEW STUFF
                 //dont search, but accept if possible. 
                 if (locaString == "Optional_EarnNeighboringMana")
                 {
@@ -1576,7 +1561,6 @@ namespace garvoVo.Logic.TXM.AI
                         return;
                     }
                 }
-                #endregion
                 startNewSearch = false;
                 int minIterationsBeforeTimeControl = (useTime) ? 100 : (int)(0.6 * iterationLimit(gameOriginal)) + 1;
                 bool endTheOptimalWay = false;
@@ -1674,7 +1658,6 @@ namespace garvoVo.Logic.TXM.AI
                     currNode.legalReturnType = UctNode.MoveReturnType.BOOL;
 
                 }
-                #region NEW STUFF
                 if (locaString == "Optional_EarnNeighboringMana")
                 {
                     FactionType fac = game.Players[game.Map.Fields[locaValue].Owner].Faction;
@@ -1684,7 +1667,6 @@ namespace garvoVo.Logic.TXM.AI
                     {
                         activeBool = true;
                     }
-                    #endregion
                     else
                     {
                         // Otherwise the choice between accepting and declining is uniform.
@@ -1720,9 +1702,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeBool = currNode.boolFromFather;
             if (newStart)
             {
@@ -1918,9 +1898,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -2118,9 +2096,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -2318,9 +2294,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeInt2 = currNode.int2FromFather;
             if (newStart)
             {
@@ -2519,9 +2493,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -2719,9 +2691,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -2918,9 +2888,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -3119,9 +3087,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -3319,9 +3285,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -3518,9 +3482,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeBonus = currNode.intFromFather;
             if (newStart)
             {
@@ -3743,9 +3705,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeFaction = currNode.factionTypeFromFather;
             if (newStart)
             {
@@ -3945,9 +3905,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -4148,9 +4106,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -4351,9 +4307,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -4551,9 +4505,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
