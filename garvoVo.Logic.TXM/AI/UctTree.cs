@@ -24,13 +24,13 @@ namespace garvoVo.Logic.TXM.AI
         private readonly float P_SECOND = 0.5f;
         public Dictionary<Guid, int> originalPlayerIndex;
 
-        public UctTree(float expConst, float raveKparam, bool r, Game realGame)
+        public UctTree(float expConst, float raveKparam, bool withRave, Game realGame)
         {
             root = new UctNode(null);
             numSimulations = 0;
             exploreC = expConst;
             raveK = raveKparam;
-            useRave = r;
+            useRave = withRave;
             originalPlayerIndex = new Dictionary<Guid, int>();
             for (int i = 0; i < realGame.Players.Count; i++)
             {
@@ -237,24 +237,24 @@ namespace garvoVo.Logic.TXM.AI
 
         /// <summary>
         /// Keeps only the root son for masterAction and makes it the new root, so the next turn
-        /// reuses its statistics. save_flag is the index being examined: it stays at 0 while sons
+        /// reuses its statistics. sonIndex is the index being examined: it stays at 0 while sons
         /// are removed and becomes 1 once the kept son sits at index 0.
         /// </summary>
         public void saveOneBranch(int masterAction)
         {
             int numMoves = this.root.sons.Count;
-            int save_flag = 0;
+            int sonIndex = 0;
             for (int i = 0; i < numMoves; i++)
             {
-                if (this.root.sons[save_flag].masterActionFromFather == masterAction)
+                if (this.root.sons[sonIndex].masterActionFromFather == masterAction)
                 {
-                    save_flag = 1;
+                    sonIndex = 1;
                     continue;
                 }
                 else
                 {
-                    this.root.sons[save_flag].deleteAllSons();
-                    this.root.sons.Remove(this.root.sons[save_flag]);
+                    this.root.sons[sonIndex].deleteAllSons();
+                    this.root.sons.Remove(this.root.sons[sonIndex]);
                 }
             }
             if (this.root.sons.Count == 1)
@@ -290,12 +290,12 @@ namespace garvoVo.Logic.TXM.AI
         {
             if (useTime) //use time instead of simulations
             {
-                var currentTime = DateTime.UtcNow - startTime;
+                var elapsedTime = DateTime.UtcNow - startTime;
                 // The floor of 0.1 keeps the projection from dividing by a tiny fraction right
                 // after the start. The projected budget is the simulations done so far, scaled up
                 // to the full time window.
                 double percentageDone =
-                    Math.Max(0.1, (double)currentTime.Ticks / ((endTime - startTime).Ticks));
+                    Math.Max(0.1, (double)elapsedTime.Ticks / ((endTime - startTime).Ticks));
                 maxSimulations = (int)((this.root.timesVisited - timeZeroIterations) / percentageDone);
             }
             if (this.root.timesVisited > maxSimulations)
