@@ -358,8 +358,7 @@ namespace garvoVo.Logic.TXM.AI
                     max = score;
                 }
             }
-            var selected = sons[maxind];
-            return selected;
+            return sons[maxind];
         }
 
         public int getLegalMasterAction(int index)

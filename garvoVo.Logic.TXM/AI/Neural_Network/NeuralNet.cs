@@ -187,8 +187,7 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
 
         private int layerSize(int layer)
         {
-            NNCell[] layerArr = this.getLayer(layer);
-            return layerArr.Length;
+            return this.getLayer(layer).Length;
         }
 
         public void updateWeights()
