@@ -244,20 +244,20 @@ namespace garvoVo.Logic.TXM.AI
             if (USE_SMORMS3)
             {
                 // With mem starting at 1, the first update averages in half of the new gradient.
-                float x = 1 / (1 + mem);
+                float averagingRate = 1 / (1 + mem);
                 float grad = son.error * father.output;
-                meanGrad = (1 - x) * meanGrad + x * grad;
-                meanSqGrad = (1 - x) * meanSqGrad + x * grad * grad;
-                float o = meanGrad * meanGrad / (meanSqGrad + EPSILON);
-                if (o > lRate)
+                meanGrad = (1 - averagingRate) * meanGrad + averagingRate * grad;
+                meanSqGrad = (1 - averagingRate) * meanSqGrad + averagingRate * grad * grad;
+                float stepSize = meanGrad * meanGrad / (meanSqGrad + EPSILON);
+                if (stepSize > lRate)
                 {
-                    o = lRate;
+                    stepSize = lRate;
                 }
-                o /= (float)Math.Sqrt(meanSqGrad + EPSILON);
+                stepSize /= (float)Math.Sqrt(meanSqGrad + EPSILON);
 
                 mem = 1 + mem * (1 - meanGrad * meanGrad / (meanSqGrad + EPSILON));
 
-                change = grad * o;
+                change = grad * stepSize;
 
 
 
@@ -281,20 +281,20 @@ namespace garvoVo.Logic.TXM.AI
             float change = 0;
             if (USE_SMORMS3)
             {
-                float x = 1 / (1 + mem);
+                float averagingRate = 1 / (1 + mem);
                 float grad = err * fatherVal;
-                meanGrad = (1 - x) * meanGrad + x * grad;
-                meanSqGrad = (1 - x) * meanSqGrad + x * grad * grad;
-                float o = meanGrad * meanGrad / (meanSqGrad + EPSILON);
-                if (o > lRate)
+                meanGrad = (1 - averagingRate) * meanGrad + averagingRate * grad;
+                meanSqGrad = (1 - averagingRate) * meanSqGrad + averagingRate * grad * grad;
+                float stepSize = meanGrad * meanGrad / (meanSqGrad + EPSILON);
+                if (stepSize > lRate)
                 {
-                    o = lRate;
+                    stepSize = lRate;
                 }
-                o /= (float)Math.Sqrt(meanSqGrad + EPSILON);
+                stepSize /= (float)Math.Sqrt(meanSqGrad + EPSILON);
 
                 mem = 1 + mem * (1 - meanGrad * meanGrad / (meanSqGrad + EPSILON));
 
-                change = grad * o;
+                change = grad * stepSize;
 
             }
             else

@@ -42,7 +42,7 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
 
             this.lRate = learning;
             // The scale is 1 / sqrt(filter area × input channels). Example: 3x3x4 gives 1/6.
-            float x = (float)Math.Sqrt(1.0 / (this.filterDimensions[0] * this.filterDimensions[1] * this.inputDimensions[2]));//Xavier Initialization
+            float initScale = (float)Math.Sqrt(1.0 / (this.filterDimensions[0] * this.filterDimensions[1] * this.inputDimensions[2]));//Xavier Initialization
 
             weights = new NNWeight[filterDimensions[0]][][][];
             biasWeights = new NNWeight[filterDimensions[2]];
@@ -57,7 +57,7 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
                         weights[i][j][k] = new NNWeight[filterDimensions[2]];
                         for (int l = 0; l < filterDimensions[2]; l++) //weights[x][y][z][p]
                         {
-                            weights[i][j][k][l] = new NNWeight(null, null, x, rand);
+                            weights[i][j][k][l] = new NNWeight(null, null, initScale, rand);
                             if (i == 0 && j == 0 && k == 0)
                             {
                                 biasWeights[l] = new NNWeight(null, null, 0f, rand);
@@ -112,25 +112,25 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
                 {
                     for (int k = 0; k < filterDimensions[2]; k++)
                     {
-                        var tmp = biasWeights[k].value;
+                        var weightedSum = biasWeights[k].value;
                         for (int m = 0; m < filterDimensions[0]; m++)
                         {
                             for (int n = 0; n < filterDimensions[1]; n++)
                             {
                                 for (int p = 0; p < inputDimensions[2]; p++) //each input weight from layer a
                                 {
-                                    tmp += this.inputGridByChannel[i + m][j + n][p] * this.weights[m][n][p][k].value;
+                                    weightedSum += this.inputGridByChannel[i + m][j + n][p] * this.weights[m][n][p][k].value;
                                 }
                             }
                         }
 
                         if (USE_LIN_RECT)
                         {
-                            this.outputGridByChannel[i][j][k] = tmp * (tmp < 0 ? LEAKY : 1);
+                            this.outputGridByChannel[i][j][k] = weightedSum * (weightedSum < 0 ? LEAKY : 1);
                         }
                         else
                         {
-                            this.outputGridByChannel[i][j][k] = (float)Math.Tanh(tmp);
+                            this.outputGridByChannel[i][j][k] = (float)Math.Tanh(weightedSum);
                         }
                     }
                 }

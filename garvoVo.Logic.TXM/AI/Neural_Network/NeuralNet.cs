@@ -108,9 +108,9 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
                         // Weights that leave a bias cell start at 0. All other weights start at
                         // sqrt(2 / fan-in); for example, 4 nodes give about 0.707. The starting
                         // value is also handed to NNWeight together with rand.
-                        float val = cell1.GetType() == typeof(NNBias) ? 0 :
+                        float initScale = cell1.GetType() == typeof(NNBias) ? 0 :
                             (float)Math.Sqrt(2.0 / nodesPerL[l]); //Xavier Initialization
-                        this.weights[l][n1][n2] = new NNWeight(cell1, cell2, val, rand);
+                        this.weights[l][n1][n2] = new NNWeight(cell1, cell2, initScale, rand);
                     }
 
                     cell1.outputWeights = this.weights[l][n1];
@@ -229,12 +229,12 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
 
         public void loadWeights(string path)
         {
-            List<float> push = new List<float>();
+            List<float> loadedValues = new List<float>();
             foreach (var line in File.ReadAllLines(path))
             {
-                foreach (var val in line.Split(','))
+                foreach (var valueText in line.Split(','))
                 {
-                    push.Add(float.Parse(val, CultureInfo.InvariantCulture));
+                    loadedValues.Add(float.Parse(valueText, CultureInfo.InvariantCulture));
                 }
             }
             int index = 0;
@@ -245,7 +245,7 @@ namespace garvoVo.Logic.TXM.AI.Neural_Network
                 {
                     for (int n2 = 0; n2 < this.weights[layer][n1].Length; n2++)
                     {
-                        this.weights[layer][n1][n2].value = push[index++];
+                        this.weights[layer][n1][n2].value = loadedValues[index++];
                     }
                 }
             }
