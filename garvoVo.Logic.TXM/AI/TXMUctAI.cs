@@ -141,14 +141,14 @@ namespace garvoVo.Logic.TXM.AI
         private int iterationLimit(Game game)
         {
             // Example: maxIterations 500 and RoundIndex 4 give 500 * 6 / 2 = 1500.
-            int rest = maxIterations * 6 / (6 - Math.Max(game.RoundIndex, 0));
+            int iterationBudget = maxIterations * 6 / (6 - Math.Max(game.RoundIndex, 0));
             // In the last round the evaluation function is never used, so simulations run to the
             // real end and cost more. The budget is cut to a third to make up for that.
             if (useEvalFunction && game.RoundIndex == 5)
             {
-                rest /= 3;
+                iterationBudget /= 3;
             }
-            return rest;
+            return iterationBudget;
 
         }
 
@@ -331,8 +331,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseVulcanColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 // The closure reads whoMoved.Last() and masterMoveChain.Last() when it runs, not
@@ -346,7 +346,7 @@ namespace garvoVo.Logic.TXM.AI
                     whoMoved.RemoveAt(whoMoved.Count - 1);
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1); });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -375,20 +375,20 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
-            // nodecopy pins the node chosen for this step. currNode keeps moving while the
+            UctNode pickedNode = currNode;
+            // pickedNode pins the node chosen for this step. currNode keeps moving while the
             // simulation goes on and is reassigned again during backup, so it cannot be used
             // inside the closure.
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
                     // raveActionUpdated makes sure each (player, move) pair feeds RAVE at most
                     // once per simulation. The flags are reset by rave.clearUpdated() after every
                     // iteration.
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -549,8 +549,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlaceHouseFreely( activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -563,7 +563,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -590,14 +590,14 @@ namespace garvoVo.Logic.TXM.AI
                 int fieldneighbors = game.Map.Fields[activeField].NeighborIds.Count;
                 currNode.avgValue += 30 * fieldneighbors - 170;
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -616,7 +616,7 @@ namespace garvoVo.Logic.TXM.AI
         #region ExchangeScroll
         public void ExchangeScroll(Game game, Player player, ITXMMessageManager messageManager)
         {
-            int activeColor = -1;
+            int activeScroll = -1;
             // Same search driver pattern. Master action ids for this decision also depend on the
             // game passed in.
             if (startNewSearch)
@@ -693,8 +693,8 @@ namespace garvoVo.Logic.TXM.AI
                 game = gameOriginal;
                 player = game.Players[evaluationPlayer];
                 // The chosen scroll index comes from the most frequently chosen root child.
-                activeColor = tree.pickFrequentChildIntMove();
-                int masterActionToDo = MasterAction.MasterExchangeScroll(game, activeColor);
+                activeScroll = tree.pickFrequentChildIntMove();
+                int masterActionToDo = MasterAction.MasterExchangeScroll(game, activeScroll);
                 if (tree.root.sons[tree.root.whichSonHadMasterMove(masterActionToDo)].toPlay == tree.originalPlayerIndex[evaluationPlayer])
                 {
                     tree.saveOneBranch(masterActionToDo);
@@ -707,7 +707,7 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 if (tree.root == null)
                 { tree = null; }
-                normalMessageManager.RequestCompleteChooseInteger(activeColor, player.Id);
+                normalMessageManager.RequestCompleteChooseInteger(activeScroll, player.Id);
 
                 return;
             }
@@ -755,11 +755,11 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeScroll = allActs[moveIndex];
                 // The id is computed from the simulated game, which matches the state the random
                 // move was made in.
-                masterMoveChain.Add(MasterAction.MasterExchangeScroll(game, activeColor));
+                masterMoveChain.Add(MasterAction.MasterExchangeScroll(game, activeScroll));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
                 {
@@ -771,7 +771,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -785,21 +785,21 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            activeColor = currNode.intFromFather;
+            activeScroll = currNode.intFromFather;
             if (newStart)
             {
                 simulationPhase = true;
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -808,7 +808,7 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
                 );
-            messageManager.RequestCompleteChooseInteger(activeColor, player.Id);
+            messageManager.RequestCompleteChooseInteger(activeScroll, player.Id);
 
 
         }
@@ -819,7 +819,7 @@ namespace garvoVo.Logic.TXM.AI
 
         public void ChoseMiracle(Game game, Player player, ITXMMessageManager messageManager)
         {
-            int activeCultId = -1;
+            int activeMiracle = -1;
             if (startNewSearch)
             {
                 startTime = DateTime.UtcNow;
@@ -860,29 +860,29 @@ namespace garvoVo.Logic.TXM.AI
 
 
                 //take a preferred miracle without searching if one is available
-                int fivePlace = -1;
+                int preferredMiracle = -1;
                 if (player.Faction == FactionType.ChaosMagicians)
                 {
-                    if (legalActions.Contains(8)) { fivePlace = 8; }
-                    else if (legalActions.Contains(7)) { fivePlace = 7; }
-                    else if (legalActions.Contains(6)) { fivePlace = 6; }
-                    else if (legalActions.Contains(11)) { fivePlace = 11; }
-                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                    if (legalActions.Contains(8)) { preferredMiracle = 8; }
+                    else if (legalActions.Contains(7)) { preferredMiracle = 7; }
+                    else if (legalActions.Contains(6)) { preferredMiracle = 6; }
+                    else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
                 }
                 else if (player.Faction == FactionType.Yetis)
                 {
-                    if (legalActions.Contains(6)) { fivePlace = 6; }
-                    else if (legalActions.Contains(11)) { fivePlace = 11; }
-                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                    if (legalActions.Contains(6)) { preferredMiracle = 6; }
+                    else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                    else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
                 }
-                else if (legalActions.Contains(11)) { fivePlace = 11; }
-                else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { fivePlace = 9; }
+                else if (legalActions.Contains(11)) { preferredMiracle = 11; }
+                else if (legalActions.Contains(9) && !game.AllMiracles[11].Owners.Contains(player.Id)) { preferredMiracle = 9; }
 
-                if (fivePlace != -1)
+                if (preferredMiracle != -1)
                 {
                     if (tree != null)
                     {
-                        int action = MasterAction.MasterChoseMiracle(fivePlace);
+                        int action = MasterAction.MasterChoseMiracle(preferredMiracle);
                         // A preset pick may not be among the root's sons of a reused tree, so the
                         // son index is checked for -1 before it is used.
                         if ((tree.root.whichSonHadMasterMove(action) != -1) && (tree.root.sons[tree.root.whichSonHadMasterMove(action)].toPlay == tree.originalPlayerIndex[evaluationPlayer]))
@@ -894,7 +894,7 @@ namespace garvoVo.Logic.TXM.AI
                         if (tree.root == null)
                         { tree = null; }
                     }
-                    normalMessageManager.RequestCompleteChooseInteger(fivePlace, player.Id);
+                    normalMessageManager.RequestCompleteChooseInteger(preferredMiracle, player.Id);
                     return;
                 }
 
@@ -933,8 +933,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 game = gameOriginal;
                 player = game.Players[evaluationPlayer];
-                activeCultId = tree.pickFrequentChildIntMove();
-                int masterActionToDo = MasterAction.MasterChoseMiracle(activeCultId);
+                activeMiracle = tree.pickFrequentChildIntMove();
+                int masterActionToDo = MasterAction.MasterChoseMiracle(activeMiracle);
                 if (tree.root.sons[tree.root.whichSonHadMasterMove(masterActionToDo)].toPlay == tree.originalPlayerIndex[evaluationPlayer])
                 {
                     tree.saveOneBranch(masterActionToDo);
@@ -947,7 +947,7 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 if (tree.root == null)
                 { tree = null; }
-                normalMessageManager.RequestCompleteChooseInteger(activeCultId, player.Id);
+                normalMessageManager.RequestCompleteChooseInteger(activeMiracle, player.Id);
 
                 return;
             }
@@ -995,9 +995,9 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCultId = allActs[toDo];
-                masterMoveChain.Add(MasterAction.MasterChoseMiracle(activeCultId));
+                int moveIndex = rand.Next(allActs.Count);
+                activeMiracle = allActs[moveIndex];
+                masterMoveChain.Add(MasterAction.MasterChoseMiracle(activeMiracle));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
                 {
@@ -1009,7 +1009,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1023,24 +1023,24 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            activeCultId = currNode.intFromFather;
+            activeMiracle = currNode.intFromFather;
             if (newStart)
             {
                 simulationPhase = true;
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
                 //bias towards miracles 9 and 11
-                if (activeCultId == 9) { currNode.timesVisited += 30; currNode.avgValue += 20; }
-                else if (activeCultId == 11) { currNode.timesVisited += 30; currNode.avgValue += 30; }
+                if (activeMiracle == 9) { currNode.timesVisited += 30; currNode.avgValue += 20; }
+                else if (activeMiracle == 11) { currNode.timesVisited += 30; currNode.avgValue += 30; }
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1049,7 +1049,7 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
                 );
-            messageManager.RequestCompleteChooseInteger(activeCultId, player.Id);
+            messageManager.RequestCompleteChooseInteger(activeMiracle, player.Id);
 
 
         }
@@ -1085,7 +1085,6 @@ namespace garvoVo.Logic.TXM.AI
                 aiMessageManager.Ai = this;
                 BaseAiLogic.PrintMap(game);
 
-                #region NEW STUFF
                 //some stuff for the useNN features (record new states for training)
                 if (trainNet && game.RoundIndex < 5)
                 {
@@ -1099,7 +1098,6 @@ namespace garvoVo.Logic.TXM.AI
                 }
 
 
-                #endregion
                 List<TXMActionBase> legalActions = BaseAiLogic.AllPlayerTurnActions(gameCopy, player, false);
                 if (legalActions.Count == 1)
                 {
@@ -1119,11 +1117,9 @@ namespace garvoVo.Logic.TXM.AI
                     BaseAiLogic.RequestAppropriatePlayerTurnAction(game, player, normalMessageManager, legalActions[0], this);
                     return;
                 }
-                #region NEW STUFF
                 // numSimulations counts only this search, so it is reset when a reused tree starts
                 // a new decision.
                 if (tree != null) { tree.numSimulations = 0;}
-                #endregion
                 startNewSearch = false;
                 int minIterationsBeforeTimeControl = (useTime) ? 100 : (int)(0.6 * iterationLimit(gameOriginal)) + 1;
                 bool endTheOptimalWay = false;
@@ -1144,9 +1140,7 @@ namespace garvoVo.Logic.TXM.AI
                         }
                     }
                     tree.root.timesVisited++;
-                    #region NEW STUFF
                     tree.numSimulations++;
-                    #endregion
                     GameEnded();
                     if (useRave)
                     {
@@ -1229,7 +1223,6 @@ namespace garvoVo.Logic.TXM.AI
                     currNode.createActionList(allActs, masterMoveList);
                     currNode.legalReturnType = UctNode.MoveReturnType.ACTION;
                 }
-                #region NEW STUFF
                 //when the evaluation Function should be used, get a value for the current state and end simulation
                 //via clever tricks in the eval function
                 if (useEvalFunction && game.RoundIndex < 5)
@@ -1246,16 +1239,13 @@ namespace garvoVo.Logic.TXM.AI
                     // simulation in the driver loop.
                     return;
                 }
-                #endregion
                 else
                 {
                     //in simulation phase, do a mostly random move from all legal actions for the given state
-                    int toDo = -1;
-                    #region NEW STUFF
+                    int moveIndex = -1;
                     //choose the move usually chosen
-                    toDo = customizedRandomPlayerTurn(allActs, game, player);
-                    #endregion
-                    activeMove = allActs[toDo];
+                    moveIndex = customizedRandomPlayerTurn(allActs, game, player);
+                    activeMove = allActs[moveIndex];
                     masterMoveChain.Add(MasterAction.MasterPlayerTurn(game, player, activeMove));
                     whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                     evaluationActions.Push(() =>
@@ -1285,9 +1275,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeMove = currNode.actionFromFather;
             if (newStart)
             {
@@ -1295,14 +1283,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1460,8 +1448,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChoseBuildingToUpgrade(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -1474,7 +1462,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1488,9 +1476,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -1498,14 +1484,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1545,7 +1531,6 @@ namespace garvoVo.Logic.TXM.AI
                 gameOriginal.ValueCopy(gameCopy);
                 aiMessageManager.Ai = this;
 
-                #region NEW STUFF
                 //dont search, but accept if possible. 
                 if (locaString == "Optional_EarnNeighboringMana")
                 {
@@ -1576,7 +1561,6 @@ namespace garvoVo.Logic.TXM.AI
                         return;
                     }
                 }
-                #endregion
                 startNewSearch = false;
                 int minIterationsBeforeTimeControl = (useTime) ? 100 : (int)(0.6 * iterationLimit(gameOriginal)) + 1;
                 bool endTheOptimalWay = false;
@@ -1674,7 +1658,6 @@ namespace garvoVo.Logic.TXM.AI
                     currNode.legalReturnType = UctNode.MoveReturnType.BOOL;
 
                 }
-                #region NEW STUFF
                 if (locaString == "Optional_EarnNeighboringMana")
                 {
                     FactionType fac = game.Players[game.Map.Fields[locaValue].Owner].Faction;
@@ -1684,7 +1667,6 @@ namespace garvoVo.Logic.TXM.AI
                     {
                         activeBool = true;
                     }
-                    #endregion
                     else
                     {
                         // Otherwise the choice between accepting and declining is uniform.
@@ -1720,9 +1702,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeBool = currNode.boolFromFather;
             if (newStart)
             {
@@ -1730,14 +1710,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -1890,8 +1870,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlacePriestForCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -1904,7 +1884,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -1918,9 +1898,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -1928,14 +1906,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2090,8 +2068,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterSpendPriestForCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2104,7 +2082,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2118,9 +2096,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -2128,14 +2104,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2289,9 +2265,9 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
+                int moveIndex = rand.Next(allActs.Count);
                 // A bridge is a pair of field ids, and both are folded into one master id.
-                activeInt2 = allActs[toDo];
+                activeInt2 = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPlaceBridge( activeInt2.Key, activeInt2.Value));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2304,7 +2280,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger2(allActs[toDo].Key,allActs[toDo].Value, player.Id);
+                messageManager.RequestCompleteChooseInteger2(allActs[moveIndex].Key,allActs[moveIndex].Value, player.Id);
                 return;
 
             }
@@ -2318,9 +2294,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeInt2 = currNode.int2FromFather;
             if (newStart)
             {
@@ -2328,14 +2302,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2491,8 +2465,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseTerraformField(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2505,7 +2479,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2519,9 +2493,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -2529,14 +2501,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2691,8 +2663,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseTerraformColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2705,7 +2677,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2719,9 +2691,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -2729,14 +2699,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -2890,8 +2860,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterEarnChosenCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -2904,7 +2874,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -2918,9 +2888,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -2928,14 +2896,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3091,8 +3059,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseNewPlacementSpecialAbility(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3105,7 +3073,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3119,9 +3087,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -3129,14 +3095,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3291,8 +3257,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeColor = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeColor = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseNewHomeColor(activeColor));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3305,7 +3271,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseColor(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseColor(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3319,9 +3285,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeColor = currNode.colorFromFather;
             if (newStart)
             {
@@ -3329,14 +3293,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3490,8 +3454,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeBonus = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeBonus = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChoseCityBonus(activeBonus));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3504,7 +3468,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3518,9 +3482,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeBonus = currNode.intFromFather;
             if (newStart)
             {
@@ -3528,14 +3490,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3715,8 +3677,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeFaction = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeFaction = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterChooseFaction(activeFaction));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3729,7 +3691,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseFaction(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseFaction(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3743,9 +3705,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeFaction = currNode.factionTypeFromFather;
             if (newStart)
             {
@@ -3753,14 +3713,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -3917,8 +3877,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterTeleport(activeField));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -3931,7 +3891,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -3945,9 +3905,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -3955,14 +3913,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4120,8 +4078,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterMermaidCityConnection((activeField)));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4134,7 +4092,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4148,9 +4106,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -4158,14 +4114,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4323,8 +4279,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeCult = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeCult = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterPayChosenCult(activeCult));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4337,7 +4293,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseRessource(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseRessource(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4351,9 +4307,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeCult = currNode.resourceTypeFromFather;
             if (newStart)
             {
@@ -4361,14 +4315,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4523,8 +4477,8 @@ namespace garvoVo.Logic.TXM.AI
 
                 }
 
-                int toDo = rand.Next(allActs.Count);
-                activeField = allActs[toDo];
+                int moveIndex = rand.Next(allActs.Count);
+                activeField = allActs[moveIndex];
                 masterMoveChain.Add(MasterAction.MasterRiverwalkerPlaceHouse((activeField)));
                 whoMoved.Add(tree.originalPlayerIndex[player.Id]);
                 evaluationActions.Push(() =>
@@ -4537,7 +4491,7 @@ namespace garvoVo.Logic.TXM.AI
                     masterMoveChain.RemoveAt(masterMoveChain.Count - 1);
                 });
 
-                messageManager.RequestCompleteChooseInteger(allActs[toDo], player.Id);
+                messageManager.RequestCompleteChooseInteger(allActs[moveIndex], player.Id);
                 return;
 
             }
@@ -4551,9 +4505,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             bool newStart = false;
 
-            #region OLD STUFF
             currNode = currNode.highestUctSon(tree.exploreC, ref newStart, raveK, rave, tree.useRave);
-            #endregion
             activeField = currNode.intFromFather;
             if (newStart)
             {
@@ -4561,14 +4513,14 @@ namespace garvoVo.Logic.TXM.AI
                 masterMoveChain = new List<int>();
                 whoMoved = new List<int>();
             }
-            UctNode nodecopy = currNode;
+            UctNode pickedNode = currNode;
             evaluationActions.Push(() =>
                 {
-                    nodecopy.updateValueTimes(relativeScores[nodecopy.whoPickedMove()]);
-                    if (!rave.raveActionUpdated[nodecopy.whoPickedMove(), nodecopy.masterActionFromFather])
+                    pickedNode.updateValueTimes(relativeScores[pickedNode.whoPickedMove()]);
+                    if (!rave.raveActionUpdated[pickedNode.whoPickedMove(), pickedNode.masterActionFromFather])
                     {
-                        rave.updateRave(nodecopy.whoPickedMove(), nodecopy.masterActionFromFather,
-                            relativeScores[nodecopy.whoPickedMove()]);
+                        rave.updateRave(pickedNode.whoPickedMove(), pickedNode.masterActionFromFather,
+                            relativeScores[pickedNode.whoPickedMove()]);
                     }
                     if (currNode != tree.root)
                     {
@@ -4601,16 +4553,16 @@ namespace garvoVo.Logic.TXM.AI
             // Final scores are turned into deviations from the mean of all players. Scores 100, 80
             // and 60 become +20, 0 and -20. Every player's tree and RAVE updates therefore use the
             // same scale.
-            float relValue = 0;
+            float meanScore = 0;
             foreach (var item in tree.originalPlayerIndex)
             {
                 relativeScores[item.Value] = gameCopy.Players[item.Key].ScoreDetail.TotalScore;
-                relValue += relativeScores[item.Value];
+                meanScore += relativeScores[item.Value];
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
             // The stack is drained last-in-first-out. Random rollout moves are undone first, then
             // the tree nodes from leaf to root. Each tree closure steps currNode to its father, so
@@ -4633,45 +4585,45 @@ namespace garvoVo.Logic.TXM.AI
             // Heuristic end-of-game estimate used instead of a full rollout. Each player's value
             // is scaled up for remaining rounds, then the current score is added, and the results
             // are mean-centred like GameEnded.
-            float relValue = 0;
+            float meanScore = 0;
             foreach (var item in tree.originalPlayerIndex)
             {
-                Player pk = gameCopy.Players[item.Key];
+                Player scoredPlayer = gameCopy.Players[item.Key];
                 // The starting offset depends on faction and is offset by the later multiplication
                 // with the round factor.
-                float temp = pk.Faction == FactionType.Darklings ? -58 : -68;
+                float heuristicValue = scoredPlayer.Faction == FactionType.Darklings ? -58 : -68;
                 //resources
-                temp += 0.5f * (float)Math.Pow(pk.Ressources[0], 0.8);  //worker
-                temp += 1.6f * (float)Math.Pow(pk.Ressources[1], 0.8);  //priest
-                temp += 2.2f * pk.Ressources[2];            //power
-                temp += .38f * pk.Ressources[8];
-                temp += .76f * pk.Ressources[9];
-                temp += 15f * pk.Ressources[11];
-                temp += 20f * pk.Ressources[12];                              //trading house
-                temp += 30.4f * pk.Ressources[13];                              //castle
-                temp += 24.7f * pk.Ressources[14];                              //temple
-                temp += 28f * pk.Ressources[15];                              //sanctuary
+                heuristicValue += 0.5f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Coin], 0.8);  //worker
+                heuristicValue += 1.6f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Worker], 0.8);  //priest
+                heuristicValue += 2.2f * scoredPlayer.Ressources[(int)RessourceType.Priest];            //power
+                heuristicValue += .38f * scoredPlayer.Ressources[(int)RessourceType.ManaPool2];
+                heuristicValue += .76f * scoredPlayer.Ressources[(int)RessourceType.ManaPool3];
+                heuristicValue += 15f * scoredPlayer.Ressources[(int)RessourceType.Houses];
+                heuristicValue += 20f * scoredPlayer.Ressources[(int)RessourceType.Tradehouses];                              //trading house
+                heuristicValue += 30.4f * scoredPlayer.Ressources[(int)RessourceType.Castles];                              //castle
+                heuristicValue += 24.7f * scoredPlayer.Ressources[(int)RessourceType.Temples];                              //temple
+                heuristicValue += 28f * scoredPlayer.Ressources[(int)RessourceType.Sanctuaries];                              //sanctuary
 
-                temp += 0;
+                heuristicValue += 0;
 
                 // Mana is counted once more, capped at 5 together with resource 18.
-                temp += 1.6f * Math.Min(5, pk.Ressources[2] + pk.Ressources[18]);
-                temp += 5f * pk.CurrentBoat;                              //boat level
+                heuristicValue += 1.6f * Math.Min(5, scoredPlayer.Ressources[(int)RessourceType.Priest] + scoredPlayer.Ressources[(int)RessourceType.PriestsLeft]);
+                heuristicValue += 5f * scoredPlayer.CurrentBoat;                              //boat level
 
 
                 //cheaper shovel worker cost belongs to a faction ability
-                if (pk.ShovelWorkerCost > 0)
+                if (scoredPlayer.ShovelWorkerCost > 0)
                 {
                     // A lower shovel cost adds 3 per worker saved below 3. A cost of 1 adds 6.
                     // Zero or negative costs are skipped.
-                    temp += 3f * (3 - pk.ShovelWorkerCost);
+                    heuristicValue += 3f * (3 - scoredPlayer.ShovelWorkerCost);
                 }
 
-                int activeCultwere2 = pk.Ressources[7] + pk.Ressources[8] + pk.Ressources[9];
+                int powerInBowls = scoredPlayer.Ressources[(int)RessourceType.ManaPool1] + scoredPlayer.Ressources[(int)RessourceType.ManaPool2] + scoredPlayer.Ressources[(int)RessourceType.ManaPool3];
                 // A penalty applies only below 6; a total of 4 subtracts 1.02.
-                if (activeCultwere2 < 6)
+                if (powerInBowls < 6)
                 {
-                    temp += 0.51f * (activeCultwere2 - 6);
+                    heuristicValue += 0.51f * (powerInBowls - 6);
                 }
 
                 //weight of cult tracks
@@ -4679,32 +4631,32 @@ namespace garvoVo.Logic.TXM.AI
                 {
 
 
-                    temp += .31f * pk.Ressources[(int)i];
+                    heuristicValue += .31f * scoredPlayer.Ressources[(int)i];
 
                 }
 
                 //value endround action higher
-                temp += .36f * pk.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex].EndRoundAction).RessourceType];            //endround action ressources
+                heuristicValue += .36f * scoredPlayer.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex].EndRoundAction).RessourceType];            //endround action ressources
 
                 //value endround2 also a bit more
-                temp += .24f * pk.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType];            //endround action ressources
+                heuristicValue += .24f * scoredPlayer.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType];            //endround action ressources
 
                 //unused additional actions
-                foreach (TXMActionBase item2 in pk.AdditionalActions)
+                foreach (TXMActionBase additionalAction in scoredPlayer.AdditionalActions)
                 {
-                    if (!item2.Exhausted)
+                    if (!additionalAction.Exhausted)
                     {
-                        if (item2.Type == ActionType.Terraform)
+                        if (additionalAction.Type == ActionType.Terraform)
                         {
-                            temp += 3.5f;
+                            heuristicValue += 3.5f;
                         }
-                        else if (item2.Type == ActionType.EarnChosenCult)
+                        else if (additionalAction.Type == ActionType.EarnChosenCult)
                         {
-                            temp += .6f;
+                            heuristicValue += .6f;
                         }
-                        else if (item2.Marker == MarkerType.FactionAction)
+                        else if (additionalAction.Marker == MarkerType.FactionAction)
                         {
-                            temp += .6f;
+                            heuristicValue += .6f;
                         }
                     }
                 }
@@ -4713,26 +4665,26 @@ namespace garvoVo.Logic.TXM.AI
                 float[] miracleValue = new float[] { 0, 0, 0, 0, 0.5f, 1f, 1.9f, 1.6f, 2.3f, 1.5f, 2.6f, 3 };
                 for (int i = 4; i < 12; i++)
                 {
-                    if (gameCopy.AllMiracles[i].Owners.Contains(pk.Id))
+                    if (gameCopy.AllMiracles[i].Owners.Contains(scoredPlayer.Id))
                     {
-                        temp += miracleValue[i];
+                        heuristicValue += miracleValue[i];
                     }
                 }
 
-                if (pk.HasPassed)
+                if (scoredPlayer.HasPassed)
                 {
-                    temp -= 1f;
+                    heuristicValue -= 1f;
                 }
                 //network
                 int closeOpenFields = 0;
                 int borderDistanceOpenFields = 0;
                 // Volcano homes count every reachable open field as one step away, since their
                 // terrain does not convert in the usual way.
-                if (pk.Homefield != FieldColor.Volcano)
+                if (scoredPlayer.Homefield != FieldColor.Volcano)
                 {
-                    foreach (int field in pk.OpenFieldsInRange)
+                    foreach (int field in scoredPlayer.OpenFieldsInRange)
                     {
-                        int terraformsteps = MapController.GetTerraformSteps(pk.Homefield, gameCopy.Map.Fields[field].Color, gameCopy);
+                        int terraformsteps = MapController.GetTerraformSteps(scoredPlayer.Homefield, gameCopy.Map.Fields[field].Color, gameCopy);
                         if (terraformsteps == 1)
                         {
                             borderDistanceOpenFields++;
@@ -4745,35 +4697,35 @@ namespace garvoVo.Logic.TXM.AI
                 }
                 else
                 {
-                    borderDistanceOpenFields = pk.OpenFieldsInRange.Count;
+                    borderDistanceOpenFields = scoredPlayer.OpenFieldsInRange.Count;
                 }
-                temp += .5f * borderDistanceOpenFields;
-                temp += 4.75f * closeOpenFields;
-                temp += 1f * MapController.UpgradableNeighbors(gameCopy, pk);
+                heuristicValue += .5f * borderDistanceOpenFields;
+                heuristicValue += 4.75f * closeOpenFields;
+                heuristicValue += 1f * MapController.UpgradableNeighbors(gameCopy, scoredPlayer);
                 // Growth for remaining rounds: in round 3 the factor is 1.2^2 = 1.44, in round 4
-                // it is 1.2. Only the estimate is scaled; pk.Score is added afterwards unscaled.
+                // it is 1.2. Only the estimate is scaled; scoredPlayer.Score is added afterwards unscaled.
                 int remainingRounds = 5 - gameCopy.RoundIndex;
                 float factor = (float)Math.Pow(1.2, remainingRounds);
-                temp *= factor;
-                temp += pk.Score;
+                heuristicValue *= factor;
+                heuristicValue += scoredPlayer.Score;
                 //adding a round scroll value if available
-                if (!pk.HasPassed)
+                if (!scoredPlayer.HasPassed)
                 {
-                    foreach (EarnScorePerRessourceAction passAction in gameCopy.RoundScrolls[pk.CurrentRoundScrollIndex].PassActions)
+                    foreach (EarnScorePerRessourceAction passAction in gameCopy.RoundScrolls[scoredPlayer.CurrentRoundScrollIndex].PassActions)
                     {
-                        temp += passAction.Amount * pk.Ressources[(int)passAction.RessourceType];
+                        heuristicValue += passAction.Amount * scoredPlayer.Ressources[(int)passAction.RessourceType];
                     }
                 }
 
                 //setting up the heuristicscore, which is a rough estimation of the outcome for the player,
                 //but already relativ to the others scores
-                relativeScores[item.Value] = temp;
-                relValue += temp;
+                relativeScores[item.Value] = heuristicValue;
+                meanScore += heuristicValue;
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
             while (evaluationActions.Count > 0)
             {
@@ -4798,27 +4750,27 @@ namespace garvoVo.Logic.TXM.AI
             int start = 20;
             // Most features are centred and scaled to roughly unit range. Ten workers give 0 and
             // twenty give 1.
-            input[start++] = 0.1f * (player.Ressources[0] - 10);
-            input[start++] = 0.16667f * (player.Ressources[1] - 6);
-            input[start++] = 0.5f * (player.Ressources[2] - 2);
-            input[start++] = 0.16667f * (player.Ressources[8] - 6);
-            input[start++] = 0.16667f * (player.Ressources[9] - 6);
-            input[start++] = 0.25f * (player.Ressources[11] - 4);
-            input[start++] = 0.5f * (player.Ressources[12] - 2);
-            input[start++] = 2 * player.Ressources[13] - 1;
-            input[start++] = 0.66667f * (player.Ressources[14] - 1.5f);
-            input[start++] = 2 * player.Ressources[15] - 1;
-            input[start++] = player.Ressources[16] - 1;
-            input[start++] = 0.28571f * (player.Ressources[18] - 3.5f);
+            input[start++] = 0.1f * (player.Ressources[(int)RessourceType.Coin] - 10);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.Worker] - 6);
+            input[start++] = 0.5f * (player.Ressources[(int)RessourceType.Priest] - 2);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.ManaPool2] - 6);
+            input[start++] = 0.16667f * (player.Ressources[(int)RessourceType.ManaPool3] - 6);
+            input[start++] = 0.25f * (player.Ressources[(int)RessourceType.Houses] - 4);
+            input[start++] = 0.5f * (player.Ressources[(int)RessourceType.Tradehouses] - 2);
+            input[start++] = 2 * player.Ressources[(int)RessourceType.Castles] - 1;
+            input[start++] = 0.66667f * (player.Ressources[(int)RessourceType.Temples] - 1.5f);
+            input[start++] = 2 * player.Ressources[(int)RessourceType.Sanctuaries] - 1;
+            input[start++] = player.Ressources[(int)RessourceType.Key] - 1;
+            input[start++] = 0.28571f * (player.Ressources[(int)RessourceType.PriestsLeft] - 3.5f);
             input[start++] = 0.66667f * (player.CurrentBoat - 1.5f);
             if (player.ShovelWorkerCost > 0)
             {
                 input[start] = 2 - player.ShovelWorkerCost;
             }
             start++;
-            int cultTrackActiveSpaces = player.Ressources[7] + player.Ressources[8] + player.Ressources[9];
+            int powerInBowls = player.Ressources[(int)RessourceType.ManaPool1] + player.Ressources[(int)RessourceType.ManaPool2] + player.Ressources[(int)RessourceType.ManaPool3];
             // The cult total is capped at 8, so the value stays within [-1, 1].
-            input[start++] = 0.25f * (Math.Min(8, cultTrackActiveSpaces) - 4);
+            input[start++] = 0.25f * (Math.Min(8, powerInBowls) - 4);
             //cult positions have an actual value, rather than a bool
             for (RessourceType i = RessourceType.CultFire; i <= RessourceType.CultEarth; i++)
             {
@@ -4832,21 +4784,21 @@ namespace garvoVo.Logic.TXM.AI
             input[start++] = 0.2f * (player.Ressources[(int)((EarnRessourcePerRessourceAction)gameCopy.Rounds[gameCopy.RoundIndex + 1].EndRoundAction).RessourceType] - 5);
 
             //additional actions
-            foreach (TXMActionBase item2 in player.AdditionalActions)
+            foreach (TXMActionBase additionalAction in player.AdditionalActions)
             {
-                if (!item2.Exhausted)
+                if (!additionalAction.Exhausted)
                 {
-                    if (item2.Type == ActionType.Terraform)
+                    if (additionalAction.Type == ActionType.Terraform)
                     {
                         // Fixed slots 41 to 43 count unused actions of each kind, so more than one
                         // action can push a slot above 1.
                         input[41]++;
                     }
-                    else if (item2.Type == ActionType.EarnChosenCult)
+                    else if (additionalAction.Type == ActionType.EarnChosenCult)
                     {
                         input[42]++;
                     }
-                    else if (item2.Marker == MarkerType.FactionAction)
+                    else if (additionalAction.Marker == MarkerType.FactionAction)
                     {
                         input[43]++;
                     }
@@ -4887,13 +4839,13 @@ namespace garvoVo.Logic.TXM.AI
                     input[67] = 0.2f * (MapController.GetBiggestDistance(gameCopy.Map, player) - 5);
                     break;
                 case AdditionalScoringType.SanctuaryCastleDistance:
-                    int tempdist = MapController.GetSanctuaryCastleDistance(gameCopy.Map, player);
-                    input[67] = 0.2f * (tempdist - 5);
+                    int castleDistance = MapController.GetSanctuaryCastleDistance(gameCopy.Map, player);
+                    input[67] = 0.2f * (castleDistance - 5);
                     // A distance of 0 is split by whether both a sanctuary and a castle exist,
                     // using slots 68 and 69.
-                    if (tempdist == 0)
+                    if (castleDistance == 0)
                     {
-                        if (player.Ressources[15] > 0 && player.Ressources[13] > 0)
+                        if (player.Ressources[(int)RessourceType.Sanctuaries] > 0 && player.Ressources[(int)RessourceType.Castles] > 0)
                         {
                             input[68] = 1;
                         }
@@ -4922,11 +4874,11 @@ namespace garvoVo.Logic.TXM.AI
                     // Home colours 8 and 10 are replaced by the colour the game mapped them to,
                     // and any other value of 7 or more collapses to 7. Indices stay in 0..7.
                     int me = (int)player.Homefield;
-                    if (me == 8)
+                    if (me == (int)FieldColor.Ice)
                     {
                         me = (int)gameCopy.ColorToIce;
                     }
-                    else if (me == 10)
+                    else if (me == (int)FieldColor.Colorless)
                     {
                         me = (int)gameCopy.ColorToColorless;
                     }
@@ -4935,11 +4887,11 @@ namespace garvoVo.Logic.TXM.AI
                         me = 7;
                     }
                     int them = (int)gameCopy.Players[item.Key].Homefield;
-                    if (them == 8)
+                    if (them == (int)FieldColor.Ice)
                     {
                         them = (int)gameCopy.ColorToIce;
                     }
-                    else if (them == 10)
+                    else if (them == (int)FieldColor.Colorless)
                     {
                         them = (int)gameCopy.ColorToColorless;
                     }
@@ -4981,17 +4933,17 @@ namespace garvoVo.Logic.TXM.AI
         //uses the net to estimate the outcome of a given state
         public void neuralEvalFunction()
         {
-            float relValue = 0;
+            float meanScore = 0;
 
             foreach (var item in tree.originalPlayerIndex)
             {
 
-                Player pk = gameCopy.Players[item.Key];
-                float[] _input_ = createInputs(pk);
+                Player scoredPlayer = gameCopy.Players[item.Key];
+                float[] netInput = createInputs(scoredPlayer);
 
                 // One network per round index from 0 to 4, loaded in the constructor. It is only
                 // called while RoundIndex < 5.
-                evalNet[gameCopy.RoundIndex].setInputs(_input_);
+                evalNet[gameCopy.RoundIndex].setInputs(netInput);
                 evalNet[gameCopy.RoundIndex].refreshAll();
 
                 //since we need vp in the end, i made the net to put out a vp value divided by 20(to make it easier)
@@ -4999,13 +4951,13 @@ namespace garvoVo.Logic.TXM.AI
                 // The net predicts the rest of the game divided by 20. A fixed 20 per remaining
                 // round and the current score are added back. Output 1.5, score 40 and round 2
                 // give 30 + 40 + 60 = 130 before centring.
-                relativeScores[item.Value] += pk.Score + 20 * (5 - gameCopy.RoundIndex);
-                relValue += relativeScores[item.Value];
+                relativeScores[item.Value] += scoredPlayer.Score + 20 * (5 - gameCopy.RoundIndex);
+                meanScore += relativeScores[item.Value];
             }
-            relValue /= tree.originalPlayerIndex.Count;
+            meanScore /= tree.originalPlayerIndex.Count;
             foreach (var item in tree.originalPlayerIndex)
             {
-                relativeScores[item.Value] -= relValue;
+                relativeScores[item.Value] -= meanScore;
             }
 
             while (evaluationActions.Count > 0)
@@ -5044,13 +4996,13 @@ namespace garvoVo.Logic.TXM.AI
             // if none exists yet.
             if (player.Faction == FactionType.Swarmlings || player.Faction == FactionType.Giants || player.Faction == FactionType.Alchemists || player.Faction == FactionType.Auren || player.Faction == FactionType.Yetis)
             {
-                if (player.Ressources[13] == 0)
+                if (player.Ressources[(int)RessourceType.Castles] == 0)
                 {
                     if (allMoves.Contains(player.BuildCastleAction))
                     {
                         return allMoves.IndexOf( player.BuildCastleAction);
                     }
-                    if (player.Ressources[12] == 0)
+                    if (player.Ressources[(int)RessourceType.Tradehouses] == 0)
                     {
                         if (allMoves.Contains(player.BuildTradeHouseAction))
                         {
@@ -5061,7 +5013,7 @@ namespace garvoVo.Logic.TXM.AI
             }
             else if (player.Faction == FactionType.ChaosMagicians)
             {
-                if (player.Ressources[15] == 0)
+                if (player.Ressources[(int)RessourceType.Sanctuaries] == 0)
                 {
                     if (allMoves.Contains(player.BuildSanctuaryAction))
                     {
@@ -5072,13 +5024,13 @@ namespace garvoVo.Logic.TXM.AI
                             return allMoves.IndexOf(player.BuildSanctuaryAction);
                         }
                     }
-                    if (player.Ressources[14] == 0)
+                    if (player.Ressources[(int)RessourceType.Temples] == 0)
                     {
                         if (allMoves.Contains(player.BuildTempleAction))
                         {
                             return allMoves.IndexOf(player.BuildTempleAction);
                         }
-                        if (player.Ressources[12] == 0)
+                        if (player.Ressources[(int)RessourceType.Tradehouses] == 0)
                         {
                             if (allMoves.Contains(player.BuildTradeHouseAction))
                             {
@@ -5123,12 +5075,12 @@ namespace garvoVo.Logic.TXM.AI
                 // 10 while none exists.
                 if (p.Faction == FactionType.Swarmlings || p.Faction == FactionType.Giants || p.Faction == FactionType.Alchemists || p.Faction == FactionType.Auren || p.Faction == FactionType.Yetis)
                 {
-                    if (p.Ressources[13] == 0)
+                    if (p.Ressources[(int)RessourceType.Castles] == 0)
                     {
 
                         rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildCastleAction)] = 15;
                         rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildCastleAction)] = 50;
-                        if (p.Ressources[12] == 0)
+                        if (p.Ressources[(int)RessourceType.Tradehouses] == 0)
                         {
                             rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 10;
                             rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 50;
@@ -5140,20 +5092,20 @@ namespace garvoVo.Logic.TXM.AI
                 {
                     // Sanctuary at 15, then temple and trade house at 10, each only while none of
                     // that building exists.
-                    if (p.Ressources[15] == 0)
+                    if (p.Ressources[(int)RessourceType.Sanctuaries] == 0)
                     {
 
 
 
                         rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildSanctuaryAction)] = 15;
                         rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildSanctuaryAction)] = 50;
-                        if (p.Ressources[14] == 0)
+                        if (p.Ressources[(int)RessourceType.Temples] == 0)
                         {
                             rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTempleAction)] = 10;
                             rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTempleAction)] = 50;
 
 
-                            if (p.Ressources[12] == 0)
+                            if (p.Ressources[(int)RessourceType.Tradehouses] == 0)
                             {
                                 rave.raveActionValues[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 10;
                                 rave.raveActionCount[l, MasterAction.MasterPlayerTurn(game, p, p.BuildTradeHouseAction)] = 50;
