@@ -4593,9 +4593,9 @@ namespace garvoVo.Logic.TXM.AI
                 // with the round factor.
                 float heuristicValue = scoredPlayer.Faction == FactionType.Darklings ? -58 : -68;
                 //resources
-                heuristicValue += 0.5f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Coin], 0.8);  //worker
-                heuristicValue += 1.6f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Worker], 0.8);  //priest
-                heuristicValue += 2.2f * scoredPlayer.Ressources[(int)RessourceType.Priest];            //power
+                heuristicValue += 0.5f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Coin], 0.8);  //coin
+                heuristicValue += 1.6f * (float)Math.Pow(scoredPlayer.Ressources[(int)RessourceType.Worker], 0.8);  //worker
+                heuristicValue += 2.2f * scoredPlayer.Ressources[(int)RessourceType.Priest];            //priest
                 heuristicValue += .38f * scoredPlayer.Ressources[(int)RessourceType.ManaPool2];
                 heuristicValue += .76f * scoredPlayer.Ressources[(int)RessourceType.ManaPool3];
                 heuristicValue += 15f * scoredPlayer.Ressources[(int)RessourceType.Houses];
@@ -4606,7 +4606,7 @@ namespace garvoVo.Logic.TXM.AI
 
                 heuristicValue += 0;
 
-                // Mana is counted once more, capped at 5 together with resource 18.
+                // Priests are counted once more, capped at 5 together with the priests left in the supply.
                 heuristicValue += 1.6f * Math.Min(5, scoredPlayer.Ressources[(int)RessourceType.Priest] + scoredPlayer.Ressources[(int)RessourceType.PriestsLeft]);
                 heuristicValue += 5f * scoredPlayer.CurrentBoat;                              //boat level
 
@@ -4871,7 +4871,7 @@ namespace garvoVo.Logic.TXM.AI
             {
                 if (player.Id != item.Key)
                 {
-                    // Home colours 8 and 10 are replaced by the colour the game mapped them to,
+                    // Ice and Colorless home colours are replaced by the colour the game mapped them to,
                     // and any other value of 7 or more collapses to 7. Indices stay in 0..7.
                     int me = (int)player.Homefield;
                     if (me == (int)FieldColor.Ice)
