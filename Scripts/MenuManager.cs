@@ -81,7 +81,7 @@ public class MenuManager : MenuScreenManagerBase<Game, Player,Statistics >
     /// </summary>
     protected override void LocalOrCustomGameStartedAnalytics( IAdditionalGameData addData, GameType gameType)
     {
-        var d = (TXMAdditionalGameData)addData;
+        var additionalGameData = (TXMAdditionalGameData)addData;
         if (InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified)
         {
             

@@ -239,10 +239,10 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         OnlinePlayManagerBase<Game, Player, Statistics>.Instance.LogTurnSteps(gameId);
         var gameData = CurrentGameData;
         var game = gameData.Data;
-        var rd = game.RoundDescription;
-        bool turn = !game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && rd.ActionToComplete == null
+        var roundDescription = game.RoundDescription;
+        bool turn = !game.MetaGameInfos.GameEnded && game.GamePhase == GamePhases.Action && roundDescription.ActionToComplete == null
             && !game.TurnActionTaken && (gameData.LocalPlayers.Contains(game.CurrentPlayer) || GetAI(game.CurrentPlayer) != null);
-        bool answer = !turn && rd.ActionToComplete != null && rd.ReplyType != ReplyType.None && gameData.LocalPlayers.Contains(rd.CurrentPlayerID);
+        bool answer = !turn && roundDescription.ActionToComplete != null && roundDescription.ReplyType != ReplyType.None && gameData.LocalPlayers.Contains(roundDescription.CurrentPlayerID);
         // The history ends with the prompt that waits; asked again below, it is logged again, so it stays in the log once.
         if ((turn || answer) && consoleMessages.Count > 0)
             consoleMessages.RemoveAt(consoleMessages.Count - 1);
@@ -252,7 +252,7 @@ public class MessageManager : zfMonoBehaviourSingleton<MessageManager>, ITXMMess
         }
         else if (answer)
         {
-            GameLogicController.AskAgain(game, rd.CurrentPlayerID, rd.ActionToComplete, this);
+            GameLogicController.AskAgain(game, roundDescription.CurrentPlayerID, roundDescription.ActionToComplete, this);
         }
     }
 

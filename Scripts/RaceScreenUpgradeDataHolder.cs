@@ -19,17 +19,17 @@ public class RaceScreenUpgradeDataHolder : MonoBehaviour {
     }
 
     /// <summary>
-    /// Pulses the entry at newBoatLevel under the holder's second child up to 1.5 scale and back,
+    /// Pulses the entry at newLevel under the holder's second child up to 1.5 scale and back,
     /// each half taking half of GUIMovementDuration; the promise resolves only after the shrink
     /// completes.
     /// </summary>
-    public Promise Upgraded(int newBoatLevel) {
+    public Promise Upgraded(int newLevel) {
         Deferred def = new Deferred();
 
         // The index counts from zero, so callers pass a level relative to the faction's minimum,
         // not an absolute value.
-        Go.to(this.transform.GetChild(1).GetChild(newBoatLevel), zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 2f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(delegate(AbstractGoTween tween) {
-            Go.to(this.transform.GetChild(1).GetChild(newBoatLevel), zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 2f, new GoTweenConfig().scale(Vector3.one).onComplete(delegate(AbstractGoTween tween2) {
+        Go.to(this.transform.GetChild(1).GetChild(newLevel), zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 2f, new GoTweenConfig().scale(new Vector3(1.5f, 1.5f, 1.5f)).onComplete(delegate(AbstractGoTween tween) {
+            Go.to(this.transform.GetChild(1).GetChild(newLevel), zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration / 2f, new GoTweenConfig().scale(Vector3.one).onComplete(delegate(AbstractGoTween tween2) {
                 def.Resolve();
             }));
         }));

@@ -58,9 +58,9 @@ public class TXMNewGameManager : NewGameManager
     /// </summary>
     private void InitToggles()
     {
-        var stringmap = PlayerPrefs.GetString("Map", "Map1");
-        BasicToggle.isOn = stringmap == "Map1";
-        LoonLakesToggle.isOn = stringmap == "LoonLakes";
+        var mapName = PlayerPrefs.GetString("Map", "Map1");
+        BasicToggle.isOn = mapName == "Map1";
+        LoonLakesToggle.isOn = mapName == "LoonLakes";
         
         // Flags are stored as 1 or 0, and any value other than 1 reads as off.
         ExpansionToggle.isOn = 1 == PlayerPrefs.GetInt("Expansion", 1);
