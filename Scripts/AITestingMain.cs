@@ -25,7 +25,6 @@ public class AITestingMain : MonoBehaviour
         double[] groupScores = new double[2];
         int[] groupCounts = new int[2];
         GameLogicController controller = new GameLogicController();
-        var mapSeedDifferent = true;
         var map = MapReader.ReadMap(zfMonoBehaviourSingleton<MessageManager>._.GameAssembly, new Func<string, Dictionary<FactionType, int>>(JsonHelper.Deserialize<Dictionary<FactionType, int>>), "Map1");
 
         Stopwatch sw = new Stopwatch();

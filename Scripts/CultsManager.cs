@@ -185,7 +185,6 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
             {
                 Action<RessourceType> onclickaction = (culttype) =>
                 {
-                    RessourceType selectedCult = culttype;
                     List<PriestSlot> slots = null;
 
                     switch (culttype)
@@ -237,7 +236,7 @@ public class CultsManager : zfMonoBehaviourSingleton<CultsManager>
                         }
 
                         // The place or spend request is sent before the chosen cult.
-                        MessageManager._.RequestCompleteChooseRessource(selectedCult, game.Data.CurrentPlayer);
+                        MessageManager._.RequestCompleteChooseRessource(culttype, game.Data.CurrentPlayer);
                     };
 
                     CultsManager._.EnableAction(confimEvent);

@@ -40,8 +40,7 @@ public class MapGenerator : zfMonoBehaviourSingleton<MapGenerator>
         }
 
         // spawn and place the new fields
-        var fields = map.Fields.Values;
-        foreach (var field in fields)
+        foreach (var field in map.Fields.Values)
         {
             if (field.Color != FieldColor.River)
             {

@@ -66,8 +66,7 @@ public class MiraclesManager : zfMonoBehaviourSingleton<MiraclesManager>
         // holder's index is also the miracle id that its click passes on.
         for (int i = 0; i < this.miracleDataHolders.Length; i++)
         {
-            Miracle miracle = currentGame.AllMiracles[i];
-            this.miracleDataHolders[i].Init(i, miracle.Owners, onClickAction);
+            this.miracleDataHolders[i].Init(i, currentGame.AllMiracles[i].Owners, onClickAction);
         }
 
         this.GetComponent<zfUGUITweener>().StartTransition("Enter", () =>

@@ -21,7 +21,7 @@ public class RandomAIObject : MonoBehaviour, IAIObject<ItxmAI, Game>
 
     public void Init(int playernumber)
     {
-        // The two-argument overload only checks state, so the game overload must run first.
+        // The one-argument overload only checks state, so the game overload must run first.
         if(!initialized)
             throw new Exception("Should be initialized at this point");
     }

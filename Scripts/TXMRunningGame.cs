@@ -182,11 +182,9 @@ public class TXMRunningGame : RunningGameBase<garvoVo.Logic.TXM.Model.Game, garv
 
         AddAdditionalInfo(invitenotification.AdditionalGameData);
 
-        var creatorpicture = invitenotification.CreatorPicture;
-
         // The creator picture loads asynchronously, so the row shows with no image until it
         // arrives.
-        ProfileManagerBase.GetProfileImage(creatorpicture).Done((texture) =>
+        ProfileManagerBase.GetProfileImage(invitenotification.CreatorPicture).Done((texture) =>
         {
             OpponentRawImage.texture = texture;
         });
