@@ -416,11 +416,11 @@ namespace garvoVo.Logic.TXM.Controller
         /// checked first by CheckRessourceAndPowerCosts, and the method throws if even power is not
         /// enough.
         /// </summary>
-        private static void ExecutePayment(Dictionary<RessourceType, int> costdir, Game game, Player activeplayer, ITXMMessageManager messageManager)
+        private static void ExecutePayment(Dictionary<RessourceType, int> costDict, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
             // Collects what was actually paid, so that one message can report it at the end.
             Dictionary<RessourceType, int> ressourcesSpent = new Dictionary<RessourceType, int>();
-            if (!PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, costdir, true))
+            if (!PreconditionController.CheckRessourceAndPowerCosts(game, activeplayer, costDict, true))
             {
                 throw new Exception("Cant afford this action, even with power");
             }
@@ -455,7 +455,7 @@ namespace garvoVo.Logic.TXM.Controller
             }
             // Costs are capped at what the player owns, because the affordability check above
             // already accounted for the power fallback.
-            foreach (KeyValuePair<RessourceType, int> kv in costdir)
+            foreach (KeyValuePair<RessourceType, int> kv in costDict)
             {
                 int ressources = kv.Value;
                 // A power cost larger than bowl 3 is clamped to bowl 3 instead of throwing.
@@ -499,7 +499,7 @@ namespace garvoVo.Logic.TXM.Controller
                 }
                 ressourcesSpent[kv.Key] += ressources;
             }
-            // The surcharge is consumed even when costdir has no matching entries.
+            // The surcharge is consumed even when costDict has no matching entries.
             game.RoundDescription.AdditionalActionCost.Clear();
             // Nothing is reported when nothing was paid.
             if (ressourcesSpent.Count > 0)
@@ -563,13 +563,13 @@ namespace garvoVo.Logic.TXM.Controller
 
         private static void ExecuteEarnScorePerShipLevelAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
-            EarnScorePerShipLevelAction scoreemarnaction = (EarnScorePerShipLevelAction)action;
+            EarnScorePerShipLevelAction scoreEarnAction = (EarnScorePerShipLevelAction)action;
             // Score is level times amount. For example, boat 3 with amount 2 gives 6. A level of 0
             // adds nothing and shows no message.
-            activeplayer.Score += activeplayer.CurrentBoat * scoreemarnaction.Amount;
+            activeplayer.Score += activeplayer.CurrentBoat * scoreEarnAction.Amount;
             if (activeplayer.CurrentBoat > 0)
             {
-                messageManager.DisplayEarnScore(activeplayer.Id, activeplayer.CurrentBoat * scoreemarnaction.Amount, IncomeSource.Scroll);
+                messageManager.DisplayEarnScore(activeplayer.Id, activeplayer.CurrentBoat * scoreEarnAction.Amount, IncomeSource.Scroll);
             }
             ActionController.DoFollowupAction(action, game, activeplayer, messageManager);
         }
@@ -929,14 +929,14 @@ namespace garvoVo.Logic.TXM.Controller
         private static void ExecuteEarnRessourcePerRessourceAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
         {
             EarnRessourcePerRessourceAction earnaction = (EarnRessourcePerRessourceAction)action;
-            int artsgained = (activeplayer.Ressources[(int)earnaction.RessourceType] / earnaction.ReqAmount);
+            int setsGained = (activeplayer.Ressources[(int)earnaction.RessourceType] / earnaction.ReqAmount);
             foreach (KeyValuePair<RessourceType, int> kv in earnaction.RessourceDict)
             {
                 // Power is earned token by token, moving bowl 1 to bowl 2 first and then bowl 2 to
                 // bowl 3. When both are empty, the rest is lost.
                 if (kv.Key == RessourceType.ManaPool1)
                 {
-                    for (int i = 0; i < artsgained * kv.Value; i++)
+                    for (int i = 0; i < setsGained * kv.Value; i++)
                     {
                         if (activeplayer.Ressources[(int)RessourceType.ManaPool1] > 0)
                         {
@@ -955,7 +955,7 @@ namespace garvoVo.Logic.TXM.Controller
                     // The flag passed here makes the free shovels use the end-of-round reach
                     // before the terraform is queued.
                     Model.Controllers.MapController.SetOpenFieldsInRange(game, activeplayer, true);
-                    int amount = artsgained * kv.Value;
+                    int amount = setsGained * kv.Value;
                     if (amount > 0)
                     {
                         // Giants spend exactly 2 shovels per terraform, so fewer than 2 free
@@ -1006,25 +1006,25 @@ namespace garvoVo.Logic.TXM.Controller
                 else if (kv.Key == RessourceType.Priest)
                 {
                     // Priests are capped by the supply left in PriestsLeft. This also lowers
-                    // artsgained for the resource types that come after this one, and for the
+                    // setsGained for the resource types that come after this one, and for the
                     // message.
-                    artsgained = Math.Min(artsgained, activeplayer.Ressources[(int)RessourceType.PriestsLeft]);
-                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] -= artsgained;
-                    activeplayer.Ressources[(int)RessourceType.Priest] += artsgained * kv.Value;
+                    setsGained = Math.Min(setsGained, activeplayer.Ressources[(int)RessourceType.PriestsLeft]);
+                    activeplayer.Ressources[(int)RessourceType.PriestsLeft] -= setsGained;
+                    activeplayer.Ressources[(int)RessourceType.Priest] += setsGained * kv.Value;
                 }
                 else
                 {
-                    activeplayer.Ressources[(int)kv.Key] += artsgained * kv.Value;
+                    activeplayer.Ressources[(int)kv.Key] += setsGained * kv.Value;
                 }
             }
             // Reports the nominal amounts. Power or shovels that could not be used are still
             // shown.
-            if (artsgained > 0)
+            if (setsGained > 0)
             {
                 Dictionary<RessourceType, int> rd = new Dictionary<RessourceType, int>() { };
                 foreach (KeyValuePair<RessourceType, int> kv in earnaction.RessourceDict)
                 {
-                    rd[kv.Key] = kv.Value * artsgained;
+                    rd[kv.Key] = kv.Value * setsGained;
                 }
                 messageManager.DisplayRessourceEarned(activeplayer.Id, rd, earnaction.IncomeSource);
             }
@@ -1761,7 +1761,7 @@ namespace garvoVo.Logic.TXM.Controller
                 game.CurrentPlayer = changePlayerAction.NewPlayerId;
                 game.RoundDescription.CurrentPlayerID = game.CurrentPlayer;
             }
-            ActionController.DoFollowupAction(action, game, game.Players[((ChangeActivePlayerAction)action).NewPlayerId], messageManager);
+            ActionController.DoFollowupAction(action, game, game.Players[changePlayerAction.NewPlayerId], messageManager);
         }
 
         private static void ExecuteSetVulcanColorAction(TXMActionBase action, Game game, Player activeplayer, ITXMMessageManager messageManager)
@@ -2080,27 +2080,27 @@ namespace garvoVo.Logic.TXM.Controller
                 {
                     if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                     {
-                        int moneymana = manaToPay;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
+                        int bowl3Power = manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power;
                         payedDict = new Dictionary<RessourceType, int>()
                         {
-                            { RessourceType.Worker, workersused }, { RessourceType.ManaPool3, moneymana }
+                            { RessourceType.Worker, workersused }, { RessourceType.ManaPool3, bowl3Power }
                         };
                     }
                     else
                     {
-                        int moneymana = activeplayer.Ressources[(int)RessourceType.ManaPool3];
-                        manaToPay -= moneymana;
+                        int bowl3Power = activeplayer.Ressources[(int)RessourceType.ManaPool3];
+                        manaToPay -= bowl3Power;
                         int twomana = manaToPay * 2;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
                         // Bowl-3 tokens all return to bowl 1, but only half of the bowl-2 tokens
                         // do; the other half is burnt.
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power + manaToPay;
                         payedDict = new Dictionary<RessourceType, int>()
                         {
-                            { RessourceType.Worker, workersused }, { RessourceType.ManaPool3, moneymana }
+                            { RessourceType.Worker, workersused }, { RessourceType.ManaPool3, bowl3Power }
                         };
                     }
                 }
@@ -2125,22 +2125,22 @@ namespace garvoVo.Logic.TXM.Controller
                 {
                     if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                     {
-                        int moneymana = manaToPay;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
+                        int bowl3Power = manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power;
                         payedDict[RessourceType.Coin] = coinsused;
-                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + bowl3Power;
                     }
                     else
                     {
-                        int moneymana = activeplayer.Ressources[(int)RessourceType.ManaPool3];
-                        manaToPay -= moneymana;
+                        int bowl3Power = activeplayer.Ressources[(int)RessourceType.ManaPool3];
+                        manaToPay -= bowl3Power;
                         int twomana = manaToPay * 2;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power + manaToPay;
                         payedDict[RessourceType.Coin] = coinsused;
-                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + bowl3Power;
                     }
                 }
                 else
@@ -2166,22 +2166,22 @@ namespace garvoVo.Logic.TXM.Controller
                 {
                     if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                     {
-                        int moneymana = manaToPay;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana;
+                        int bowl3Power = manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power;
                         payedDict[RessourceType.Priest] = priestsused;
-                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + bowl3Power;
                     }
                     else
                     {
-                        int moneymana = activeplayer.Ressources[(int)RessourceType.ManaPool3];
-                        manaToPay -= moneymana;
+                        int bowl3Power = activeplayer.Ressources[(int)RessourceType.ManaPool3];
+                        manaToPay -= bowl3Power;
                         int twomana = manaToPay * 2;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= moneymana;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += moneymana + manaToPay;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power + manaToPay;
                         payedDict[RessourceType.Priest] = priestsused;
-                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + moneymana;
+                        payedDict[RessourceType.ManaPool3] = payedDict.GetValueOrDefault(RessourceType.ManaPool3) + bowl3Power;
                     }
                 }
                 else
@@ -2436,25 +2436,25 @@ namespace garvoVo.Logic.TXM.Controller
                     {
                         int powerWorkers = ((activeplayer.Ressources[(int)RessourceType.ManaPool3] + activeplayer.Ressources[(int)RessourceType.ManaPool2] / 2)) / 3;
                         int priest = workerMove - powerWorkers; ;
-                        int priestmana = 0;
+                        int bowl3Power = 0;
                         int twomana = 0;
                         manaToPay = powerWorkers * 3;
                         if (activeplayer.Ressources[(int)RessourceType.ManaPool3] >= manaToPay)
                         {
-                            priestmana = manaToPay;
+                            bowl3Power = manaToPay;
                             manaToPay = 0;
                         }
                         else
                         {
-                            priestmana = activeplayer.Ressources[(int)RessourceType.ManaPool3];
+                            bowl3Power = activeplayer.Ressources[(int)RessourceType.ManaPool3];
                             manaToPay -= activeplayer.Ressources[(int)RessourceType.ManaPool3];
                         }
                         twomana = manaToPay * 2;
                         activeplayer.Ressources[(int)RessourceType.Priest] -= priest;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= priestmana;
+                        activeplayer.Ressources[(int)RessourceType.ManaPool3] -= bowl3Power;
                         activeplayer.Ressources[(int)RessourceType.ManaPool2] -= twomana;
-                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += priestmana + manaToPay;
-                        messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Worker, workerMove }, { RessourceType.ManaPool3, priestmana }, { RessourceType.ManaPool2, twomana }, { RessourceType.Priest, priest } });
+                        activeplayer.Ressources[(int)RessourceType.ManaPool1] += bowl3Power + manaToPay;
+                        messageManager.DisplayPayedRessources(activeplayer.Id, new Dictionary<RessourceType, int> { { RessourceType.Worker, workerMove }, { RessourceType.ManaPool3, bowl3Power }, { RessourceType.ManaPool2, twomana }, { RessourceType.Priest, priest } });
                     }
                     else
                     {
@@ -3252,13 +3252,13 @@ namespace garvoVo.Logic.TXM.Controller
                     boatBonusChanged = true;
                 }
             }
-            foreach (TXMActionBase acticeaction in activeplayer.AdditionalActions)
+            foreach (TXMActionBase playerAction in activeplayer.AdditionalActions)
             {
-                acticeaction.Exhausted = false;
+                playerAction.Exhausted = false;
             }
-            foreach (TXMActionBase acticeaction in activeplayer.FactionActions)
+            foreach (TXMActionBase playerAction in activeplayer.FactionActions)
             {
-                acticeaction.Exhausted = false;
+                playerAction.Exhausted = false;
             }
             game.RoundScrolls[game.RoundDescription.SelectedInteger].CurrentOwner = activeplayer.Id;
             activeplayer.CurrentRoundScrollIndex = game.RoundDescription.SelectedInteger;
@@ -3441,7 +3441,7 @@ namespace garvoVo.Logic.TXM.Controller
             if (endroundaction.Type == ActionType.EarnRessourcePerRessource)
             {
                 EarnRessourcePerRessourceAction earnaction = (EarnRessourcePerRessourceAction)endroundaction;
-                int artsgained = player.Ressources[(int)earnaction.RessourceType] / earnaction.ReqAmount;
+                int setsGained = player.Ressources[(int)earnaction.RessourceType] / earnaction.ReqAmount;
                 foreach (KeyValuePair<RessourceType, int> kv in earnaction.RessourceDict)
                 {
                     if (kv.Key != RessourceType.Shovel)
@@ -3450,7 +3450,7 @@ namespace garvoVo.Logic.TXM.Controller
                         {
                             mergedincome.RessourceDict[kv.Key] = 0;
                         }
-                        mergedincome.RessourceDict[kv.Key] += artsgained * kv.Value;
+                        mergedincome.RessourceDict[kv.Key] += setsGained * kv.Value;
                     }
                 }
             }
