@@ -218,11 +218,10 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		/// Flood fill over the player's fields, through neighbours and unlocked bridges. The start
 		/// field is always included and expanded, even if it is not owned.
 		/// </summary>
-		static List<MapField> GetConnectedOwnedFields(TXMMap map, MapField startfield, Guid id)
+		static List<MapField> GetConnectedOwnedFields(TXMMap map, MapField startfield, Guid playerId)
 		{
 			var fields = map.Fields;
 			List<MapField> owned = new List<MapField>();
-			Guid player = id;
 
 			Queue<int> todo = new Queue<int>();
 			List<int> done = new List<int>();
@@ -237,7 +236,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 				// Non-owned fields are marked done but not added or expanded, so the fill stops at
 				// them.
-				if (field.Owner == player || field == startfield)
+				if (field.Owner == playerId || field == startfield)
 				{
 					owned.Add(field);
 
@@ -361,7 +360,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 			var fieldToConvert = map.Fields[fieldId];
 
 			// Find the number of tiles that produce mana and are not the converting tile
-			int tileCount = 0;
+			int neighborPower = 0;
 			foreach (int neighbor in fieldToConvert.NeighborIds)
 			{
 				var field = map.Fields[neighbor];
@@ -373,28 +372,28 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				switch (field.Building)
 				{
 					case BuildingType.House:
-						tileCount += 1;
+						neighborPower += 1;
 						break;
 					case BuildingType.Tradehouse:
 					case BuildingType.Temple:
-						tileCount += 2;
+						neighborPower += 2;
 						break;
 					case BuildingType.Castle:
 					case BuildingType.Sanctuary:
-						tileCount += 3;
+						neighborPower += 3;
 						if (activeplayer.Faction == FactionType.Yetis)
-							tileCount++;
+							neighborPower++;
 						break;
 				}
 			}
 
 			if (dontLimit)
-				return tileCount;
+				return neighborPower;
 
 			// Capped by Ressources[(int)RessourceType.ManaPool2] + 2 * Ressources[(int)RessourceType.ManaPool1]. For example, 3 and 1 allow 3 + 2 = 5.
 			int powerBasedLimit = activeplayer.Ressources[(int)RessourceType.ManaPool2] + 2 * activeplayer.Ressources[(int)RessourceType.ManaPool1];
 
-			return Math.Min(tileCount, powerBasedLimit);
+			return Math.Min(neighborPower, powerBasedLimit);
 		}
 
 		/// <summary>
@@ -1793,10 +1792,10 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				{
 					// Members of this group that are still ahead in the list are removed so they
 					// do not add settlements again.
-					var ownedneighbors = GetConnectedOwnedFields(map, field, player.Id);
-					for (int neighborseq = 0; neighborseq < ownedneighbors.Count; neighborseq++)
+					var connectedOwnedFields = GetConnectedOwnedFields(map, field, player.Id);
+					for (int neighborseq = 0; neighborseq < connectedOwnedFields.Count; neighborseq++)
 					{
-						int neighborId = ownedneighbors[neighborseq].Id;
+						int neighborId = connectedOwnedFields[neighborseq].Id;
 						if (fieldsToCheck.IndexOf(neighborId) > ownedStartSequence)
 							fieldsToCheck.Remove(neighborId);
 					}
