@@ -868,17 +868,16 @@ namespace garvoVo.Logic.TXM.Controller
         /// </summary>
         public static bool EvaluateCanAffordShovelPrecondition(CanAffordShovelOrHousePrecondition precondition, Game game, Player activePlayer)
         {
-            CanAffordShovelOrHousePrecondition p = precondition;
             // determine if player can afford shovel and a field can be terrafomed to players color
             bool canAffordShovel = false;
             if (activePlayer.Faction != FactionType.Darklings)
             {
-                int neededWorker = p.Amount * activePlayer.ShovelWorkerCost;
+                int neededWorker = precondition.Amount * activePlayer.ShovelWorkerCost;
                 canAffordShovel = CheckRessourceAndPowerCosts(game, activePlayer, new Dictionary<RessourceType, int>() { { RessourceType.Worker, neededWorker } }, false);
             }
             else
             {
-                canAffordShovel = CheckRessourceAndPowerCosts(game, activePlayer, new Dictionary<RessourceType, int>() { { RessourceType.Priest, p.Amount } }, false);
+                canAffordShovel = CheckRessourceAndPowerCosts(game, activePlayer, new Dictionary<RessourceType, int>() { { RessourceType.Priest, precondition.Amount } }, false);
             }
 
             game.RoundDescription.CanAffordShovel = canAffordShovel;
