@@ -359,7 +359,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		{
 			var fieldToConvert = map.Fields[fieldId];
 
-			// Find the number of tiles that produce mana and are not the converting tile
+			// Sum the building power of the tiles that produce mana and are not the converting tile
 			int neighborPower = 0;
 			foreach (int neighbor in fieldToConvert.NeighborIds)
 			{
@@ -841,123 +841,123 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 		public static int[,,] bestColor =
 			{
-				//targetColor:none => fromColor
+				//fromColor:desert => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{0, 0, 0},
-					//1 => ice
+					//1 => fields
 					{0, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{0, 1, 2},
-					//3 => desert
+					//3 => lake
 					{0, 1, 2},
-					//4 => fields
+					//4 => forest
 					{0, 6, 5},
-					//5 => swamp
+					//5 => mountain
 					{0, 6, 5},
-					//6 => lake
+					//6 => wasteland
 					{0, 6, 6}
 				},
-				//targetColor:ice => fromColor
+				//fromColor:fields => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{1, 0, 0},
-					//1 => ice
+					//1 => fields
 					{1, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{1, 2, 2},
-					//3 => desert
+					//3 => lake
 					{1, 2, 3},
-					//4 => fields
+					//4 => forest
 					{1, 2, 3},
-					//5 => swamp
+					//5 => mountain
 					{1, 0, 6},
-					//6 => lake
+					//6 => wasteland
 					{1, 0, 6}
 				},
-				//targetColor:vulcano => fromColor
+				//fromColor:swamp => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{2, 1, 0},
-					//1 => ice
+					//1 => fields
 					{2, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{2, 2, 2},
-					//3 => desert
+					//3 => lake
 					{2, 3, 3},
-					//4 => fields
+					//4 => forest
 					{2, 3, 4},
-					//5 => swamp
+					//5 => mountain
 					{2, 3, 4},
-					//6 => lake
+					//6 => wasteland
 					{2, 1, 0}
 				},
-				//targetColor:desert => fromColor
+				//fromColor:lake => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{3, 2, 1},
-					//1 => ice
+					//1 => fields
 					{3, 2, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{3, 2, 2},
-					//3 => desert
+					//3 => lake
 					{3, 3, 3},
-					//4 => fields
+					//4 => forest
 					{3, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{3, 4, 5},
-					//6 => lake
+					//6 => wasteland
 					{3, 4, 5},
 				},
-				//targetColor:fields => fromColor
+				//fromColor:forest => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{4, 5, 6},
-					//1 => ice
+					//1 => fields
 					{4, 3, 2},   
-					//2 => vulcano
+					//2 => swamp
 					{4, 3, 2},
-					//3 => desert
+					//3 => lake
 					{4, 3, 3},
-					//4 => fields
+					//4 => forest
 					{4, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{4, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{4, 5, 6}
 				},
-				//targetColor:swamp => fromColor
+				//fromColor:mountain => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{5, 6, 0},
-					//1 => ice
+					//1 => fields
 					{5, 6, 0},   
-					//2 => vulcano
+					//2 => swamp
 					{5, 4, 3},
-					//3 => desert
+					//3 => lake
 					{5, 4, 3},
-					//4 => fields
+					//4 => forest
 					{5, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{5, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{5, 6, 6},
 				},
-				//targetColor:lake => fromColor
+				//fromColor:wasteland => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{6, 0, 0},
-					//1 => ice
+					//1 => fields
 					{6, 0, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{6, 0, 1},
-					//3 => desert
+					//3 => lake
 					{6, 5, 4},
-					//4 => fields
+					//4 => forest
 					{6, 5, 4},
-					//5 => swamp
+					//5 => mountain
 					{6, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{6, 6, 6},
 				}
 			};
