@@ -218,11 +218,10 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		/// Flood fill over the player's fields, through neighbours and unlocked bridges. The start
 		/// field is always included and expanded, even if it is not owned.
 		/// </summary>
-		static List<MapField> GetConnectedOwnedFields(TXMMap map, MapField startfield, Guid id)
+		static List<MapField> GetConnectedOwnedFields(TXMMap map, MapField startfield, Guid playerId)
 		{
 			var fields = map.Fields;
 			List<MapField> owned = new List<MapField>();
-			Guid player = id;
 
 			Queue<int> todo = new Queue<int>();
 			List<int> done = new List<int>();
@@ -237,7 +236,7 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 				// Non-owned fields are marked done but not added or expanded, so the fill stops at
 				// them.
-				if (field.Owner == player || field == startfield)
+				if (field.Owner == playerId || field == startfield)
 				{
 					owned.Add(field);
 
@@ -360,8 +359,8 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 		{
 			var fieldToConvert = map.Fields[fieldId];
 
-			// Find the number of tiles that produce mana and are not the converting tile
-			int tileCount = 0;
+			// Sum the building power of the tiles that produce mana and are not the converting tile
+			int neighborPower = 0;
 			foreach (int neighbor in fieldToConvert.NeighborIds)
 			{
 				var field = map.Fields[neighbor];
@@ -373,28 +372,28 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				switch (field.Building)
 				{
 					case BuildingType.House:
-						tileCount += 1;
+						neighborPower += 1;
 						break;
 					case BuildingType.Tradehouse:
 					case BuildingType.Temple:
-						tileCount += 2;
+						neighborPower += 2;
 						break;
 					case BuildingType.Castle:
 					case BuildingType.Sanctuary:
-						tileCount += 3;
+						neighborPower += 3;
 						if (activeplayer.Faction == FactionType.Yetis)
-							tileCount++;
+							neighborPower++;
 						break;
 				}
 			}
 
 			if (dontLimit)
-				return tileCount;
+				return neighborPower;
 
 			// Capped by Ressources[(int)RessourceType.ManaPool2] + 2 * Ressources[(int)RessourceType.ManaPool1]. For example, 3 and 1 allow 3 + 2 = 5.
 			int powerBasedLimit = activeplayer.Ressources[(int)RessourceType.ManaPool2] + 2 * activeplayer.Ressources[(int)RessourceType.ManaPool1];
 
-			return Math.Min(tileCount, powerBasedLimit);
+			return Math.Min(neighborPower, powerBasedLimit);
 		}
 
 		/// <summary>
@@ -842,123 +841,123 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 
 		public static int[,,] bestColor =
 			{
-				//targetColor:none => fromColor
+				//fromColor:desert => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{0, 0, 0},
-					//1 => ice
+					//1 => fields
 					{0, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{0, 1, 2},
-					//3 => desert
+					//3 => lake
 					{0, 1, 2},
-					//4 => fields
+					//4 => forest
 					{0, 6, 5},
-					//5 => swamp
+					//5 => mountain
 					{0, 6, 5},
-					//6 => lake
+					//6 => wasteland
 					{0, 6, 6}
 				},
-				//targetColor:ice => fromColor
+				//fromColor:fields => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{1, 0, 0},
-					//1 => ice
+					//1 => fields
 					{1, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{1, 2, 2},
-					//3 => desert
+					//3 => lake
 					{1, 2, 3},
-					//4 => fields
+					//4 => forest
 					{1, 2, 3},
-					//5 => swamp
+					//5 => mountain
 					{1, 0, 6},
-					//6 => lake
+					//6 => wasteland
 					{1, 0, 6}
 				},
-				//targetColor:vulcano => fromColor
+				//fromColor:swamp => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{2, 1, 0},
-					//1 => ice
+					//1 => fields
 					{2, 1, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{2, 2, 2},
-					//3 => desert
+					//3 => lake
 					{2, 3, 3},
-					//4 => fields
+					//4 => forest
 					{2, 3, 4},
-					//5 => swamp
+					//5 => mountain
 					{2, 3, 4},
-					//6 => lake
+					//6 => wasteland
 					{2, 1, 0}
 				},
-				//targetColor:desert => fromColor
+				//fromColor:lake => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{3, 2, 1},
-					//1 => ice
+					//1 => fields
 					{3, 2, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{3, 2, 2},
-					//3 => desert
+					//3 => lake
 					{3, 3, 3},
-					//4 => fields
+					//4 => forest
 					{3, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{3, 4, 5},
-					//6 => lake
+					//6 => wasteland
 					{3, 4, 5},
 				},
-				//targetColor:fields => fromColor
+				//fromColor:forest => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{4, 5, 6},
-					//1 => ice
+					//1 => fields
 					{4, 3, 2},   
-					//2 => vulcano
+					//2 => swamp
 					{4, 3, 2},
-					//3 => desert
+					//3 => lake
 					{4, 3, 3},
-					//4 => fields
+					//4 => forest
 					{4, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{4, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{4, 5, 6}
 				},
-				//targetColor:swamp => fromColor
+				//fromColor:mountain => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{5, 6, 0},
-					//1 => ice
+					//1 => fields
 					{5, 6, 0},   
-					//2 => vulcano
+					//2 => swamp
 					{5, 4, 3},
-					//3 => desert
+					//3 => lake
 					{5, 4, 3},
-					//4 => fields
+					//4 => forest
 					{5, 4, 4},
-					//5 => swamp
+					//5 => mountain
 					{5, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{5, 6, 6},
 				},
-				//targetColor:lake => fromColor
+				//fromColor:wasteland => targetColor
 				{
-					//0 => none
+					//0 => desert
 					{6, 0, 0},
-					//1 => ice
+					//1 => fields
 					{6, 0, 1},   
-					//2 => vulcano
+					//2 => swamp
 					{6, 0, 1},
-					//3 => desert
+					//3 => lake
 					{6, 5, 4},
-					//4 => fields
+					//4 => forest
 					{6, 5, 4},
-					//5 => swamp
+					//5 => mountain
 					{6, 5, 5},
-					//6 => lake
+					//6 => wasteland
 					{6, 6, 6},
 				}
 			};
@@ -1793,10 +1792,10 @@ namespace garvoVo.Logic.TXM.Model.Controllers
 				{
 					// Members of this group that are still ahead in the list are removed so they
 					// do not add settlements again.
-					var ownedneighbors = GetConnectedOwnedFields(map, field, player.Id);
-					for (int neighborseq = 0; neighborseq < ownedneighbors.Count; neighborseq++)
+					var connectedOwnedFields = GetConnectedOwnedFields(map, field, player.Id);
+					for (int neighborseq = 0; neighborseq < connectedOwnedFields.Count; neighborseq++)
 					{
-						int neighborId = ownedneighbors[neighborseq].Id;
+						int neighborId = connectedOwnedFields[neighborseq].Id;
 						if (fieldsToCheck.IndexOf(neighborId) > ownedStartSequence)
 							fieldsToCheck.Remove(neighborId);
 					}
