@@ -296,7 +296,7 @@ namespace garvoVo.Logic.TXM.Controller
             Guid playerId = game.SetupOrder[0];
             game.SetupOrder.RemoveAt(0);
             GiveTurn(game, playerId);
-            TXMActionBase step = game.GamePhase == GamePhases.FirstBuildingPlacement ? (TXMActionBase)new PlaceHouseFreelyAction() : new ExchangeRoundScrollAction();
+            TXMActionBase step = game.GamePhase == GamePhases.FirstBuildingPlacement ? new PlaceHouseFreelyAction() : new ExchangeRoundScrollAction();
             if (game.GamePhase == GamePhases.FirstScrollSelection && game.Players[playerId].Faction == FactionType.IceMaidens)
             {
                 // Ice Maidens start with a miracle of their choice, taken with their first scroll.
