@@ -66,9 +66,10 @@ public class ClientGameTests
 		Assert.Equal(me, Game.CurrentPlayer);
 		Assert.Contains("Player 1's turn", Log);
 
-		// Terraform a neighbouring field to forest and build on it, then revert the turn.
+		// Terraform a neighbouring field to forest and build on it, then revert the turn. Lake and mountain
+		// are one spade from forest, the most that the starting workers pay for.
 		var workers = Game.Players[me].Ressources[(int)RessourceType.Worker];
-		var target = Game.Map.Fields.Values.First(f => f.Owner == Guid.Empty && f.Color != FieldColor.Forest && f.Color != FieldColor.River
+		var target = Game.Map.Fields.Values.First(f => f.Owner == Guid.Empty && (f.Color == FieldColor.Lake || f.Color == FieldColor.Mountain)
 			&& f.NeighborIds.Any(n => Game.Map.Fields[n].Owner == me));
 		var color = target.Color;
 		host.Execute("ActionViewManager TerraformClicked");
