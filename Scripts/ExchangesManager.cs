@@ -190,13 +190,11 @@ public class ExchangesManager : zfMonoBehaviourSingleton<ExchangesManager> {
         }
 
         // The button stays locked while the exchange resolves; after six GUI movement durations
-        // the panel, if still open, is rebuilt from the updated player stock.
+        // the panel, if still open, is rebuilt from the updated player stock, as a row click does.
         confirmButton.interactable = false;
         Run.After(zfMonoBehaviourSingleton<ParameterHolder>._.GUIMovementDuration * 6, () => {
             if (shown) {
-                GameData<Game, Player, Statistics> gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.GetCurrentGameData();
-                confirmButton.interactable = gameData.LocalPlayers.Contains(game.CurrentPlayer) && !zfMonoBehaviourSingleton<YesNoActionPanelManager>._.Active;
-                Init(player, selectedAction);
+                ClickAction(selectedAction);
             }
 
             // Map shortcuts are refreshed only when no follow-up action is pending in the round.
