@@ -53,11 +53,16 @@ namespace Assets.Scripts.TXMHubs
 		/// </summary>
 		public void Poll()
 		{
-			if (GameServer.StoreFile == null || File.GetLastWriteTimeUtc(GameServer.StoreFile) == storeWritten)
+			if (GameServer.StoreFile == null)
 			{
 				return;
 			}
-			storeWritten = File.GetLastWriteTimeUtc(GameServer.StoreFile);
+			var written = File.GetLastWriteTimeUtc(GameServer.StoreFile);
+			if (written == storeWritten)
+			{
+				return;
+			}
+			storeWritten = written;
 			var changed = GameServer.Call(() => known.Keys.Where(id => Version(id) != known[id]).ToList());
 			foreach (var gameId in changed)
 			{
